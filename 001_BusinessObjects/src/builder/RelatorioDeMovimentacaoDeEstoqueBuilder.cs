@@ -1,0 +1,15 @@
+using BusinessObjects.dao;
+using Domain.dto;
+using Domain.entity;
+using Domain.helper;
+using RENRAVO.Infra.internalization;
+using Domain.Exception;
+namespace BusinessObjects.builder
+{
+    /// <summary>
+    /// Declares no members of its own beyond what it inherits.
+    /// </summary>
+    public class RelatorioDeMovimentacaoDeEstoqueBuilder : BuilderBase
+    {
+    }
+}

@@ -1,0 +1,19 @@
+using Domain.view;
+using Domain.bo;
+using Domain;
+using System.Linq.Expressions;
+using Domain.entity;
+using Domain.validation;
+using BusinessObjects.validation;
+using Domain.view.rowmapper;
+using BusinessObjects.util;
+
+namespace BusinessObjects.builder
+{
+    /// <summary>
+    /// Declares the discount-per-load report builder; it has no members.
+    /// </summary>
+    public class RelatorioDescontoPorCargaBuilder
+    {
+    }
+}

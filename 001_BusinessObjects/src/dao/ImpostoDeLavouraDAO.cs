@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using System.Linq;
+using BusinessObjects.dataContext;
+using Domain.entity;
+
+namespace BusinessObjects.dao
+{
+    /// <summary>
+    /// Reads crop-plan taxes; each query returns a deferred sequence, so SQL runs only when the
+    /// caller enumerates it.
+    /// </summary>
+    public class ImpostoDeLavouraDAO : GenericDAO<ImpostoDeLavoura>
+    {
+        public static IEnumerable<ImpostoDeLavoura> GetImpostos(int idVersao)
+        {
+            return GetImpostos(WorkingUnit.GetDb(), idVersao);
+        }
+
+        /// <summary>
+        /// Takes the data context explicitly so callers can query inside their own unit of work.
+        /// </summary>
+        public static IEnumerable<ImpostoDeLavoura> GetImpostos(AppDataContext db, int idVersao)
+        {
+            var query = from imposto in db.GetTable<ImpostoDeLavoura>()
+                                        where imposto.IdVersao == idVersao
+                                        select imposto;
+            return query.AsEnumerable();
+        }
+
+        public static IEnumerable<ImpostoDeLavoura> GetImpostos(int idVersao, int idContaContabil)
+        {
+            AppDataContext db = WorkingUnit.GetDb();
+            // Filters by both version and accounting account; an account with no taxes in that
+            // version yields an empty sequence.
+            var query = from imposto in db.GetTable<ImpostoDeLavoura>()
+                        where imposto.IdVersao == idVersao && imposto.IdContaContabil == idContaContabil
+                        select imposto;
+            return query.AsEnumerable();
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Data.Common;
+using System.Data.Linq;
+
+
+namespace BusinessObjects.dataContext
+{
+    public static class DbCommandExtension
+    {
+        /// <summary>
+        /// Adds a named parameter with no value set, for a value that SetParameter fills in later.
+        /// </summary>
+        public static void AddParameter(this DbCommand command, string name)
+        {
+            DbParameter paramName = command.CreateParameter();
+            paramName.ParameterName = name;
+            command.Parameters.Add(paramName);
+        }
+
+        public static void AddParameter(this DbCommand command, string name, object value)
+        {
+            DbParameter paramName = command.CreateParameter();
+            paramName.ParameterName = name;
+            paramName.Value = value;
+            command.Parameters.Add(paramName);
+        }
+
+        /// <summary>
+        /// Sets an existing parameter by name. A null value is stored as DBNull.Value. If the name
+        /// is not found, the lookup fails or the provider throws, the call returns quietly and the
+        /// command is left as it was.
+        /// </summary>
+        public static void SetParameter(this DbCommand command, string name, object value)
+        {
+            try
+            {
+                DbParameter param = command.Parameters[name];
+                if (param == null) return;
+                param.Value = value ?? DBNull.Value;
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+    }
+
+}

@@ -1,0 +1,164 @@
+using System;
+using System.Linq;
+using Domain.dto.FiltroOrcamentoAgricolaDTO;
+using Domain.entity;
+using BusinessObjects.dataContext;
+using Domain.dto;
+using System.Data.Linq;
+using Domain.util;
+using Domain.dto.OrcamentoAgricolaDTO;
+using BusinessObjects.plano;
+
+
+namespace BusinessObjects.manager {
+    public partial class OrcamentoAgricolaManager {
+        /// <summary>
+        /// Fills the sheet in place. Every group named below must already have a header item
+        /// (IsGrupo) in dto.Itens; otherwise FirstOrDefault returns null and the assignment that
+        /// follows throws.
+        /// </summary>
+        private static void calculaPlanilhaDeOrcamentoAgricola(Domain.dto.FiltroOrcamentoAgricolaDTO.FiltroDTO filtro, PlanilhaDeOrcamentoAgricolaDTO dto) {
+            decimal areaDasLavouras = getAreaDasLavouras(filtro);
+            decimal producaoEstimadaDasLavouras = getProducaoEstimadaDasLavouras(filtro);
+
+            // Per-unit values must be set before the group totals below, because those totals add
+            // up the detail items' ValorPorUnidade and ValorProduzido. For example, Valor 50000
+            // over 100 of area gives 500.
+            foreach (PlanilhaDeOrcamentoAgricolaDTO.ItemDTO item in dto.Itens.Where(c => !c.IsGrupo)){
+                // A zero area, which means no crops matched the filter, yields 0 instead of a
+                // division by zero.
+                item.ValorPorUnidade = areaDasLavouras > 0 ? item.Valor / areaDasLavouras : 0;
+                item.ValorProduzido = producaoEstimadaDasLavouras > 0 ? item.Valor / producaoEstimadaDasLavouras : 0;
+            }
+
+
+            #region RECEITAS
+            // The group blocks are nested and run in this order because the derived groups
+            // subtract totals computed in the outer blocks, and every percentage divides by the
+            // gross revenue total in item.
+            string grupo = "RECEITA BRUTA";
+            {
+                PlanilhaDeOrcamentoAgricolaDTO.ItemDTO item = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
+
+                item.Valor = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.Valor);
+                item.ValorPorUnidade = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorPorUnidade);
+                item.ValorProduzido = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorProduzido);
+                // Gross revenue is the base of every percentage, so its own share is always 100.
+                item.PercSobreReceita = 100;
+
+                grupo = "IMPOSTOS";
+                {
+                    PlanilhaDeOrcamentoAgricolaDTO.ItemDTO item1 = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
+                    item1.Valor = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.Valor);
+                    item1.ValorPorUnidade = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorPorUnidade);
+                    item1.ValorProduzido = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorProduzido);
+                    // When gross revenue is zero or negative, every share is reported as 0 rather
+                    // than dividing by it.
+                    item1.PercSobreReceita = (item.Valor > 0) ? (item1.Valor / item.Valor) * 100 : 0;
+
+                    grupo = "RECEITA LIQUIDA";
+                    {
+                        PlanilhaDeOrcamentoAgricolaDTO.ItemDTO item2 = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
+                        // Net revenue is not summed from detail lines; it is gross revenue minus
+                        // taxes. For example, 200000 - 18000 = 182000.
+                        item2.Valor = item.Valor - item1.Valor;
+                        item2.ValorPorUnidade = item.ValorPorUnidade - item1.ValorPorUnidade;
+                        item2.ValorProduzido = item.ValorProduzido - item1.ValorProduzido;
+                        item2.PercSobreReceita = (item.Valor > 0) ? (item2.Valor / item.Valor) * 100 : 0;
+
+                        #endregion
+
+                        #region CUSTOS VARIAVEIS
+                        grupo = "CUSTOS VARIAVEIS";
+                        {
+                            PlanilhaDeOrcamentoAgricolaDTO.ItemDTO item3 = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
+                            item3.Valor = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.Valor);
+                            item3.ValorPorUnidade = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorPorUnidade);
+                            item3.ValorProduzido = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorProduzido);
+                            item3.PercSobreReceita = (item.Valor > 0) ? (item3.Valor / item.Valor) * 100 : 0;
+
+                            #endregion
+
+                            #region MARGEM DE CONTRIBUICAO
+
+                            grupo = "MARGEM DE CONTRIBUICAO";
+                            {
+                                PlanilhaDeOrcamentoAgricolaDTO.ItemDTO item4 = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
+                                // Contribution margin is net revenue minus variable costs.
+                                item4.Valor = item2.Valor - item3.Valor;
+                                item4.ValorPorUnidade = item2.ValorPorUnidade - item3.ValorPorUnidade;
+                                item4.ValorProduzido = item2.ValorProduzido - item3.ValorProduzido;
+                                item4.PercSobreReceita = (item.Valor > 0) ? (item4.Valor / item.Valor) * 100 : 0;
+
+                                #endregion
+
+                                #region CUSTOS FIXOS
+
+                                grupo = "CUSTOS FIXOS";
+                                {
+                                    PlanilhaDeOrcamentoAgricolaDTO.ItemDTO item5 = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
+                                    item5.Valor = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.Valor);
+                                    item5.ValorPorUnidade = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorPorUnidade);
+                                    item5.ValorProduzido = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorProduzido);
+                                    item5.PercSobreReceita = (item.Valor > 0) ? (item5.Valor / item.Valor) * 100 : 0;
+
+                                    #endregion
+
+                                    #region RESULTADO OPERACIONAL
+
+                                    grupo = "RESULTADO OPERACIONAL";
+                                    {
+                                        PlanilhaDeOrcamentoAgricolaDTO.ItemDTO item6 = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
+                                        // Operating result is contribution margin minus fixed
+                                        // costs, and it may be negative.
+                                        item6.Valor = item4.Valor - item5.Valor;
+                                        item6.ValorPorUnidade = item4.ValorPorUnidade - item5.ValorPorUnidade;
+                                        item6.ValorProduzido = item4.ValorProduzido - item5.ValorProduzido;
+                                        item6.PercSobreReceita = (item.Valor > 0) ? (item6.Valor / item.Valor) * 100 : 0;
+
+                                        #endregion
+
+
+                                        // Detail shares use the gross revenue total, so they can
+                                        // only be computed once that total is known. For example,
+                                        // a line of 12000 against 200000 gives 6.
+                                        foreach (PlanilhaDeOrcamentoAgricolaDTO.ItemDTO itemDTO in dto.Itens.Where(c => !c.IsGrupo)) {
+                                            itemDTO.PercSobreReceita = (item.Valor > 0) ? (itemDTO.Valor / item.Valor) * 100 : 0;
+                                        }
+
+                                    }
+                                }
+                            }
+                        }
+                    }
+
+                }
+            }
+
+        }
+
+        /// <summary>
+        /// Sums the planted area of the crops in the chosen year whose field belongs to one of the
+        /// chosen farms and whose crop is one of the chosen crops.
+        /// </summary>
+        private static decimal getAreaDasLavouras(Domain.dto.FiltroOrcamentoAgricolaDTO.FiltroDTO filtro) {
+            AppDataContext db = WorkingUnit.GetDb();
+            IQueryable<Lavoura> query = db.GetTable<Lavoura>().Join(db.GetTable<Talhao>(), lavoura => lavoura.IdTalhao, talhao => talhao.Id, (lavoura, talhao) => new {
+                                                                                                             lavoura = lavoura,
+                                                                                                             talhao = talhao
+                                                                                                         }).Where(h => h.lavoura.IdAnoAgricola == filtro.IdAno && filtro.IdsFazendas.Contains(h.talhao.IdFazenda) && filtro.IdsCulturas.Contains(h.lavoura.IdCultura))
+                 .Select(h => h.lavoura);
+            // The value "Todas" means every season, so no season filter is applied.
+            if (filtro.Safra != "Todas") {
+                query = query.Where(c => c.Safra == filtro.Safra);
+            }
+
+            // LINQ to SQL translates Sum over no rows into SQL NULL, which cannot become a decimal
+            // and throws, so an empty match returns 0 here instead.
+            if (!query.Any())
+                return 0;
+
+            return query.Sum(c => c.Area);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace BusinessObjects.provisionamento
+{
+	public class JCService
+	{
+        public string OfferCode { get; set; }
+	}
+}

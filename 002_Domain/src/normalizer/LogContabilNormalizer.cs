@@ -1,0 +1,42 @@
+using System;
+using Domain.dto;
+using Domain.vo;
+
+namespace Domain.normalizer
+{
+    /// <summary>
+    /// Several fields key off the items' real ids instead of generated keys. Normalize overwrites
+    /// those ids with its own sequence numbers starting at 1.
+    /// </summary>
+    public static class LogContabilNormalizer
+    {
+        public static void Normalize(this LogContabilDTO log)
+        {
+            var normalizer = new Normalizer<LogContabilDTO.Item>(log.Itens);
+
+            // Both calls write IdContaContabil. The second pass renumbers by account name, so the
+            // keys stored by the classification pass are lost.
+            log.Classificacoes = normalizer.Normalize("Classificacao", "IdContaContabil");
+            log.NomesDeContas = normalizer.Normalize("NomeDaConta", "IdContaContabil");
+            log.Empresas = normalizer.Normalize("NomeDaEmpresa", "IdEmpresa");
+            log.CentrosDeCustos = normalizer.Normalize("NomeDoCentroDeCusto", "IdCentroDeCusto");
+            log.UnidadesDeNegocios = normalizer.Normalize("NomeDaUnidadeDeNegocio", "IdUnidadeDeNegocio");
+            log.Origens = normalizer.Normalize("Origem", "OrigemKey");
+        }
+
+        /// <summary>
+        /// Classificacao is looked up with ids that were last set from the account name numbering,
+        /// not from its own list.
+        /// </summary>
+        public static void Denormalize(this LogContabilDTO log)
+        {
+            var normalizer = new Normalizer<LogContabilDTO.Item>(log.Itens);
+            normalizer.Denormalize(log.Classificacoes, "Classificacao", "IdContaContabil");
+            normalizer.Denormalize(log.NomesDeContas, "NomeDaConta", "IdContaContabil");
+            normalizer.Denormalize(log.Empresas, "NomeDaEmpresa", "IdEmpresa");
+            normalizer.Denormalize(log.CentrosDeCustos, "NomeDoCentroDeCusto", "IdCentroDeCusto");
+            normalizer.Denormalize(log.UnidadesDeNegocios, "NomeDaUnidadeDeNegocio", "IdUnidadeDeNegocio");
+            normalizer.Denormalize(log.Origens, "Origem", "OrigemKey");
+        }
+    }
+}

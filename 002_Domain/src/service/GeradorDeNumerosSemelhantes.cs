@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace Domain.service
+{
+    public class GeradorDeNumerosSemelhantes
+    {
+        /// <summary>
+        /// Lists every number that differs from numero in at most one digit, numero included,
+        /// without duplicates. Zero gives an empty list. Replacing a leading digit with 0 shortens
+        /// the number, so 12 yields 2, 12, …, 92 and 10 through 19.
+        /// </summary>
+        public List<int> Gera(int numero)
+        {
+            var retorno = new List<int>();
+
+            if (numero == 0)
+            {
+                return retorno;
+            }
+
+            var banco = numero.ToString();
+
+            for (int i = 0; i < banco.Length; i++)
+            {
+                for (int j = 0; j < 10; j++)
+                {
+                    var possibilidade = new StringBuilder(banco);
+                    possibilidade[i] = j.ToString()[0];
+                    var novoBanco = System.Convert.ToInt32(possibilidade.ToString());
+
+                    retorno.Add(novoBanco);
+                }
+            }
+
+            return retorno.Distinct().ToList();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Data.Linq.Mapping;
+using GR.Core.Helpers;
+
+namespace Domain.view
+{
+	/// <summary>
+	/// Advance balance per supplier.
+	/// </summary>
+	[Table(Name="view_saldosDeAdiantamentosAFornecedores")]
+	public class ViewSaldoDeAdiantamentosAFornecedor
+	{
+		[Column] public int IdFornecedor { get; set; }
+		[Column] public decimal Valor { get; set; }
+	}
+}

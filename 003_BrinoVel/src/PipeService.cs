@@ -1,0 +1,57 @@
+using System;
+using System.Diagnostics;
+using System.IO.Pipes;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Security.AccessControl;
+using System.Security.Principal;
+using Domain;
+
+namespace BrinoVel
+{
+    public class PipeService
+    {
+        private readonly NamedPipeServerStream server;
+        private readonly Process client;
+
+        public PipeService()
+        {
+            server = new NamedPipeServerStream("Boletos", PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.None, 0, 0, CriaSegurancaDoPipe());
+
+            string caminhoDoGRStream = AppDomain.CurrentDomain.BaseDirectory.EndsWith(@"\") ? AppDomain.CurrentDomain.BaseDirectory : AppDomain.CurrentDomain.BaseDirectory + @"\";
+
+            client = new Process();
+            client.StartInfo.FileName = caminhoDoGRStream + "MitaLia.exe";
+            client.StartInfo.UseShellExecute = false;
+
+            client.StartInfo.CreateNoWindow = true;
+            client.StartInfo.RedirectStandardOutput = false;
+            client.StartInfo.RedirectStandardError = false;
+
+            client.Start();
+        }
+
+        private static PipeSecurity CriaSegurancaDoPipe()
+        {
+            PipeSecurity seguranca = new PipeSecurity();
+            using (WindowsIdentity usuario = WindowsIdentity.GetCurrent())
+            {
+                seguranca.AddAccessRule(new PipeAccessRule(usuario.User, PipeAccessRights.FullControl, AccessControlType.Allow));
+            }
+            return seguranca;
+        }
+
+        public object SendMessage(Mensagem message)
+        {
+            server.WaitForConnection();
+
+            var formatter = new BinaryFormatter();
+            formatter.Serialize(server, message);
+
+            object retorno = formatter.Deserialize(server);
+
+            client.Close();
+            server.Close();
+            return retorno;
+        }
+    }
+}
