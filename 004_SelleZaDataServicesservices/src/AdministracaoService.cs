@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.ServiceModel;
-using RENRAVO.Infra.Utils;
 using RENRAVO.Infra.TypeExtension;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using Domain.bo;
-using Domain.dao;
 using Domain.dto;
 using Domain.entity;
 using BusinessObjects.dao;
-using Domain.helper;
 using BusinessObjects.repository;
 using BusinessObjects.builder;
 using Domain.factory;
@@ -21,10 +18,7 @@ using BusinessObjects.manager;
 using BusinessObjects.cache;
 using BusinessObjects.dataContext;
 using Domain.proxy;
-using Domain.blobEntities;
-using Domain.entity.helper;
 using System.Data;
-using RENRAVO.Infra.enums;
 using System.ServiceModel.Web;
 
 namespace SelleZaDataServices.services

@@ -8,7 +8,6 @@ using BusinessObjects.service;
 using Domain.bo;
 using Domain.dto;
 using Domain.entity;
-using RENRAVO.Infra.service;
 using BusinessObjects.cache;
 
 namespace SelleZaDataServices.services

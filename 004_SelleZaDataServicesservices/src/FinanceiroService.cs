@@ -12,7 +12,6 @@ using Domain.dto;
 using Domain.factory;
 using BusinessObjects.dataContext;
 using Domain.proxy;
-using BusinessObjects.exportExcel;
 using System.Data;
 using Domain.normalizer;
 

@@ -7,13 +7,9 @@ using Domain;
 using Domain.entity;
 using Domain.bo;
 using Domain.dto;
-using Domain.utils;
 using Domain.proxy;
 using BusinessObjects;
-using RENRAVO.Infra.Base;
 using ICSharpCode.SharpZipLib.Zip;
-using Domain.Utilidades;
-using Domain.Cache;
 
 namespace SelleZaDataServices.services {
     /// <summary>

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using System.Data.OleDb;
 using Domain;
-using Domain.utils;
 using Domain.bo;
 using Domain.dto;
 using BusinessObjects;
-using RENRAVO.Infra.Base;
 
 namespace SelleZaDataServices.services {
     /// <summary>

@@ -8,11 +8,7 @@ using Domain;
 using Domain.entity;
 using Domain.bo;
 using Domain.dto;
-using Domain.utils;
 using BusinessObjects;
-using Domain.Utilidades;
-using Domain.Cache;
-using RENRAVO.Infra.Base;
 
 namespace SelleZaDataServices.services {
     /// <summary>

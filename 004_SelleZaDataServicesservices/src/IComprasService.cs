@@ -7,13 +7,10 @@ using Domain;
 using Domain.entity;
 using Domain.bo;
 using Domain.dto;
-using Domain.utils;
 using Domain.view;
 using BusinessObjects;
 using System.Transactions;
-using Domain.Exceptions;
 using Domain.proxy;
-using RENRAVO.Infra.Base;
 
 namespace SelleZaDataServices.services {
     /// <summary>

@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using System.Data.Linq.Mapping;
 using System.Collections.Generic;
 
-using Domain.enumerator;
 using Domain.bo;
 using Domain.entity;
 using Domain.dto;
@@ -13,9 +12,6 @@ using Domain.vo;
 using Domain.proxy;
 using Domain.view;
 
-using GR.Command;
-using GR.Command.vendaCommand;
-using Dravabex.Services.Data.OutAction.sefazSoapClient;
 
 namespace SelleZaDataServices.services
 {   

@@ -6,7 +6,6 @@ using BusinessObjects.service;
 using BusinessObjects.dao;
 using BusinessObjects.repository;
 using Domain.entity;
-using Domain.exception;
 using Domain.bo;
 using Domain.proxy;
 using Domain.dto;

@@ -6,7 +6,6 @@ using System.ServiceModel.Web;
 using BusinessObjects.dataContext;
 using BusinessObjects.builder;
 using BusinessObjects.repository;
-using BusinessObjects.factory;
 using Domain.bo;
 using Domain.dto;
 using BusinessObjects.service;

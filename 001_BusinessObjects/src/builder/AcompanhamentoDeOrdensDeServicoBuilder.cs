@@ -7,12 +7,10 @@ using Domain.bo;
 using Domain.dto;
 using Domain.entity;
 using Domain.selectable;
-using Domain.util;
 
 using BusinessObjects.dao;
 using BusinessObjects.manager;
 using BusinessObjects.repository;
-using BusinessObjects.util;
 
 namespace BusinessObjects.builder
 {

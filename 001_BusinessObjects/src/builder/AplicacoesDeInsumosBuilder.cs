@@ -4,12 +4,10 @@ using Domain.dto;
 using Domain.selectable;
 using Domain.bo;
 using Domain.entity;
-using Domain.helper;
 
 using BusinessObjects.dataContext;
 using BusinessObjects.manager;
 using BusinessObjects.repository;
-using BusinessObjects.util;
 
 namespace BusinessObjects.builder
 {

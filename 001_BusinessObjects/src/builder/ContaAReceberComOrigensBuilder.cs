@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Domain.dto;
 using Domain.entity;
-using Domain.infra;
 using Domain.view;
 
 namespace BusinessObjects.builder {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using Domain.ado;
 using Domain.bo;
 using Domain.dto;
 using Domain.entity;

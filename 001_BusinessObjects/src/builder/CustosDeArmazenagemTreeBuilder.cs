@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using BusinessObjects.DAO.ModuloOrdens;
 using Domain;
 using RENRAVO.Infra;
 

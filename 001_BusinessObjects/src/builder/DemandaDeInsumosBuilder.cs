@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using DataAccess;
 using Domain.dto;
 using Domain.entity;
 using Domain.view;
-using GR.Orm;
 
 namespace BusinessObjects.builder
 {

@@ -10,7 +10,6 @@ using RENRAVO.Infra.TypeExtension;
 using Domain.constants;
 using Domain.entity;
 using Domain.view;
-using Domain.util;
 using BusinessObjects.dao;
 
 namespace BusinessObjects.builder

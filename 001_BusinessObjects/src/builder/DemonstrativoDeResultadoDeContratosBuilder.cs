@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RENRAVO.Infra.numbers;
 using Domain.bo;
 using Domain.dto;
 using RENRAVO.Infra.TypeExtension;

@@ -10,7 +10,6 @@ using Domain.constants;
 using Domain.dto;
 using Domain.entity;
 using Domain.view;
-using RENRAVO.Infra.BaseUtils.Framework;
 using RENRAVO.Infra.TypeExtension;
 
 namespace BusinessObjects.builder

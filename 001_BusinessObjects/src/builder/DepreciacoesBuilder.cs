@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using BusinessObjects.dao;
 using Domain.bo;
-using Domain.bo.cte;
-using Domain.dao;
 using Domain.dto;
 using BusinessObjects.dataContext;
 using Domain.entity;

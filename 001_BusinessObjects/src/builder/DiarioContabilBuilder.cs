@@ -1,7 +1,4 @@
 using Domain;
-using RENRAVO.Infra.Dados;
-using RENRAVO.Infra.Seguranca;
-using BusinessObjects.DTO;
 using RENRAVO.Infra;
 
 namespace BusinessObjects.builder

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RENRAVO.Infra.BancoDeDados;
 using RENRAVO.Infra.TypeExtension;
 using Domain.dto;
 using Domain.entity;

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Domain.dto;
-using Domain.manager;
 using BusinessObjects.repository;
 using RENRAVO.Infra.TypeExtension;
 using Domain.bo;
 using Domain.entity;
-using Domain.infra;
 using BusinessObjects.manager;
 using Domain.view;
 

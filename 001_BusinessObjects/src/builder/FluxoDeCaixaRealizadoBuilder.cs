@@ -7,12 +7,8 @@ using RENRAVO.Infra.TypeExtension;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BrinoVel.dto;
-using BCBClient.Html;
-using BrinoVel.writer;
 using Domain;
 using BCBClient;
-using BrinoVel.service;
 
 namespace BusinessObjects.builder
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using RENRAVO.Infra.BancoDeDados;
 using RENRAVO.Infra.TypeExtension;
 using Domain.dto;
 using Domain.entity;

@@ -1,5 +1,4 @@
 using System.Data.Linq;
-using RENRAVO.Infra.BancoDeDados;
 using RENRAVO.Infra.TypeExtension;
 using Domain.dto;
 using Domain.entity;

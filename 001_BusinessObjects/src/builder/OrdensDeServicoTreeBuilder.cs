@@ -1,4 +1,3 @@
-using BusinessObjects.DAO.ModuloOrdens;
 using Domain;
 using RENRAVO.Infra;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Domain.entity;
-using Domain.stub;
 using Domain.selectable;
 using Domain.dto;
 using BusinessObjects.dao;

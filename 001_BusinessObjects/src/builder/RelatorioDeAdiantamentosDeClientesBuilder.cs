@@ -1,10 +1,7 @@
 using BusinessObjects.dao;
 using Domain.entity;
 using RENRAVO.Infra;
-using Domain.helper;
-using RENRAVO.Infra.internalization;
 using Domain.dto;
-using Domain.entity.view;
 
 namespace BusinessObjects.builder
 {

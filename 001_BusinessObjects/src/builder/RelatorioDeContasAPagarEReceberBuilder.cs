@@ -6,9 +6,6 @@ using BusinessObjects.dao;
 using Domain;
 using Domain.dto;
 using Domain.entity;
-using Domain.helper;
-using Domain.service.helper;
-using RENRAVO.Infra.internalization;
 namespace BusinessObjects.builder
 {
     public partial class RelatorioDeContasAPagarEReceberBuilder : BuilderBase

@@ -4,7 +4,6 @@ using System.Data.Linq;
 using System.Linq;
 using BusinessObjects.dataContext;
 using Domain.entity;
-using Domain.builder;
 using System.Linq.Expressions;
 using Domain.view;
 

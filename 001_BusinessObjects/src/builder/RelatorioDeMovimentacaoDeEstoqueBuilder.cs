@@ -1,9 +1,6 @@
 using BusinessObjects.dao;
 using Domain.dto;
 using Domain.entity;
-using Domain.helper;
-using RENRAVO.Infra.internalization;
-using Domain.Exception;
 namespace BusinessObjects.builder
 {
     /// <summary>

@@ -6,11 +6,7 @@ using Domain.bo;
 using Domain;
 using System.Linq.Expressions;
 using Domain.entity;
-using Domain.validation;
-using BusinessObjects.validation;
 using BusinessObjects.repository;
-using Domain.view.rowmapper;
-using BusinessObjects.util;
 
 namespace BusinessObjects.builder
 {

@@ -3,10 +3,6 @@ using Domain.bo;
 using Domain;
 using System.Linq.Expressions;
 using Domain.entity;
-using Domain.validation;
-using BusinessObjects.validation;
-using Domain.view.rowmapper;
-using BusinessObjects.util;
 
 namespace BusinessObjects.builder
 {

@@ -9,7 +9,6 @@ namespace BusinessObjects.dao {
 	using Domain.type;
 	using System.Linq.Expressions;
 	using Domain.dto;
-	using Domain.exceptions;
 	using Domain.view;
 	using BusinessObjects.repository;
 

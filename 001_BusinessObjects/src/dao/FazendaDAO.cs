@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Domain.entity;
-using RENRAVO.BusinessObjects;
 using BusinessObjects.dataContext;
 using Domain.proxy;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using Domain.entity;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Domain.filter;
 using Domain.service;
 using BusinessObjects.dataContext;
 using System.Linq.Expressions;

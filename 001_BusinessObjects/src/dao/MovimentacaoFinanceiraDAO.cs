@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BusinessObjects.dataContext;
 using Domain.entity;
-using Domain.exception;
-using Domain.finder;
-using Infra.helper;
-using DValidation = Domain.validate;
 
 namespace BusinessObjects.dao
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BusinessObjects.dataContext;
 using Domain.entity;
-using Domain.util;
 using Domain.view;
 using MySql.Data.MySqlClient;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using Domain.entity;
 using Domain.view;
 using BusinessObjects.dataContext;
-using RENRAVO.Infra.utils;
 
 namespace BusinessObjects.dao
 {

@@ -5,7 +5,6 @@ using Domain.entity;
 using BusinessObjects.dataContext;
 using Domain.type;
 using System.Data.Linq;
-using Domain.bean;
 using System.Data.Linq.SqlClient;
 
 namespace BusinessObjects.dao

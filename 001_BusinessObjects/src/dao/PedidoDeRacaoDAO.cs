@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Data.SqlClient;
-using Util.log;
-using Domain.exception;
 using Domain.entity;
 using BusinessObjects.dataContext;
 using System.ComponentModel;

@@ -4,7 +4,6 @@ using System.Linq;
 using Domain.entity;
 using BusinessObjects.dataContext;
 
-using RENRAVO.Infra.block;
 
 namespace BusinessObjects.dao
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using Domain.entity;
 using BusinessObjects.dataContext;
 
-using RENRAVO.Infra.block;
 
 
 namespace BusinessObjects.dao

@@ -1,4 +1,3 @@
-using BusinessObjects.enums;
 using Domain.entity;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using BusinessObjects.dao;
 using Domain.entity;
 using Domain.dto;
 using MySql.Data.MySqlClient;
-using Globals.constants;
 
 namespace BusinessObjects.manager
 {

@@ -1,8 +1,6 @@
 using System.Linq;
-using Globals.helpers;
 using BusinessObjects.dao;
 using BusinessObjects.repository;
-using Domain.helpers;
 using Domain.dto;
 using Domain.entity;
 

@@ -4,18 +4,11 @@ using System.Linq;
 using BusinessObjects.dao;
 using BusinessObjects.dataContext;
 using Domain.entity;
-using BusinessObjects.utils;
-using BusinessObjects.manager.billet;
 using BusinessObjects.repository;
-using Domain.types;
 using RENRAVO.Infra;
-using BusinessObjects.manager.costLiabilities;
-using BusinessObjects.manager.apropriation;
 using Domain.dto;
-using BusinessObjects.dataContext.executor;
 using BusinessObjects.manager;
 using BusinessObjects;
-using BusinessObjects.utils.geral;
 
 namespace BusinessObjects.manager
 {

@@ -3,7 +3,6 @@ using Domain.entity;
 using System;
 using System.ComponentModel;
 using System.Linq;
-using Domain.extension;
 using Domain.bo;
 using BusinessObjects.repository;
 using RENRAVO.Infra.TypeExtension;

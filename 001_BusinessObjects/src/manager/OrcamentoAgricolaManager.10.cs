@@ -6,7 +6,6 @@ using BusinessObjects.dao;
 using BusinessObjects.dataContext;
 using Domain.dto;
 using Domain.entity;
-using Domain.entity.enums;
 using Domain.view;
 using RENRAVO.Infra.TypeExtension;
 

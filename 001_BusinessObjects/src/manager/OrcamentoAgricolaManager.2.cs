@@ -6,7 +6,7 @@ using BusinessObjects.dataContext;
 using Domain.bo;
 using Domain.entity;
 using Domain.type;
-using Domain.dto.FiltroOrcamentoAgricolaDTO;
+using static Domain.dto.FiltroOrcamentoAgricolaDTO;
 using BusinessObjects.repository;
 using RENRAVO.Infra.TypeExtension;
 using Domain.dto;

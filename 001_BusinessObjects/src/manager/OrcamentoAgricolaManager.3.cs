@@ -6,8 +6,6 @@ using BusinessObjects.dao;
 using BusinessObjects.repository;
 using Domain.entity;
 using Domain.bo;
-using Domain.exceptions;
-using Domain.enums;
 
 namespace BusinessObjects.manager
 {

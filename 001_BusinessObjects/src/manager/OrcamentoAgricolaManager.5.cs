@@ -5,7 +5,6 @@ using Domain.dto;
 using Domain.entity;
 using Domain.service;
 using System.Linq;
-using BusinessObjects.core;
 namespace BusinessObjects.manager
 {
 	public partial class OrcamentoAgricolaManager

@@ -1,13 +1,9 @@
 using System;
 using System.Linq;
-using Domain.dto.FiltroOrcamentoAgricolaDTO;
 using Domain.entity;
 using BusinessObjects.dataContext;
 using Domain.dto;
 using System.Data.Linq;
-using Domain.util;
-using Domain.dto.OrcamentoAgricolaDTO;
-using BusinessObjects.plano;
 
 
 namespace BusinessObjects.manager {

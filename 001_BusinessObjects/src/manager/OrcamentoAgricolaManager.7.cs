@@ -9,7 +9,7 @@ using BusinessObjects.dataContext;
 using BusinessObjects.repository;
 using Domain.bo;
 using Domain.dto;
-using Domain.dto.FiltroOrcamentoAgricolaDTO;
+using static Domain.dto.FiltroOrcamentoAgricolaDTO;
 using Domain.entity;
 using RENRAVO.Infra.TypeExtension;
 

@@ -3,14 +3,10 @@ using System.Data.Linq;
 using System.Linq;
 using Domain.dto;
 using Domain.entity;
-using Domain.types;
 using BusinessObjects.dao;
-using BusinessObjects.dao.query;
 using BusinessObjects.dataContext;
-using BusinessObjects.errors;
 using RENRAVO.Infra;
 using RENRAVO.Infra.TypeExtension;
-using OrcamentoAgricola = Domain.entity.OrcamentoAgricola;
 
 namespace BusinessObjects.manager
 {

@@ -4,15 +4,12 @@ using System.Linq;
 using BusinessObjects.dao;
 using BusinessObjects.dataContext;
 using Domain.bo;
-using Domain.dao;
 using Domain.dto;
 using Domain.entity;
 using System.Data.Linq;
 using System.Data;
-using RENRAVO.Infra.Util;
 using Domain.service;
 using System.Web;
-using Domain.util;
 using BusinessObjects.repository;
 
 namespace BusinessObjects.manager

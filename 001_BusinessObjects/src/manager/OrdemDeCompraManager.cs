@@ -2,17 +2,13 @@ using System.Collections.Generic;
 using System.Linq;
 using BusinessObjects.dao;
 using Domain.entity;
-using Domain.entity.utils;
 using BusinessObjects.repository;
 using RENRAVO.Infra;
 using RENRAVO.Infra.TypeExtension;
 using System.Net.Mail;
 using Domain.dto;
-using Domain.dto.report;
 using System.Data;
 using BusinessObjects.dataContext;
-using Domain.appException;
-using BusinessObjects.utilities;
 using Domain.view;
 
 namespace BusinessObjects.manager

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Domain.entity;
 using BusinessObjects.dao;
-using Domain.repository;
 
 namespace BusinessObjects.manager
 {

@@ -5,7 +5,6 @@ using Domain.dto;
 using BusinessObjects.repository;
 using Domain.entity;
 using Domain.bo;
-using Domain.utils;
 using Domain.type;
 using BusinessObjects.dao;
 using BusinessObjects.dataContext;

@@ -1,9 +1,7 @@
 using System.Linq;
 using Domain.bo;
 using Domain.entity;
-using Domain.helper;
 using Domain.interfaces;
-using Domain.Entity;
 using System.Collections.Generic;
 using Domain.adapter;
 

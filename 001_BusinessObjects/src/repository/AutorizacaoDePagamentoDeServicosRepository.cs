@@ -1,5 +1,4 @@
 using System.Linq;
-using Domain.dao;
 using Domain.bo;
 using Domain.entity;
 using Domain.adapter;

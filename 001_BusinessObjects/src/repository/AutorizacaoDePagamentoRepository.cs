@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Domain.entity;
 using Domain.bo;
-using Domain.exception;
 using System.Transactions;
 using Domain.adapter;
 using System.Linq.Expressions;
-using Domain.dao;
 using Domain.dto;
 
 namespace BusinessObjects.repository

@@ -7,7 +7,6 @@ using System.Linq;
 using Domain.bo;
 using Domain.entity;
 using Domain.adapter;
-using Domain.filter;
 
 #endregion
 

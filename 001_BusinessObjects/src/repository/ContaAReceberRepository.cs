@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
 using Domain.dto;
-using Domain.enums;
-using Domain.model;
-using Db = BusinessObjects.repository.RepositoriesFacade;
 using Domain.entity;
 using Domain.view;
 using repository;

@@ -5,7 +5,6 @@ using System.Text;
 using Domain.bo;
 using Domain.entity;
 using Domain.dto;
-using Domain.queryObject;
 using Domain.interfaces;
 using System.Collections;
 using System.Data.Linq;

@@ -8,7 +8,6 @@ using Domain.dto;
 using Domain.entity;
 using Domain.proxy;
 using Domain.view;
-using Domain.util;
 
 namespace BusinessObjects.repository
 {

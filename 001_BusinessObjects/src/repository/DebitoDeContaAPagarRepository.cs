@@ -6,7 +6,6 @@ using BusinessObjects.dataContext;
 using Domain.dto;
 using Domain.interfaces;
 using Domain.view;
-using RENRAVO.Infra.QueryToList;
 
 namespace BusinessObjects.repository
 {

@@ -9,7 +9,6 @@ using Domain.interfaces;
 using Domain.type;
 using BusinessObjects.cache;
 using Domain.view;
-using Domain.helper;
 
 namespace BusinessObjects.repository
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Domain.interfaces;
 using Domain.bo;
-using GR.Persistencia.Queries;
 using Domain.entity;
 using Domain.factory;
 using Domain.dto;

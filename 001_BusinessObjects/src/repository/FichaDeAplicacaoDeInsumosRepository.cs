@@ -8,7 +8,6 @@ using System.Text;
 using Domain;
 using Domain.adapter;
 using Domain.bo;
-using Domain.contabil;
 using Domain.dto;
 using Domain.entity;
 using Domain.factory;

@@ -3,7 +3,6 @@ using Domain.entity;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RENRAVO.Infra.repository;
 
 namespace BusinessObjects.repository
 {

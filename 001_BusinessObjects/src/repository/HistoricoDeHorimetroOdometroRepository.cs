@@ -1,6 +1,5 @@
 using Domain.bo;
 using Domain.entity;
-using Domain.helper;
 using Domain.interfaces;
 using System;
 using System.Collections.Generic;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Domain.entity;
 using Domain.adapter;
-using Dao.filter;
-using Dao.helper;
 using Domain.bo;
 using Domain.proxy;
 

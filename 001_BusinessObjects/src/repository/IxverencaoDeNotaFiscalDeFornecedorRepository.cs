@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Domain.bo;
-using Domain.enumerador;
 using Domain.entity;
 using System.Data.Linq.SqlClient;
 using BusinessObjects.dataContext;

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BusinessObjects.dao;
-using Core.Enumerable;
 using Domain.bo;
 using Domain.entity;
 using RENRAVO.Infra.TypeExtension;
-using RENRAVO.Infra.sql;
 
 namespace BusinessObjects.repository {
     public partial class LancamentoDeChuvasRepository : RepositoryBase {

@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BusinessObjects.helper;
 using Domain.adapter;
 using Domain.bo;
 using Domain.dto;
 using Domain.entity;
-using Domain.helper;
 using Domain.interfaces;
-using Domain.extra;
 using Domain.view;
 using System.Linq.Expressions;
 

@@ -6,7 +6,6 @@ using Domain.adapter;
 using Domain.bo;
 using Domain.entity;
 using Domain.factory;
-using Domain.helper;
 using Domain.interfaces;
 using Domain.view;
 

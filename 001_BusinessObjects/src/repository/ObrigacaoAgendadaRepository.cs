@@ -1,9 +1,8 @@
 using BusinessObjects.dao;
 using Domain.bo;
 using Domain.entity;
-using Domain.Helpers.Biblioteca;
 using Domain.proxy;
-using RENRAVO.Infra;
+using TypeExtension = RENRAVO.Infra.TypeExtension;
 using System;
 using System.Collections.Generic;
 using System.Data.Linq;

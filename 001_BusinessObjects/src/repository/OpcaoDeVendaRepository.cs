@@ -4,7 +4,6 @@ using Domain.bo;
 using Domain.entity;
 using Domain.adapter;
 using System.Linq;
-using Domain.exceptions.custom;
 
 namespace BusinessObjects.repository
 {

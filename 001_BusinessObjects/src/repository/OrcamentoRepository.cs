@@ -6,7 +6,6 @@ using Domain.proxy;
 using Domain.entity;
 using Domain.factory;
 using Domain.adapter;
-using Domain.enums;
 using System.Data.Linq;
 using Domain.dto;
 using Domain.view;

@@ -5,7 +5,6 @@ using Domain.adapter;
 using Domain.bo;
 using Domain.dto;
 using Domain.entity;
-using Domain.exception;
 using Domain.service;
 using RENRAVO.Infra.TypeExtension;
 using System.Data.Linq;

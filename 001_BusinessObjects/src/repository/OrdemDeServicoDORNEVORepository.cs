@@ -6,7 +6,6 @@ using System.Text;
 using BusinessObjects.service;
 using Domain.bo;
 using Domain.entity;
-using Domain.util;
 using Domain.dto;
 using MySql.Data.MySqlClient;
 

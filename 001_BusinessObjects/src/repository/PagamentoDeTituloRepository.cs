@@ -6,10 +6,8 @@ using System.Linq.Expressions;
 using BusinessObjects.dataContext;
 using Domain.adapter;
 using Domain.bo;
-using Domain.bo.enums;
 using Domain.entity;
 using Domain.interfaces;
-using RENRAVO.Infra.QueryToList;
 using Domain.view;
 
 namespace BusinessObjects.repository

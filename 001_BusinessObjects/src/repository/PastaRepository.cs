@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Domain.bo;
 using Domain.entity;
-using BusinessObjects.util;
 
 namespace BusinessObjects.repository
 {

@@ -7,13 +7,8 @@ namespace BusinessObjects.repository
     using System;
     using System.Data.SqlClient;
     using Domain.type;
-    using Domain.util;
     using Domain.adapter;
-    using Domain.exception;
     using Domain.bo;
-    using BusinessObjects.eventManager;
-    using BusinessObjects.eventManager.eventArgs;
-    using CronoDados.type;
     using BusinessObjects.cache;
 
     /// <summary>

@@ -7,7 +7,6 @@ namespace BusinessObjects.repository
     using Domain.type;
     using BusinessObjects.cache;
     using Domain.adapter;
-    using Domain.exception;
     using Domain.bo;
 
     /// <summary>

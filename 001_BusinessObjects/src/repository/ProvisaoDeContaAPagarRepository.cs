@@ -5,7 +5,6 @@ using BusinessObjects.dataContext;
 using Domain.dto;
 using Domain.interfaces;
 using Domain.view;
-using RENRAVO.Infra.QueryToList;
 
 namespace BusinessObjects.repository
 {

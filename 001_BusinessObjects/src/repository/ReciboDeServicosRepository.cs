@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Domain.adapter;
-using BusinessObjects.util;
 using Domain.bo;
 using Domain.dto;
 using Domain.entity;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Domain.bo;
 using Domain.entity;
-using RENRAVO.Infra.core.repositoryInfra;
 using Domain.dto;
 using Domain.interfaces;
 using Domain.adapter;

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Domain.repository;
 using Domain.entity;
 using Domain.bo;
 using Domain.interfaces;
 using System.Linq.Expressions;
-using Domain.helper;
 
 namespace BusinessObjects.repository {
     public partial class SaldoDeEstoqueRepository : RepositoryBase, ISaldoDeEstoqueRepository {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Domain.entity;
 using BusinessObjects.dao;
-using Domain.helper;
 using MySql.Data.MySqlClient;
 using Domain.bo;
 

@@ -4,8 +4,6 @@ using System.Linq;
 using Domain.interfaces;
 using Domain.dto;
 using Domain.entity;
-using GR.Data;
-using Domain.dto.comparer;
 using Domain.adapter;
 using Domain.bo;
 

@@ -11,7 +11,6 @@ using Domain.bo;
 using Domain.adapter;
 using Domain.interfaces;
 using BusinessObjects.cache;
-using GR.Infrastructure;
 
 namespace BusinessObjects.repository
 {

@@ -6,7 +6,6 @@ using Domain.entity;
 using System;
 using Domain.factory;
 using BusinessObjects.manager;
-using Domain.gr.valueobject;
 
 namespace BusinessObjects.service
 {

@@ -4,8 +4,6 @@ using System.Linq;
 using Domain.bo;
 using Domain.entity;
 using Domain.factory;
-using Domain.observer;
-using Domain.repository;
 using BusinessObjects.repository;
 using BusinessObjects.dao;
 using BusinessObjects.manager;

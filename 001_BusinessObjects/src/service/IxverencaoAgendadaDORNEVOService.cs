@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GR.Exceptions.model;
 
 namespace BusinessObjects.service
 {

@@ -11,7 +11,6 @@ using Domain.factory;
 using Domain.bo;
 using Domain.dto;
 using Domain.constants;
-using Domain.helper;
 
 namespace BusinessObjects.service
 {

@@ -2,12 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using BusinessObjects.dao;
 using BusinessObjects.dataContext;
-using BusinessObjects.exceptions;
 using BusinessObjects.manager;
 using BusinessObjects.repository;
 using Domain.bo;
 using Domain.entity;
-using Domain.enums;
 using Domain.factory;
 using Domain.view;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Domain.bo;
 using Domain.dto;
-using Domain.dao;
 using Domain.factory;
 using BusinessObjects.repository;
 using Domain.vo;

@@ -4,7 +4,6 @@ using System.Linq;
 using BusinessObjects.repository;
 using BusinessObjects.dataContext;
 using Domain.bo;
-using Domain.dao;
 using Domain.dto;
 using Domain.factory;
 

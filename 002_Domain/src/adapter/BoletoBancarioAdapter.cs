@@ -1,6 +1,5 @@
 using Domain.bo;
 using Domain.entity;
-using Fwk = RENRAVO.Infra;
 
 namespace Domain.adapter
 {

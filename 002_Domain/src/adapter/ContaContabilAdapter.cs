@@ -1,7 +1,6 @@
 using Domain.bo;
 using Domain.entity;
 using RENRAVO.Infra;
-using Fwk = RENRAVO.Infra;
 
 namespace Domain.adapter
 {

@@ -1,7 +1,6 @@
 using Domain.bo;
 using Domain.dto;
 using Domain.entity;
-using Fwk = RENRAVO.Infra;
 
 namespace Domain.adapter
 {

@@ -2,7 +2,6 @@ namespace Domain.adapter
 {
     using Domain.bo;
     using Domain.entity;
-    using Fwk = RENRAVO.Infra;
 
     public class ContaCorrenteParaDepositoAdapter : AdapterBase
     {

@@ -2,7 +2,6 @@ using System;
 using Domain.bo;
 using Domain.entity;
 using Domain.proxy;
-using Domain.exceptions;
 
 namespace Domain.adapter
 {

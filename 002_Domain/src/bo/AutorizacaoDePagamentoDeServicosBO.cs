@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Data.Linq.Mapping;
 using System.Linq;
 using System.Runtime.Serialization;
-using GR.Library.Agata.Entities;
-using GR.Library.Agata.Entities.Parameters;
-using GR.Library.Agata.DataAccess;
 
 namespace Domain.bo
 {

@@ -2,7 +2,6 @@ using System;
 using System.Data.Linq.Mapping;
 using System.Linq;
 using System.Text;
-using GR.Library.Agata.Entities;
 
 namespace Domain.bo
 {

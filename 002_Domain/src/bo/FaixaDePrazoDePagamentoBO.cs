@@ -1,4 +1,3 @@
-using RENRAVO.Infra.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using System;
-using Domain.Util;
 
 namespace Domain.bo
 {

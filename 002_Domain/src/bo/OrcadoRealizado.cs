@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GR.Core.Extensions;
 using Domain.type;
-using Domain.type.TO;
-using GR.Core.Helper;
 
 namespace Domain.bo
 {

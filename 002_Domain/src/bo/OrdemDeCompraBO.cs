@@ -1,4 +1,3 @@
-using RENRAVO.Infra.GeneratorHelp;
 using System;
 using System.Collections.Generic;
 using System.Data.Linq.Mapping;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using Infra;
 using RENRAVO.Infra.TypeExtension;
 using Domain.entity;
 

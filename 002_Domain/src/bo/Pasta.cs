@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using System.Text;
-using Domain.Util;
 using System.ComponentModel;
 
 namespace Domain.bo

@@ -1,5 +1,4 @@
 using System;
-using Domain.Util;
 using System.ComponentModel;
 
 namespace Domain.bo

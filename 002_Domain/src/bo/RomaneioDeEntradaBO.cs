@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Elvazo.Data;
 using System.Data.Linq;
 using Domain.negocios;
 using Domain.factory;

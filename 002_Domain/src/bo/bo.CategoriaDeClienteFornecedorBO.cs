@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using System.Text;
-using GR;
 
 namespace Domain.bo {
 

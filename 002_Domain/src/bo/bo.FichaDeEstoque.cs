@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.Linq;
 using System.Linq.Expressions;
 using System.Runtime.Serialization;
-using GR;
 using System.Linq;
 using Domain.entity;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GR.Framework.Dto;
 using System.Runtime.Serialization;
 
 namespace Domain.dto

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.Data.Linq.Mapping;
-using Domain.App.Attributes;
-using Domain.helper;
 using Domain.interfaces;
 using System;
-using Domain.validacao.tipo;
 using RENRAVO.Infra.TypeExtension;
 namespace Domain.entity {
     /// <summary>

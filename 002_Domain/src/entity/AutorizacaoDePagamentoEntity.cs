@@ -1,6 +1,5 @@
 using System;
 using System.Data.Linq.Mapping;
-using Dominio.Entity;
 
 namespace Domain.entity
 {

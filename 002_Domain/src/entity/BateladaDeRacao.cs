@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using System.Data.Linq.Mapping;
 using System.Linq;
-using Domain.App.Attributes;
-using Domain.helper;
-using Domain.interfaces.builder;
 using Domain.type;
 using System;
-using Domain.validacao.tipo;
 using System.Runtime.Serialization;
 using RENRAVO.Infra.TypeExtension;
 namespace Domain.entity {

@@ -1,5 +1,4 @@
 using System.Data.Linq.Mapping;
-using Transversal;
 
 namespace Domain.entity
 {

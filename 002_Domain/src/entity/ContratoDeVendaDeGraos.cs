@@ -1,6 +1,4 @@
 using Domain.constants;
-using GR.Filtro;
-using GR.ORM;
 using System;
 using System.Collections.Generic;
 using System.Data.Linq.Mapping;

@@ -1,6 +1,4 @@
 using System;
-using Domain.validation;
-using Renrilio.Validations;
 using Domain.entity;
 using RENRAVO.Infra;
 

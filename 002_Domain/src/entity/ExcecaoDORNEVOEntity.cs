@@ -1,5 +1,4 @@
 using System;
-using RENRAVO.Infra.entity;
 using System.Data.Linq.Mapping;
 
 namespace Domain.entity

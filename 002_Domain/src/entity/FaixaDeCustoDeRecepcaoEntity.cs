@@ -1,5 +1,4 @@
 using System.Data.Linq.Mapping;
-using Dominio.Entity;
 
 namespace Domain.entity
 {

@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using System.Data.Linq;
 using System.Data.SqlTypes;
 using RENRAVO.Infra.TypeExtension;
-using RENRAVO.Infra.Type;
 
 namespace Domain.entity
 {

@@ -1,4 +1,3 @@
-using Linq;
 using System.Data.Linq.Mapping;
 using System.Data.Linq;
 using RENRAVO.Infra;

@@ -2,7 +2,6 @@ using System;
 using System.Data.Linq.Mapping;
 using System.Data.Linq;
 using System.Data;
-using GR.SimpleLinq;
 
 namespace Domain.entity {
     /// <summary>

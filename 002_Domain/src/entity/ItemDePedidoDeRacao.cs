@@ -1,6 +1,4 @@
 using System;
-using Domain.validation;
-using Renrilio.Validations;
 using RENRAVO.Infra;
 using Domain.view;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Data.Linq.Mapping;
-using Transversal;
 
 namespace Domain.entity
 {

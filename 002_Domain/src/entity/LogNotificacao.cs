@@ -1,6 +1,5 @@
 using System;
 using System.Data.Linq.Mapping;
-using RENRAVO.Infra.Type;
 using RENRAVO.Infra.TypeExtension;
 
 namespace Domain.entity

@@ -1,7 +1,5 @@
 using System;
-using Domain.validation;
 using System.ComponentModel;
-using Renrilio.Validations;
 using Domain.entity;
 using RENRAVO.Infra;
 

@@ -1,4 +1,3 @@
-using RENRAVO.Infra.Attributes;
 using RENRAVO.Infra.TypeExtension;
 using System;
 using System.Data.Linq.Mapping;

@@ -3,8 +3,6 @@ using System.Data.Linq.Mapping;
 using System.ComponentModel;
 using RENRAVO.Infra.TypeExtension;
 using System.Linq;
-using RENRAVO.Infra.Attributes;
-using RENRAVO.Infra.Util;
 
 namespace Domain.entity
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Data.Linq.Mapping;
 using System.ComponentModel;
-using RENRAVO.Infra.Attributes;
 using RENRAVO.Infra.TypeExtension;
-using RENRAVO.Infra.Util;
 using System.Xml.Serialization;
 
 namespace Domain.entity

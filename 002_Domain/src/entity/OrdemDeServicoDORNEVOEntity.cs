@@ -1,7 +1,6 @@
 namespace Domain.entity
 {
     using System;
-    using RENRAVO.Infra.entity;
     using System.Data.Linq.Mapping;
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using System.Xml.Serialization;
-using Domain.Attribute;
 using RENRAVO.Infra;
 using RENRAVO.Infra.TypeExtension;
 

@@ -2,7 +2,6 @@ using System;
 using System.Data.Linq.Mapping;
 using System.Data.Linq;
 using System.Runtime.Serialization;
-using Linq;
 using RENRAVO.Infra;
 
 namespace Domain.entity

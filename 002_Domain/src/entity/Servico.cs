@@ -1,5 +1,4 @@
 using System;
-using Linq;
 using System.Data.Linq.Mapping;
 using System.Data.Linq;
 using RENRAVO.Infra;

@@ -1,4 +1,3 @@
-using Simp.Geografico;
 
 namespace Domain.enumeration {
 

@@ -6,7 +6,6 @@ using System.Linq;
 using Domain.service;
 using Domain.dto;
 using Domain.entity;
-using Domain.Attribute;    
 
 namespace Domain.factory{
 	/// <summary>

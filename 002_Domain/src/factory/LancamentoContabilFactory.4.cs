@@ -1,8 +1,6 @@
 using System;
 using RENRAVO.Infra.TypeExtension;
-using RENRAVO.Infra.Exceptions;
 using Domain.entity;
-using Domain.helper;
 using Domain.bo;
 using Domain.service;
 using System.ComponentModel;

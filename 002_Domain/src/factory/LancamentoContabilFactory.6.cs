@@ -1,7 +1,6 @@
 using Domain.bo;
 using Domain.dto;
 using Domain.entity;
-using Domain.factory.Interface;
 using Domain.service;
 using Domain.type;
 using System;

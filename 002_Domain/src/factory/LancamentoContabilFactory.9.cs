@@ -8,7 +8,6 @@ using Domain.service;
 using Domain.interfaces;
 using Domain.dto;
 using RENRAVO.Infra;
-using Domain.dao;
 using RENRAVO.Infra.TypeExtension;
 
 namespace Domain.factory

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Domain.bo;
-using Domain.dao;
 using Domain.interfaces;
 using Domain.view;
 using Domain.vo;

@@ -1,7 +1,6 @@
 using System.Linq;
 using Domain.bo;
 using Domain.interfaces;
-using Domain.dao;
 using Domain.vo;
 
 namespace Domain.factory

@@ -2,7 +2,6 @@ using System;
 using Domain.vo;
 using Domain.bo;
 using Domain.entity;
-using Domain.dao;
 using Domain.dto;
 
 namespace Domain.factory

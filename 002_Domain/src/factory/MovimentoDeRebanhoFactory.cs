@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Domain.bo;
 using Domain.view;
 using Domain.vo;
-using Domain.dao;
 using Domain.interfaces;
 using Domain.dto;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using Domain.dto;
 using RENRAVO.Infra.TypeExtension;
 using Domain.bo;
-using RENRAVO.Infra.Helper.Extension;
 using Domain.entity;
 using Domain.interfaces;
 

@@ -5,7 +5,7 @@ using RENRAVO.Infra.TypeExtension;
 using Domain.bo;
 using Domain.dto;
 using Domain.entity;
-using Domain.entity.NotaFiscalDeServicos;
+using static Domain.entity.NotaFiscalDeServicos;
 using Domain.service;
 
 namespace Domain.factory

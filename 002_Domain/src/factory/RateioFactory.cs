@@ -1,5 +1,5 @@
 using Domain.bo;
-using Domain.bo.RelatorioDeRateio;
+using static Domain.bo.RelatorioDeRateio;
 using Domain.entity;
 using Domain.proxy;
 using System;

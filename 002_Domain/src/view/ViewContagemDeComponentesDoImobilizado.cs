@@ -1,4 +1,3 @@
-using GR.Core.Helpers;
 using System.Data.Linq.Mapping;
 
 namespace Domain.view

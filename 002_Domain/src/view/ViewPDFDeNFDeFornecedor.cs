@@ -1,5 +1,4 @@
 using System.Data.Linq.Mapping;
-using GR.Core.Helpers;
 
 namespace Domain.view
 {

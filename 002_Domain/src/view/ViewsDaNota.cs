@@ -1,5 +1,4 @@
 using System;
-using GR.Core.Helpers;
 using System.Data.Linq.Mapping;
 
 namespace Domain.view

@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Linq;
+using System.Reflection;
+using System.ServiceModel;
+using System.ServiceModel.Description;
+using System.ServiceModel.Web;
+using System.Threading;
+
+namespace Host
+{
+    /// <summary>Starts the program: opens every service class of SelleZaDataServices at http://127.0.0.1:port/ServiceName.svc.</summary>
+    public class Program
+    {
+        public static void Main(string[] args)
+        {
+            int port = int.Parse(ConfigurationManager.AppSettings["Port"]);
+            List<ServiceHost> hosts = Start(port);
+            foreach (ServiceHost host in hosts)
+            {
+                foreach (ServiceEndpoint endpoint in host.Description.Endpoints)
+                {
+                    Console.WriteLine(endpoint.Address.Uri + " " + endpoint.Contract.ContractType.FullName);
+                }
+            }
+            Console.WriteLine(hosts.Count + " services open. Stop with Ctrl+C.");
+            Thread.Sleep(Timeout.Infinite);
+        }
+
+        /// <summary>The service classes: each class of the services assembly that implements a [ServiceContract] interface.</summary>
+        public static IEnumerable<Type> ServiceClasses()
+        {
+            Assembly services = Assembly.Load("SelleZaDataServices");
+            return services.GetTypes()
+                .Where(t => t.IsClass && !t.IsAbstract && Contract(t) != null)
+                .OrderBy(t => t.Name);
+        }
+
+        public static Type Contract(Type serviceClass)
+        {
+            return serviceClass.GetInterfaces().FirstOrDefault(i => i.IsDefined(typeof(ServiceContractAttribute), false));
+        }
+
+        public static bool IsRest(Type contract)
+        {
+            return contract.GetMethods().Any(m => m.IsDefined(typeof(WebInvokeAttribute), false) || m.IsDefined(typeof(WebGetAttribute), false));
+        }
+
+        public static List<ServiceHost> Start(int port)
+        {
+            List<ServiceHost> hosts = new List<ServiceHost>();
+            foreach (Type serviceClass in ServiceClasses())
+            {
+                Type contract = Contract(serviceClass);
+                Uri address = new Uri("http://127.0.0.1:" + port + "/" + serviceClass.Name + ".svc");
+                ServiceHost host = new ServiceHost(serviceClass, address);
+                if (IsRest(contract))
+                {
+                    ServiceEndpoint endpoint = host.AddServiceEndpoint(contract, new WebHttpBinding { MaxReceivedMessageSize = int.MaxValue }, "");
+                    endpoint.Behaviors.Add(new WebHttpBehavior());
+                }
+                else
+                {
+                    host.AddServiceEndpoint(contract, new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue }, "");
+                }
+                host.Open();
+                hosts.Add(host);
+            }
+            return hosts;
+        }
+    }
+}
