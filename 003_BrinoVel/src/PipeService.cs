@@ -32,6 +32,7 @@ namespace BrinoVel
 
         private static PipeSecurity CriaSegurancaDoPipe()
         {
+            if (Environment.OSVersion.Platform == PlatformID.Unix) return null; // Mono: no PipeSecurity/WindowsIdentity; the pipe stays the user's own
             PipeSecurity seguranca = new PipeSecurity();
             using (WindowsIdentity usuario = WindowsIdentity.GetCurrent())
             {

@@ -158,5 +158,38 @@ namespace BusinessObjects.dao
         }
 
         #endregion
+
+        /// <summary>
+        /// Left joins: the business unit, the unit of measure and the product are optional, and
+        /// their names stay null when missing.
+        /// </summary>
+        private List<CentroDeCusto> join(IQueryable<CentroDeCusto> centros)
+        {
+            var query = from centro in centros
+                        join unidade in db.GetTable<UnidadeDeNegocio>() on centro.IdUnidade equals (int?)unidade.Id into unidades
+                        from unidade in unidades.DefaultIfEmpty()
+                        join unidadeDeMedida in db.GetTable<UnidadeDeMedida>() on centro.IdUnidadeDeMedida equals (int?)unidadeDeMedida.Id into unidadesDeMedida
+                        from unidadeDeMedida in unidadesDeMedida.DefaultIfEmpty()
+                        join item in db.GetTable<ItemDeEstoque>() on centro.IdItemDeEstoque equals (int?)item.Id into itens
+                        from item in itens.DefaultIfEmpty()
+                        join unidadeDoProduto in db.GetTable<UnidadeDeMedida>() on item.IdUnidade equals unidadeDoProduto.Id into unidadesDoProduto
+                        from unidadeDoProduto in unidadesDoProduto.DefaultIfEmpty()
+                        select new
+                        {
+                            centro,
+                            nomeDaUnidade = unidade.Nome,
+                            nomeDaUnidadeDeMedida = unidadeDeMedida.Abreviatura,
+                            abreviaturaDoProduto = unidadeDoProduto.Abreviatura
+                        };
+            var lista = new List<CentroDeCusto>();
+            foreach (var row in query)
+            {
+                row.centro.NomeDaUnidade = row.nomeDaUnidade;
+                row.centro.NomeDaUnidadeDeMedida = row.nomeDaUnidadeDeMedida;
+                row.centro.AbreviaturaDaUnidadeDeMedidaDoProduto = row.abreviaturaDoProduto;
+                lista.Add(row.centro);
+            }
+            return lista;
+        }
     }
 }

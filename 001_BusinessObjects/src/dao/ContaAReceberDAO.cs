@@ -32,7 +32,7 @@ namespace BusinessObjects.dao {
             if (filtro.IdEmpresa > 0) {
                 query = query.Where(row => row.conta.IdEmpresa == filtro.IdEmpresa);
             }
-            if (filtro.Situacao == SituacaoContaAReceber.Aberto) {
+            if (filtro.Situacao == FiltroContasAReceberDTO.EmAberto) {
                 // Open means nothing received yet, less principal received than owed, or any
                 // pending discount, fine, interest or other surcharge still nonzero. A fully paid
                 // account with leftover interest therefore still counts as open.
@@ -43,17 +43,17 @@ namespace BusinessObjects.dao {
                                        || row.conta.ValorDosJurosAReceber != 0
                                        || row.conta.ValorDeOutrosAcrescimosAReceber != 0);
             }
-            if (filtro.Situacao == SituacaoContaAReceber.Baixado) {
+            if (filtro.Situacao == FiltroContasAReceberDTO.Recebido) {
                 // When the receipt is null the comparison is null in SQL, so accounts with no
                 // receipt are excluded here. The same holds for the receipt-date filters below.
                 query = query.Where(row => row.recebimento.ValorPrincipal >= row.conta.ValorPrincipal);
             }
-            if (filtro.Tipo == TipoConta.Previsao) {
+            if (filtro.Tipo == FiltroContasAReceberDTO.Previsao) {
                 // Tipo is stored as text, so these literals have to match the stored values
                 // exactly.
                 query = query.Where(row => row.conta.Tipo == "Previsao");
             }
-            if (filtro.Tipo == TipoConta.Titulo) {
+            if (filtro.Tipo == FiltroContasAReceberDTO.Titulo) {
                 query = query.Where(row => row.conta.Tipo == "Titulo");
             }
             if (filtro.HasDataInicial) {

@@ -100,5 +100,53 @@ namespace BusinessObjects.dao
 
             return resultado.ToList<string>();
         }
+
+        /// <summary>
+        /// Left joins: the company, client, contract item, contract, unit and billable record are
+        /// optional. The sheet's status is the status of its billable record; without one it stays
+        /// null.
+        /// </summary>
+        private List<FolhaDeServicos> join(IQueryable<FolhaDeServicos> folhas)
+        {
+            var query = from folha in folhas
+                        join empresa in db.GetTable<Empresa>() on folha.IdEmpresa equals empresa.Id into empresas
+                        from empresa in empresas.DefaultIfEmpty()
+                        join cliente in db.GetTable<ClienteFornecedorEntity>() on folha.IdCliente equals (int?)cliente.Id into clientes
+                        from cliente in clientes.DefaultIfEmpty()
+                        join itemDeContrato in db.GetTable<ItemDeContratoDeServicosEntity>() on folha.IdItemDeContrato equals (int?)itemDeContrato.Id into itensDeContrato
+                        from itemDeContrato in itensDeContrato.DefaultIfEmpty()
+                        join contrato in db.GetTable<ContratoDeServicosEntity>() on itemDeContrato.IdContrato equals contrato.Id into contratos
+                        from contrato in contratos.DefaultIfEmpty()
+                        join unidade in db.GetTable<UnidadeDeMedida>() on folha.IdUnidade equals (int?)unidade.Id into unidades
+                        from unidade in unidades.DefaultIfEmpty()
+                        join faturavel in db.GetTable<FaturavelEntity>().Where(f => f.Origem == "Folha de serviços") on folha.Id equals faturavel.IdOrigem into faturaveis
+                        from faturavel in faturaveis.DefaultIfEmpty()
+                        select new
+                        {
+                            folha,
+                            nomeDaEmpresa = empresa.Nome,
+                            nomeDoCliente = cliente.Nome,
+                            idSacado = (int?)itemDeContrato.IdSacado,
+                            descricaoParaNF = itemDeContrato.DescricaoParaNF,
+                            diaDeVencimento = (int?)itemDeContrato.DiaDeVencimento,
+                            numeroDoContrato = contrato.NumeroContrato,
+                            nomeDaUnidade = unidade.Abreviatura,
+                            situacao = faturavel.Situacao
+                        };
+            var lista = new List<FolhaDeServicos>();
+            foreach (var row in query)
+            {
+                row.folha.NomeDaEmpresa = row.nomeDaEmpresa;
+                row.folha.NomeDoCliente = row.nomeDoCliente;
+                row.folha.IdSacado = row.idSacado;
+                row.folha.DescricaoParaNF = row.descricaoParaNF;
+                row.folha.DiaDeVencimento = row.diaDeVencimento ?? 0;
+                row.folha.CaptionDoContrato = row.numeroDoContrato;
+                row.folha.NomeDaUnidade = row.nomeDaUnidade;
+                row.folha.Situacao = row.situacao;
+                lista.Add(row.folha);
+            }
+            return lista;
+        }
     }
 }

@@ -31,5 +31,26 @@ namespace BusinessObjects.dao
                         select insumo;
             return join(query);
         }
+
+        /// <summary>
+        /// Inner join with the stock item, so an input whose item is missing is left out; the
+        /// unit is a left join.
+        /// </summary>
+        private List<InsumoDeOrdemDeServico> join(IQueryable<InsumoDeOrdemDeServico> insumos)
+        {
+            var query = from insumo in insumos
+                        join item in db.GetTable<ItemDeEstoque>() on insumo.IdItemDeEstoque equals item.Id
+                        join unidade in db.GetTable<UnidadeDeMedida>() on item.IdUnidade equals unidade.Id into unidades
+                        from unidade in unidades.DefaultIfEmpty()
+                        select new { insumo, nomeDoItem = item.Nome, nomeDaUnidade = unidade.Abreviatura };
+            var lista = new List<InsumoDeOrdemDeServico>();
+            foreach (var row in query)
+            {
+                row.insumo.NomeDoItem = row.nomeDoItem;
+                row.insumo.NomeDaUnidade = row.nomeDaUnidade;
+                lista.Add(row.insumo);
+            }
+            return lista;
+        }
     }
 }

@@ -138,5 +138,31 @@ namespace BusinessObjects.dao
             db.GetTable<MovimentacaoFinanceira>().DeleteOnSubmit(movimentacao);
             db.SubmitChanges();
         }
+
+        /// <summary>
+        /// Left join with the debit note item the movement was posted to as a reimbursable
+        /// expense (origin "Movimentação Financeira"), so the movement shows its note as
+        /// "number - client".
+        /// </summary>
+        private List<MovimentacaoFinanceira> join(IQueryable<MovimentacaoFinanceira> movimentacoes)
+        {
+            AppDataContext db = WorkingUnit.GetDb();
+            var query = from movimentacao in movimentacoes
+                        join item in db.GetTable<ItemDeNotaDeDebito>().Where(i => i.Origem == "Movimentação Financeira") on movimentacao.Id equals item.IdOrigem into itens
+                        from item in itens.DefaultIfEmpty()
+                        join nota in db.GetTable<NotaDeDebito>() on item.IdNota equals nota.Id into notas
+                        from nota in notas.DefaultIfEmpty()
+                        join cliente in db.GetTable<ClienteFornecedorEntity>() on nota.IdCliente equals cliente.Id into clientes
+                        from cliente in clientes.DefaultIfEmpty()
+                        select new { movimentacao, idNotaDeDebito = (int?)nota.Id, nomeDoCliente = cliente.Nome };
+            var lista = new List<MovimentacaoFinanceira>();
+            foreach (var row in query)
+            {
+                row.movimentacao.IdNotaDeDebito = row.idNotaDeDebito;
+                row.movimentacao.DescricaoDaNotaDeDebito = row.idNotaDeDebito == null ? string.Empty : String.Format("{0} - {1}", row.idNotaDeDebito, row.nomeDoCliente);
+                lista.Add(row.movimentacao);
+            }
+            return lista;
+        }
     }
 }

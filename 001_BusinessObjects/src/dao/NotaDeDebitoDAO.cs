@@ -70,5 +70,75 @@ public class NotaDeDebitoDAO:DAO<NotaDeDebito>
         db.SubmitChanges();
         return notas;
     }
+
+    /// <summary>
+    /// Fills the names of company, client (with address), credit account and, for invoiced
+    /// notes, the invoice, its date, business unit and crop year. The totals are the sum of the
+    /// items and that sum less the note's discount.
+    /// </summary>
+    private List<NotaDeDebito> join(IQueryable<NotaDeDebito> notas)
+    {
+        var query = from nota in notas
+                    join empresa in db.GetTable<Empresa>() on nota.IdEmpresa equals empresa.Id into empresas
+                    from empresa in empresas.DefaultIfEmpty()
+                    join cliente in db.GetTable<ClienteFornecedorEntity>() on nota.IdCliente equals cliente.Id into clientes
+                    from cliente in clientes.DefaultIfEmpty()
+                    join municipio in db.GetTable<Municipio>() on cliente.IdMunicipio equals municipio.Id into municipios
+                    from municipio in municipios.DefaultIfEmpty()
+                    join conta in db.GetTable<ContaContabil>() on nota.IdContaCredito equals conta.Id into contas
+                    from conta in contas.DefaultIfEmpty()
+                    join itemDeFatura in db.GetTable<ItemDeFaturaEntity>().Where(i => i.TipoDeOrigem == "NOTA DE DÉBITO") on nota.Id equals itemDeFatura.IdOrigem into itensDeFatura
+                    from itemDeFatura in itensDeFatura.DefaultIfEmpty()
+                    join fatura in db.GetTable<FaturaEntity>() on itemDeFatura.IdFatura equals fatura.Id into faturas
+                    from fatura in faturas.DefaultIfEmpty()
+                    join unidade in db.GetTable<UnidadeDeNegocio>() on fatura.IdUnidadeDeNegocio equals (int?)unidade.Id into unidades
+                    from unidade in unidades.DefaultIfEmpty()
+                    join ano in db.GetTable<AnoAgricola>() on fatura.IdAnoAgricola equals (int?)ano.Id into anos
+                    from ano in anos.DefaultIfEmpty()
+                    select new
+                    {
+                        nota,
+                        nomeDaEmpresa = empresa.Nome,
+                        cliente,
+                        nomeDoMunicipio = municipio.Nome,
+                        siglaDoEstado = municipio.SiglaDoEstado,
+                        nomeDaConta = conta.Nome,
+                        idFatura = (int?)fatura.Id,
+                        dataDaFatura = (System.DateTime?)fatura.DataDeEmissao,
+                        nomeDaUnidade = unidade.Nome,
+                        nomeDoAno = ano.AnoFormatado,
+                        valorTotal = db.GetTable<ItemDeNotaDeDebito>().Where(i => i.IdNota == nota.Id).Sum(i => (decimal?)i.Valor) ?? 0
+                    };
+        var lista = new List<NotaDeDebito>();
+        foreach (var row in query)
+        {
+            var nota = row.nota;
+            nota.NomeDaEmpresa = row.nomeDaEmpresa;
+            if (row.cliente != null)
+            {
+                nota.NomeDoCliente = row.cliente.Nome;
+                nota.CaptionDoCliente = row.cliente.Nome;
+                nota.CpfDoCliente = row.cliente.Cpf;
+                nota.CnpjDoCliente = row.cliente.Cnpj;
+                nota.InscricaoEstadualDoCliente = row.cliente.InscricaoEstadual;
+                nota.EnderecoDoClienteLogradouro = row.cliente.Logradouro;
+                nota.EnderecoDoClienteNumero = row.cliente.Numero;
+                nota.EnderecoDoClienteComplemento = row.cliente.Complemento;
+                nota.EnderecoDoClienteCep = row.cliente.Cep;
+                nota.EnderecoDoClienteBairro = row.cliente.Bairro;
+            }
+            nota.EnderecoDoClienteNomeDoMunicipio = row.nomeDoMunicipio;
+            nota.EnderecoDoClienteSiglaDoEstado = row.siglaDoEstado;
+            nota.NomeDaContaDeCredito = row.nomeDaConta;
+            nota.IdFatura = row.idFatura;
+            nota.DataDaFatura = row.dataDaFatura;
+            nota.NomeDaUnidadeDeNegocio = row.nomeDaUnidade;
+            nota.NomeDoAnoAgricola = row.nomeDoAno;
+            nota.ValorTotal = row.valorTotal;
+            nota.ValorTotalLiquido = row.valorTotal - nota.ValorDoDesconto;
+            lista.Add(nota);
+        }
+        return lista;
+    }
 }
 }

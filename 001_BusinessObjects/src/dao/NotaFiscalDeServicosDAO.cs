@@ -100,7 +100,7 @@ namespace BusinessObjects.dao
         }
 
         public NotaFiscalDeServicos Salva(NotaFiscalDeServicos nota) {
-          return base.Save(nota);
+          return Save(nota);
         }
 
         public List<NotaFiscalDeServicos> Salva(List<NotaFiscalDeServicos> notas)
@@ -126,5 +126,62 @@ namespace BusinessObjects.dao
           return notas;
         }
 
+        /// <summary>
+        /// Left joins: fills company, client, crop year, invoice, RPS batch and ISS service data.
+        /// The invoice is the one whose item points at this note.
+        /// </summary>
+        private List<NotaFiscalDeServicos> join(IQueryable<NotaFiscalDeServicos> notas)
+        {
+            var query = from nota in notas
+                        join empresa in db.GetTable<Empresa>() on nota.IdEmpresa equals empresa.Id into empresas
+                        from empresa in empresas.DefaultIfEmpty()
+                        join cliente in db.GetTable<ClienteFornecedorEntity>() on nota.IdCliente equals cliente.Id into clientes
+                        from cliente in clientes.DefaultIfEmpty()
+                        join ano in db.GetTable<AnoAgricola>() on nota.IdAnoAgricola equals (int?)ano.Id into anos
+                        from ano in anos.DefaultIfEmpty()
+                        join itemDeFatura in db.GetTable<ItemDeFaturaEntity>().Where(i => i.TipoDeOrigem == "NOTA FISCAL DE SERVIÇOS") on nota.Id equals itemDeFatura.IdOrigem into itensDeFatura
+                        from itemDeFatura in itensDeFatura.DefaultIfEmpty()
+                        join lote in db.GetTable<LoteDeRPS>() on nota.IdLoteDeRPS equals (int?)lote.Id into lotes
+                        from lote in lotes.DefaultIfEmpty()
+                        join servico in db.GetTable<ServicoISS>() on nota.IdServicoISS equals (int?)servico.Id into servicos
+                        from servico in servicos.DefaultIfEmpty()
+                        select new
+                        {
+                            nota,
+                            nomeDaEmpresa = empresa.Nome,
+                            cnpjDaEmpresa = empresa.CnpjCpf,
+                            municipioNFe = empresa.MunicipioNFe,
+                            cnpjDoCliente = cliente.Cnpj,
+                            cpfDoCliente = cliente.Cpf,
+                            juridica = (bool?)cliente.Juridica,
+                            nomeDoAno = ano.AnoFormatado,
+                            idFatura = (int?)itemDeFatura.IdFatura,
+                            numeroDoLote = (int?)lote.NumeroDoLote,
+                            situacaoDoLote = (int?)lote.Situacao,
+                            codigoDoServico = servico.Codigo,
+                            descricaoDoServico = servico.Descricao
+                        };
+            var lista = new List<NotaFiscalDeServicos>();
+            foreach (var row in query)
+            {
+                var nota = row.nota;
+                nota.NomeDaEmpresa = row.nomeDaEmpresa;
+                nota.CnpjDaEmpresa = row.cnpjDaEmpresa;
+                nota.MunicipioNFe = row.municipioNFe;
+                nota.CaptionDoCliente = nota.NomeDoCliente;
+                nota.CnpjDoCliente = row.cnpjDoCliente;
+                nota.CpfDoCliente = row.cpfDoCliente;
+                nota.ClientePessoaJuridica = row.juridica ?? false;
+                nota.NomeDoAnoAgricola = row.nomeDoAno;
+                nota.IdFatura = row.idFatura;
+                nota.NumeroDoLoteDeRPS = row.numeroDoLote ?? 0;
+                nota.SituacaoDoLoteDeRPS = row.situacaoDoLote ?? 0;
+                nota.CodigoDoServicoISS = row.codigoDoServico;
+                nota.CodigoEDescricaoDoServicoISS = row.codigoDoServico == null ? null : String.Format("{0} - {1}", row.codigoDoServico, row.descricaoDoServico);
+                nota.EmailParaEnvioDaNota = nota.EmailDoCliente;
+                lista.Add(nota);
+            }
+            return lista;
+        }
     }
 }

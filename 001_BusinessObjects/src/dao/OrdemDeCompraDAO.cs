@@ -71,5 +71,86 @@ namespace BusinessObjects.dao
             // orders.
             return query.Take(1).FirstOrDefault();
         }
+
+        /// <summary>
+        /// Null when no order has this id.
+        /// </summary>
+        public OrdemDeCompra Consulta(int idOrdem)
+        {
+            var db = WorkingUnit.GetDb();
+
+            var query = from ordem in db.OrdensDeCompra
+                        where ordem.Id == idOrdem
+                        select ordem;
+
+            return join(query).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The supplier's orders with a quantity still to receive.
+        /// </summary>
+        public List<OrdemDeCompra> ListaOrdensComSaldoAReceber(int idFornecedor)
+        {
+            var db = WorkingUnit.GetDb();
+
+            var ordensComSaldo = (from saldo in db.GetTable<View_SaldoDeOrdemDeCompra>()
+                                  where saldo.QuantidadeRecebida < saldo.QuantidadeOrdem
+                                  select saldo.IdOrdem).Distinct();
+
+            var query = from ordem in db.OrdensDeCompra
+                        join ordemComSaldo in ordensComSaldo on ordem.Id equals ordemComSaldo
+                        where ordem.IdFornecedor == idFornecedor
+                        orderby ordem.Id
+                        select ordem;
+
+            return join(query);
+        }
+
+        /// <summary>
+        /// Left joins fill the company, crop, business unit and currency names; the supplier comes
+        /// from the supplier cache, so NomeDoFornecedor can be read.
+        /// </summary>
+        private List<OrdemDeCompra> join(IQueryable<OrdemDeCompra> ordens)
+        {
+            var db = WorkingUnit.GetDb();
+
+            var query = from ordem in ordens
+                        join empresa in db.GetTable<Empresa>() on ordem.IdEmpresa equals empresa.Id into empresas
+                        from empresa in empresas.DefaultIfEmpty()
+                        join cultura in db.GetTable<Cultura>() on ordem.IdCultura equals (int?)cultura.Id into culturas
+                        from cultura in culturas.DefaultIfEmpty()
+                        join unidade in db.GetTable<UnidadeDeNegocio>() on ordem.IdUnidadeDeNegocio equals (int?)unidade.Id into unidades
+                        from unidade in unidades.DefaultIfEmpty()
+                        join moeda in db.GetTable<MoedaEntity>() on ordem.IdMoeda equals moeda.Id into moedas
+                        from moeda in moedas.DefaultIfEmpty()
+                        select new
+                        {
+                            ordem,
+                            nomeDaEmpresa = empresa.Nome,
+                            razaoSocialDaEmpresa = empresa.RazaoSocial,
+                            cnpjCpfDaEmpresa = empresa.CnpjCpf,
+                            nomeDaCultura = cultura.Nome,
+                            nomeDaUnidade = unidade.Nome,
+                            nomeDaMoeda = moeda.Nome,
+                            simboloDaMoeda = moeda.Simbolo
+                        };
+
+            var fornecedores = new repository.ClienteFornecedorRepository();
+            var lista = new List<OrdemDeCompra>();
+            foreach (var row in query)
+            {
+                var ordem = row.ordem;
+                ordem.Fornecedor = fornecedores.ConsultaClienteFornecedor(ordem.IdFornecedor);
+                ordem.NomeDaEmpresa = row.nomeDaEmpresa;
+                ordem.RazaoSocialDaEmpresa = row.razaoSocialDaEmpresa;
+                ordem.CnpjCpfDaEmpresa = row.cnpjCpfDaEmpresa;
+                ordem.NomeDaCultura = row.nomeDaCultura;
+                ordem.NomeDaUnidadeDeNegocio = row.nomeDaUnidade;
+                ordem.NomeDaMoeda = row.nomeDaMoeda;
+                ordem.SimboloDaMoeda = row.simboloDaMoeda;
+                lista.Add(ordem);
+            }
+            return lista;
+        }
     }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using Domain.dto;
 using Domain.entity;
 using Domain.view;
-using repository;
 
 namespace BusinessObjects.repository
 {

@@ -6,14 +6,14 @@ namespace Domain.adapter
     public class ItemDeEstoqueAdapter : AdapterBase
     {
         /// <summary>
-        /// The casts on Codigo and Id throw when the business object has no value for them, so both
-        /// must be set before saving.
+        /// The cast on Id throws when the business object has no value for it, so it must be set
+        /// before saving.
         /// </summary>
         public void Adapta(ItemDeEstoqueBO bo, ItemDeEstoque entity)
         {
             entity.Aplicacao = bo.Aplicacao;
             entity.Ativo = bo.Ativo;
-            entity.Codigo =(int) bo.Codigo;
+            entity.Codigo = bo.Codigo;
             entity.DeduzirDescontos = bo.DeduzirDescontos;
             entity.ExigeRequisicao = bo.ExigeRequisicao;
             entity.GTIN = bo.GTIN;

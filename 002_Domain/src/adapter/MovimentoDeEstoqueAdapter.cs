@@ -8,7 +8,7 @@ namespace Domain.adapter
     {
         /// <summary>
         /// Writes a stock movement; the casts throw if a required id, the reference date, quantity,
-        /// multiple, origin or volume count is null. IdPesagem may be null.
+        /// multiple or volume count is null. IdPesagem may be null.
         /// </summary>
         public void Adapta(MovimentoDeEstoqueBO bo, MovimentoDeEstoque entity)
         {
@@ -28,7 +28,7 @@ namespace Domain.adapter
             // one.
             entity.Valor = bo.Valor;
             entity.CustoMedio = bo.CustoMedio;
-            entity.Origem =(int) bo.Origem;
+            entity.Origem = bo.Origem;
             entity.IdOrigem = bo.IdOrigem;
             entity.IdUnidadeDeMedida =(int) bo.IdUnidadeDeMedida;
             entity.Multiplo = (decimal)bo.Multiplo;

@@ -15,7 +15,7 @@ namespace Domain.adapter
         public void Adapta(NotaFiscalDeSaida nota, NotaFiscalDeSaidaProxy proxy)
         {
             proxy.DataDeEmissao = (DateTime)nota.DataDeEmissao;
-            proxy.DataDeSaida = (DateTime?)nota.DataDeSaida;
+            proxy.DataDeSaida = nota.DataDeSaida;
             proxy.Id = (int)nota.Id;
             proxy.IdEmpresa = (int)nota.IdEmpresa;
             proxy.NaturezaDaOperacao = nota.NaturezaDaOperacao;
@@ -24,7 +24,7 @@ namespace Domain.adapter
             proxy.NomeDaEmpresa = string.IsNullOrEmpty(nota.NumeroENomeDaInscricaoEstadual) ? nota.NomeDaEmpresa : nota.NumeroENomeDaInscricaoEstadual;
             proxy.NomeDoCliente = nota.NomeDoCliente;
             proxy.CnpjCpfDoCliente = nota.CnpjCpfDoCliente;
-            proxy.NumeroNotaFiscal = (int?)(nota.NumeroNotaFiscal);
+            proxy.NumeroNotaFiscal = nota.NumeroNotaFiscal;
             proxy.SerieNotaFiscal = nota.SerieNotaFiscal;
             proxy.ValorAcrescimosEDescontos = (decimal)nota.ValorAcrescimosEDescontos;
             proxy.ValorLiquido = (decimal)nota.ValorLiquido;
@@ -43,13 +43,13 @@ namespace Domain.adapter
         public void Adapta(NotaFiscalDeSaida nota, NotaFiscalDeSaidaEntity entity)
         {
             Copia(nota.TimeStamp, entity.TimeStamp);
-            entity.IdCliente = (int?)nota.IdCliente;
+            entity.IdCliente = nota.IdCliente;
             entity.IdEmpresa = (int)nota.IdEmpresa;
             entity.ChaveDeAcesso = nota.ChaveDeAcesso;
             entity.DataDeEmissao = (DateTime)nota.DataDeEmissao;
-            entity.DataDeSaida = (DateTime?)nota.DataDeSaida;
+            entity.DataDeSaida = nota.DataDeSaida;
             entity.NaturezaDaOperacao = nota.NaturezaDaOperacao;
-            entity.NumeroNotaFiscal = (int?)nota.NumeroNotaFiscal;
+            entity.NumeroNotaFiscal = nota.NumeroNotaFiscal;
             entity.Observacoes = nota.Observacoes;
             entity.SerieNotaFiscal = nota.SerieNotaFiscal;
             entity.ValorAcrescimosEDescontos = (decimal)nota.ValorAcrescimosEDescontos;

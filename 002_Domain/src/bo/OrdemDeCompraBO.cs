@@ -395,6 +395,17 @@ namespace Domain.bo
             }
         }
 
+        /// <summary>
+        /// The values stored in Situacao, the same numbers as SituacaoDeOrdemDeCompra: a new order
+        /// awaits approval (0), then is approved (1) or cancelled (4).
+        /// </summary>
+        public enum Situacoes
+        {
+            Nova = (int)Domain.enumeration.SituacaoDeOrdemDeCompra.AGUARDANDO_APROVACAO,
+            Aprovada = (int)Domain.enumeration.SituacaoDeOrdemDeCompra.APROVADA,
+            Cancelada = (int)Domain.enumeration.SituacaoDeOrdemDeCompra.CANCELADA
+        }
+
         public int Situacao
         {
             get { return situacao; }

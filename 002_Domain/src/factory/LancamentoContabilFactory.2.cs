@@ -68,8 +68,8 @@ namespace Domain.factory
                 }
                 if (item.ValorIcmsSt != 0)
                 {
-                    l.Partidas.Add(geraDebitoDeImposto(impostos, "ICMS", item.ValorIcms, item.IdUnidadeDeNegocio.Value));
-                    l.Partidas.Add(geraProvisaoDeImposto(impostos, "ICMS", item.ValorIcms));
+                    l.Partidas.Add(geraDebitoDeImposto(impostos, "ICMS ST", item.ValorIcmsSt, item.IdUnidadeDeNegocio.Value));
+                    l.Partidas.Add(geraProvisaoDeImposto(impostos, "ICMS ST", item.ValorIcmsSt));
                 }
                 if (item.ValorIpi != 0)
                 {

@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace Domain.factory
 {
-    public class LancamentoContabilFactory
+    public partial class LancamentoContabilFactory
     {
         public LancamentoContabilBO Cria(Romaneio romaneio, ItemDeEstoqueBO item, Lavoura lavoura, Cultura cultura)
         {

@@ -11,7 +11,7 @@ using Domain.view;
 
 namespace Domain.factory
 {
-    public class LancamentoContabilFactory
+    public partial class LancamentoContabilFactory
     {
         public List<LancamentoContabilBO> Cria(DevolucaoDeMaterialBO devolucao, RequisicaoDeMaterialBO requisicao, LocalDeArmazenagemBO localDeArmazenagem, IEnumerable<MovimentoDeEstoqueBO> movimentosDeEstoque, IEnumerable<ItemDeEstoqueBO> itensDeEstoque, IEnumerable<GrupoDeEstoqueBO> gruposDeEstoque)
         {

@@ -10,7 +10,7 @@ using Domain.entity;
 
 namespace Domain.factory
 {
-    public class LancamentoContabilFactory
+    public partial class LancamentoContabilFactory
     {
         /// <summary>
         /// Fills lancamento from the invoice and replaces any existing Partidas. It throws on the
@@ -33,7 +33,7 @@ namespace Domain.factory
             // IdAnoAgricola must be set, because .Value throws on null.
             lancamento.IdAnoAgricola = fatura.IdAnoAgricola.Value;
             lancamento.IdEmpresa = fatura.IdEmpresa;
-            lancamento.IdOrigem = (Int32?)fatura.Id;
+            lancamento.IdOrigem = fatura.Id;
             lancamento.NumeroDocumento = String.Format("NFs {0}", numerosDasNotas.FromList(","));
             lancamento.Origem = "Fatura";
             // Valor is gross plus freight. It is also the divisor for every discount share below.

@@ -187,7 +187,7 @@ namespace Domain.factory
         {
             // Only tpAmb Item1 is accepted. Any other environment throws, so a test-environment
             // invoice is never imported.
-            if (nfe.ide.tpAmb != nfe200.TNFeInfNFeIdeTpAmb.Item1)
+            if (nfe.ide.tpAmb != nfe200.TAmb.Item1)
             {
                 throw new Exception("Nota fiscal emitida em ambiente de homologação não pode ser importada!");
             }
@@ -423,7 +423,7 @@ namespace Domain.factory
         /// </summary>
         public NotaFiscalDeFornecedorBO Cria(nfe310.TNFeInfNFe nfe, IEnumerable<ItemDeEstoqueBO> itensDeEstoque, EmpresaBO empresa, ClienteFornecedorBO fornecedor)
         {
-            if (nfe.ide.tpAmb != nfe310.TNFeInfNFeIdeTpAmb.Item1)
+            if (nfe.ide.tpAmb != nfe310.TAmb.Item1)
             {
                 throw new Exception("Nota fiscal emitida em ambiente de homologação não pode ser importada!");
             }
@@ -627,7 +627,7 @@ namespace Domain.factory
         /// </summary>
         public NotaFiscalDeFornecedorBO Cria(nfe400.TNFeInfNFe nfe, IEnumerable<ItemDeEstoqueBO> itensDeEstoque, EmpresaBO empresa, Domain.bo.ClienteFornecedorBO fornecedor)
         {
-            if (nfe.ide.tpAmb != nfe400.TNFeInfNFeIdeTpAmb.Item1)
+            if (nfe.ide.tpAmb != nfe400.TAmb.Item1)
             {
                 throw new Exception("Nota fiscal emitida em ambiente de homologação não pode ser importada!");
             }
@@ -830,7 +830,7 @@ namespace Domain.factory
         /// </summary>
         public NotaFiscalDeFornecedorBO Cria(nfe200.TNFeInfNFe nfe, IEnumerable<ItemDeEstoqueBO> itensDeEstoque, IEnumerable<UnidadeDeMedidaBO> unidadesDeMedida)
         {
-            if (nfe.ide.tpAmb != nfe200.TNFeInfNFeIdeTpAmb.Item1)
+            if (nfe.ide.tpAmb != nfe200.TAmb.Item1)
             {
                 throw new Exception("Nota fiscal emitida em ambiente de homologação não pode ser importada!");
             }
@@ -1046,7 +1046,7 @@ namespace Domain.factory
         /// </summary>
         public NotaFiscalDeFornecedorBO Cria(nfe310.TNFeInfNFe nfe, IEnumerable<ItemDeEstoqueBO> itensDeEstoque, IEnumerable<UnidadeDeMedidaBO> unidadesDeMedida)
         {
-            if (nfe.ide.tpAmb != nfe310.TNFeInfNFeIdeTpAmb.Item1)
+            if (nfe.ide.tpAmb != nfe310.TAmb.Item1)
             {
                 throw new Exception("Nota fiscal emitida em ambiente de homologação não pode ser importada!");
             }
@@ -1253,7 +1253,7 @@ namespace Domain.factory
         /// </summary>
         public NotaFiscalDeFornecedorBO Cria(nfe400.TNFeInfNFe nfe, IEnumerable<ItemDeEstoqueBO> itensDeEstoque, IEnumerable<UnidadeDeMedidaBO> unidadesDeMedida)
         {
-            if (nfe.ide.tpAmb != nfe400.TNFeInfNFeIdeTpAmb.Item1)
+            if (nfe.ide.tpAmb != nfe400.TAmb.Item1)
             {
                 throw new Exception("Nota fiscal emitida em ambiente de homologação não pode ser importada!");
             }

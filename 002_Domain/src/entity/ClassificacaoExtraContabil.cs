@@ -1,0 +1,34 @@
+using System;
+using System.Data.Linq.Mapping;
+
+namespace Domain.entity {
+    /// <summary>
+    /// Classification of purchases outside the chart of accounts, chosen on purchase requisitions
+    /// and orders.
+    /// </summary>
+    [Table]
+    public class ClassificacaoExtraContabil : BasicEntity {
+
+        private int id;
+        private byte[] timeStamp;
+
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public override int Id {
+            get { return id; }
+            set {
+                if (id == value) return;
+                id = value;
+                OnPropertyChanged("Id");
+            }
+        }
+
+        [Column(IsVersion = true)]
+        public override byte[] TimeStamp {
+            get { return timeStamp; }
+            set {
+                timeStamp = value;
+                OnPropertyChanged("TimeStamp");
+            }
+        }
+    }
+}

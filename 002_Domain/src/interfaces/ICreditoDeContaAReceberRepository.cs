@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using Domain.bo;
+using Domain.dto;
+using Domain.entity;
+using Domain.view;
+
+namespace Domain.interfaces
+{
+	public interface ICreditoDeContaAReceberRepository
+	{
+		void CarregaPool();
+		List<ViewCreditoDeContaAReceber> ListaCreditosDeContasAReceber(IEnumerable<int> idsContasAReceber);
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using Domain.bo;
+using Domain.dto;
+using Domain.entity;
+using Domain.view;
+
+namespace Domain.interfaces
+{
+	public interface IFaturaRepository
+	{
+		void CarregaPoolDeRetencoePorMovimentacaoFinanceira();
+		List<RetencaoEmRecebimentoDeTituloDTO> ListaRetencoesDeMovimentacaoFinanceira(int idMovimentacaoFinanceira);
+	}
+}

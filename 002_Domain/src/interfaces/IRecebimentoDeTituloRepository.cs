@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using Domain.bo;
+using Domain.dto;
+using Domain.entity;
+using Domain.view;
+
+namespace Domain.interfaces
+{
+	public interface IRecebimentoDeTituloRepository
+	{
+		List<RecebimentoDeTituloBO> ListaRecebimentosDaMovimentacao(int idMovimentacaoFinanceira);
+	}
+}
