@@ -8,9 +8,8 @@ DB=selleza
 ROLE=selleza
 PASSWORD=selleza
 
-psql_pg() { su postgres -c "psql -X -v ON_ERROR_STOP=1 -q $*"; }
-
 su postgres -c "psql -X -v ON_ERROR_STOP=1 -q -d postgres" <<SQL
+SET client_min_messages = warning;
 DO \$\$ BEGIN
   IF NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = '$ROLE') THEN
     CREATE ROLE $ROLE LOGIN PASSWORD '$PASSWORD';

@@ -4027,7 +4027,7 @@ CREATE TRIGGER "ZeramentoDeHorimetroOdometro_rowversion" BEFORE INSERT OR UPDATE
 
 -- plain form over "ContaAPagar"
 CREATE VIEW "view_ContaAPagarVinculadaAFaturavel" AS SELECT
-  0 AS "IdContaAPagar",
+  b."Id" AS "IdContaAPagar",
   b."IdEmpresa" AS "IdEmpresa",
   j0."Nome" AS "NomeDaEmpresa",
   0 AS "IdCliente",
@@ -4053,40 +4053,6 @@ FROM "ContaAPagar" b
 LEFT JOIN "Empresa" j0 ON j0."Id" = b."IdEmpresa"
 LEFT JOIN "ClienteFornecedor" j1 ON j1."Id" = b."IdFornecedor";
 
--- plain form over "LogContabil"
-CREATE VIEW "view_baixaDeContaAPagarPorAdiantamento" AS SELECT
-  b."IdLancamento" AS "IdLancamento",
-  b."IdPartida" AS "IdPartida",
-  b."IdEmpresa" AS "IdEmpresa",
-  0 AS "IdAnoAgricola",
-  b."DataReferencia" AS "DataReferencia",
-  b."IdContaContabil" AS "IdContaContabil",
-  b."IdUnidadeDeNegocio" AS "IdUnidadeDeNegocio",
-  b."IdCentroDeCusto" AS "idCentroDeCusto",
-  j0."Classificacao" AS "Classificacao",
-  j0."Nome" AS "NomeDaContaContabil",
-  j0."CodigoReduzido" AS "CodigoReduzido",
-  b."Valor" AS "Valor"
-FROM "LogContabil" b
-LEFT JOIN "ContaContabil" j0 ON j0."Id" = b."IdContaContabil";
-
--- plain form over "LogContabil"
-CREATE VIEW "view_baixaDeContaAReceberPorAdiantamento" AS SELECT
-  b."IdLancamento" AS "IdLancamento",
-  b."IdPartida" AS "IdPartida",
-  b."IdEmpresa" AS "IdEmpresa",
-  0 AS "IdAnoAgricola",
-  b."DataReferencia" AS "DataReferencia",
-  b."IdContaContabil" AS "IdContaContabil",
-  b."IdUnidadeDeNegocio" AS "IdUnidadeDeNegocio",
-  b."IdCentroDeCusto" AS "idCentroDeCusto",
-  j0."Classificacao" AS "Classificacao",
-  j0."Nome" AS "NomeDaContaContabil",
-  j0."CodigoReduzido" AS "CodigoReduzido",
-  b."Valor" AS "Valor"
-FROM "LogContabil" b
-LEFT JOIN "ContaContabil" j0 ON j0."Id" = b."IdContaContabil";
-
 -- plain form over "NotaFiscalDeServicos"
 CREATE VIEW "view_balancoDeFaturamentoAntecipado" AS SELECT
   b."IdEmpresa" AS "IdEmpresa",
@@ -4099,398 +4065,10 @@ CREATE VIEW "view_balancoDeFaturamentoAntecipado" AS SELECT
 FROM "NotaFiscalDeServicos" b
 LEFT JOIN "Empresa" j0 ON j0."Id" = b."IdEmpresa";
 
--- plain form over "BasePlanilhaDeReceitaBruta"
-CREATE VIEW "view_colheitaProjetada" AS SELECT
-  b."IdAnoAgricola" AS "IdAnoAgricola",
-  b."Safra" AS "Safra",
-  b."IdCultura" AS "IdCultura",
-  b."NomeDaCultura" AS "NomeDaCultura",
-  0 AS "IdUnidadeDeNegocio",
-  NULL::text AS "NomeDaUnidadeDeNegocio",
-  0 AS "IdEmpresa",
-  NULL::text AS "NomeDaEmpresa",
-  0 AS "Quantidade"
-FROM "BasePlanilhaDeReceitaBruta" b;
-
--- plain form over "Lavoura"
-CREATE VIEW "view_demandaDeInsumo" AS SELECT
-  b."IdAnoAgricola" AS "IdAnoAgricola",
-  0 AS "IdVersaoDeOrcamento",
-  b."IdEmpresa" AS "IdEmpresa",
-  b."IdFazenda" AS "IdFazenda",
-  b."Safra" AS "Safra",
-  b."IdCultura" AS "IdCultura",
-  b."Area" AS "Area",
-  0 AS "IdItemDeEstoque",
-  0::numeric AS "Quantidade",
-  0::numeric AS "CustoTotal"
-FROM "Lavoura" b;
-
--- plain form over "Romaneio"
-CREATE VIEW "view_descontoPorCarga" AS SELECT
-  0 AS "IdCarga",
-  b."IdAnoAgricola" AS "IdAnoAgricola",
-  j0."AnoFormatado" AS "AnoAgricola",
-  b."Safra" AS "Safra",
-  0 AS "IdProduto",
-  NULL::text AS "Produto",
-  b."Finalidade" AS "Finalidade",
-  b."NumeroRomaneioOrigem" AS "NumeroRomaneioOrigem",
-  b."NumeroNotaFiscalOrigem" AS "NumeroNotaFiscalOrigem",
-  b."NumeroNotaFiscalDestino" AS "NumeroNotaFiscalDestino",
-  b."DataDaSaida" AS "DataDaSaida",
-  b."PlacaDoVeiculo1" AS "PlacaDoVeiculo1",
-  NULL::text AS "ArmazemDeOrigem",
-  NULL::text AS "Fazenda",
-  NULL::text AS "Talhao",
-  NULL::numeric AS "AreaDePlantio",
-  NULL::text AS "Variedade",
-  NULL::text AS "Cliente",
-  NULL::text AS "Destino",
-  0::numeric AS "UmidadeOrigem",
-  0 AS "DescontoUmidadeOrigem",
-  0::numeric AS "UmidadeDestino",
-  0 AS "DescontoUmidadeDestino",
-  0::numeric AS "ImpurezasOrigem",
-  0 AS "DescontoImpurezasOrigem",
-  0::numeric AS "ImpurezasDestino",
-  0 AS "DescontoImpurezasDestino",
-  0::numeric AS "AvariadosOrigem",
-  0 AS "DescontoAvariadosOrigem",
-  0::numeric AS "AvariadosDestino",
-  0 AS "DescontoAvariadosDestino",
-  0::numeric AS "ArdidosEAvariadosOrigem",
-  0 AS "DescontoArdidosEAvariadosOrigem",
-  0::numeric AS "ArdidosEAvariadosDestino",
-  0 AS "DescontoArdidosEAvariadosDestino",
-  0::numeric AS "EsverdeadosOrigem",
-  0 AS "DescontoEsverdeadosOrigem",
-  0::numeric AS "EsverdeadosDestino",
-  0 AS "DescontoEsverdeadosDestino",
-  0::numeric AS "PartidosOrigem",
-  0 AS "DescontoPartidosOrigem",
-  0::numeric AS "PartidosDestino",
-  0 AS "DescontoPartidosDestino",
-  0::numeric AS "QuebradosOrigem",
-  0 AS "DescontoQuebradosOrigem",
-  0::numeric AS "QuebradosDestino",
-  0 AS "DescontoQuebradosDestino",
-  0::numeric AS "RendimentoOrigem",
-  0 AS "DescontoRendimentoOrigem",
-  0::numeric AS "RendimentoDestino",
-  0 AS "DescontoRendimentoDestino",
-  0::numeric AS "InteirosOrigem",
-  0 AS "DescontoInteirosOrigem",
-  0::numeric AS "InteirosDestino",
-  0 AS "DescontoInteirosDestino",
-  b."PesoLiquidoOrigem" AS "PesoLiquidoOrigem",
-  b."PesoLiquidoDestino" AS "PesoLiquidoDestino",
-  b."PesoDescontadoNaOrigem" AS "PesoDescontadoNaOrigem",
-  b."PesoDescontadoNoDestino" AS "PesoDescontadoNoDestino",
-  b."PesoLiquidoFinalOrigem" AS "PesoLiquidoFinalOrigem",
-  b."PesoLiquidoFinalDestino" AS "PesoLiquidoFinalDestino",
-  b."PMSUmido" AS "PMSUmido",
-  b."PMSSeco" AS "PMSSeco"
-FROM "Romaneio" b
-LEFT JOIN "AnoAgricola" j0 ON j0."Id" = b."IdAnoAgricola";
-
--- plain form over "OrdemDeCompra"
-CREATE VIEW "view_estoqueAgricola" AS SELECT
-  b."IdCultura" AS "IdCultura",
-  j0."Nome" AS "NomeDaCultura",
-  b."IdUnidadeDeNegocio" AS "IdUnidadeDeNegocio",
-  j1."Nome" AS "NomeDaUnidadeDeNegocio",
-  b."IdEmpresa" AS "IdEmpresa",
-  j2."Nome" AS "NomeDaEmpresa",
-  0 AS "Quantidade"
-FROM "OrdemDeCompra" b
-LEFT JOIN "Cultura" j0 ON j0."Id" = b."IdCultura"
-LEFT JOIN "UnidadeDeNegocio" j1 ON j1."Id" = b."IdUnidadeDeNegocio"
-LEFT JOIN "Empresa" j2 ON j2."Id" = b."IdEmpresa";
-
 -- plain form over "IngredienteDeBatelada"
 CREATE VIEW "view_ingredienteDePedido" AS SELECT
 
 FROM "IngredienteDeBatelada" b;
-
--- plain form over "BasePlanilhaDeReceitaBruta"
-CREATE VIEW "view_insumosUtilizadosPorLavoura" AS SELECT
-  b."IdAnoAgricola" AS "IdAnoAgricola",
-  j0."AnoFormatado" AS "AnoAgricola",
-  b."Safra" AS "Safra",
-  b."IdLavoura" AS "IdLavoura",
-  0::numeric AS "Area",
-  b."IdCultura" AS "IdCultura",
-  b."NomeDaCultura" AS "NomeDaCultura",
-  NULL::integer AS "IdVariedade",
-  b."NomeDaVariedade" AS "NomeDaVariedade",
-  b."IdFazenda" AS "IdFazenda",
-  j1."Nome" AS "NomeDaFazenda",
-  0 AS "IdTalhao",
-  b."CodigoDoTalhao" AS "CodigoDoTalhao",
-  0 AS "IdGrupoDeEstoque",
-  NULL::text AS "NomeDoGrupoDeEstoque",
-  0 AS "IdItemDeEstoque",
-  NULL::text AS "NomeDoItemDeEstoque",
-  NULL::text AS "UnidadeDeMedida",
-  0::numeric AS "QuantidadePlanejada",
-  0::numeric AS "ValorPlanejado",
-  0::numeric AS "QuantidadeUtilizada",
-  0::numeric AS "ValorUtilizado",
-  0 AS "SituacaoDaLavoura"
-FROM "BasePlanilhaDeReceitaBruta" b
-LEFT JOIN "AnoAgricola" j0 ON j0."Id" = b."IdAnoAgricola"
-LEFT JOIN "Fazenda" j1 ON j1."Id" = b."IdFazenda";
-
--- plain form over "NotaFiscalDeFornecedor"
-CREATE VIEW "view_itemDeNotaFiscalDeFornecedor" AS SELECT
-  0 AS "NotaId",
-  NULL::bytea AS "NotaTimeStamp",
-  '1900-01-01'::timestamp AS "NotaDataDeEntrada",
-  '1900-01-01'::timestamp AS "NotaDataDeEmissao",
-  NULL::timestamp AS "NotaDataDeVencimento",
-  0 AS "NotaNumeroNotaFiscal",
-  NULL::text AS "NotaSerieNotaFiscal",
-  0 AS "NotaIdFornecedor",
-  NULL::integer AS "NotaIdUnidadeDeNegocio",
-  0::numeric AS "NotaValorLiquido",
-  NULL::text AS "NotaObservacao",
-  NULL::integer AS "NotaIdEmpresa",
-  0::smallint AS "NotaVerificarOrdemDeCompra",
-  0::numeric AS "NotaValorTotalDosProdutos",
-  NULL::text AS "NotaChaveDeAcesso",
-  NULL::text AS "NotaNaturezaDaOperacao",
-  NULL::text AS "NotaSiglaDoEstadoDeOrigem",
-  NULL::text AS "NotaSiglaDoEstadoDeDestino",
-  NULL::text AS "NotaTipoDeOperacao",
-  0::numeric AS "NotaValorDaBaseDeCalculoDasRetencoes",
-  0::numeric AS "NotaPercentagemTotalDasRetencoes",
-  0::numeric AS "NotaValorTotalDasRetencoes",
-  NULL::integer AS "NotaIdPesagem",
-  NULL::text AS "NotaNomeDoFornecedor",
-  NULL::text AS "NotaNomeFantasiaDoFornecedor",
-  NULL::text AS "NotaNomeDaUnidadeDeNegocio",
-  0::numeric AS "NotaValorIxverendo",
-  NULL::integer AS "NotaIdLancamentoContabil",
-  NULL::integer AS "NotaIdNotaDeDebito",
-  NULL::text AS "NotaNomeDoClienteDaNotaDeDebito",
-  NULL::integer AS "NotaIdAnoAgricola",
-  NULL::text AS "NotaCnpjDoFornecedor",
-  NULL::text AS "NotaCpfDoFornecedor",
-  0::numeric AS "NotaValorDoDesconto",
-  NULL::text AS "NotaTag1",
-  NULL::integer AS "NotaNumeroDoTicketDePesagem",
-  NULL::timestamp AS "NotaDataEHoraDaEmissaoDoTicket",
-  NULL::text AS "NotaPrimeiraPlacaDaPesagem",
-  NULL::integer AS "NotaPesoLiquidoDaPesagem",
-  NULL::text AS "FreteNomeDaTransportadora",
-  NULL::text AS "FreteNomeDoMotorista",
-  NULL::text AS "FretePlacaDoVeiculo1",
-  NULL::text AS "FretePlacaDoVeiculo2",
-  0 AS "FretePesoBruto",
-  0 AS "FreteTara",
-  0 AS "FretePesoLiquido",
-  NULL::integer AS "FreteIdTransportadora",
-  b."FretePorTonelada" AS "FretePorTonelada",
-  0::numeric AS "FreteValorTotal",
-  0 AS "FretePesoBaseDesconto",
-  0::numeric AS "FretePrecoDesconto",
-  0::numeric AS "FreteValorDesconto",
-  0::numeric AS "FreteValorTotalLiquido",
-  NULL::timestamp AS "FreteDataFechamento",
-  NULL::integer AS "FreteNumeroConhecimento",
-  NULL::text AS "FreteSerieConhecimento",
-  NULL::integer AS "FreteIdAutorizacaoDePagamento",
-  NULL::text AS "FreteObservacoes",
-  NULL::integer AS "FreteIdLancamentoContabil",
-  0 AS "ItemId",
-  NULL::bytea AS "ItemTimeStamp",
-  NULL::integer AS "ItemIdItem",
-  NULL::integer AS "ItemIdUnidade",
-  0::numeric AS "ItemQuantidade",
-  0::numeric AS "ItemValor",
-  0::numeric AS "ItemValorUnitario",
-  NULL::integer AS "ItemIdClienteDaOS",
-  NULL::integer AS "ItemIdItemDeOrdemDeCompra",
-  NULL::integer AS "ItemIdLocalDeArmazenagem",
-  NULL::text AS "ItemEspecificacoes",
-  0::numeric AS "ItemValorDesconto",
-  0::numeric AS "ItemValorLiquido",
-  NULL::text AS "ItemDestino",
-  0::numeric AS "ItemValorFinalLiquido",
-  0::numeric AS "ItemValorRateioFrete",
-  NULL::integer AS "ItemIdItemDeImobilizado",
-  0::numeric AS "ItemLeituraHorimetro",
-  NULL::text AS "ItemEspecialidade",
-  0::numeric AS "ItemValorIcms",
-  0::numeric AS "ItemValorIcmsSt",
-  0::numeric AS "ItemValorIpi",
-  0::numeric AS "ItemValorFrete",
-  0::numeric AS "ItemValorSeguro",
-  0::numeric AS "ItemValorOutrasDespesas",
-  0::numeric AS "ItemValorAcrescimosEDescontos",
-  NULL::integer AS "ItemCfopSaida",
-  NULL::integer AS "ItemCfopEntrada",
-  0::smallint AS "ItemGeraCreditoIcms",
-  0::smallint AS "ItemGeraCreditoIcmsSt",
-  0::smallint AS "ItemGeraCreditoIpi",
-  NULL::text AS "ItemNomeDoLocalDeArmazenagem",
-  NULL::integer AS "ItemIdOrdem",
-  NULL::integer AS "ItemIdUnidadeDeMedidaDaOrdem",
-  NULL::integer AS "ItemIdMoedaDaOrdem",
-  0::double precision AS "ItemValorUnitarioMedioDaOrdem",
-  NULL::text AS "ItemCodigoDeFrota",
-  NULL::text AS "ItemUnidadeDeTrabalho",
-  NULL::text AS "ItemDescricaoDoItemDeImobilizado",
-  NULL::text AS "ItemNumeroDoPedido",
-  b."IdTipoDeEntrada" AS "IdTipoDeEntrada",
-  0::numeric AS "ValorNaoReembolsavel"
-FROM "NotaFiscalDeFornecedor" b;
-
--- plain form over "ItemDePedidoDeRacao"
-CREATE VIEW "view_itemDePedidoDeRacao" AS SELECT
-  0 AS "IdPedido",
-  0 AS "IdGranja",
-  NULL::text AS "NomeDaGranja",
-  0 AS "IdItemDePedido",
-  0 AS "NumeroDoItem",
-  b."IdItemDeEstoque" AS "IdItemDeEstoque",
-  j0."Nome" AS "NomeDoItemDeEstoque",
-  0 AS "IdGrupoDeEstoque",
-  0 AS "QuantidadePedida",
-  0 AS "QuantidadeProgramada",
-  0 AS "QuantidadeProduzida",
-  0 AS "QuantidadeComOrdemDeCarregamento",
-  0 AS "QuantidadeEmbarcada",
-  0 AS "QuantidadeEntregue"
-FROM "ItemDePedidoDeRacao" b
-LEFT JOIN "ItemDeEstoque" j0 ON j0."Id" = b."IdItemDeEstoque";
-
--- plain form over "Romaneio"
-CREATE VIEW "view_movimentacaoDeGraos" AS SELECT
-  NULL::text AS "NomeItemDeEstoque",
-  b."IdAnoAgricola" AS "IdAnoAgricola",
-  b."TipoDeOrigem" AS "TipoDeOrigem",
-  b."Finalidade" AS "Finalidade",
-  b."Safra" AS "Safra",
-  b."IdFazenda" AS "IdFazenda",
-  b."IdLocalOrigem" AS "IdLocalOrigem",
-  NULL::text AS "LocalDeOrigem",
-  NULL::text AS "LocalDeDestino",
-  b."PesoLiquidoFinalOrigem" AS "PesoLiquidoFinalOrigem",
-  b."PesoLiquidoFinalDestino" AS "PesoLiquidoFinalDestino"
-FROM "Romaneio" b;
-
--- plain form over "MovimentoDeAnimal"
-CREATE VIEW "view_movimentoConsolidadoDeAnimal" AS SELECT
-  0 AS "IdLocal",
-  b."IdAnimal" AS "IdAnimal",
-  0 AS "IdCentroDeCusto",
-  NULL::text AS "NomeDoLocal",
-  0 AS "IdEmpresa",
-  NULL::text AS "NomeDaEmpresa",
-  NULL::text AS "CodigoDoAnimal",
-  NULL::text AS "CategoriaDoAnimal",
-  0 AS "IdRaca",
-  NULL::text AS "NomeDaRaca",
-  NULL::text AS "Procedencia",
-  '1900-01-01'::timestamp AS "DataDaEntrada",
-  0::numeric AS "PesoDeEntrada",
-  0::numeric AS "ValorDeEntrada",
-  NULL::timestamp AS "DataDaSaida",
-  NULL::text AS "TipoDeSaida",
-  NULL::numeric AS "PesoDeSaida",
-  NULL::numeric AS "ValorDeSaida",
-  '1900-01-01'::timestamp AS "DataDaUltimaPesagem",
-  0::numeric AS "UltimoPeso"
-FROM "MovimentoDeAnimal" b;
-
--- plain form over "MovimentoDeRebanho"
-CREATE VIEW "view_movimentoDeAnimal" AS SELECT
-  0 AS "IdMovimentoDeAnimal",
-  0 AS "IdMovimentoDeRebanho",
-  NULL::integer AS "IdTransferencia",
-  b."Data" AS "Data",
-  b."IdLocal" AS "IdLocal",
-  NULL::text AS "NomeDoLocal",
-  0 AS "IdEmpresa",
-  b."IdTipoDeMovimento" AS "IdTipoDeMovimento",
-  NULL::text AS "Natureza",
-  b."NumeroDaGTA" AS "NumeroDaGTA",
-  b."IdEmpresaGTA" AS "IdEmpresaGTA",
-  NULL::text AS "NomeDaEmpresaGTA",
-  b."IdNotaDeFornecedor" AS "IdNotaDeFornecedor",
-  NULL::integer AS "NumeroNotaDeFornecedor",
-  b."IdNotaDeSaida" AS "IdNotaDeSaida",
-  NULL::text AS "NomeDoClienteFornecedor",
-  NULL::text AS "NumeroNotaDeSaida",
-  b."NumeroDocumento" AS "NumeroDocumento",
-  NULL::text AS "Historico",
-  NULL::integer AS "NumeroDeAnimaisEntrada",
-  NULL::integer AS "NumeroDeAnimaisSaida",
-  NULL::numeric AS "PesoEntrada",
-  NULL::numeric AS "PesoSaida",
-  NULL::numeric AS "ValorEntrada",
-  NULL::numeric AS "ValorSaida"
-FROM "MovimentoDeRebanho" b;
-
--- plain form over "OpcaoDeVenda"
-CREATE VIEW "view_opcoesDeVendaAExercer" AS SELECT
-  0 AS "IdCultura",
-  NULL::text AS "NomeDaCultura",
-  b."IdUnidadeDeNegocio" AS "IdUnidadeDeNegocio",
-  j0."Nome" AS "NomeDaUnidadeDeNegocio",
-  0 AS "IdEmpresa",
-  NULL::text AS "NomeDaEmpresa",
-  b."Quantidade"::integer AS "Quantidade"
-FROM "OpcaoDeVenda" b
-LEFT JOIN "UnidadeDeNegocio" j0 ON j0."Id" = b."IdUnidadeDeNegocio";
-
--- plain form over "ContaAPagar"
-CREATE VIEW "view_origemDeContaAPagar" AS SELECT
-  b."Origem" AS "Origem",
-  0 AS "IdContaAPagar",
-  b."DataVencimento" AS "DataVencimento",
-  b."NumeroParcela" AS "NumeroParcela",
-  b."ValorPrincipal" AS "ValorPrincipal",
-  b."Valor" AS "Valor",
-  b."NumeroDocumento"::integer AS "NumeroDocumento",
-  NULL::timestamp AS "DataEntrada",
-  NULL::text AS "Descricao",
-  NULL::integer AS "NumeroDaOS",
-  NULL::integer AS "IdCliente",
-  NULL::text AS "NomeDoDepartamento",
-  NULL::text AS "NomeDaUnidade",
-  NULL::text AS "NomeDoCentroDeCustos",
-  NULL::text AS "PlacaOuIdentificacao",
-  0::numeric AS "ValorDaOrigem"
-FROM "ContaAPagar" b;
-
--- plain form over "EnderecoDeEstoque"
-CREATE VIEW "view_projecaoDeValorDeEstoque" AS SELECT
-  0 AS "IdCenario",
-  NULL::text AS "NomeDoCenario",
-  b."IdLocal" AS "IdLocal",
-  NULL::text AS "NomeDoLocal",
-  0 AS "IdEmpresa",
-  NULL::integer AS "IdUnidadeDeNegocio",
-  b."IdItem" AS "IdItem",
-  j0."Nome" AS "NomeDoItem",
-  0::numeric AS "QuantidadeAtual",
-  0::numeric AS "Custo",
-  0::numeric AS "PrecoBruto",
-  0::numeric AS "PercentagemDeDesconto",
-  0::numeric AS "DescontoPorSaca",
-  0::numeric AS "ReceitaBruta",
-  0::numeric AS "DescontosDaReceitaBruta"
-FROM "EnderecoDeEstoque" b
-LEFT JOIN "ItemDeEstoque" j0 ON j0."Id" = b."IdItem";
-
--- plain form over "RequisicaoDeCompra"
-CREATE VIEW "view_situacaoDeBoleto" AS SELECT
-  0 AS "idBoleto",
-  b."Situacao" AS "Situacao"
-FROM "RequisicaoDeCompra" b;
 
 -- ------------------------------------------------ views computed from the base tables
 
@@ -4606,13 +4184,13 @@ CREATE VIEW "view_CreditoDeContaAPagar" AS
 SELECT l."IdOrigem" AS "IdContaAPagar", l."Id" AS "IdLancamento", p."Id" AS "IdPartida", p."IdContaContabil", p."IdClienteFornecedor",
        p."IdUnidadeDeNegocio", p."IdCentroDeCusto", COALESCE(p."Historico", l."Historico") AS "Historico", p."Valor"
   FROM "LancamentoContabil" l JOIN "PartidaContabil" p ON p."IdLancamento" = l."Id"
- WHERE l."Origem" IN ('ContaAPagar', 'Contas a pagar') AND p."Natureza" = 'CREDITO';
+ WHERE l."Origem" IN ('ContasAPagar', 'Contas a pagar') AND p."Natureza" = 'CREDITO';
 
 CREATE VIEW "view_DebitoDeContaAPagar" AS
 SELECT l."IdOrigem" AS "IdContaAPagar", l."Id" AS "IdLancamento", p."Id" AS "IdPartida", p."IdContaContabil", p."IdClienteFornecedor",
        p."IdUnidadeDeNegocio", p."IdCentroDeCusto", COALESCE(p."Historico", l."Historico") AS "Historico", p."Valor"
   FROM "LancamentoContabil" l JOIN "PartidaContabil" p ON p."IdLancamento" = l."Id"
- WHERE l."Origem" IN ('ContaAPagar', 'Contas a pagar') AND p."Natureza" = 'DEBITO';
+ WHERE l."Origem" IN ('ContasAPagar', 'Contas a pagar') AND p."Natureza" = 'DEBITO';
 
 CREATE VIEW "view_provisaoContabilDeContaAPagar" AS
 SELECT d."IdContaAPagar", d."IdLancamento", d."IdPartida", d."IdContaContabil", d."IdClienteFornecedor", d."IdUnidadeDeNegocio",
@@ -4623,13 +4201,13 @@ CREATE VIEW "view_CreditoDeContaAReceber" AS
 SELECT l."IdOrigem" AS "IdContaAReceber", l."Id" AS "IdLancamento", p."Id" AS "IdPartida", p."IdContaContabil", p."IdClienteFornecedor",
        p."IdUnidadeDeNegocio", p."IdCentroDeCusto", COALESCE(p."Historico", l."Historico") AS "Historico", p."Valor"
   FROM "LancamentoContabil" l JOIN "PartidaContabil" p ON p."IdLancamento" = l."Id"
- WHERE l."Origem" IN ('ContaAReceber', 'Contas a receber') AND p."Natureza" = 'CREDITO';
+ WHERE l."Origem" IN ('ContasAReceber', 'Contas a receber') AND p."Natureza" = 'CREDITO';
 
 -- accounted amount per payable and nature of the lines
 CREATE VIEW "view_contabilizacaoDeContaAPagar" AS
 SELECT l."IdOrigem" AS "IdContaAPagar", p."Natureza" AS "Tipo", COALESCE(SUM(p."Valor"), 0) AS "ValorContabilizado"
   FROM "LancamentoContabil" l JOIN "PartidaContabil" p ON p."IdLancamento" = l."Id"
- WHERE l."Origem" IN ('ContaAPagar', 'Contas a pagar')
+ WHERE l."Origem" IN ('ContasAPagar', 'Contas a pagar')
  GROUP BY l."IdOrigem", p."Natureza";
 
 -- receivable principal per origin
@@ -4738,8 +4316,8 @@ SELECT v."IdEmpresa", e."Nome" AS "NomeDaEmpresa", v."IdAnoAgricola", a."AnoForm
           JOIN "ContratoDeVendaDeGraos" k ON k."Id" = r."IdContrato"
           LEFT JOIN "ItemDeEstoque" it ON it."Id" = r."IdItemDeEstoque"
           LEFT JOIN "UnidadeDeMedida" um ON um."Id" = it."IdUnidade"
-          CROSS JOIN LATERAL (SELECT (COALESCE(NULLIF(r."PesoLiquidoFinalDestino", 0), r."PesoLiquidoFinalOrigem", 0)::numeric
-                                      / COALESCE(NULLIF(um."FatorDeConversaoParaKg", 0), 1)::numeric) AS "Quantidade") q
+          CROSS JOIN LATERAL (SELECT round(COALESCE(NULLIF(r."PesoLiquidoFinalDestino", 0), r."PesoLiquidoFinalOrigem", 0)::numeric
+                                      / COALESCE(NULLIF(um."FatorDeConversaoParaKg", 0), 1)::numeric, 6) AS "Quantidade") q
          WHERE r."Finalidade" = 'ENTREGA'
            AND COALESCE(r."DispensaFatura", 0) = 0 AND COALESCE(k."DispensaFatura", 0) = 0
         UNION ALL
@@ -4970,14 +4548,50 @@ CREATE VIEW "view_balanca" AS
 SELECT b."Id" AS "idBalanca", COALESCE((SELECT MAX(p."NumeroDoTicket") FROM "Pesagem" p WHERE p."IdBalanca" = b."Id"), 0) AS "NumeroDoUltimoTicket"
   FROM "Balanca" b;
 
--- per grain sale contract: delivered (received at destination) and in transit (left origin, not yet received)
+-- per grain sale contract: delivered (received at destination) and in transit (left origin, not yet received); invoiced
+-- volume and values (invoice items of the contract), received (the invoices' receivables, in proportion to the contract's
+-- share of each invoice) and the price fixations by kind with their volume-weighted average values
 CREATE VIEW "view_contratoDeVendaDeGraos" AS
 SELECT k."Id" AS "IdContrato",
-       COALESCE(SUM(r."PesoLiquidoFinalDestino") FILTER (WHERE COALESCE(r."PesoLiquidoFinalDestino", 0) <> 0), 0)::integer AS "VolumeEntregue",
-       COALESCE(SUM(r."PesoLiquidoFinalOrigem") FILTER (WHERE COALESCE(r."PesoLiquidoFinalDestino", 0) = 0), 0)::integer AS "VolumeEmTransito"
+       COALESCE((SELECT SUM(r."PesoLiquidoFinalDestino") FROM "Romaneio" r WHERE r."IdContrato" = k."Id" AND r."Finalidade" = 'ENTREGA'
+                   AND COALESCE(r."PesoLiquidoFinalDestino", 0) <> 0), 0)::integer AS "VolumeEntregue",
+       COALESCE((SELECT SUM(r."PesoLiquidoFinalOrigem") FROM "Romaneio" r WHERE r."IdContrato" = k."Id" AND r."Finalidade" = 'ENTREGA'
+                   AND COALESCE(r."PesoLiquidoFinalDestino", 0) = 0), 0)::integer AS "VolumeEmTransito",
+       COALESCE(fat."Volume", 0)::integer AS "VolumeFaturado",
+       0::numeric AS "ValorAdiantamentos",
+       COALESCE(fat."ValorBruto", 0) AS "ValorBrutoFaturado", COALESCE(fat."ValorLiquido", 0) AS "ValorLiquidoFaturado",
+       COALESCE(rec."Principal", 0) AS "ValorPrincipalRecebido", COALESCE(rec."Liquido", 0) AS "ValorLiquidoRecebido",
+       COALESCE(fx."VolumeCBOT", 0)::integer AS "VolumeFixadoCBOT", COALESCE(fx."VolumePremio", 0)::integer AS "VolumeFixadoPremio",
+       COALESCE(fx."VolumeCustos", 0)::integer AS "VolumeFixadoCustos", COALESCE(fx."VolumeCambio", 0)::integer AS "VolumeFixadoCambio",
+       COALESCE(fx."VolumeFlatUS", 0)::integer AS "VolumeFixadoFlatDolares", COALESCE(fx."VolumeFlatRS", 0)::integer AS "VolumeFixadoFlatReais",
+       COALESCE(fx."CBOT" / NULLIF(fx."VolumeCBOT", 0), 0) AS "ValorMedioCBOT", COALESCE(fx."Premio" / NULLIF(fx."VolumePremio", 0), 0) AS "ValorMedioPremio",
+       COALESCE(fx."Custos" / NULLIF(fx."VolumeCustos", 0), 0) AS "ValorMedioCustos", COALESCE(fx."Cambio" / NULLIF(fx."VolumeCambio", 0), 0) AS "ValorMedioCambio",
+       COALESCE(fx."FlatUS" / NULLIF(fx."VolumeFlatUS", 0), 0) AS "ValorMedioFlatDolares", COALESCE(fx."FlatRS" / NULLIF(fx."VolumeFlatRS", 0), 0) AS "ValorMedioFlatReais"
   FROM "ContratoDeVendaDeGraos" k
-  LEFT JOIN "Romaneio" r ON r."IdContrato" = k."Id" AND r."Finalidade" = 'ENTREGA'
- GROUP BY k."Id";
+  LEFT JOIN "ItemDeEstoque" it ON it."Id" = k."IdItemDeEstoque"
+  LEFT JOIN "UnidadeDeMedida" um ON um."Id" = it."IdUnidade"
+  LEFT JOIN LATERAL (SELECT SUM(i."Quantidade" * COALESCE(NULLIF(um."FatorDeConversaoParaKg", 0), 1)) AS "Volume", SUM(i."ValorBruto") AS "ValorBruto",
+                            SUM(i."ValorLiquido") AS "ValorLiquido"
+                       FROM "ItemDeFatura" i WHERE i."IdContrato" = k."Id") fat ON true
+  LEFT JOIN LATERAL (SELECT SUM(c."ValorPrincipalRecebido" * f."Parte") AS "Principal",
+                            SUM((c."ValorPrincipalRecebido" + c."ValorDosJurosRecebidos" + c."ValorDaMultaRecebida" + c."ValorDeOutrosAcrescimosRecebidos"
+                                 - c."ValorDosDescontosAplicados") * f."Parte") AS "Liquido"
+                       FROM (SELECT i."IdFatura", SUM(i."ValorLiquido") / NULLIF((SELECT SUM(i2."ValorLiquido") FROM "ItemDeFatura" i2 WHERE i2."IdFatura" = i."IdFatura"), 0) AS "Parte"
+                               FROM "ItemDeFatura" i WHERE i."IdContrato" = k."Id" GROUP BY i."IdFatura") f
+                       JOIN "ContaAReceber" c ON c."IdFatura" = f."IdFatura") rec ON true
+  LEFT JOIN LATERAL (SELECT SUM(x."VolumeFixado") FILTER (WHERE x."Tipo" LIKE 'Componentes%' AND COALESCE(x."PrecoCBOT", 0) <> 0) AS "VolumeCBOT",
+                            SUM(x."VolumeFixado" * x."PrecoCBOT") FILTER (WHERE x."Tipo" LIKE 'Componentes%' AND COALESCE(x."PrecoCBOT", 0) <> 0) AS "CBOT",
+                            SUM(x."VolumeFixado") FILTER (WHERE x."Tipo" LIKE 'Componentes%' AND COALESCE(x."Premio", 0) <> 0) AS "VolumePremio",
+                            SUM(x."VolumeFixado" * x."Premio") FILTER (WHERE x."Tipo" LIKE 'Componentes%' AND COALESCE(x."Premio", 0) <> 0) AS "Premio",
+                            SUM(x."VolumeFixado") FILTER (WHERE x."Tipo" LIKE 'Componentes%' AND COALESCE(x."Custos", 0) <> 0) AS "VolumeCustos",
+                            SUM(x."VolumeFixado" * x."Custos") FILTER (WHERE x."Tipo" LIKE 'Componentes%' AND COALESCE(x."Custos", 0) <> 0) AS "Custos",
+                            SUM(x."VolumeFixado") FILTER (WHERE x."Tipo" LIKE 'Componentes%' AND COALESCE(x."Cambio", 0) <> 0) AS "VolumeCambio",
+                            SUM(x."VolumeFixado" * x."Cambio") FILTER (WHERE x."Tipo" LIKE 'Componentes%' AND COALESCE(x."Cambio", 0) <> 0) AS "Cambio",
+                            SUM(x."VolumeFixado") FILTER (WHERE x."Tipo" = 'Preço flat em US$/sc') AS "VolumeFlatUS",
+                            SUM(x."VolumeFixado" * x."PrecoFlatUS") FILTER (WHERE x."Tipo" = 'Preço flat em US$/sc') AS "FlatUS",
+                            SUM(x."VolumeFixado") FILTER (WHERE x."Tipo" = 'Preço flat em R$/sc') AS "VolumeFlatRS",
+                            SUM(x."VolumeFixado" * x."PrecoFlat") FILTER (WHERE x."Tipo" = 'Preço flat em R$/sc') AS "FlatRS"
+                       FROM "FixacaoDePreco" x WHERE x."IdContrato" = k."Id") fx ON true;
 
 -- grain still to deliver per crop, business unit and company (open contracts)
 CREATE VIEW "view_saldoAEntregarVendaDeGraos" AS
@@ -5124,7 +4738,7 @@ SELECT i."Id", i."TimeStamp", i."IdFolha", i."IdEvento", i."Valor", ev."Codigo",
 -- amount owed to the contractor of each work order done under an agricultural service contract
 CREATE VIEW "View_PagamentoDeServicos" AS
 SELECT o."Id" AS "IdOrdemDeServico", k."IdEmpresa", k."IdFornecedor", f."Nome" AS "NomeFornecedor",
-       round(COALESCE(o."ValorPorHa", 0) * COALESCE(o."AreaTotal", 0), 2) AS "Total"
+       round(COALESCE(o."ValorPorHa", 0) * COALESCE(o."AreaTotal", 0), 2) AS "Total", o."DataLiquidacao"
   FROM "OrdemDeServico" o
   JOIN "ContratoDeServicoAgricola" k ON k."Id" = o."IdContratoDeServico"
   LEFT JOIN "ClienteFornecedor" f ON f."Id" = k."IdFornecedor"
@@ -5324,3 +4938,382 @@ SELECT m."IdItem", m."IdLocal", MAX(m."DataReferencia") AS "DataReferencia",
        COALESCE(SUM(CASE WHEN m."Natureza" = 'ENTRADA' THEN m."Valor" ELSE -m."Valor" END), 0) AS "Valor"
   FROM "MovimentoDeEstoque" m
  GROUP BY m."IdItem", m."IdLocal";
+
+-- supplier-invoice items with their invoice, freight, order, asset and names
+CREATE VIEW "view_itemDeNotaFiscalDeFornecedor" AS
+SELECT
+       n."Id" AS "NotaId",
+       n."TimeStamp" AS "NotaTimeStamp",
+       COALESCE(n."DataDeEntrada", '1900-01-01'::timestamp) AS "NotaDataDeEntrada",
+       COALESCE(n."DataDeEmissao", '1900-01-01'::timestamp) AS "NotaDataDeEmissao",
+       n."DataDeVencimento" AS "NotaDataDeVencimento",
+       COALESCE(n."NumeroNotaFiscal", 0) AS "NotaNumeroNotaFiscal",
+       n."SerieNotaFiscal" AS "NotaSerieNotaFiscal",
+       COALESCE(n."IdFornecedor", 0) AS "NotaIdFornecedor",
+       n."IdUnidadeDeNegocio" AS "NotaIdUnidadeDeNegocio",
+       COALESCE(n."ValorLiquido", 0) AS "NotaValorLiquido",
+       n."Observacao" AS "NotaObservacao",
+       n."IdEmpresa" AS "NotaIdEmpresa",
+       COALESCE(n."VerificarOrdemDeCompra", 0::smallint) AS "NotaVerificarOrdemDeCompra",
+       COALESCE(n."ValorTotalDosProdutos", 0) AS "NotaValorTotalDosProdutos",
+       n."ChaveDeAcesso" AS "NotaChaveDeAcesso",
+       n."NaturezaDaOperacao" AS "NotaNaturezaDaOperacao",
+       n."SiglaDoEstadoDeOrigem" AS "NotaSiglaDoEstadoDeOrigem",
+       n."SiglaDoEstadoDeDestino" AS "NotaSiglaDoEstadoDeDestino",
+       n."TipoDeOperacao" AS "NotaTipoDeOperacao",
+       COALESCE(n."ValorDaBaseDeCalculoDasRetencoes", 0) AS "NotaValorDaBaseDeCalculoDasRetencoes",
+       COALESCE(n."PercentagemTotalDasRetencoes", 0) AS "NotaPercentagemTotalDasRetencoes",
+       COALESCE(n."ValorTotalDasRetencoes", 0) AS "NotaValorTotalDasRetencoes",
+       n."IdPesagem" AS "NotaIdPesagem",
+       f."Nome" AS "NotaNomeDoFornecedor",
+       f."NomeFantasia" AS "NotaNomeFantasiaDoFornecedor",
+       u."Nome" AS "NotaNomeDaUnidadeDeNegocio",
+       COALESCE(COALESCE(ix."ValorIxverendo", 0), 0) AS "NotaValorIxverendo",
+       (SELECT MAX(l."Id") FROM "LancamentoContabil" l WHERE l."Origem" = 'NotaFiscalDeFornecedor' AND l."IdOrigem" = n."Id") AS "NotaIdLancamentoContabil",
+       nd."IdNota" AS "NotaIdNotaDeDebito",
+       ndc."Nome" AS "NotaNomeDoClienteDaNotaDeDebito",
+       (SELECT MAX(l."IdAnoAgricola") FROM "LancamentoContabil" l WHERE l."Origem" = 'NotaFiscalDeFornecedor' AND l."IdOrigem" = n."Id") AS "NotaIdAnoAgricola",
+       f."Cnpj" AS "NotaCnpjDoFornecedor",
+       f."Cpf" AS "NotaCpfDoFornecedor",
+       COALESCE(n."ValorDoDesconto", 0) AS "NotaValorDoDesconto",
+       n."Tag1" AS "NotaTag1",
+       pe."NumeroDoTicket" AS "NotaNumeroDoTicketDePesagem",
+       pe."DataEHoraDaEmissaoDoTicket" AS "NotaDataEHoraDaEmissaoDoTicket",
+       pe."PrimeiraPlaca" AS "NotaPrimeiraPlacaDaPesagem",
+       pe."PesoLiquido" AS "NotaPesoLiquidoDaPesagem",
+       tr."Nome" AS "FreteNomeDaTransportadora",
+       n."NomeDoMotorista" AS "FreteNomeDoMotorista",
+       n."PlacaDoVeiculo1" AS "FretePlacaDoVeiculo1",
+       n."PlacaDoVeiculo2" AS "FretePlacaDoVeiculo2",
+       COALESCE(n."PesoBruto", 0) AS "FretePesoBruto",
+       COALESCE(n."Tara", 0) AS "FreteTara",
+       COALESCE(n."PesoLiquido", 0) AS "FretePesoLiquido",
+       n."IdTransportadora" AS "FreteIdTransportadora",
+       COALESCE(n."FretePorTonelada", 0) AS "FretePorTonelada",
+       COALESCE(n."ValorTotalFrete", 0) AS "FreteValorTotal",
+       COALESCE(n."PesoBaseDescontoFrete", 0) AS "FretePesoBaseDesconto",
+       COALESCE(n."PrecoDescontoFrete", 0) AS "FretePrecoDesconto",
+       COALESCE(n."ValorDescontoFrete", 0) AS "FreteValorDesconto",
+       COALESCE(n."ValorTotalLiquidoFrete", 0) AS "FreteValorTotalLiquido",
+       n."DataFechamentoFrete" AS "FreteDataFechamento",
+       n."NumeroConhecimento" AS "FreteNumeroConhecimento",
+       n."SerieConhecimento" AS "FreteSerieConhecimento",
+       n."IdAutorizacaoDePagamentoDoFrete" AS "FreteIdAutorizacaoDePagamento",
+       n."ObservacoesFrete" AS "FreteObservacoes",
+       (SELECT MAX(l."Id") FROM "LancamentoContabil" l WHERE l."Origem" = 'FreteDeCompra' AND l."IdOrigem" = n."Id") AS "FreteIdLancamentoContabil",
+       i."Id" AS "ItemId",
+       i."TimeStamp" AS "ItemTimeStamp",
+       i."IdItem" AS "ItemIdItem",
+       i."IdUnidade" AS "ItemIdUnidade",
+       COALESCE(i."Quantidade", 0) AS "ItemQuantidade",
+       COALESCE(i."Valor", 0) AS "ItemValor",
+       COALESCE(i."ValorUnitario", 0) AS "ItemValorUnitario",
+       NULL::integer AS "ItemIdClienteDaOS",
+       i."IdItemDeOrdemDeCompra" AS "ItemIdItemDeOrdemDeCompra",
+       i."IdLocalDeArmazenagem" AS "ItemIdLocalDeArmazenagem",
+       i."Especificacoes" AS "ItemEspecificacoes",
+       COALESCE(i."ValorDesconto", 0) AS "ItemValorDesconto",
+       COALESCE(i."ValorLiquido", 0) AS "ItemValorLiquido",
+       i."Destino" AS "ItemDestino",
+       COALESCE(i."ValorFinalLiquido", 0) AS "ItemValorFinalLiquido",
+       COALESCE(i."ValorRateioFrete", 0) AS "ItemValorRateioFrete",
+       i."IdItemDeImobilizado" AS "ItemIdItemDeImobilizado",
+       COALESCE(i."LeituraHorimetro", 0) AS "ItemLeituraHorimetro",
+       i."Especialidade" AS "ItemEspecialidade",
+       COALESCE(i."ValorIcms", 0) AS "ItemValorIcms",
+       COALESCE(i."ValorIcmsSt", 0) AS "ItemValorIcmsSt",
+       COALESCE(i."ValorIpi", 0) AS "ItemValorIpi",
+       COALESCE(i."ValorFrete", 0) AS "ItemValorFrete",
+       COALESCE(i."ValorSeguro", 0) AS "ItemValorSeguro",
+       COALESCE(i."ValorOutrasDespesas", 0) AS "ItemValorOutrasDespesas",
+       COALESCE(i."ValorAcrescimosEDescontos", 0) AS "ItemValorAcrescimosEDescontos",
+       i."CfopSaida" AS "ItemCfopSaida",
+       i."CfopEntrada" AS "ItemCfopEntrada",
+       COALESCE(i."GeraCreditoIcms", 0::smallint) AS "ItemGeraCreditoIcms",
+       COALESCE(i."GeraCreditoIcmsSt", 0::smallint) AS "ItemGeraCreditoIcmsSt",
+       COALESCE(i."GeraCreditoIpi", 0::smallint) AS "ItemGeraCreditoIpi",
+       la."Nome" AS "ItemNomeDoLocalDeArmazenagem",
+       oc."IdOrdem" AS "ItemIdOrdem",
+       oc."IdUnidadeDeMedida" AS "ItemIdUnidadeDeMedidaDaOrdem",
+       o."IdMoeda" AS "ItemIdMoedaDaOrdem",
+       COALESCE(oc."ValorUnitarioMedio", 0::double precision) AS "ItemValorUnitarioMedioDaOrdem",
+       im."CodigoDeFrota" AS "ItemCodigoDeFrota",
+       im."UnidadeDeTrabalho" AS "ItemUnidadeDeTrabalho",
+       im."Descricao" AS "ItemDescricaoDoItemDeImobilizado",
+       o."NumeroDoPedido" AS "ItemNumeroDoPedido",
+       COALESCE(n."IdTipoDeEntrada", 0) AS "IdTipoDeEntrada",
+       COALESCE(i."ValorNaoReembolsavel", 0) AS "ValorNaoReembolsavel"
+  FROM "NotaFiscalDeFornecedor" n
+  JOIN "ItemDeNotaFiscalDeFornecedor" i ON i."IdNota" = n."Id"
+  LEFT JOIN "ClienteFornecedor" f ON f."Id" = n."IdFornecedor"
+  LEFT JOIN "UnidadeDeNegocio" u ON u."Id" = n."IdUnidadeDeNegocio"
+  LEFT JOIN "view_ixverencaoConsolidadaDeNotaFiscalDeFornecedor" ix ON ix."IdNotaFiscal" = n."Id"
+  LEFT JOIN LATERAL (SELECT MAX(d."IdNota") AS "IdNota" FROM "ItemDeNotaDeDebito" d WHERE d."Origem" = 'NotaFiscalDeFornecedor' AND d."IdOrigem" = n."Id") nd ON true
+  LEFT JOIN "NotaDeDebito" ndn ON ndn."Id" = nd."IdNota"
+  LEFT JOIN "ClienteFornecedor" ndc ON ndc."Id" = ndn."IdCliente"
+  LEFT JOIN "Pesagem" pe ON pe."Id" = n."IdPesagem"
+  LEFT JOIN "ClienteFornecedor" tr ON tr."Id" = n."IdTransportadora"
+  LEFT JOIN "LocalDeArmazenagem" la ON la."Id" = i."IdLocalDeArmazenagem"
+  LEFT JOIN "ItemDeOrdemDeCompra" oc ON oc."Id" = i."IdItemDeOrdemDeCompra"
+  LEFT JOIN "OrdemDeCompra" o ON o."Id" = oc."IdOrdem"
+  LEFT JOIN "ItemDeImobilizado" im ON im."Id" = i."IdItemDeImobilizado";
+
+-- settlements of payables / receivables against advances: the lines of the advance write-off entries
+CREATE VIEW "view_baixaDeContaAPagarPorAdiantamento" AS
+SELECT l."Id" AS "IdLancamento", p."Id" AS "IdPartida", l."IdEmpresa", l."IdAnoAgricola", l."DataReferencia", p."IdContaContabil", p."IdUnidadeDeNegocio",
+       p."IdCentroDeCusto" AS "idCentroDeCusto", c."Classificacao", c."Nome" AS "NomeDaContaContabil", c."CodigoReduzido", p."Valor"
+  FROM "Adiantamento" a
+  JOIN "LancamentoContabil" l ON l."Origem" = 'Adiantamento' AND l."IdOrigem" = a."Id"
+  JOIN "PartidaContabil" p ON p."IdLancamento" = l."Id" AND p."Natureza" = 'DEBITO'
+  LEFT JOIN "ContaContabil" c ON c."Id" = p."IdContaContabil"
+ WHERE a."Tipo" = 'Baixa' AND a."OrigemDaBaixa" IN ('Pagamento de Título', 'Nota Fiscal de Fornecedor', 'Frete de Entrada');
+
+CREATE VIEW "view_baixaDeContaAReceberPorAdiantamento" AS
+SELECT l."Id" AS "IdLancamento", p."Id" AS "IdPartida", l."IdEmpresa", l."IdAnoAgricola", l."DataReferencia", p."IdContaContabil", p."IdUnidadeDeNegocio",
+       p."IdCentroDeCusto" AS "idCentroDeCusto", c."Classificacao", c."Nome" AS "NomeDaContaContabil", c."CodigoReduzido", p."Valor"
+  FROM "Adiantamento" a
+  JOIN "LancamentoContabil" l ON l."Origem" = 'Adiantamento' AND l."IdOrigem" = a."Id"
+  JOIN "PartidaContabil" p ON p."IdLancamento" = l."Id" AND p."Natureza" = 'CREDITO'
+  LEFT JOIN "ContaContabil" c ON c."Id" = p."IdContaContabil"
+ WHERE a."Tipo" = 'Baixa' AND a."OrigemDaBaixa" IS NOT NULL
+   AND a."OrigemDaBaixa" NOT IN ('Pagamento de Título', 'Nota Fiscal de Fornecedor', 'Frete de Entrada');
+
+-- grain in stock per crop, business unit and company (stock movements of crop items at the storage locations)
+CREATE VIEW "view_estoqueAgricola" AS
+SELECT it."IdCultura", cu."Nome" AS "NomeDaCultura", COALESCE(la."IdUnidadeDeNegocio", 0) AS "IdUnidadeDeNegocio", u."Nome" AS "NomeDaUnidadeDeNegocio",
+       la."IdEmpresa", e."Nome" AS "NomeDaEmpresa",
+       COALESCE(SUM(CASE WHEN m."Natureza" = 'ENTRADA' THEN m."Quantidade" ELSE -m."Quantidade" END), 0)::integer AS "Quantidade"
+  FROM "MovimentoDeEstoque" m
+  JOIN "ItemDeEstoque" it ON it."Id" = m."IdItem" AND it."IdCultura" IS NOT NULL
+  JOIN "LocalDeArmazenagem" la ON la."Id" = m."IdLocal"
+  LEFT JOIN "Cultura" cu ON cu."Id" = it."IdCultura"
+  LEFT JOIN "UnidadeDeNegocio" u ON u."Id" = la."IdUnidadeDeNegocio"
+  LEFT JOIN "Empresa" e ON e."Id" = la."IdEmpresa"
+ GROUP BY it."IdCultura", cu."Nome", COALESCE(la."IdUnidadeDeNegocio", 0), u."Nome", la."IdEmpresa", e."Nome";
+
+-- sale options neither exercised nor cancelled, per crop, business unit and company (the seller)
+CREATE VIEW "view_opcoesDeVendaAExercer" AS
+SELECT COALESCE(it."IdCultura", 0) AS "IdCultura", cu."Nome" AS "NomeDaCultura", COALESCE(o."IdUnidadeDeNegocio", 0) AS "IdUnidadeDeNegocio",
+       u."Nome" AS "NomeDaUnidadeDeNegocio", o."IdVendedor" AS "IdEmpresa", e."Nome" AS "NomeDaEmpresa", COALESCE(SUM(o."Quantidade"), 0)::integer AS "Quantidade"
+  FROM "OpcaoDeVenda" o
+  LEFT JOIN "ItemDeEstoque" it ON it."Id" = o."IdProduto"
+  LEFT JOIN "Cultura" cu ON cu."Id" = it."IdCultura"
+  LEFT JOIN "UnidadeDeNegocio" u ON u."Id" = o."IdUnidadeDeNegocio"
+  LEFT JOIN "Empresa" e ON e."Id" = o."IdVendedor"
+ WHERE o."DataDoExercicio" IS NULL AND o."DataDoCancelamento" IS NULL
+ GROUP BY COALESCE(it."IdCultura", 0), cu."Nome", COALESCE(o."IdUnidadeDeNegocio", 0), u."Nome", o."IdVendedor", e."Nome";
+
+-- harvest still expected per crop year, crop, business unit and company: planted area x expected yield, less the share harvested
+CREATE VIEW "view_colheitaProjetada" AS
+SELECT l."IdAnoAgricola", a."AnoFormatado" AS "Safra", COALESCE(l."IdCultura", 0) AS "IdCultura", cu."Nome" AS "NomeDaCultura",
+       COALESCE(fz."IdUnidadeDeNegocio", 0) AS "IdUnidadeDeNegocio", u."Nome" AS "NomeDaUnidadeDeNegocio", l."IdEmpresa", e."Nome" AS "NomeDaEmpresa",
+       COALESCE(SUM(COALESCE(l."Area", 0) * COALESCE(l."Produtividade", 0) * (100 - COALESCE(l."PercentagemColhida", 0)) / 100), 0)::integer AS "Quantidade"
+  FROM "Lavoura" l
+  LEFT JOIN "AnoAgricola" a ON a."Id" = l."IdAnoAgricola"
+  LEFT JOIN "Cultura" cu ON cu."Id" = l."IdCultura"
+  LEFT JOIN "Fazenda" fz ON fz."Id" = l."IdFazenda"
+  LEFT JOIN "UnidadeDeNegocio" u ON u."Id" = fz."IdUnidadeDeNegocio"
+  LEFT JOIN "Empresa" e ON e."Id" = l."IdEmpresa"
+ GROUP BY l."IdAnoAgricola", a."AnoFormatado", COALESCE(l."IdCultura", 0), cu."Nome", COALESCE(fz."IdUnidadeDeNegocio", 0), u."Nome", l."IdEmpresa", e."Nome";
+
+-- grain movements (romaneios) with item and location names
+CREATE VIEW "view_movimentacaoDeGraos" AS
+SELECT it."Nome" AS "NomeItemDeEstoque", r."IdAnoAgricola", r."TipoDeOrigem", r."Finalidade", r."Safra", r."IdFazenda", r."IdLocalOrigem",
+       COALESCE(lo."Nome", fz."Nome") AS "LocalDeOrigem", COALESCE(r."NomeDoLocalDeDestino", ld."Nome") AS "LocalDeDestino",
+       COALESCE(r."PesoLiquidoFinalOrigem", 0) AS "PesoLiquidoFinalOrigem", COALESCE(r."PesoLiquidoFinalDestino", 0) AS "PesoLiquidoFinalDestino"
+  FROM "Romaneio" r
+  LEFT JOIN "ItemDeEstoque" it ON it."Id" = r."IdItemDeEstoque"
+  LEFT JOIN "LocalDeArmazenagem" lo ON lo."Id" = r."IdLocalOrigem"
+  LEFT JOIN "LocalDeArmazenagem" ld ON ld."Id" = r."IdLocalDestino"
+  LEFT JOIN "Fazenda" fz ON fz."Id" = r."IdFazenda";
+
+-- feed order items: ordered, on loading orders, shipped and delivered
+CREATE VIEW "view_itemDePedidoDeRacao" AS
+SELECT p."Id" AS "IdPedido", p."IdGranja", g."Nome" AS "NomeDaGranja", i."Id" AS "IdItemDePedido", COALESCE(i."Numero", 0) AS "NumeroDoItem",
+       i."IdItemDeEstoque", it."Nome" AS "NomeDoItemDeEstoque", COALESCE(it."IdGrupo", 0) AS "IdGrupoDeEstoque", COALESCE(i."Quantidade", 0) AS "QuantidadePedida",
+       COALESCE(q."Programada", 0)::integer AS "QuantidadeProgramada", 0 AS "QuantidadeProduzida", COALESCE(q."Programada", 0)::integer AS "QuantidadeComOrdemDeCarregamento",
+       COALESCE(q."Embarcada", 0)::integer AS "QuantidadeEmbarcada", COALESCE(q."Entregue", 0)::integer AS "QuantidadeEntregue"
+  FROM "ItemDePedidoDeRacao" i
+  JOIN "PedidoDeRacao" p ON p."Id" = i."IdPedidoDeRacao"
+  LEFT JOIN "Granja" g ON g."Id" = p."IdGranja"
+  LEFT JOIN "ItemDeEstoque" it ON it."Id" = i."IdItemDeEstoque"
+  LEFT JOIN LATERAL (SELECT SUM(oi."Quantidade") AS "Programada",
+                            SUM(oi."Quantidade") FILTER (WHERE o."DataDeEmbarque" IS NOT NULL) AS "Embarcada",
+                            SUM(oi."Quantidade") FILTER (WHERE o."DataDeEntrega" IS NOT NULL) AS "Entregue"
+                       FROM "ItemDeOrdemDeCarregamentoDeRacao" oi JOIN "OrdemDeCarregamentoDeRacao" o ON o."Id" = oi."IdOrdem"
+                      WHERE oi."IdItemDePedido" = i."Id") q ON true;
+
+-- situation of each bank slip from its receivable
+CREATE VIEW "view_situacaoDeBoleto" AS
+SELECT b."Id" AS "idBoleto",
+       CASE WHEN c."Id" IS NULL THEN 'CANCELADO'
+            WHEN c."ValorPrincipalRecebido" >= c."ValorPrincipal" AND c."ValorPrincipal" > 0 THEN 'PAGO'
+            WHEN c."DataVencimento" < CURRENT_DATE THEN 'VENCIDO'
+            ELSE 'EM ABERTO' END AS "Situacao"
+  FROM "BoletoBancario" b LEFT JOIN "ContaAReceber" c ON c."Id" = b."IdContaAReceber";
+
+-- animal movements (herd movement + animal line) with location, company and document names
+CREATE VIEW "view_movimentoDeAnimal" AS
+SELECT m."Id" AS "IdMovimentoDeAnimal", r."Id" AS "IdMovimentoDeRebanho",
+       (SELECT t."Id" FROM "TransferenciaDeAnimais" t WHERE t."IdMovimentoDeOrigem" = r."Id" OR t."IdMovimentoDeDestino" = r."Id" LIMIT 1) AS "IdTransferencia",
+       r."Data", r."IdLocal", lp."Nome" AS "NomeDoLocal", lp."IdEmpresa", COALESCE(r."IdTipoDeMovimento", 0) AS "IdTipoDeMovimento",
+       CASE WHEN r."IdNotaDeSaida" IS NOT NULL THEN 'SAIDA' ELSE 'ENTRADA' END AS "Natureza", r."NumeroDaGTA", r."IdEmpresaGTA", eg."Nome" AS "NomeDaEmpresaGTA",
+       r."IdNotaDeFornecedor", nf."NumeroNotaFiscal" AS "NumeroNotaDeFornecedor", r."IdNotaDeSaida", COALESCE(ff."Nome", fc."Nome") AS "NomeDoClienteFornecedor",
+       ns."NumeroNotaFiscal" AS "NumeroNotaDeSaida", r."NumeroDocumento", NULL::text AS "Historico",
+       CASE WHEN r."IdNotaDeSaida" IS NULL THEN 1 END AS "NumeroDeAnimaisEntrada", CASE WHEN r."IdNotaDeSaida" IS NOT NULL THEN 1 END AS "NumeroDeAnimaisSaida",
+       CASE WHEN r."IdNotaDeSaida" IS NULL THEN m."Peso" END AS "PesoEntrada", CASE WHEN r."IdNotaDeSaida" IS NOT NULL THEN m."Peso" END AS "PesoSaida",
+       CASE WHEN r."IdNotaDeSaida" IS NULL THEN m."Valor" END AS "ValorEntrada", CASE WHEN r."IdNotaDeSaida" IS NOT NULL THEN m."Valor" END AS "ValorSaida"
+  FROM "MovimentoDeAnimal" m
+  JOIN "MovimentoDeRebanho" r ON r."Id" = m."IdMovimento"
+  LEFT JOIN "LocalDePecuaria" lp ON lp."Id" = r."IdLocal"
+  LEFT JOIN "Empresa" eg ON eg."Id" = r."IdEmpresaGTA"
+  LEFT JOIN "NotaFiscalDeFornecedor" nf ON nf."Id" = r."IdNotaDeFornecedor"
+  LEFT JOIN "ClienteFornecedor" ff ON ff."Id" = nf."IdFornecedor"
+  LEFT JOIN "NotaFiscalDeSaida" ns ON ns."Id" = r."IdNotaDeSaida"
+  LEFT JOIN "ClienteFornecedor" fc ON fc."Id" = ns."IdCliente";
+
+-- origin of each payable: the supplier invoice (number, entry date, value) or the DORNEVO service order it came from
+CREATE VIEW "view_origemDeContaAPagar" AS
+SELECT c."Origem", c."Id" AS "IdContaAPagar", c."DataVencimento", c."NumeroParcela", c."ValorPrincipal", c."Valor",
+       COALESCE(n."NumeroNotaFiscal", CASE WHEN c."NumeroDocumento" ~ '^\s*[0-9]{1,9}\s*$' THEN trim(c."NumeroDocumento")::integer END) AS "NumeroDocumento",
+       n."DataDeEntrada" AS "DataEntrada", COALESCE(n."Observacao", c."Observacoes") AS "Descricao", os."NumeroDaOS",
+       NULL::integer AS "IdCliente", os."NomeDepartamento" AS "NomeDoDepartamento", os."NomeUnidade" AS "NomeDaUnidade",
+       os."NomeCentroDeCusto" AS "NomeDoCentroDeCustos", os."PlacaOuIdentificacao",
+       COALESCE(n."ValorLiquido", os."ValorTotal", c."Valor") AS "ValorDaOrigem"
+  FROM "ContaAPagar" c
+  LEFT JOIN "NotaFiscalDeFornecedor" n ON c."Origem" IN ('NotaFiscal', 'NotaFiscalDeFornecedor') AND n."Id" = c."IdOrigem"
+  LEFT JOIN "OrdemDeServicoDORNEVO" os ON c."Origem" = 'OrdemDeServicoDORNEVO' AND os."Id" = c."IdOrigem";
+
+-- stock positions valued under each price scenario (the scenario items map no price, so the price columns are 0)
+CREATE VIEW "view_projecaoDeValorDeEstoque" AS
+SELECT c."Id" AS "IdCenario", c."Nome" AS "NomeDoCenario", s."IdLocal", la."Nome" AS "NomeDoLocal", la."IdEmpresa", la."IdUnidadeDeNegocio",
+       s."IdItem", it."Nome" AS "NomeDoItem", s."Quantidade" AS "QuantidadeAtual", s."Valor" AS "Custo", 0::numeric AS "PrecoBruto",
+       0::numeric AS "PercentagemDeDesconto", 0::numeric AS "DescontoPorSaca", 0::numeric AS "ReceitaBruta", 0::numeric AS "DescontosDaReceitaBruta"
+  FROM "CenarioDePrecosAgricolas" c
+  CROSS JOIN "View_ultimoSaldoDeEstoque" s
+  JOIN "ItemDeEstoque" it ON it."Id" = s."IdItem" AND it."IdCultura" IS NOT NULL
+  JOIN "LocalDeArmazenagem" la ON la."Id" = s."IdLocal"
+ WHERE s."Quantidade" <> 0;
+
+-- input demand of the crop budget: variable costs of stock items per budget version, farm, season, crop and item
+CREATE VIEW "view_demandaDeInsumo" AS
+SELECT v."IdAnoAgricola", cv."IdVersao" AS "IdVersaoDeOrcamento", l."IdEmpresa", l."IdFazenda", l."Safra", COALESCE(l."IdCultura", 0) AS "IdCultura",
+       COALESCE(SUM(l."Area"), 0) AS "Area", cv."IdItemDeEstoque",
+       COALESCE(SUM(COALESCE(cv."CoeficienteDeUso", 0) * COALESCE(cv."NumeroDeAplicacoes", 1) * COALESCE(l."Area", 0)), 0) AS "Quantidade",
+       COALESCE(SUM(cv."CustoVariavelTotal"), 0) AS "CustoTotal"
+  FROM "CustoVariavelDeLavoura" cv
+  JOIN "Lavoura" l ON l."Id" = cv."IdLavoura"
+  JOIN "VersaoDeOrcamentoAgricola" v ON v."Id" = cv."IdVersao"
+ WHERE cv."IdItemDeEstoque" IS NOT NULL
+ GROUP BY v."IdAnoAgricola", cv."IdVersao", l."IdEmpresa", l."IdFazenda", l."Safra", COALESCE(l."IdCultura", 0), cv."IdItemDeEstoque";
+
+-- inputs per plot: planned (variable costs of the latest budget version of the crop year) against used (applications)
+CREATE VIEW "view_insumosUtilizadosPorLavoura" AS
+SELECT l."IdAnoAgricola", a."AnoFormatado" AS "AnoAgricola", l."Safra", l."Id" AS "IdLavoura", COALESCE(l."Area", 0) AS "Area", COALESCE(l."IdCultura", 0) AS "IdCultura",
+       cu."Nome" AS "NomeDaCultura", l."IdVariedade", va."Nome" AS "NomeDaVariedade", l."IdFazenda", fz."Nome" AS "NomeDaFazenda", COALESCE(l."IdTalhao", 0) AS "IdTalhao",
+       t."Codigo" AS "CodigoDoTalhao", COALESCE(it."IdGrupo", 0) AS "IdGrupoDeEstoque", g."Nome" AS "NomeDoGrupoDeEstoque", x."IdItemDeEstoque",
+       it."Nome" AS "NomeDoItemDeEstoque", um."Abreviatura" AS "UnidadeDeMedida",
+       COALESCE(SUM(x."QuantidadePlanejada"), 0) AS "QuantidadePlanejada", COALESCE(SUM(x."ValorPlanejado"), 0) AS "ValorPlanejado",
+       COALESCE(SUM(x."QuantidadeUtilizada"), 0) AS "QuantidadeUtilizada", COALESCE(SUM(x."ValorUtilizado"), 0) AS "ValorUtilizado",
+       COALESCE(l."Situacao", 0)::integer AS "SituacaoDaLavoura"
+  FROM (SELECT cv."IdLavoura", cv."IdItemDeEstoque",
+               COALESCE(cv."CoeficienteDeUso", 0) * COALESCE(cv."NumeroDeAplicacoes", 1) * COALESCE(lv."Area", 0) AS "QuantidadePlanejada",
+               COALESCE(cv."CustoVariavelTotal", 0) AS "ValorPlanejado", 0::numeric AS "QuantidadeUtilizada", 0::numeric AS "ValorUtilizado"
+          FROM "CustoVariavelDeLavoura" cv JOIN "Lavoura" lv ON lv."Id" = cv."IdLavoura"
+         WHERE cv."IdItemDeEstoque" IS NOT NULL
+           AND cv."IdVersao" = (SELECT MAX(v."Id") FROM "VersaoDeOrcamentoAgricola" v WHERE v."IdAnoAgricola" = lv."IdAnoAgricola")
+        UNION ALL
+        SELECT ap."IdLavoura", ap."IdItemDeEstoque", 0, 0, ap."Quantidade", ap."Valor" FROM "view_aplicacaoDeInsumos" ap) x
+  JOIN "Lavoura" l ON l."Id" = x."IdLavoura"
+  LEFT JOIN "AnoAgricola" a ON a."Id" = l."IdAnoAgricola"
+  LEFT JOIN "Cultura" cu ON cu."Id" = l."IdCultura"
+  LEFT JOIN "Variedade" va ON va."Id" = l."IdVariedade"
+  LEFT JOIN "Fazenda" fz ON fz."Id" = l."IdFazenda"
+  LEFT JOIN "Talhao" t ON t."Id" = l."IdTalhao"
+  LEFT JOIN "ItemDeEstoque" it ON it."Id" = x."IdItemDeEstoque"
+  LEFT JOIN "GrupoDeEstoque" g ON g."Id" = it."IdGrupo"
+  LEFT JOIN "UnidadeDeMedida" um ON um."Id" = it."IdUnidade"
+ GROUP BY l."IdAnoAgricola", a."AnoFormatado", l."Safra", l."Id", l."Area", l."IdCultura", cu."Nome", l."IdVariedade", va."Nome", l."IdFazenda", fz."Nome",
+          l."IdTalhao", t."Codigo", it."IdGrupo", g."Nome", x."IdItemDeEstoque", it."Nome", um."Abreviatura", l."Situacao";
+
+-- each animal at a location: its entry, optional exit and last weighing (from the animal movements)
+CREATE VIEW "view_movimentoConsolidadoDeAnimal" AS
+SELECT e."IdLocal", e."IdAnimal", COALESCE(lp_cc."Id", 0) AS "IdCentroDeCusto", e."NomeDoLocal", e."IdEmpresa", e."NomeDaEmpresa", an."Codigo" AS "CodigoDoAnimal",
+       an."Categoria" AS "CategoriaDoAnimal", COALESCE(an."IdRaca", 0) AS "IdRaca", ra."Nome" AS "NomeDaRaca", an."Procedencia",
+       e."Data" AS "DataDaEntrada", COALESCE(e."Peso", 0) AS "PesoDeEntrada", COALESCE(e."Valor", 0) AS "ValorDeEntrada",
+       s."Data" AS "DataDaSaida", s."Natureza" AS "TipoDeSaida", s."Peso" AS "PesoDeSaida", s."Valor" AS "ValorDeSaida",
+       COALESCE(u."Data", e."Data") AS "DataDaUltimaPesagem", COALESCE(u."Peso", e."Peso", 0) AS "UltimoPeso"
+  FROM (SELECT DISTINCT ON (m."IdAnimal", r."IdLocal") m."IdAnimal", r."IdLocal", lp."Nome" AS "NomeDoLocal", COALESCE(lp."IdEmpresa", 0) AS "IdEmpresa",
+               em."Nome" AS "NomeDaEmpresa", r."Data", m."Peso", m."Valor"
+          FROM "MovimentoDeAnimal" m JOIN "MovimentoDeRebanho" r ON r."Id" = m."IdMovimento"
+          LEFT JOIN "LocalDePecuaria" lp ON lp."Id" = r."IdLocal" LEFT JOIN "Empresa" em ON em."Id" = lp."IdEmpresa"
+         WHERE r."IdNotaDeSaida" IS NULL
+         ORDER BY m."IdAnimal", r."IdLocal", r."Data", m."Id") e
+  JOIN "Animal" an ON an."Id" = e."IdAnimal"
+  LEFT JOIN "RacaAnimal" ra ON ra."Id" = an."IdRaca"
+  LEFT JOIN "CentroDeCusto" lp_cc ON lp_cc."Origem" = 'LocalDePecuaria' AND lp_cc."IdOrigem" = e."IdLocal"
+  LEFT JOIN LATERAL (SELECT r."Data", 'SAIDA'::text AS "Natureza", m."Peso", m."Valor" FROM "MovimentoDeAnimal" m JOIN "MovimentoDeRebanho" r ON r."Id" = m."IdMovimento"
+                      WHERE m."IdAnimal" = e."IdAnimal" AND r."IdLocal" = e."IdLocal" AND r."IdNotaDeSaida" IS NOT NULL ORDER BY r."Data" DESC LIMIT 1) s ON true
+  LEFT JOIN LATERAL (SELECT r."Data", m."Peso" FROM "MovimentoDeAnimal" m JOIN "MovimentoDeRebanho" r ON r."Id" = m."IdMovimento"
+                      WHERE m."IdAnimal" = e."IdAnimal" AND r."IdLocal" = e."IdLocal" AND m."Peso" IS NOT NULL ORDER BY r."Data" DESC, m."Id" DESC LIMIT 1) u ON true;
+
+-- quality readings and discounts of each load (romaneio), origin and destination side by side; the readings come from the
+-- romaneio's discount lines (DescontoEmRomaneio, Tipo ORIGEM / DESTINO) by the name of the classification variable
+CREATE VIEW "view_descontoPorCarga" AS
+SELECT r."Id" AS "IdCarga", r."IdAnoAgricola", a."AnoFormatado" AS "AnoAgricola", r."Safra", r."IdItemDeEstoque" AS "IdProduto", it."Nome" AS "Produto",
+       r."Finalidade", r."NumeroRomaneioOrigem", r."NumeroNotaFiscalOrigem", r."NumeroNotaFiscalDestino", COALESCE(r."DataDaSaida", r."DataDaEntrada") AS "DataDaSaida",
+       r."PlacaDoVeiculo1", lo."Nome" AS "ArmazemDeOrigem", fz."Nome" AS "Fazenda", t."Codigo" AS "Talhao", lv."Area" AS "AreaDePlantio", va."Nome" AS "Variedade",
+       cf."Nome" AS "Cliente", COALESCE(r."NomeDoLocalDeDestino", ld."Nome") AS "Destino",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'UMIDADE%' AND upper(d."Tipo") = 'ORIGEM'), 0) AS "UmidadeOrigem",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'UMIDADE%' AND upper(d."Tipo") = 'ORIGEM'), 0)::integer AS "DescontoUmidadeOrigem",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'UMIDADE%' AND upper(d."Tipo") = 'DESTINO'), 0) AS "UmidadeDestino",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'UMIDADE%' AND upper(d."Tipo") = 'DESTINO'), 0)::integer AS "DescontoUmidadeDestino",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'IMPUREZA%' AND upper(d."Tipo") = 'ORIGEM'), 0) AS "ImpurezasOrigem",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'IMPUREZA%' AND upper(d."Tipo") = 'ORIGEM'), 0)::integer AS "DescontoImpurezasOrigem",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'IMPUREZA%' AND upper(d."Tipo") = 'DESTINO'), 0) AS "ImpurezasDestino",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'IMPUREZA%' AND upper(d."Tipo") = 'DESTINO'), 0)::integer AS "DescontoImpurezasDestino",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'AVARIAD%' AND upper(d."Tipo") = 'ORIGEM'), 0) AS "AvariadosOrigem",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'AVARIAD%' AND upper(d."Tipo") = 'ORIGEM'), 0)::integer AS "DescontoAvariadosOrigem",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'AVARIAD%' AND upper(d."Tipo") = 'DESTINO'), 0) AS "AvariadosDestino",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'AVARIAD%' AND upper(d."Tipo") = 'DESTINO'), 0)::integer AS "DescontoAvariadosDestino",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'ARDIDOS%' AND upper(d."Tipo") = 'ORIGEM'), 0) AS "ArdidosEAvariadosOrigem",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'ARDIDOS%' AND upper(d."Tipo") = 'ORIGEM'), 0)::integer AS "DescontoArdidosEAvariadosOrigem",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'ARDIDOS%' AND upper(d."Tipo") = 'DESTINO'), 0) AS "ArdidosEAvariadosDestino",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'ARDIDOS%' AND upper(d."Tipo") = 'DESTINO'), 0)::integer AS "DescontoArdidosEAvariadosDestino",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'ESVERDEAD%' AND upper(d."Tipo") = 'ORIGEM'), 0) AS "EsverdeadosOrigem",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'ESVERDEAD%' AND upper(d."Tipo") = 'ORIGEM'), 0)::integer AS "DescontoEsverdeadosOrigem",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'ESVERDEAD%' AND upper(d."Tipo") = 'DESTINO'), 0) AS "EsverdeadosDestino",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'ESVERDEAD%' AND upper(d."Tipo") = 'DESTINO'), 0)::integer AS "DescontoEsverdeadosDestino",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'PARTID%' AND upper(d."Tipo") = 'ORIGEM'), 0) AS "PartidosOrigem",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'PARTID%' AND upper(d."Tipo") = 'ORIGEM'), 0)::integer AS "DescontoPartidosOrigem",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'PARTID%' AND upper(d."Tipo") = 'DESTINO'), 0) AS "PartidosDestino",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'PARTID%' AND upper(d."Tipo") = 'DESTINO'), 0)::integer AS "DescontoPartidosDestino",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'QUEBRAD%' AND upper(d."Tipo") = 'ORIGEM'), 0) AS "QuebradosOrigem",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'QUEBRAD%' AND upper(d."Tipo") = 'ORIGEM'), 0)::integer AS "DescontoQuebradosOrigem",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'QUEBRAD%' AND upper(d."Tipo") = 'DESTINO'), 0) AS "QuebradosDestino",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'QUEBRAD%' AND upper(d."Tipo") = 'DESTINO'), 0)::integer AS "DescontoQuebradosDestino",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'RENDIMENTO%' AND upper(d."Tipo") = 'ORIGEM'), 0) AS "RendimentoOrigem",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'RENDIMENTO%' AND upper(d."Tipo") = 'ORIGEM'), 0)::integer AS "DescontoRendimentoOrigem",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'RENDIMENTO%' AND upper(d."Tipo") = 'DESTINO'), 0) AS "RendimentoDestino",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'RENDIMENTO%' AND upper(d."Tipo") = 'DESTINO'), 0)::integer AS "DescontoRendimentoDestino",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'INTEIRO%' AND upper(d."Tipo") = 'ORIGEM'), 0) AS "InteirosOrigem",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'INTEIRO%' AND upper(d."Tipo") = 'ORIGEM'), 0)::integer AS "DescontoInteirosOrigem",
+       COALESCE(MAX(d."PercentagemObservada") FILTER (WHERE upper(v."Nome") LIKE 'INTEIRO%' AND upper(d."Tipo") = 'DESTINO'), 0) AS "InteirosDestino",
+       COALESCE(SUM(d."PesoDesconto") FILTER (WHERE upper(v."Nome") LIKE 'INTEIRO%' AND upper(d."Tipo") = 'DESTINO'), 0)::integer AS "DescontoInteirosDestino",
+       COALESCE(r."PesoLiquidoOrigem", 0) AS "PesoLiquidoOrigem", COALESCE(r."PesoLiquidoDestino", 0) AS "PesoLiquidoDestino",
+       COALESCE(r."PesoDescontadoNaOrigem", 0) AS "PesoDescontadoNaOrigem", COALESCE(r."PesoDescontadoNoDestino", 0) AS "PesoDescontadoNoDestino",
+       COALESCE(r."PesoLiquidoFinalOrigem", 0) AS "PesoLiquidoFinalOrigem", COALESCE(r."PesoLiquidoFinalDestino", 0) AS "PesoLiquidoFinalDestino",
+       r."PMSUmido", r."PMSSeco"
+  FROM "Romaneio" r
+  LEFT JOIN "DescontoEmRomaneio" d ON d."IdRomaneio" = r."Id"
+  LEFT JOIN "VariavelDeClassificacaoDeGraos" v ON v."Id" = d."IdVariavel"
+  LEFT JOIN "AnoAgricola" a ON a."Id" = r."IdAnoAgricola"
+  LEFT JOIN "ItemDeEstoque" it ON it."Id" = r."IdItemDeEstoque"
+  LEFT JOIN "LocalDeArmazenagem" lo ON lo."Id" = r."IdLocalOrigem"
+  LEFT JOIN "LocalDeArmazenagem" ld ON ld."Id" = r."IdLocalDestino"
+  LEFT JOIN "Fazenda" fz ON fz."Id" = r."IdFazenda"
+  LEFT JOIN "Lavoura" lv ON lv."Id" = r."IdLavoura"
+  LEFT JOIN "Talhao" t ON t."Id" = lv."IdTalhao"
+  LEFT JOIN "Variedade" va ON va."Id" = lv."IdVariedade"
+  LEFT JOIN "ClienteFornecedor" cf ON cf."Id" = r."IdCliente"
+ GROUP BY r."Id", a."AnoFormatado", it."Nome", lo."Nome", fz."Nome", t."Codigo", lv."Area", va."Nome", cf."Nome", ld."Nome";

@@ -17,7 +17,8 @@ namespace BrinoVel
         {
             server = new NamedPipeServerStream("Boletos", PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.None, 0, 0, CriaSegurancaDoPipe());
 
-            string caminhoDoGRStream = AppDomain.CurrentDomain.BaseDirectory.EndsWith(@"\") ? AppDomain.CurrentDomain.BaseDirectory : AppDomain.CurrentDomain.BaseDirectory + @"\";
+            string separador = System.IO.Path.DirectorySeparatorChar.ToString(); // '\' on Windows, '/' under Mono, whose runtime takes the exe's folder (where its assemblies are) from the path as given
+            string caminhoDoGRStream = AppDomain.CurrentDomain.BaseDirectory.EndsWith(separador) ? AppDomain.CurrentDomain.BaseDirectory : AppDomain.CurrentDomain.BaseDirectory + separador;
 
             client = new Process();
             client.StartInfo.FileName = caminhoDoGRStream + "MitaLia.exe";

@@ -275,7 +275,7 @@ namespace SelleZaDataServices.services
 
                 // The origin balance is read only when there is an origin location and a positive
                 // final origin net weight. In every other case the factory gets null.
-                var saldoDeOrigem = romaneio.IdLocalOrigem != null && romaneio.PesoLiquidoFinalOrigem > 0 ? new SaldoDeEstoqueRepository().ConsultaSaldoAtual(romaneio.IdLocalOrigem.Value, romaneio.IdItemDeEstoque) : null;
+                var saldoDeOrigem = romaneio.IdLocalOrigem != null && romaneio.PesoLiquidoFinalOrigem > 0 ? new SaldoDeEstoqueRepository().ConsultaSaldoAtual(romaneio.IdLocalOrigem.Value, romaneio.IdItemDeEstoque, null) : null;
 
                 var movimentos = new MovimentoDeEstoqueFactory().Cria(romaneio, item, saldoDeOrigem);
                 // Movements are saved before the balances are validated. Valida checks the
@@ -977,7 +977,7 @@ namespace SelleZaDataServices.services
 
                 var idUsuario = SessionController.GetSession(sessionId).Usuario.Id;
                 var item = new ItemDeEstoqueRepository().ConsultaItem(custo.IdItemDeEstoque);
-                var saldoDeEstoque = new SaldoDeEstoqueRepository().ConsultaSaldoAtual(custo.IdLocalDeArmazenagem, custo.IdItemDeEstoque);
+                var saldoDeEstoque = new SaldoDeEstoqueRepository().ConsultaSaldoAtual(custo.IdLocalDeArmazenagem, custo.IdItemDeEstoque, null);
 
                 var movimentos = new List<MovimentoDeEstoqueBO>();
                 // All movements are built against the same balance snapshot and then validated

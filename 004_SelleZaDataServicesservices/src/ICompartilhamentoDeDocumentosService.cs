@@ -18,18 +18,19 @@ namespace SelleZaDataServices.services {
     /// </summary>
     [ServiceContract]
     public interface ICompartilhamentoDeDocumentosService {
-        /// <summary>
-        /// The database name is part of the path, so one endpoint serves the login form for each
-        /// database.
-        /// </summary>
-        [OperationContract, WebInvoke(Method = "GET", UriTemplate = "/{nomeDoBancoDeDados}")]
-        Stream GeraFormularioDeLogin(String nomeDoBancoDeDados);
         [OperationContract, WebInvoke(Method = "GET", UriTemplate = "/Logotipo?nomeDoBancoDeDados={nomeDoBancoDeDados}")]
         Stream RecuperaLogotipo(String nomeDoBancoDeDados);
         [OperationContract, WebInvoke(Method = "GET", UriTemplate = "/Imagem?nome={nome}")]
         Stream RecuperaImagem(String nome);
         [OperationContract, WebInvoke(Method = "GET", UriTemplate = "/w3.css")]
         Stream RecuperaW3CSS();
+        /// <summary>
+        /// The database name is part of the path, so one endpoint serves the login form for each
+        /// database. It comes after the GETs with fixed paths: Mono selects the first template that
+        /// matches, and "/{nomeDoBancoDeDados}" would also match "/Logotipo", "/Imagem" and "/w3.css".
+        /// </summary>
+        [OperationContract, WebInvoke(Method = "GET", UriTemplate = "/{nomeDoBancoDeDados}")]
+        Stream GeraFormularioDeLogin(String nomeDoBancoDeDados);
         /// <summary>
         /// The form post arrives as an undeserialized stream; the operation has to parse the
         /// URL-encoded body on its own.

@@ -46,5 +46,19 @@ namespace RENRAVO.Infra.TypeExtension
             }
             return data.Date >= inicio.Value.Date && data.Date <= fim.Value.Date;
         }
+
+        /// <summary>The later of two dates; a missing one gives way to the other.</summary>
+        public static DateTime? Max(this DateTime? data, DateTime? outraData)
+        {
+            if (!data.HasValue)
+            {
+                return outraData;
+            }
+            if (!outraData.HasValue)
+            {
+                return data;
+            }
+            return data.Value >= outraData.Value ? data : outraData;
+        }
     }
 }

@@ -5,7 +5,7 @@ using RENRAVO.Infra;
 
 namespace BusinessObjects.builder
 {
-    public class CustosDeArmazenagemTreeBuilder : BuilderBase
+    public partial class CustosDeArmazenagemTreeBuilder : BuilderBase
     {
         public void Criar(List<la<int, int, string>> ordens)
         {

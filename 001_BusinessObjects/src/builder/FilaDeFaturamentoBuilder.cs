@@ -150,7 +150,7 @@ namespace BusinessObjects.builder
                         return string.Format("Pdf da NF {0} ausente: {1} ", NumeroDaNota, Texto.Replace('\n', ' '));
                     if (IdMotivo == MotivoDeAnotacaoVO.JustificativaAusenciaNFXml.Id)
                         return string.Format("Xml da NF {0} ausente: {1} ", NumeroDaNota, Texto.Replace('\n', ' '));
-                    if (IdMotivo == MotivoDeAnotacaoVO.JustificativaAusenciaNFPdf.Id)
+                    if (IdMotivo == MotivoDeAnotacaoVO.JustificativaAusenciaRse.Id)
                         return string.Format("RSE ausente: {0} ", Texto.Replace('\n', ' '));
                     return string.Empty;
                 }

@@ -11,7 +11,7 @@ using Domain.view;
 
 namespace BusinessObjects.builder
 {
-    public class FluxoDeCaixaProjetadoBuilder : BuilderBase
+    public partial class FluxoDeCaixaProjetadoBuilder : BuilderBase
     {
         public class Saldo
         {

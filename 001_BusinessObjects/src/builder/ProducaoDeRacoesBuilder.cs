@@ -17,7 +17,7 @@ namespace BusinessObjects.builder
         /// </summary>
         public List<ProducaoDeRacaoDTO> ListaProducao(DateTime dataInicial, DateTime dataFinal)
         {
-            var query = Db.GetTable<BateladaDeRacao>();
+            IQueryable<BateladaDeRacao> query = Db.GetTable<BateladaDeRacao>();
             // If dataFinal carries a midnight time, batches later that same day fall outside the
             // range.
             query = query.Where(batelada => batelada.DataDeProducao >= dataInicial && batelada.DataDeProducao <= dataFinal);

@@ -63,7 +63,7 @@ namespace BusinessObjects.builder
         private IQueryable<Pluviometro> recuperaPluviometros()
         {
             IQueryable<Domain.entity.PluviometroEntity> pluviometrosEntity = Db.GetTable<PluviometroEntity>();
-            IQueryable<Fazenda> fazendas = Db.Fazendas;
+            IQueryable<Domain.entity.Fazenda> fazendas = Db.Fazendas;
 
             // The join keeps only gauges whose farm exists.
             IQueryable<Pluviometro> pluvs = fazendas.Join(pluviometrosEntity, fazenda => fazenda.Id, pluviometro => pluviometro.IdFazenda, (fazenda, pluviometro) => new Pluviometro

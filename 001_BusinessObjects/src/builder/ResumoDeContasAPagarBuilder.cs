@@ -3,7 +3,7 @@ using Domain.dto;
 
 namespace BusinessObjects.builder
 {
-    public class ResumoDeContasAPagarBuilder
+    public partial class ResumoDeContasAPagarBuilder
     {
         /// <summary>
         /// The context is taken once when the builder is constructed, from WorkingUnit.GetDb().

@@ -191,5 +191,65 @@ namespace BusinessObjects.dao
             }
             return lista;
         }
+
+        /// <summary>
+        /// Every cost centre, with the names join adds.
+        /// </summary>
+        public List<CentroDeCusto> Lista()
+        {
+            return join(db.GetTable<CentroDeCusto>());
+        }
+
+        /// <summary>
+        /// The cost centres of the fields of one crop in one crop year.
+        /// </summary>
+        public List<CentroDeCusto> Lista(int idCultura, int idAnoAgricola)
+        {
+            var idsCentros = from lavoura in db.GetTable<Lavoura>()
+                             where lavoura.IdCultura == idCultura && lavoura.IdAnoAgricola == idAnoAgricola
+                             select lavoura.IdCentroDeCusto;
+            var list = from centro in db.GetTable<CentroDeCusto>()
+                       where idsCentros.Contains(centro.Id)
+                       orderby centro.Nome
+                       select centro;
+            return join(list);
+        }
+
+        /// <summary>
+        /// The flags choose active centres, inactive ones or both.
+        /// </summary>
+        public List<CentroDeCusto> Lista(bool ativos, bool inativos)
+        {
+            var list = from centro in db.GetTable<CentroDeCusto>()
+                       where (ativos && centro.Ativo) || (inativos && !centro.Ativo)
+                       orderby centro.Nome
+                       select centro;
+            return join(list);
+        }
+
+        /// <summary>
+        /// The cost centres that produce the given stock item.
+        /// </summary>
+        public List<CentroDeCusto> ListaCentrosDoProduto(int idItemDeEstoque)
+        {
+            var list = from centro in db.GetTable<CentroDeCusto>()
+                       where centro.IdItemDeEstoque == idItemDeEstoque
+                       orderby centro.Nome
+                       select centro;
+            return join(list);
+        }
+
+        /// <summary>
+        /// The cost centres no field (lavoura) is tied to.
+        /// </summary>
+        public List<CentroDeCusto> ListaCentrosNaoAgricolas()
+        {
+            var idsCentrosAgricolas = db.GetTable<Lavoura>().Select(lavoura => lavoura.IdCentroDeCusto);
+            var list = from centro in db.GetTable<CentroDeCusto>()
+                       where !idsCentrosAgricolas.Contains(centro.Id)
+                       orderby centro.Nome
+                       select centro;
+            return join(list);
+        }
     }
 }

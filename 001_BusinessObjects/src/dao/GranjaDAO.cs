@@ -5,7 +5,7 @@ using Domain.entity;
 
 namespace BusinessObjects.dao
 {
-    public class GranjaDAO : GenericDAO<Granja>
+    public class GranjaDAO : DAO<Granja>
     {
         /// <summary>
         /// Lists the farms by name; the flags choose active ones, inactive ones or both.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using BusinessObjects.dataContext;
+using Domain.dto;
 using Domain.entity;
 
 namespace BusinessObjects.dao
@@ -36,6 +37,27 @@ namespace BusinessObjects.dao
                         where imposto.IdVersao == idVersao && imposto.IdContaContabil == idContaContabil
                         select imposto;
             return query.AsEnumerable();
+        }
+
+
+        /// <summary>
+        /// The taxes of the version whose field belongs to the filter's farms and crops and, unless
+        /// the filter says "Todas", to its season.
+        /// </summary>
+        public static IEnumerable<ImpostoDeLavoura> GetImpostos(int idVersao, FiltroOrcamentoAgricolaDTO.FiltroDTO filtro)
+        {
+            AppDataContext db = WorkingUnit.GetDb();
+            var query = from imposto in db.GetTable<ImpostoDeLavoura>()
+                        join lavoura in db.GetTable<Lavoura>() on imposto.IdLavoura equals lavoura.Id
+                        where imposto.IdVersao == idVersao
+                              && filtro.IdsFazendas.Contains(lavoura.IdFazenda)
+                              && filtro.IdsCulturas.Contains(lavoura.IdCultura)
+                        select new { imposto, lavoura };
+            if (filtro.Safra != "Todas")
+            {
+                query = query.Where(c => c.lavoura.Safra == filtro.Safra);
+            }
+            return query.Select(c => c.imposto).AsEnumerable();
         }
     }
 }

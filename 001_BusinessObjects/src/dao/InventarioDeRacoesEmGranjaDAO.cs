@@ -38,5 +38,37 @@ namespace BusinessObjects.dao
             query = query.OrderBy(inventario => inventario.Ano).ThenBy(inventario => inventario.Mes);
             return query.ToList();
         }
+
+        /// <summary>
+        /// The inventories of one month, with the farm names.
+        /// </summary>
+        public List<InventarioDeRacoesEmGranja> Lista(int ano, int mes)
+        {
+            return join(db.GetTable<InventarioDeRacoesEmGranja>().Where(inventario => inventario.Ano == ano && inventario.Mes == mes));
+        }
+
+        /// <summary>
+        /// Null when no inventory has this id.
+        /// </summary>
+        public InventarioDeRacoesEmGranja Consulta(int idInventario)
+        {
+            return join(db.GetTable<InventarioDeRacoesEmGranja>().Where(inventario => inventario.Id == idInventario)).FirstOrDefault();
+        }
+
+        private List<InventarioDeRacoesEmGranja> join(IQueryable<InventarioDeRacoesEmGranja> inventarios)
+        {
+            var query = from inventario in inventarios
+                        join granja in db.GetTable<Granja>() on inventario.IdGranja equals granja.Id into granjas
+                        from granja in granjas.DefaultIfEmpty()
+                        orderby granja.Nome
+                        select new { inventario, nomeDaGranja = granja.Nome };
+            var lista = new List<InventarioDeRacoesEmGranja>();
+            foreach (var row in query)
+            {
+                row.inventario.NomeDaGranja = row.nomeDaGranja;
+                lista.Add(row.inventario);
+            }
+            return lista;
+        }
     }
 }

@@ -43,6 +43,19 @@ public class NotaDeDebitoDAO:DAO<NotaDeDebito>
         return (from itemDeFatura in db.GetTable<ItemDeFaturaEntity>()  where  itemDeFatura.TipoDeOrigem=="NOTA DE DÉBITO" && idsFaturas.Contains(itemDeFatura.IdFatura)
                                                                        select itemDeFatura.IdOrigem).ToList();
     }
+    /// <summary>
+    /// The company's debit notes not yet on an invoice, by issue date.
+    /// </summary>
+    public List<NotaDeDebito> ListaNotasAFaturar(int idEmpresa)
+    {
+        var idsNotasFaturadas = from itemDeFatura in db.GetTable<ItemDeFaturaEntity>()
+                                where itemDeFatura.TipoDeOrigem == "NOTA DE DÉBITO"
+                                select itemDeFatura.IdOrigem;
+        return join(from nota in db.GetTable<NotaDeDebito>()
+                    where nota.IdEmpresa == idEmpresa && !idsNotasFaturadas.Contains(nota.Id)
+                    orderby nota.DataDeEmissao, nota.Id
+                    select nota);
+    }
     public NotaDeDebito Consulta(int idNotaDeDebito)
     {
         return join(from nota in db.GetTable<NotaDeDebito>().Cast<NotaDeDebito>() where nota.Id == idNotaDeDebito select nota).FirstOrDefault();
@@ -85,6 +98,8 @@ public class NotaDeDebitoDAO:DAO<NotaDeDebito>
                     from cliente in clientes.DefaultIfEmpty()
                     join municipio in db.GetTable<Municipio>() on cliente.IdMunicipio equals municipio.Id into municipios
                     from municipio in municipios.DefaultIfEmpty()
+                    join estado in db.GetTable<UnidadeDaFederacao>() on municipio.IdEstado equals estado.Id into estados
+                    from estado in estados.DefaultIfEmpty()
                     join conta in db.GetTable<ContaContabil>() on nota.IdContaCredito equals conta.Id into contas
                     from conta in contas.DefaultIfEmpty()
                     join itemDeFatura in db.GetTable<ItemDeFaturaEntity>().Where(i => i.TipoDeOrigem == "NOTA DE DÉBITO") on nota.Id equals itemDeFatura.IdOrigem into itensDeFatura
@@ -101,7 +116,7 @@ public class NotaDeDebitoDAO:DAO<NotaDeDebito>
                         nomeDaEmpresa = empresa.Nome,
                         cliente,
                         nomeDoMunicipio = municipio.Nome,
-                        siglaDoEstado = municipio.SiglaDoEstado,
+                        siglaDoEstado = estado.Sigla,
                         nomeDaConta = conta.Nome,
                         idFatura = (int?)fatura.Id,
                         dataDaFatura = (System.DateTime?)fatura.DataDeEmissao,

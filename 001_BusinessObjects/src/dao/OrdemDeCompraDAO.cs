@@ -152,5 +152,25 @@ namespace BusinessObjects.dao
             }
             return lista;
         }
+
+        /// <summary>
+        /// The orders holding lines that came from the items of a purchase requisition.
+        /// </summary>
+        public List<OrdemDeCompra> ListaOrdensDaRequisicao(int idRequisicao)
+        {
+            var db = WorkingUnit.GetDb();
+
+            var idsOrdens = (from itemDeRequisicao in db.GetTable<ItemDeRequisicaoDeCompra>()
+                             join itemDeOrdem in db.GetTable<ItemDeOrdemDeCompra>() on itemDeRequisicao.IdItemDeOrdem equals (int?)itemDeOrdem.Id
+                             where itemDeRequisicao.IdRequisicaoDeCompra == idRequisicao
+                             select itemDeOrdem.IdOrdem).Distinct();
+
+            var query = from ordem in db.OrdensDeCompra
+                        where idsOrdens.Contains(ordem.Id)
+                        orderby ordem.Id
+                        select ordem;
+
+            return join(query);
+        }
     }
 }

@@ -247,5 +247,56 @@ namespace BusinessObjects.dao
             return join(tmp).FirstOrDefault();
         
         }
+
+        /// <summary>
+        /// Left joins with the ledger account, cost centre and business unit. Whole rows are
+        /// selected and read in memory, because one caller passes lines already in memory. The
+        /// debit or credit value follows Natureza ("DEBITO" or "CREDITO").
+        /// </summary>
+        private List<PartidaContabil> join(IQueryable<PartidaContabil> partidas)
+        {
+            AppDataContext db = WorkingUnit.GetDb();
+
+            var query = from partida in partidas
+                        join conta in db.GetTable<ContaContabil>() on partida.IdContaContabil equals conta.Id into contas
+                        from conta in contas.DefaultIfEmpty()
+                        join centro in db.GetTable<CentroDeCusto>() on partida.IdCentroDeCusto equals (int?)centro.Id into centros
+                        from centro in centros.DefaultIfEmpty()
+                        join unidade in db.GetTable<UnidadeDeNegocio>() on partida.IdUnidadeDeNegocio equals (int?)unidade.Id into unidades
+                        from unidade in unidades.DefaultIfEmpty()
+                        select new { partida, conta, centro, unidade };
+
+            var lista = new List<PartidaContabil>();
+            foreach (var row in query)
+            {
+                var partida = row.partida;
+                if (row.conta != null)
+                {
+                    partida.CodigoReduzidoDaContaContabil = row.conta.CodigoReduzido;
+                    partida.ClassificacaoDaContaContabil = row.conta.Classificacao;
+                    partida.ClassificacaoDaContaContabilDeDestino = row.conta.ClassificacaoDestino;
+                    partida.NomeDaContaContabil = row.conta.Nome;
+                    partida.CaptionDaContaContabil = String.Format("{0} - {1}", row.conta.Classificacao, row.conta.Nome);
+                    partida.CodigoENomeDaContaContabil = String.Format("{0} - {1}", row.conta.CodigoReduzido, row.conta.Nome);
+                }
+                if (row.centro != null)
+                {
+                    partida.NomeDoCentroDeCustos = row.centro.Nome;
+                    partida.CodigoENomeDoCentroDeCustos = String.Format("{0} - {1}", row.centro.Id, row.centro.Nome);
+                }
+                if (row.unidade != null)
+                {
+                    partida.NomeDaUnidadeDeNegocio = row.unidade.Nome;
+                    partida.CodigoENomeDaUnidadeDeNegocio = String.Format("{0} - {1}", row.unidade.Id, row.unidade.Nome);
+                }
+                // The responsibility centre is the cost centre when there is one, else the
+                // business unit.
+                partida.CodigoENomeDoCentroDeResponsabilidade = partida.CodigoENomeDoCentroDeCustos ?? partida.CodigoENomeDaUnidadeDeNegocio;
+                partida.ValorDebito = partida.Natureza == "DEBITO" ? partida.Valor : (decimal?)null;
+                partida.ValorCredito = partida.Natureza == "CREDITO" ? partida.Valor : (decimal?)null;
+                lista.Add(partida);
+            }
+            return lista;
+        }
     }
 }

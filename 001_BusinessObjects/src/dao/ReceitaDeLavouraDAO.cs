@@ -4,6 +4,7 @@ using System.Linq;
 
 using Domain.entity;
 using BusinessObjects.dataContext;
+using Domain.dto;
 
 
 
@@ -38,6 +39,27 @@ namespace BusinessObjects.dao
                         where receita.IdVersao == idVersao
                         select receita;
         return linqReceitas.AsEnumerable();
+      }
+
+
+      /// <summary>
+      /// The revenues of the version whose field belongs to the filter's farms and crops and,
+      /// unless the filter says "Todas", to its season.
+      /// </summary>
+      public static IEnumerable<ReceitaDeLavoura> GetReceitas(int idVersao, FiltroOrcamentoAgricolaDTO.FiltroDTO filtro)
+      {
+        AppDataContext db = WorkingUnit.GetDb();
+        var query = from receita in db.GetTable<ReceitaDeLavoura>()
+                    join lavoura in db.GetTable<Lavoura>() on receita.IdLavoura equals lavoura.Id
+                    where receita.IdVersao == idVersao
+                          && filtro.IdsFazendas.Contains(lavoura.IdFazenda)
+                          && filtro.IdsCulturas.Contains(lavoura.IdCultura)
+                    select new { receita, lavoura };
+        if (filtro.Safra != "Todas")
+        {
+          query = query.Where(c => c.lavoura.Safra == filtro.Safra);
+        }
+        return query.Select(c => c.receita).AsEnumerable();
       }
     }
 }

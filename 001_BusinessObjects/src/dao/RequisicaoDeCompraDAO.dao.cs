@@ -149,6 +149,42 @@ namespace BusinessObjects.dao {
 
             return numerosPorOrdemDeCompra;
         }
-    }
 
+        /// <summary>
+        /// Left joins fill the user, cost centre and company names, and the item counts and extended status from ViewRequisicaoDeCompra.
+        /// </summary>
+        private List<RequisicaoDeCompra> join(IQueryable<RequisicaoDeCompra> requisicoes) {
+            var Db = WorkingUnit.GetDb();
+            var query = from requisicao in requisicoes
+                        join usuario in Db.GetTable<Usuario>() on requisicao.IdUsuario equals usuario.Id into usuarios
+                        from usuario in usuarios.DefaultIfEmpty()
+                        join centro in Db.GetTable<CentroDeCusto>() on requisicao.IdCentroDeCusto equals (int?)centro.Id into centros
+                        from centro in centros.DefaultIfEmpty()
+                        join empresa in Db.GetTable<Empresa>() on requisicao.IdEmpresa equals empresa.Id into empresas
+                        from empresa in empresas.DefaultIfEmpty()
+                        join view in Db.GetTable<ViewRequisicaoDeCompra>() on requisicao.Id equals view.IdRequisicao into views
+                        from view in views.DefaultIfEmpty()
+                        select new {
+                            requisicao,
+                            nomeDoUsuario = usuario.Nome,
+                            nomeDoCentroDeCusto = centro.Nome,
+                            nomeDaEmpresa = empresa.Nome,
+                            numeroDeItens = (int?)view.NumeroDeItens,
+                            numeroDeItensEmAberto = (int?)view.NumeroDeItensEmAberto,
+                            situacaoEstendida = view.SituacaoEstendida
+                        };
+            var lista = new List<RequisicaoDeCompra>();
+            foreach (var row in query) {
+                var requisicao = row.requisicao;
+                requisicao.NomeDoUsuario = row.nomeDoUsuario;
+                requisicao.NomeDoCentroDeCusto = row.nomeDoCentroDeCusto;
+                requisicao.NomeDaEmpresa = row.nomeDaEmpresa;
+                requisicao.NumeroDeItens = row.numeroDeItens ?? 0;
+                requisicao.NumeroDeItensEmAberto = row.numeroDeItensEmAberto ?? 0;
+                requisicao.SituacaoEstendida = row.situacaoEstendida;
+                lista.Add(requisicao);
+            }
+            return lista;
+        }
+    }
 }

@@ -9,7 +9,7 @@ using Domain.entity;
 
 namespace BusinessObjects.manager
 {
-    public class AbastecimentoDeCombustivelManager
+    public partial class AbastecimentoDeCombustivelManager
     {
         #region Métodos Públicos
 

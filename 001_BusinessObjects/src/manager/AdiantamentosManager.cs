@@ -364,7 +364,7 @@ namespace BusinessObjects.manager
                 movimentacao.Situacao = "N";
                 movimentacao.IdConciliacaoDeSaldo = null;
                 movimentacao.Origem = "Adiantamento";
-                movimentacao.OrigemDaTransacao = OrigemDaTransacao.Adiantamento;
+                movimentacao.OrigemDaTransacao = OrigemDaTransacao.ADIANTAMENTO;
 
                 if (movimentacao.Id == 0)
                 {

@@ -106,6 +106,15 @@ namespace BusinessObjects.manager {
             db.SubmitChanges();
         }
 
+        private IEnumerable<ItemDeCenarioDePrecosAgricolas> getItens(int idCenario) {
+            AppDataContext db = WorkingUnit.GetDb();
+
+            return db.GetTable<ItemDeCenarioDePrecosAgricolas>()
+                     .Where(item => item.IdCenario == idCenario)
+                     .OrderBy(item => item.Id)
+                     .ToList();
+        }
+
         /// <summary>
         /// Replaces the whole item set of one scenario: old items are deleted and the given ones
         /// inserted, in one SubmitChanges.

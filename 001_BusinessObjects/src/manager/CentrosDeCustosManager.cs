@@ -29,7 +29,7 @@ namespace BusinessObjects.manager
 
             foreach (CentroDeCusto centroDeCusto in orderedCentros)
             {
-                selectableList.Add(new SelectableItem(true, centroDeCusto.Id, centroDeCusto.Nome));
+                selectableList.Add(new SelectableItem(true, centroDeCusto.Id, centroDeCusto.Nome, null));
             }
 
            

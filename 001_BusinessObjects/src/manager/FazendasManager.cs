@@ -9,7 +9,7 @@ using BusinessObjects.repository;
 
 namespace BusinessObjects.manager
 {
-    public class FazendasManager
+    public partial class FazendasManager
     {
         /// <summary>
         /// Builds a display row for one farm with its company and business unit names resolved.

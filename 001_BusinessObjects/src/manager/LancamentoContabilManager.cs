@@ -128,7 +128,7 @@ namespace BusinessObjects.manager
                         contraPartida.Natureza = "CREDITO";
                         contraPartida.IdClienteFornecedor = movimentacao.IdClienteFornecedor;
                     }
-                    else if (entity.OrigemDaTransacao == OrigemDaTransacao.TRANSFERENCIA_CONTAS_BANCARIAS)
+                    else if (entity.OrigemDaTransacao == OrigemDaTransacao.TRANSFERENCIA_ENTRE_CONTAS)
                     {
                         // The system parameter holds a reduced account code, not an account id; it
                         // is looked up to get the id.

@@ -16,7 +16,7 @@ namespace BusinessObjects.manager
     /// Reads, saves and updates current-account entries through the shared data context. New
     /// entries are posted to accounting here, except opening balances.
     /// </summary>
-    public class MovimentacaoFinanceiraManager
+    public partial class MovimentacaoFinanceiraManager
     {
         /// <summary>
         /// True when the account already has at least one entry whose Origem is exactly "Saldo

@@ -13,7 +13,7 @@ using BusinessObjects.repository;
 
 namespace BusinessObjects.manager
 {
-    public class MovimentoDeEstoqueManager
+    public partial class MovimentoDeEstoqueManager
     {
         #region métodos públicos
         /// <summary>

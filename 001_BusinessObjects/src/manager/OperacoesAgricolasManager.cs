@@ -64,7 +64,7 @@ namespace BusinessObjects.manager
             foreach (var operacao in operacoes)
             {
                 // Every operation starts selected, whether active or not.
-                selectableList.Add(new SelectableItem(true, operacao.Id, operacao.Nome));
+                selectableList.Add(new SelectableItem(true, operacao.Id, operacao.Nome, null));
             }
 
             return selectableList;

@@ -91,11 +91,10 @@ namespace BusinessObjects.manager
             var versao = new VersaoDeOrcamentoAgricolaDAO().Consulta(filtro.IdAno, filtro.Nivel);
             var receitas = ReceitaDeLavouraDAO.GetReceitas(versao.Id, filtro).ToList();
 
-            // The All() filter excludes accounts already present as items, so only revenue
-            // accounts of the fiscal year that are not yet listed are added; because it tests only
-            // conta.Id, an empty Itens list yields no accounts at all.
-            var contas = new ContaContabilRepository().ListaContas().Where(conta => dto.Itens.All(item => item.IdConta != conta.Id && conta.Conta == "Receita" && conta.Ano == filtro.AnoAgricola.AnoFiscal))
-                .OrderBy(conta => conta.Classificacao).Distinct().AsEnumerable().ToList();
+            // Like the other groups: "RECEITA BRUTA" accounts active at the deepest Grau, or that
+            // hold a revenue in this version; the All() filter skips accounts already listed.
+            var contas = db.GetTable<ContaContabil>().Where(conta => conta.GrupoDeOrcamentoAgricola.Equals("RECEITA BRUTA") && ((conta.Ativa && conta.Grau == db.GetTable<ContaContabil>().Max(c => c.Grau)) || db.GetTable<ReceitaDeLavoura>().Where(receita => receita.IdVersao == versao.Id).Select(receita => receita.IdContaContabil).Distinct().Contains(conta.Id)))
+                .OrderBy(conta => conta.Classificacao).Distinct().AsEnumerable().Where(conta => dto.Itens.All(item => item.IdConta != conta.Id)).ToList();
             foreach (var conta in contas)
             {
                 var item = new PlanilhaDeOrcamentoAgricolaDTO.ItemDTO();
@@ -104,8 +103,7 @@ namespace BusinessObjects.manager
                 // Seven spaces indent account rows beneath their group header.
                 item.Descricao = MyString.Repeat(7, " ") + conta.Nome;
                 item.TipoDeCustoVariavel = conta.TipoDeCustoVariavel;
-                // Revenues are matched to the account by classification code, not by Id.
-                foreach (var itemReceita in receitas.Where(receita => receita.CodigoConta == conta.Classificacao))
+                foreach (var itemReceita in receitas.Where(receita => receita.IdContaContabil == conta.Id))
                     item.Valor += itemReceita.ReceitaBruta;
                 dto.Itens.Add(item);
             }

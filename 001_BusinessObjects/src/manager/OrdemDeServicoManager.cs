@@ -8,7 +8,7 @@ using BusinessObjects.dataContext;
 
 namespace BusinessObjects.manager
 {
-    public class OrdemDeServicoManager
+    public partial class OrdemDeServicoManager
     {
         public OrdemDeServicoDTO Salva(OrdemDeServicoDTO ordemDeServicoDTO)
         {

@@ -11,7 +11,7 @@ using BusinessObjects.cache;
 
 namespace BusinessObjects.repository
 {
-    public class AnoAgricolaRepository : RepositoryBase, IAnoAgricolaRepository
+    public partial class AnoAgricolaRepository : RepositoryBase, IAnoAgricolaRepository
     {
         private AnoAgricolaCache cache
         {

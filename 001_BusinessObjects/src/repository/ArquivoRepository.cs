@@ -6,7 +6,7 @@ using RENRAVO.Infra.TypeExtension;
 
 namespace BusinessObjects.repository
 {
-    public class ArquivoRepository : RepositoryBase
+    public partial class ArquivoRepository : RepositoryBase
     {
         /// <summary>
         /// Inner joins on user and document type: a file whose user or type row is missing never

@@ -10,7 +10,7 @@ using Domain.dto;
 
 namespace BusinessObjects.repository
 {
-    public class AutorizacaoDePagamentoRepository : RepositoryBase
+    public partial class AutorizacaoDePagamentoRepository : RepositoryBase
     {
         /// <summary>
         /// Builds a year, month, day tree of distinct reference dates.

@@ -8,7 +8,7 @@ namespace BusinessObjects.repository
     /// <summary>
     /// Repositório de acesso a dados dos BoletimDeVersaoEntity
     /// </summary>
-    public class BoletimDeVersaoRepository : RepositoryBase {
+    public partial class BoletimDeVersaoRepository : RepositoryBase {
         /// <summary>
         /// Retorna a lista de boletins - ordenados por data 
         /// </summary>

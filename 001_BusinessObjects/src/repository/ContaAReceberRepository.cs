@@ -6,7 +6,7 @@ using Domain.view;
 
 namespace BusinessObjects.repository
 {
-    public class ContaAReceberRepository : RepositoryBase
+    public partial class ContaAReceberRepository : RepositoryBase
     {
         public ContasAReceberDeOrigemIdentificadaDTO ConsultaContasAReceberDeOrigemIdentificada(string origem, int idOrigem)
         {

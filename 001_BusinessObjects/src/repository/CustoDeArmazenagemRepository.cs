@@ -7,7 +7,7 @@ using System;
 
 namespace BusinessObjects.repository
 {
-    public class CustoDeArmazenagemRepository : RepositoryBase
+    public partial class CustoDeArmazenagemRepository : RepositoryBase
     {
         public void SalvaCustos(IEnumerable<CustoDeArmazenagemBO> custos)
         {

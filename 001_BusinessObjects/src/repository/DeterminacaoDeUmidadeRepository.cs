@@ -8,7 +8,7 @@ using BusinessObjects.service;
 
 namespace BusinessObjects.repository
 {
-    public class DeterminacaoDeUmidadeRepository : RepositoryBase
+    public partial class DeterminacaoDeUmidadeRepository : RepositoryBase
     {
         public List<DeterminacaoDeUmidadeBO> ListaDeterminacoes(DateTime dataInicial, DateTime dataFinal)
         {

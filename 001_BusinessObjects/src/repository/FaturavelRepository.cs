@@ -111,7 +111,7 @@ namespace BusinessObjects.repository
                 faturavel.TimeStamp = registros[faturavel.Id].TimeStamp;
                 // The Copia call sits on the line after the assignment, so both sides already
                 // point to the same timestamp instance.
-                registros[faturavel.Id].TimeStamp.Copia(faturavel.TimeStamp);
+                Copia(registros[faturavel.Id].TimeStamp, faturavel.TimeStamp);
             }
         }
 

@@ -15,7 +15,7 @@ using Domain.proxy;
 
 namespace BusinessObjects.repository
 {
-    public class FichaDeAplicacaoDeInsumosRepository : RepositoryBase
+    public partial class FichaDeAplicacaoDeInsumosRepository : RepositoryBase
     {
         public List<GrupoDeFichasDeAplicacaoDeInsumosDTO> ListaGrupos()
         {

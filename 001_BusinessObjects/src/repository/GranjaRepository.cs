@@ -31,7 +31,7 @@ namespace BusinessObjects.repository
                                       Id = centroDeCusto.Id,
                                       IdUnidade = centroDeCusto.IdUnidade,
                                       Nome = centroDeCusto.Nome,
-                                      NomeDaUnidade = centroDeCusto.NomeDaUnidade
+                                      NomeDaUnidade = Db.GetTable<UnidadeDeNegocio>().Where(u => u.Id == centroDeCusto.IdUnidade).Select(u => u.Nome).FirstOrDefault()
                                   };
             // Distinct runs before OrderBy because a cost centre linked to several allowed farms
             // comes back once per link, and sorting must apply to the deduplicated rows.
@@ -51,7 +51,7 @@ namespace BusinessObjects.repository
                                       Id = centroDeCusto.Id,
                                       IdUnidade = centroDeCusto.IdUnidade,
                                       Nome = centroDeCusto.Nome,
-                                      NomeDaUnidade = centroDeCusto.NomeDaUnidade
+                                      NomeDaUnidade = Db.GetTable<UnidadeDeNegocio>().Where(u => u.Id == centroDeCusto.IdUnidade).Select(u => u.Nome).FirstOrDefault()
                                   };
             return centrosDeCustos.Distinct().OrderBy(c => c.Nome).ToList();
         }

@@ -12,7 +12,7 @@ using Domain.view;
 
 namespace BusinessObjects.repository
 {
-    public class OrcamentoRepository : RepositoryBase
+    public partial class OrcamentoRepository : RepositoryBase
     {
         public List<OrcamentoProxy> ListaOrcamentos()
         {

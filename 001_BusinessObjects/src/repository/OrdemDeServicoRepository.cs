@@ -9,7 +9,7 @@ using Domain.proxy;
 using Domain.dto;
 namespace BusinessObjects.repository
 {
-    public class OrdemDeServicoRepository : RepositoryBase
+    public partial class OrdemDeServicoRepository : RepositoryBase
     {
         public List<OrdemDeServicoProxy> ListaOrdens(int idAnoAgricola, string safra, int idFazenda, int idCultura, int idOperacao)
         {

@@ -9,7 +9,7 @@ using Domain.dto;
 
 namespace BusinessObjects.repository
 {
-    public class PagamentoDeTitulosRepository : RepositoryBase
+    public partial class PagamentoDeTitulosRepository : RepositoryBase
     {
         public int ConsultaIdDoUltimoPagamento()
         {

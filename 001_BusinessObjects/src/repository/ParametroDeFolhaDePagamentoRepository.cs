@@ -9,7 +9,7 @@ namespace BusinessObjects.repository
     /// <summary>
     /// Repository for payroll settings that link a ledger account to a supplier.
     /// </summary>
-    public class ParametroDeFolhaDePagamentoRepository : RepositoryBase
+    public partial class ParametroDeFolhaDePagamentoRepository : RepositoryBase
     {
         public List<ParametroDeFolhaDePagamento> Lista()
         {

@@ -11,7 +11,7 @@ namespace BusinessObjects.repository
     /// Repository for users' access rights to file folders, built on the shared data context from
     /// RepositoryBase.
     /// </summary>
-    public class PermissaoPastaRepository : RepositoryBase
+    public partial class PermissaoPastaRepository : RepositoryBase
     {
         /// <summary>
         /// Each item is handled by its Selecionado flag, unselected ones being deleted before

@@ -10,7 +10,7 @@ using Domain.proxy;
 
 namespace BusinessObjects.repository
 {
-    public class PesagemRepository : RepositoryBase, IPesagemRepository
+    public partial class PesagemRepository : RepositoryBase, IPesagemRepository
     {
         public List<PesagemProxy> ListaPesagensProxy(int idBalanca, DateTime dataInicial, DateTime dataFinal)
         {

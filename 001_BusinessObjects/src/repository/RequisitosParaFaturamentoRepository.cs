@@ -19,7 +19,7 @@ namespace BusinessObjects.repository
         public RequisitosParaFaturamentoDTO ConsultaRequisitos(int idCliente)
         {
             // Returns null when the query yields no row.
-            return recuperaRequisitosDTO(idCliente).FirstOrDefault();
+            return recuperaRequisitosDTO().Where(r => r.IdCliente == idCliente).FirstOrDefault();
         }
 
         public void SalvaRequisitos(RequisitosParaFaturamentoDTO requisitos)

@@ -10,7 +10,7 @@ using BusinessObjects.dataContext;
 
 namespace BusinessObjects.repository
 {
-    public class TransferenciaEntreContasRepository : RepositoryBase, ITransferenciaEntreContasRepository
+    public partial class TransferenciaEntreContasRepository : RepositoryBase, ITransferenciaEntreContasRepository
     {
         public TransferenciaEntreContasDTO ConsultaTransferenciaDTO(int idTransferencia)
         {

@@ -59,7 +59,7 @@ namespace BusinessObjects.service
         /// One record for the whole collection, listing the ids the entities hold when it is
         /// written.
         /// </summary>
-        public void Salva(string sessionId, string nomeDaTela, string nomeDaTransacao, IEnumerable<BasicEntity> entidades)
+        public void Salva<T>(string sessionId, string nomeDaTela, string nomeDaTransacao, IEnumerable<T> entidades) where T : BasicEntity
         {
             Salva(sessionId, nomeDaTela, nomeDaTransacao, entidades.Select(entidade => entidade.Id));
         }

@@ -13,6 +13,8 @@ namespace Domain.bo
         public string AnoFormatado { get; set; }
         public string NomeDaCultura { get; set; }
         public string CentrosDeCustos { get; set; }
+        public decimal Area { get; set; }
+        public decimal Producao { get; set; }
         public BindingList<Detalhe> Detalhes { get; set; }
 
         /// <summary>

@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -190,6 +190,14 @@ namespace Domain.bo
         {
             get { return _valorDoFrete; }
             set { if (_valorDoFrete == value) return; _valorDoFrete = value; OnPropertyChanged("ValorDoFrete"); recalcula(); }
+        }
+
+        private string _formasDeCobranca;
+        [DataMember]
+        public string FormasDeCobranca
+        {
+            get { return _formasDeCobranca; }
+            set { if (_formasDeCobranca == value) return; _formasDeCobranca = value; OnPropertyChanged("FormasDeCobranca"); }
         }
 
         private BindingList<Item> _itens;

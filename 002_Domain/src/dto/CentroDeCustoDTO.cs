@@ -9,5 +9,7 @@ namespace Domain.dto
         public string Nome { get; set; }
         public int? IdUnidade { get; set; }
         public string NomeDaUnidade { get; set; }
+        public string Origem { get; set; }
+        public bool Ativo { get; set; }
     }
 }

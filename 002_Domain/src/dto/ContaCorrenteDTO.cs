@@ -4,6 +4,7 @@ namespace Domain.dto
     /// Bank details of a current account used for collection slips: bank, branch, account number,
     /// assignor code and the next "nosso número".
     /// </summary>
+    [System.Serializable]
     public class ContaCorrenteDTO
     {
         public int Id { get; set; }

@@ -305,5 +305,16 @@ namespace Domain.entity {
                 OnPropertyChanged("Observacoes");
             }
         }
+
+        private string numerosNFsCanceladas;
+        [Column]
+        public string NumerosNFsCanceladas {
+            get { return numerosNFsCanceladas; }
+            set {
+                if (numerosNFsCanceladas == value) return;
+                numerosNFsCanceladas = value;
+                OnPropertyChanged("NumerosNFsCanceladas");
+            }
+        }
     }
 }

@@ -24,6 +24,10 @@ namespace Domain.entity {
 		ROMANEIO,
 		ADIANTAMENTO, 
 		MOVIMENTO_DE_ESTOQUE,
-		RATEIO
+		RATEIO,
+		AbastecimentoDeVeiculo,
+		Baixa,
+		SAIDA_CONTA_BANCARIA,
+		TRANSFERENCIA_CLIENTE_FORNECEDOR
 	}
 }

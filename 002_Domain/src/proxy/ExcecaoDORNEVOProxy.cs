@@ -118,6 +118,16 @@ namespace Domain.proxy
             }
         }
 
+        /// <summary>
+        /// A copy with the same values and no listeners.
+        /// </summary>
+        public ExcecaoDORNEVOProxy Clona()
+        {
+            var clone = (ExcecaoDORNEVOProxy)MemberwiseClone();
+            clone.PropertyChanged = null;
+            return clone;
+        }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         protected virtual void OnPropertyChanged(string propertyName)

@@ -20,6 +20,13 @@ namespace Domain.proxy
         private string _codigosDosTalhoes;
         private decimal _areaTotal;
 
+        // Filters of the order list (year, harvest, farm, crop, operation).
+        public int IdAnoAgricola { get; set; }
+        public string Safra { get; set; }
+        public int IdFazenda { get; set; }
+        public int IdCultura { get; set; }
+        public int IdOperacao { get; set; }
+
         public int Id
         {
             get { return _id; }

@@ -17,5 +17,7 @@ namespace Domain.view {
 		public string NomeFornecedor { get; set; }
 		[Column]
 		public decimal Total { get; set; }
+		[Column]
+		public System.DateTime? DataLiquidacao { get; set; }
 	}
 }
