@@ -25,6 +25,7 @@ namespace Host
                 }
             }
             Console.WriteLine(hosts.Count + " services open. Stop with Ctrl+C.");
+            BusinessObjects.service.AgendaManager.Inicializa();
             Thread.Sleep(Timeout.Infinite);
         }
 
@@ -49,12 +50,17 @@ namespace Host
 
         public static List<ServiceHost> Start(int port)
         {
+            // Under Mono each open service host keeps thread-pool threads waiting for requests; without
+            // enough threads at hand the first calls wait for the pool to grow.
+            ThreadPool.SetMinThreads(200, 200);
             List<ServiceHost> hosts = new List<ServiceHost>();
             foreach (Type serviceClass in ServiceClasses())
             {
                 Type contract = Contract(serviceClass);
                 Uri address = new Uri("http://127.0.0.1:" + port + "/" + serviceClass.Name + ".svc");
                 ServiceHost host = new ServiceHost(serviceClass, address);
+                // the services answer with their own error messages, which the clients show
+                host.Description.Behaviors.Find<ServiceDebugBehavior>().IncludeExceptionDetailInFaults = true;
                 if (IsRest(contract))
                 {
                     ServiceEndpoint endpoint = host.AddServiceEndpoint(contract, new WebHttpBinding { MaxReceivedMessageSize = int.MaxValue }, "");
@@ -64,6 +70,8 @@ namespace Host
                 {
                     host.AddServiceEndpoint(contract, new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue }, "");
                 }
+                // the service's own message reaches the caller in the fault (as serviceDebug includeExceptionDetailInFaults does in a web.config)
+                host.Description.Behaviors.Find<ServiceDebugBehavior>().IncludeExceptionDetailInFaults = true;
                 host.Open();
                 hosts.Add(host);
             }

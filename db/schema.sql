@@ -1429,6 +1429,7 @@ CREATE TABLE "Faturavel" (
   "DataDeCriacao" timestamp,
   "ValorAjuste" numeric NOT NULL,
   "Observacoes" text,
+  "NumerosNFsCanceladas" text,
   PRIMARY KEY ("Id")
 );
 CREATE TRIGGER "Faturavel_rowversion" BEFORE INSERT OR UPDATE ON "Faturavel" FOR EACH ROW EXECUTE FUNCTION sqlserver_standin_rowversion();
@@ -4850,7 +4851,10 @@ SELECT i."IdItemDeImobilizado", n."DataDeEntrada", 'NotaFiscalDeFornecedor', n."
 UNION ALL
 SELECT i."IdItemDeImobilizado", r."DataDeEmissao", 'RequisicaoDeMateriais', r."Id", 'Requisição de materiais ' || r."Id", i."LeituraHorimetro"
   FROM "ItemDeRequisicaoDeMaterial" i JOIN "RequisicaoDeMaterial" r ON r."Id" = i."IdRequisicaoDeMaterial"
- WHERE i."IdItemDeImobilizado" IS NOT NULL AND COALESCE(i."LeituraHorimetro", 0) <> 0;
+ WHERE i."IdItemDeImobilizado" IS NOT NULL AND COALESCE(i."LeituraHorimetro", 0) <> 0
+UNION ALL
+SELECT z."IdItemDeImobilizado", z."DataDeReferencia", 'ZeramentoDeHorimetroOdometro', z."Id", 'Zeramento do horímetro/odômetro', 0::numeric
+  FROM "ZeramentoDeHorimetroOdometro" z;
 
 -- material requisitions: requested, withdrawn (stock issues of the requisition) and still to withdraw
 CREATE VIEW "view_itemDeRequisicaoDeMaterial" AS
@@ -5317,3 +5321,12 @@ SELECT r."Id" AS "IdCarga", r."IdAnoAgricola", a."AnoFormatado" AS "AnoAgricola"
   LEFT JOIN "Variedade" va ON va."Id" = lv."IdVariedade"
   LEFT JOIN "ClienteFornecedor" cf ON cf."Id" = r."IdCliente"
  GROUP BY r."Id", a."AnoFormatado", it."Nome", lo."Nome", fz."Nome", t."Codigo", lv."Area", va."Nome", cf."Nome", ld."Nome";
+
+-- ============================================================================================================
+-- Unique keys the code recognises by constraint name (repositories map "_UK.." in the provider message to their own text)
+-- ============================================================================================================
+ALTER TABLE "RacaAnimal" ADD CONSTRAINT "RacaAnimal_UK01" UNIQUE ("Nome");
+ALTER TABLE "ValorDeTag" ADD CONSTRAINT "ValorDeTag_UK01" UNIQUE ("IdTag", "Valor");
+-- a folder with subfolders cannot be deleted (PastaRepository.Exclui maps EstruturaArquivo_FK01 to its message)
+ALTER TABLE "Pasta" ADD CONSTRAINT "EstruturaArquivo_FK01" FOREIGN KEY ("IdPastaMae") REFERENCES "Pasta" ("Id");
+ALTER TABLE "ModeloDeDocumento" ADD CONSTRAINT "ModeloDeDocumento_UK01" UNIQUE ("TipoDeDocumento", "Nome");

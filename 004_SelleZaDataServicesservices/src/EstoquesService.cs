@@ -366,7 +366,7 @@ namespace SelleZaDataServices.services
             {
                 WorkingUnit.Init(sessionId);
 
-                return new LocalDeArmazenagemRepository().ListaLocais();
+                return new LocalDeArmazenagemRepository().ListaLocaisPermitidos();
             }
             catch (Exception)
             {

@@ -176,10 +176,13 @@ namespace RENRAVO.Infra.TypeExtension
         /// <summary>
         /// Reads a date typed by the user: plain digits (ddMMyy or ddMMyyyy) get their separators
         /// first, then the text is parsed in pt-BR form, so "010224", "01/02/24" and "01/02/2024"
-        /// all give 1 February 2024. Unreadable text throws FormatException.
+        /// all give 1 February 2024. Blank text gives DateTime.MinValue (the text property of a
+        /// total row or an empty cell is blank when a DTO is read back); other unreadable text
+        /// throws FormatException.
         /// </summary>
         public static DateTime FormatAndParse(string value)
         {
+            if (string.IsNullOrWhiteSpace(value)) return DateTime.MinValue;
             string texto = value.Trim();
             bool apenasDigitos = texto.Length > 0;
             foreach (char c in texto)

@@ -53,7 +53,8 @@ namespace SqlServerStandIn
                             if (host == "." || host.Equals("(local)", StringComparison.OrdinalIgnoreCase)) host = "127.0.0.1";
                             outb["Host"] = host; break;
                         }
-                    case "initial catalog": outb["Database"] = v; break;
+                    // SQL Server's database names ignore case; PostgreSQL's are kept as created (lower case here)
+                    case "initial catalog": case "database": outb["Database"] = v.ToLowerInvariant(); break;
                     case "user id": case "uid": outb["Username"] = v; break;
                     case "pwd": outb["Password"] = v; break;
                     case "integrated security": case "trusted_connection": case "multipleactiveresultsets": case "persist security info":

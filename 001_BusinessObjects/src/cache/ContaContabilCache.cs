@@ -20,9 +20,8 @@ namespace BusinessObjects.cache
         {
             Contas = contas.ToList();
             ContasPorId = contas.ToDictionary(c => c.Id);
-            // Max throws on an empty sequence, so this cache cannot be built from an empty set of
-            // accounts.
-            int maiorGrau = contas.Select(c => c.Grau).Max();
+            // An empty chart of accounts (a new database) gives level 0 and an empty code index.
+            int maiorGrau = contas.Select(c => c.Grau).DefaultIfEmpty().Max();
             // Accounts with a short code of 0 or less, and accounts above the deepest level, are
             // left out of the code index; duplicate codes among the rest make ToDictionary throw.
             ContasPorCodigo = contas.Where(c => c.Grau == maiorGrau && c.CodigoReduzido > 0)

@@ -20,8 +20,9 @@ namespace BusinessObjects.cache
             // ToDictionary throws on a repeated Id, so the input must have unique ids.
             Contas = contas.ToList();
             ContasPorId = contas.ToDictionary(c => c.Id);
-            // Max throws on an empty input, so this cache cannot be built from no accounts.
-            var maiorGrau = contas.Select(c => c.Grau).Max();
+            // An empty IRPF chart (before the first account or import) gives level 0 and an empty
+            // code index.
+            var maiorGrau = contas.Select(c => c.Grau).DefaultIfEmpty().Max();
             // Only accounts at the deepest level with a positive reduced code are indexed, and
             // those codes must be unique among them.
             ContasPorCodigo = contas.Where(c => c.Grau == maiorGrau && c.CodigoReduzido > 0).ToDictionary(c => c.CodigoReduzido);

@@ -11,7 +11,7 @@ namespace BusinessObjects.dao
         /// </summary>
         public ClassificacaoExtraContabil Consulta(int id)
         {
-            return db.GetTable<ClassificacaoExtraContabil>().FirstOrDefault(c => c.Id == id);
+            return db.GetTable<ClassificacaoExtraContabil>().Cast<ClassificacaoExtraContabil>().Where(c => c.Id == id).FirstOrDefault();
         }
 
         public IEnumerable<ClassificacaoExtraContabil> Lista()

@@ -21,7 +21,7 @@ namespace BusinessObjects.dao
 
         public void Exclui(int id)
         {
-            var usuario = db.GetTable<Usuario>().FirstOrDefault(u => u.Id == id);
+            var usuario = db.GetTable<Usuario>().Where(u => u.Id == id).FirstOrDefault();
             if (usuario == null)
             {
                 return;

@@ -20,6 +20,11 @@ namespace BusinessObjects.dataContext
         /// </summary>
         private static readonly MappingSource mappingSource = new AttributeMappingSource();
 
+        static AppDataContext()
+        {
+            MembrosSobrescritos.Mapeia(mappingSource.GetModel(typeof(AppDataContext)), typeof(BasicEntity).Assembly);
+        }
+
         private static ContextParameters parameters;
 
         public AppDataContext(IDbConnection connection)

@@ -99,7 +99,8 @@ namespace BusinessObjects.dataContext
 
         /// <summary>
         /// Ends the unit of work: a transaction still open is discarded, the connection is closed
-        /// and the thread is left with no context.
+        /// and the thread is left with no context. The context itself stays usable, so a deferred
+        /// query a service returns still runs (reopening the connection) when the reply is written.
         /// </summary>
         public static void FinalizeWork()
         {
@@ -109,18 +110,12 @@ namespace BusinessObjects.dataContext
             }
             AppDataContext contexto = db;
             db = null;
-            try
+            if (contexto.Transaction != null)
             {
-                if (contexto.Transaction != null)
-                {
-                    contexto.Transaction.Dispose();
-                }
-                contexto.Connection.Dispose();
+                contexto.Transaction.Dispose();
+                contexto.Transaction = null;
             }
-            finally
-            {
-                contexto.Dispose();
-            }
+            contexto.Connection.Close();
         }
 
         private static DbConnection criaConexao(string nomeDoBancoDeDados)

@@ -40,6 +40,8 @@ namespace BusinessObjects.manager {
 
         public FolhaDeServicos Consulta(int idFolha) {
             var folha = new FolhaDeServicosDAO().Consulta(idFolha);
+            if (folha == null)
+                return null;
 
             var itensDeFolha = new ItemDeFolhaDeServicosDAO().Lista(idFolha);
             folha.Itens = new BindingList<ItemDeFolhaDeServicos>(itensDeFolha);

@@ -126,7 +126,7 @@ namespace BusinessObjects.manager
             AppDataContext context = WorkingUnit.GetDb();
 
             // Only one opening balance is allowed for each location and item pair.
-            List<MovimentoDeEstoque> implantacoes = new MovimentoDeEstoqueDAO().ListaImplantacoesDeSaldo(implantacao.IdLocal, implantacao.IdItem);
+            List<MovimentoDeEstoque> implantacoes = new MovimentoDeEstoqueDAO().ListaImplantacoesDeSaldo(implantacao.IdItem, implantacao.IdLocal);
             if (implantacoes.Any())
                 throw new Exception("Saldo já implantado.");
 

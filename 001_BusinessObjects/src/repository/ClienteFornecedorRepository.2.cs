@@ -50,11 +50,10 @@ namespace BusinessObjects.repository
         {
             var idsFaturadas = Db.GetTable<ItemDeFaturaEntity>().Where(i => i.TipoDeOrigem == "NF DE SAÍDA").Select(i => i.IdOrigem);
 
-            var idsClientes = Db.GetTable<NotaFiscalDeSaidaEntity>()
-                .Where(n => n.IdAnoAgricola == idAnoAgricola && !idsFaturadas.Contains(n.Id))
-                .Select(n => n.IdCliente);
-
-            return montaClientesFornecedoresProxy(Db.GetTable<ClienteFornecedorEntity>().Where(c => idsClientes.Contains(c.Id)));
+            // The sales are queried inside the predicate: LINQ to SQL refuses a captured query that itself captures a query
+            // ("Queries with local collections are not supported").
+            return montaClientesFornecedoresProxy(Db.GetTable<ClienteFornecedorEntity>().Where(c => Db.GetTable<NotaFiscalDeSaidaEntity>()
+                .Any(n => n.IdCliente == c.Id && n.IdAnoAgricola == idAnoAgricola && !idsFaturadas.Contains(n.Id))));
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Domain.adapter
     {
         public void Adapta(UnidadesDeMedidaDeFornecedorDTO.Item unidade, UnidadeDeMedidaDeFornecedorEntity entity)
         {
-            entity.Abreviatura = unidade.Abreviatura;
+            entity.Abreviatura = unidade.AbreviaturaOriginal;
             entity.IdFornecedor = unidade.IdFornecedor;
             entity.IdUnidade = unidade.IdUnidade;
         }

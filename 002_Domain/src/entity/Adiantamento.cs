@@ -213,7 +213,7 @@ namespace Domain.entity {
         /// This property is read-only here, so LINQ to SQL can read the column but this class gives
         /// no public way to change it.
         /// </summary>
-        [Column]
+        [Column(Storage = "idAnoAgricola")]
         public override int IdAnoAgricola {
             get { return idAnoAgricola; }
         }

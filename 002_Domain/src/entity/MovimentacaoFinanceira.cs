@@ -207,7 +207,7 @@ namespace Domain.entity
       }
     }
 
-    [Column]
+    [Column(Storage = "idAnoAgricola")]
     public override int IdAnoAgricola
     {
       get
