@@ -70,8 +70,6 @@ namespace Host
                 {
                     host.AddServiceEndpoint(contract, new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue }, "");
                 }
-                // the service's own message reaches the caller in the fault (as serviceDebug includeExceptionDetailInFaults does in a web.config)
-                host.Description.Behaviors.Find<ServiceDebugBehavior>().IncludeExceptionDetailInFaults = true;
                 host.Open();
                 hosts.Add(host);
             }

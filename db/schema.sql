@@ -4066,10 +4066,21 @@ CREATE VIEW "view_balancoDeFaturamentoAntecipado" AS SELECT
 FROM "NotaFiscalDeServicos" b
 LEFT JOIN "Empresa" j0 ON j0."Id" = b."IdEmpresa";
 
--- plain form over "IngredienteDeBatelada"
-CREATE VIEW "view_ingredienteDePedido" AS SELECT
-
-FROM "IngredienteDeBatelada" b;
+-- ingredients still demanded by the feed orders: for each item of an order not cancelled, the quantity not yet assigned to
+-- batches (DestinoDeBatelada) times the active formula of the feed, whose quantities are per 1000 kg of feed
+CREATE VIEW "view_ingredienteDePedido" AS
+SELECT p."Id" AS "IdPedido", p."DataDeEmissao", p."IdGranja", g."Nome" AS "NomeDaGranja",
+       i."IdItemDeEstoque" AS "IdProduto", pr."Nome" AS "NomeDoProduto", fi."IdProduto" AS "IdIngrediente", ing."Nome" AS "NomeDoIngrediente",
+       ROUND((i."Quantidade" - COALESCE(d."Quantidade", 0)) * fi."Quantidade" / 1000, 4) AS "Quantidade"
+  FROM "PedidoDeRacao" p
+  JOIN "ItemDePedidoDeRacao" i ON i."IdPedidoDeRacao" = p."Id"
+  LEFT JOIN (SELECT "IdItemDePedido", SUM("Quantidade") AS "Quantidade" FROM "DestinoDeBatelada" GROUP BY "IdItemDePedido") d ON d."IdItemDePedido" = i."Id"
+  JOIN "FormulaDeRacao" f ON f."IdProduto" = i."IdItemDeEstoque" AND f."DataDaAtivacao" IS NOT NULL AND f."DataDaInativacao" IS NULL
+  JOIN "ItemDeFormulaDeRacao" fi ON fi."IdFormulaDeRacao" = f."Id"
+  LEFT JOIN "Granja" g ON g."Id" = p."IdGranja"
+  LEFT JOIN "ItemDeEstoque" pr ON pr."Id" = i."IdItemDeEstoque"
+  LEFT JOIN "ItemDeEstoque" ing ON ing."Id" = fi."IdProduto"
+ WHERE p."DataDeCancelamento" IS NULL AND i."Quantidade" - COALESCE(d."Quantidade", 0) > 0;
 
 -- ------------------------------------------------ views computed from the base tables
 
@@ -4350,7 +4361,7 @@ SELECT f."Id", f."TimeStamp", f."IdEmpresa", f."IdCliente", f."Origem", f."IdOri
        nf."NumeroDaNota"::text AS "NumeroDaNotaFiscal", ir."IdRecibo" AS "NumeroDoRecibo", f."Situacao",
        0::numeric AS "SaldoFaturamentoAntecipado", f."ValorMateriais", f."ValorServicos", f."NumeroDaNotaDeEmpenho", f."NumeroDaDotacao",
        f."NomeDoDepartamento", f."NomeDaUnidade", f."NomeDoCentroDeCustos", f."PlacaOuIdentificacao", f."DataDeCriacao",
-       NULL::text AS "NumerosNFsCanceladas", f."Observacoes", f."ValorAjuste"
+       f."NumerosNFsCanceladas", f."Observacoes", f."ValorAjuste"
   FROM "Faturavel" f
   LEFT JOIN "Empresa" e ON e."Id" = f."IdEmpresa"
   LEFT JOIN "ClienteFornecedor" s ON s."Id" = f."IdSacado"
@@ -5161,12 +5172,12 @@ CREATE VIEW "view_movimentoDeAnimal" AS
 SELECT m."Id" AS "IdMovimentoDeAnimal", r."Id" AS "IdMovimentoDeRebanho",
        (SELECT t."Id" FROM "TransferenciaDeAnimais" t WHERE t."IdMovimentoDeOrigem" = r."Id" OR t."IdMovimentoDeDestino" = r."Id" LIMIT 1) AS "IdTransferencia",
        r."Data", r."IdLocal", lp."Nome" AS "NomeDoLocal", lp."IdEmpresa", COALESCE(r."IdTipoDeMovimento", 0) AS "IdTipoDeMovimento",
-       CASE WHEN r."IdNotaDeSaida" IS NOT NULL THEN 'SAIDA' ELSE 'ENTRADA' END AS "Natureza", r."NumeroDaGTA", r."IdEmpresaGTA", eg."Nome" AS "NomeDaEmpresaGTA",
+       CASE WHEN r."IdTipoDeMovimento" IN (1, 2, 3, 4, 10) THEN 'Entrada' WHEN r."IdTipoDeMovimento" IN (5, 6, 7, 8, 11) THEN 'Saída' ELSE 'Pesagem' END AS "Natureza", r."NumeroDaGTA", r."IdEmpresaGTA", eg."Nome" AS "NomeDaEmpresaGTA",
        r."IdNotaDeFornecedor", nf."NumeroNotaFiscal" AS "NumeroNotaDeFornecedor", r."IdNotaDeSaida", COALESCE(ff."Nome", fc."Nome") AS "NomeDoClienteFornecedor",
        ns."NumeroNotaFiscal" AS "NumeroNotaDeSaida", r."NumeroDocumento", NULL::text AS "Historico",
-       CASE WHEN r."IdNotaDeSaida" IS NULL THEN 1 END AS "NumeroDeAnimaisEntrada", CASE WHEN r."IdNotaDeSaida" IS NOT NULL THEN 1 END AS "NumeroDeAnimaisSaida",
-       CASE WHEN r."IdNotaDeSaida" IS NULL THEN m."Peso" END AS "PesoEntrada", CASE WHEN r."IdNotaDeSaida" IS NOT NULL THEN m."Peso" END AS "PesoSaida",
-       CASE WHEN r."IdNotaDeSaida" IS NULL THEN m."Valor" END AS "ValorEntrada", CASE WHEN r."IdNotaDeSaida" IS NOT NULL THEN m."Valor" END AS "ValorSaida"
+       CASE WHEN r."IdTipoDeMovimento" IN (1, 2, 3, 4, 10) THEN 1 ELSE 0 END AS "NumeroDeAnimaisEntrada", CASE WHEN r."IdTipoDeMovimento" IN (5, 6, 7, 8, 11) THEN 1 ELSE 0 END AS "NumeroDeAnimaisSaida",
+       CASE WHEN r."IdTipoDeMovimento" IN (1, 2, 3, 4, 10) THEN m."Peso" END AS "PesoEntrada", CASE WHEN r."IdTipoDeMovimento" IN (5, 6, 7, 8, 11) THEN m."Peso" END AS "PesoSaida",
+       CASE WHEN r."IdTipoDeMovimento" IN (1, 2, 3, 4, 10) THEN m."Valor" END AS "ValorEntrada", CASE WHEN r."IdTipoDeMovimento" IN (5, 6, 7, 8, 11) THEN m."Valor" END AS "ValorSaida"
   FROM "MovimentoDeAnimal" m
   JOIN "MovimentoDeRebanho" r ON r."Id" = m."IdMovimento"
   LEFT JOIN "LocalDePecuaria" lp ON lp."Id" = r."IdLocal"
@@ -5251,13 +5262,15 @@ SELECT e."IdLocal", e."IdAnimal", COALESCE(lp_cc."Id", 0) AS "IdCentroDeCusto", 
                em."Nome" AS "NomeDaEmpresa", r."Data", m."Peso", m."Valor"
           FROM "MovimentoDeAnimal" m JOIN "MovimentoDeRebanho" r ON r."Id" = m."IdMovimento"
           LEFT JOIN "LocalDePecuaria" lp ON lp."Id" = r."IdLocal" LEFT JOIN "Empresa" em ON em."Id" = lp."IdEmpresa"
-         WHERE r."IdNotaDeSaida" IS NULL
+         WHERE r."IdTipoDeMovimento" IN (1, 2, 3, 4, 10)
          ORDER BY m."IdAnimal", r."IdLocal", r."Data", m."Id") e
   JOIN "Animal" an ON an."Id" = e."IdAnimal"
   LEFT JOIN "RacaAnimal" ra ON ra."Id" = an."IdRaca"
-  LEFT JOIN "CentroDeCusto" lp_cc ON lp_cc."Origem" = 'LocalDePecuaria' AND lp_cc."IdOrigem" = e."IdLocal"
-  LEFT JOIN LATERAL (SELECT r."Data", 'SAIDA'::text AS "Natureza", m."Peso", m."Valor" FROM "MovimentoDeAnimal" m JOIN "MovimentoDeRebanho" r ON r."Id" = m."IdMovimento"
-                      WHERE m."IdAnimal" = e."IdAnimal" AND r."IdLocal" = e."IdLocal" AND r."IdNotaDeSaida" IS NOT NULL ORDER BY r."Data" DESC LIMIT 1) s ON true
+  LEFT JOIN "CentroDeCusto" lp_cc ON lp_cc."Origem" = 'Local de pecuária' AND lp_cc."IdOrigem" = e."IdLocal"
+  LEFT JOIN LATERAL (SELECT r."Data", CASE r."IdTipoDeMovimento" WHEN 5 THEN 'Venda' WHEN 6 THEN 'Abate' WHEN 7 THEN 'Perda' WHEN 8 THEN 'Outras saídas'
+                            ELSE 'Saída por transferência' END AS "Natureza", m."Peso", m."Valor"
+                       FROM "MovimentoDeAnimal" m JOIN "MovimentoDeRebanho" r ON r."Id" = m."IdMovimento"
+                      WHERE m."IdAnimal" = e."IdAnimal" AND r."IdLocal" = e."IdLocal" AND r."IdTipoDeMovimento" IN (5, 6, 7, 8, 11) ORDER BY r."Data" DESC LIMIT 1) s ON true
   LEFT JOIN LATERAL (SELECT r."Data", m."Peso" FROM "MovimentoDeAnimal" m JOIN "MovimentoDeRebanho" r ON r."Id" = m."IdMovimento"
                       WHERE m."IdAnimal" = e."IdAnimal" AND r."IdLocal" = e."IdLocal" AND m."Peso" IS NOT NULL ORDER BY r."Data" DESC, m."Id" DESC LIMIT 1) u ON true;
 
@@ -5330,3 +5343,7 @@ ALTER TABLE "ValorDeTag" ADD CONSTRAINT "ValorDeTag_UK01" UNIQUE ("IdTag", "Valo
 -- a folder with subfolders cannot be deleted (PastaRepository.Exclui maps EstruturaArquivo_FK01 to its message)
 ALTER TABLE "Pasta" ADD CONSTRAINT "EstruturaArquivo_FK01" FOREIGN KEY ("IdPastaMae") REFERENCES "Pasta" ("Id");
 ALTER TABLE "ModeloDeDocumento" ADD CONSTRAINT "ModeloDeDocumento_UK01" UNIQUE ("TipoDeDocumento", "Nome");
+ALTER TABLE "Balanca" ADD CONSTRAINT "Balanca_UK01" UNIQUE ("Nome");
+ALTER TABLE "Balanca" ADD CONSTRAINT "Balanca_UK02" UNIQUE ("Prefixo");
+-- an inscrição estadual number belongs to one registration (InscricaoEstadualRepository.SalvaInscricao maps InscricaoEstadual_UK01 to its message)
+ALTER TABLE "InscricaoEstadual" ADD CONSTRAINT "InscricaoEstadual_UK01" UNIQUE ("Numero");

@@ -242,13 +242,13 @@ namespace BusinessObjects.builder
                             contaAReceber.Tipo == "Titulo"
                          select contaAReceber.ValorPrincipal);
             // In LINQ to SQL, a SUM over no rows comes back as NULL, and materialising it as a
-            // non-nullable decimal throws InvalidOperationException. An empty set therefore counts
+            // non-nullable decimal throws InvalidOperationException (Mono: a plain Exception). An empty set therefore counts
             // as 0.
             try
             {
                 return query.Sum();
             }
-            catch (InvalidOperationException)
+            catch (Exception e) when (e is InvalidOperationException || e.GetType() == typeof(Exception))
             {
                 return 0;
             }
@@ -271,7 +271,7 @@ namespace BusinessObjects.builder
             {
                 return queryList.Sum();
             }
-            catch (InvalidOperationException)
+            catch (Exception e) when (e is InvalidOperationException || e.GetType() == typeof(Exception))
             {
                 return 0;
             }
@@ -294,7 +294,7 @@ namespace BusinessObjects.builder
             {
                 return query.Sum();
             }
-            catch (InvalidOperationException)
+            catch (Exception e) when (e is InvalidOperationException || e.GetType() == typeof(Exception))
             {
                 return 0;
             }
@@ -318,7 +318,7 @@ namespace BusinessObjects.builder
             {
                 return queryList.Sum();
             }
-            catch (InvalidOperationException)
+            catch (Exception e) when (e is InvalidOperationException || e.GetType() == typeof(Exception))
             {
                 return 0;
             }

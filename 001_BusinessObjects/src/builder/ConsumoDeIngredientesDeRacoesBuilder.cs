@@ -19,8 +19,8 @@ namespace BusinessObjects.builder
             var fim = dataFinal.Date.AddDays(1);
             var linhas = (from batelada in Db.GetTable<BateladaDeRacao>()
                           join destino in Db.GetTable<DestinoDeBatelada>() on batelada.Id equals destino.IdBatelada
-                          join pedido in Db.GetTable<PedidoDeRacao>() on destino.IdPedidoDeRacao equals pedido.Id
                           join item in Db.GetTable<ItemDePedidoDeRacao>() on destino.IdItemDePedido equals item.Id
+                          join pedido in Db.GetTable<PedidoDeRacao>() on item.IdPedidoDeRacao equals pedido.Id
                           join ingrediente in Db.GetTable<IngredienteDeBatelada>() on batelada.Id equals ingrediente.IdBatelada
                           where batelada.DataDeProducao >= inicio && batelada.DataDeProducao < fim
                           orderby batelada.DataDeProducao, batelada.NumeroDaBatelada, pedido.Id, ingrediente.IdProduto

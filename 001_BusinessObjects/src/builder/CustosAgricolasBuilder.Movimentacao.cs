@@ -23,7 +23,7 @@ namespace BusinessObjects.builder
             }
             else
             {
-                var idsLavouras = lavouras.Select(l => (int?)l.Id);
+                var idsLavouras = lavouras.Select(l => (int?)l.Id).ToList();
                 custosAgricolas.Producao = Db.GetTable<Romaneio>().Where(r => idsLavouras.Contains(r.IdLavoura)).Sum(r => (decimal?)r.PesoLiquidoFinalDestino) ?? 0;
             }
         }

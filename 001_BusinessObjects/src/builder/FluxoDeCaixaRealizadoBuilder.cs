@@ -264,14 +264,14 @@ namespace BusinessObjects.builder
                     : lancamento.movimentacao.Valor * -1;
 
             // When no entry matches, LINQ to SQL gets NULL from SUM, and Sum() into a non-nullable
-            // decimal throws InvalidOperationException. That case is read as a zero opening
+            // decimal throws InvalidOperationException (Mono: a plain Exception). That case is read as a zero opening
             // balance.
             decimal saldoInicial;
             try
             {
                 saldoInicial = somatoria.Sum();
             }
-            catch (InvalidOperationException)
+            catch (Exception e) when (e is InvalidOperationException || e.GetType() == typeof(Exception))
             {
                 saldoInicial = 0;
             }

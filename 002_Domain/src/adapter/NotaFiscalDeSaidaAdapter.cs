@@ -74,7 +74,7 @@ namespace Domain.adapter
             entity.CfopSaida = (int?)((item.CfopSaida.GetValueOrDefault() == 0 && item.CfopSaida.HasValue) ? (int?)null : item.CfopSaida);
             entity.Especificacoes = item.Especificacoes;
             entity.IdContaDeReceita = (int)item.IdContaDeReceita;
-            entity.IdItem = (int)item.IdItem;
+            entity.IdItem = item.IdItem;
             entity.NumeroDoLote = item.NumeroDoLote;
             entity.IdLocalDeArmazenagem = (int?)item.IdLocalDeArmazenagem;
             entity.IdUnidadeDeMedida = (int)item.IdUnidadeDeMedida;
@@ -104,10 +104,9 @@ namespace Domain.adapter
         public void Adapta(NotaFiscalDeSaida.Volume volume, VolumeDeNotaFiscalDeSaidaEntity entity)
         {
             entity.Especie = volume.Especie;
-            entity.PesoBruto = (decimal)volume.PesoBruto;
-            entity.PesoLiquido = (decimal)volume.PesoLiquido;
-            // The cast throws when Quantidade is null.
-            entity.Quantidade =(int) volume.Quantidade;
+            entity.PesoBruto = volume.PesoBruto;
+            entity.PesoLiquido = volume.PesoLiquido;
+            entity.Quantidade = volume.Quantidade;
         }
     }
 }
