@@ -204,7 +204,7 @@ namespace SelleZa.Tests
         public void ParametrosDeNotificacaoSalvosEConsultados()
         {
             string assunto = Unico("Aviso de obrigação");
-            servico.SalvaParametrosDeNotificacaoDeObrigacoes(Sid, new ParametrosDeNotificacaoDeObrigacoesDTO { Tipo = "Cliente", NotificacaoHabilitada = true, IdContaDeEmail = 1, Assunto = assunto, Texto = "Vence em breve" });
+            servico.SalvaParametrosDeNotificacaoDeObrigacoes(Sid, new ParametrosDeNotificacaoDeObrigacoesDTO { Tipo = "Cliente", NotificacaoHabilitada = true, IdContaDeEmail = 999999, Assunto = assunto, Texto = "Vence em breve" });
             var parametros = servico.ConsultaParametrosDeNotificacaoDeObrigacoes(Sid, "Cliente");
             Assert.Equal(assunto, parametros.Assunto);
             Assert.True(parametros.NotificacaoHabilitada);
