@@ -250,7 +250,7 @@ namespace BusinessObjects.builder
             return hierarquia;
         }
 
-        private void carregaValoresRegimeDeCompetencia(Movimento hierarquia, FiltroDoDemonstrativoDeResultadoMensalDTO filtro)
+        private void carregaValores(Movimento hierarquia, FiltroDoDemonstrativoDeResultadoMensalDTO filtro, IQueryable<Partida> consulta)
         {
             var mesInicial = new MyMonthAndYear(filtro.MesInicial);
             var mesFinal = new MyMonthAndYear(filtro.MesFinal);
@@ -270,7 +270,6 @@ namespace BusinessObjects.builder
                 meses.Add(mes);
             }
 
-            var consulta = QueryPartidasRegimeDeCompetencia;
             
             consulta = consulta.Where(p => filtro.IdsEmpresas.Contains(p.IdEmpresa));
             consulta = consulta.Where(p => p.DataReferencia >= dataInicial);

@@ -69,102 +69,17 @@ namespace BusinessObjects.builder
             }
         }
 
+        private void carregaValoresRegimeDeCompetencia(Movimento hierarquia, FiltroDoDemonstrativoDeResultadoPorUnidadeDTO filtro, List<DemonstrativoDeResultadoPorUnidadeBO.Unidade> unidades)
+        {
+            carregaValores(hierarquia, filtro, unidades, QueryPartidasRegimeDeCompetencia);
+        }
+
         /// <summary>
         /// Same as the accrual path, read from the cash book lines.
         /// </summary>
         private void carregaValoresRegimeDeCaixa(Movimento hierarquia, FiltroDoDemonstrativoDeResultadoPorUnidadeDTO filtro, List<DemonstrativoDeResultadoPorUnidadeBO.Unidade> unidades)
         {
-            // Maps a unit id to its column index. Repeated ids in the filter make Add throw.
-            var covertor = new Dictionary<int, int>();
-            foreach (var unidade in unidades)
-            {
-                covertor.Add(unidade.Id, unidades.IndexOf(unidade));
-            }
-
-            var partidas = QueryPartidasRegimeDeCaixa;
-            partidas = partidas.Where(p => filtro.IdsEmpresas.Contains(p.IdEmpresa));
-            // The filter uses the requested ids, not only the units found. Entries for units that
-            // were not found are dropped by the ContainsKey check below.
-            partidas = partidas.Where(p => filtro.IdsUnidadesDeNegocio.Contains(p.IdUnidadeDeNegocio));
-
-            if (filtro.Abrangencia == "Período")
-            {
-                partidas = partidas.Where(p => p.DataReferencia >= filtro.DataInicial && p.DataReferencia <= filtro.DataFinal);
-            }
-
-            if (filtro.Abrangencia == "Ano agrícola")
-            {
-                partidas = partidas.Where(p => p.IdAnoAgricola == filtro.IdAnoAgricola);
-            }
-
-            // Each criterion removes the other cost group, so only one of CUSTOS and CUSTOS DOS
-            // PRODUTOS VENDIDOS carries values.
-            if (filtro.CriterioDeApuracao == "Custos de Produção")
-            {
-                partidas = partidas.Where(p => p.GrupoDoDRE != "CUSTOS DOS PRODUTOS VENDIDOS");
-            }
-
-            if (filtro.CriterioDeApuracao == "Custos dos Produtos Vendidos")
-            {
-                partidas = partidas.Where(p => p.GrupoDoDRE != "CUSTOS");
-            }
-
-            // The grouping includes the unit, so each lookup entry holds one summed value per
-            // account and unit.
-            var valoresAgrupados = partidas
-                .GroupBy(partida => new
-                {
-                    partida.ClassificacaoDaConta,
-                    partida.NomeDaConta,
-                    partida.CodigoReduzidoDaConta,
-                    partida.IdConta,
-                    partida.IdUnidadeDeNegocio,
-                })
-                .Select(grupo => new
-                {
-                    grupo.Key.IdConta,
-                    grupo.Key.ClassificacaoDaConta,
-                    grupo.Key.NomeDaConta,
-                    grupo.Key.CodigoReduzidoDaConta,
-                    grupo.Key.IdUnidadeDeNegocio,
-                    Valor = grupo.Sum(p => p.Natureza == "CREDITO" ? p.Valor : -p.Valor),
-                })
-                .ToLookup(r => r.IdConta);
-
-            foreach (var p in hierarquia.Movimentos)
-            {
-                foreach (var m in p.Movimentos)
-                {
-                    foreach (var c in m.Movimentos)
-                    {
-                        // Only analytic nodes receive ledger values. Synthetic nodes and group
-                        // nodes are filled only by calculaTotaisDaHierarquia.
-                        foreach (var v in valoresAgrupados[c.IdConta])
-                        {
-                            if (covertor.ContainsKey(v.IdUnidadeDeNegocio))
-                            {
-                                var indice = covertor[v.IdUnidadeDeNegocio];
-                                c.Valores[indice] += v.Valor;
-                                c.ValorTotal += v.Valor;
-                            }
-                        }
-
-                        // Accounts of debit nature are negated so that costs and expenses show as
-                        // positive amounts. For example, a debit of 100 gives -100 after the sum
-                        // and 100 after this step. The subtractions in calculaIndicadores rely on
-                        // this.
-                        if(c.Natureza != "CREDORA")
-                        {
-                            for (var x = 0; x < c.Valores.Length; x++)
-                            {
-                                c.Valores[x] = -c.Valores[x];
-                            }
-
-                            c.ValorTotal = -c.ValorTotal;
-                        }
-                    }
-                }
-            }
+            carregaValores(hierarquia, filtro, unidades, QueryPartidasRegimeDeCaixa);
         }
     }
 }

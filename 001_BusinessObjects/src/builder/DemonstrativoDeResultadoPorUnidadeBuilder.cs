@@ -162,7 +162,7 @@ namespace BusinessObjects.builder
             return raiz;
         }
 
-        private void carregaValoresRegimeDeCompetencia(Movimento hierarquia, FiltroDoDemonstrativoDeResultadoPorUnidadeDTO filtro, List<DemonstrativoDeResultadoPorUnidadeBO.Unidade> unidades)
+        private void carregaValores(Movimento hierarquia, FiltroDoDemonstrativoDeResultadoPorUnidadeDTO filtro, List<DemonstrativoDeResultadoPorUnidadeBO.Unidade> unidades, IQueryable<Partida> partidas)
         {
             // Maps a unit id to its column index. Repeated ids in the filter make Add throw.
             var covertor = new Dictionary<int, int>();
@@ -171,7 +171,6 @@ namespace BusinessObjects.builder
                 covertor.Add(unidade.Id, unidades.IndexOf(unidade));
             }
 
-            var partidas = QueryPartidasRegimeDeCompetencia;
             partidas = partidas.Where(p => filtro.IdsEmpresas.Contains(p.IdEmpresa));
             // The filter uses the requested ids, not only the units found. Entries for units that
             // were not found are dropped by the ContainsKey check below.
