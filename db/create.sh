@@ -1,10 +1,10 @@
 #!/bin/bash
 # Creates the SelleZa database on the local PostgreSQL (the SQL Server stand-in): the role and database of the
 # connection string in Host/App.config, then loads stubs/SqlServer/sqlserver_standin.sql, db/schema.sql and db/seed.sql.
-# Idempotent: drops and recreates the database. Run as root (psql runs as the postgres OS user); PostgreSQL must be started.
+# Idempotent: drops and recreates the database (named by the first argument, selleza if none). Run as root (psql runs as the postgres OS user); PostgreSQL must be started.
 set -euo pipefail
 cd "$(dirname "$0")/.."
-DB=selleza
+DB=${1:-selleza}
 ROLE=selleza
 PASSWORD=selleza
 

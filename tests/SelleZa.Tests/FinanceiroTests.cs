@@ -354,7 +354,11 @@ namespace SelleZa.Tests
             Assert.Contains(servico.ListaContasPagasDaMovimentacao(host.SessionId, idMovimentacao), c => c.Id == titulo.Id);
 
             Assert.Contains(servico.CancelaPagamentoDeTitulo(host.SessionId, pagamento), c => c.Id == titulo.Id);
-            Assert.Empty(servico.ConsultaContaAPagar(host.SessionId, titulo.Id).Pagamentos ?? new List<PagamentoDeTitulo>());
+            var cancelada = servico.ConsultaContaAPagar(host.SessionId, titulo.Id);
+            Assert.Empty(cancelada.Pagamentos ?? new List<PagamentoDeTitulo>());
+            // the bill is open again: nothing paid
+            Assert.Equal(0m, cancelada.ValorPago);
+            Assert.Equal(0m, cancelada.ValorPrincipalPago);
             Assert.Empty(servico.ListaContasPagasDaMovimentacao(host.SessionId, idMovimentacao));
         }
 

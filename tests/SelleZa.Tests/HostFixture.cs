@@ -12,7 +12,7 @@ namespace SelleZa.Tests
     /// <summary>Opens the services with the program's own start code and makes a session behind the licence check, with the program's own session code.</summary>
     public class HostFixture : IDisposable
     {
-        public const string Banco = "selleza";
+        public static readonly string Banco = Environment.GetEnvironmentVariable("SELLEZA_TEST_DB") ?? "selleza";
         public readonly int Port = int.Parse(Environment.GetEnvironmentVariable("SELLEZA_TEST_PORT") ?? ConfigurationManager.AppSettings["Port"]);
         public readonly List<ServiceHost> Hosts;
         public readonly string SessionId;

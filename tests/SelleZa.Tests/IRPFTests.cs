@@ -24,9 +24,6 @@ namespace SelleZa.Tests
             this.host = host;
             servico = host.Cliente<IIRPFService>("IRPFService");
             contabilidade = host.Cliente<IContabilidadeGerencialService>("ContabilidadeGerencialService");
-            // The program's own messages reach a client only with exception details in the faults, which the
-            // host does not switch on; they are switched on here, on the host's open dispatchers.
-            foreach (var h in host.Hosts) foreach (System.ServiceModel.Dispatcher.ChannelDispatcher d in h.ChannelDispatchers) d.IncludeExceptionDetailInFaults = true;
         }
 
         private static string Unico(string prefixo)

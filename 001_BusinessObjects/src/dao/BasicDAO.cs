@@ -138,7 +138,7 @@ namespace BusinessObjects.dao
         private T get(DataContext db, int id)
         {
             var tabela = db.GetTable<T>();
-            IQueryable<T> query = tabela.Where(table => ((BasicEntity)table).Id == id);
+            IQueryable<T> query = tabela.Where(table => table.Id == id);
 
             // Missing rows yield a new T with Id 0 instead of null, which Save would then treat as
             // an insert.

@@ -122,7 +122,7 @@ namespace BusinessObjects.dao {
 
 		private T get(int id) {
 			var table = this.db.GetTable<T>();
-			var query = from tbl in table where ((BasicEntity)tbl).Id == id select tbl;
+			var query = from tbl in table where tbl.Id == id select tbl;
 			
 			if (query.Any()) {
 				return query.First();

@@ -108,7 +108,7 @@ namespace BusinessObjects.dao {
 		public static T Get(int id) {
 			var db = WorkingUnit.GetDb();
 			var table = db.GetTable<T>();
-			var query = from tbl in table where ((BasicEntity)tbl).Id == id select tbl;
+			var query = from tbl in table where tbl.Id == id select tbl;
 
 			if (query.Any()) {
 				return query.First();
@@ -119,7 +119,7 @@ namespace BusinessObjects.dao {
 		}
 		public static T Get(System.Data.Linq.DataContext db, int id) {
 			var table = db.GetTable<T>();
-			var query = from tbl in table where ((BasicEntity)tbl).Id == id select tbl;
+			var query = from tbl in table where tbl.Id == id select tbl;
 
 			if (query.Any()) {
 				return query.First();

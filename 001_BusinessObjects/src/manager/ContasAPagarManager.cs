@@ -338,6 +338,12 @@ namespace BusinessObjects.manager
                 // fine 20, paid interest 0, provisioned interest 30, other charges 0 and exchange
                 // variation 0 give 1050.
                 titulo.Valor = titulo.ValorPrincipal - titulo.ValorDosDescontos + titulo.ValorDaMulta + titulo.ValorDosJurosPagos + titulo.ValorDosJurosProvisionados + titulo.ValorDeOutrosAcrescimos + titulo.ValorDaVariacaoCambial;
+                titulo.ValorPago -= pagamentoACancelar.ValorPago;
+                titulo.ValorPrincipalPago -= pagamentoACancelar.ValorPrincipal;
+                titulo.ValorDaMultaPaga -= pagamentoACancelar.ValorDaMulta;
+                titulo.ValorDeOutrosAcrescimosPagos -= pagamentoACancelar.ValorDeOutrosAcrescimos;
+                titulo.ValorDaVariacaoCambialPaga -= pagamentoACancelar.ValorDaVariacaoCambial;
+                titulo.ValorDosDescontosAplicados -= pagamentoACancelar.ValorDosDescontos;
             }
 
             // The payments are deleted and submitted before the movement they reference.
@@ -635,6 +641,12 @@ namespace BusinessObjects.manager
                 titulo.ValorDeOutrosAcrescimos -= pagamento.ValorDeOutrosAcrescimos;
                 titulo.ValorDosJurosProvisionados += pagamento.ValorBaixaProvisaoJuros;
                 titulo.Valor = titulo.ValorPrincipal - titulo.ValorDosDescontos + titulo.ValorDaMulta + titulo.ValorDosJurosPagos + titulo.ValorDosJurosProvisionados + titulo.ValorDeOutrosAcrescimos + titulo.ValorDaVariacaoCambial;
+                titulo.ValorPago -= pagamento.ValorPago;
+                titulo.ValorPrincipalPago -= pagamento.ValorPrincipal;
+                titulo.ValorDaMultaPaga -= pagamento.ValorDaMulta;
+                titulo.ValorDeOutrosAcrescimosPagos -= pagamento.ValorDeOutrosAcrescimos;
+                titulo.ValorDaVariacaoCambialPaga -= pagamento.ValorDaVariacaoCambial;
+                titulo.ValorDosDescontosAplicados -= pagamento.ValorDosDescontos;
             }
 
             new PagamentoDeTituloDAO().Exclui(pagamentos);

@@ -78,8 +78,7 @@ namespace BusinessObjects.service
         public static T GetEntityById(DC db, int id)
         {
             Table<T> tabela = db.GetTable<T>();
-            // The cast keeps Mono's LINQ to SQL from looking the key up in its identity cache by the base member BasicEntity.Id, which it cannot map ("Class member BasicEntity.Id is unmapped").
-            IQueryable<T> tabelaFiltradaAtravesDoWhere = tabela.Where(table => ((BasicEntity)table).Id == id);
+            IQueryable<T> tabelaFiltradaAtravesDoWhere = tabela.Where(table => table.Id == id);
 
             if (tabelaFiltradaAtravesDoWhere.Count() > 0)
             {
