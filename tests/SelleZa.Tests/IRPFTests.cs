@@ -67,8 +67,6 @@ namespace SelleZa.Tests
                     CodigoReduzido = Sorteio.Next(100000, 999999999)
                 });
             }
-            // The server's IRPF chart cache learns of new accounts only when refreshed (see the report).
-            host.Cliente<IAdministracaoService>("AdministracaoService").AtualizaCache(host.SessionId);
             return mae;
         }
 

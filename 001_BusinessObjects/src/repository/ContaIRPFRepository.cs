@@ -239,8 +239,8 @@ namespace BusinessObjects.repository
 
         public void Salva(ContaIRPFBO conta)
         {
-            // Id 0 marks a new account. It is queued for insert and added to the cache before
-            // SubmitChanges, so it is cached while its Id is still 0.
+            // Id 0 marks a new account. It is queued for insert and goes into the cache when
+            // SubmitChanges gives it its Id.
             if (conta.Id == 0)
             {
                 ContaIRPFEntity eConta = new ContaIRPFEntity();
@@ -253,7 +253,8 @@ namespace BusinessObjects.repository
 
                 Db.GetTable<ContaIRPFEntity>().InsertOnSubmit(eConta);
 
-                cache.Atualiza(conta);
+                ContaIRPFCache contasEmCache = cache;
+                eConta.PropertyChanged += (sender, e) => { if (e.PropertyName == "Id") contasEmCache.Atualiza(conta); };
             }
             else
             {
@@ -294,7 +295,8 @@ namespace BusinessObjects.repository
 
                     Db.GetTable<ContaIRPFEntity>().InsertOnSubmit(eConta);
 
-                    cache.Atualiza(conta);
+                    ContaIRPFCache contasEmCache = cache;
+                    eConta.PropertyChanged += (sender, e) => { if (e.PropertyName == "Id") contasEmCache.Atualiza(conta); };
                 }
                 else
                 {
