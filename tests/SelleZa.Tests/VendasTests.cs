@@ -211,6 +211,16 @@ namespace SelleZa.Tests
             var semImpostos = Assert.ThrowsAny<FaultException>(() => servico.SalvaNotaFiscalDeSaida(Sid, nota));
             Assert.Equal("Imposto ICMS não cadastrado!", semImpostos.Message);
             Assert.Null(servico.ConsultaNotaFiscalDeSaidaPelaChaveOuNumero(Sid, nota.ChaveDeAcesso, 0, null, null));
+
+            // With the company's taxes and their accounts the invoice is kept, and found by its key.
+            var contabilidade = host.Cliente<IContabilidadeGerencialService2>("ContabilidadeGerencialService2");
+            foreach (string imposto in new[] { "ICMS", "ICMS ST", "IPI", "PIS", "PIS ST", "COFINS", "COFINS ST" })
+            {
+                contabilidade.SalvaImposto(Sid, new Imposto { Nome = imposto, IdEmpresa = cenario.Empresa.Id, Ativo = true, IdContaContabilDebito = 1, IdContaContabilCredito = 2 });
+            }
+            int idNota = servico.SalvaNotaFiscalDeSaida(Sid, nota).Id;
+            Assert.True(idNota > 0);
+            Assert.Equal(idNota, servico.ConsultaNotaFiscalDeSaidaPelaChaveOuNumero(Sid, nota.ChaveDeAcesso, 0, null, null).Id);
         }
 
         [Fact]
