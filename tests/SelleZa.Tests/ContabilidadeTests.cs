@@ -41,41 +41,6 @@ namespace SelleZa.Tests
             return empresa;
         }
 
-        /// <summary>The chart of accounts needs at least two levels; made once per database, as a user sets them up.</summary>
-        private List<GrauDeContaContabilDTO> Graus()
-        {
-            var graus = servico.ListaGrausDeContasContabeis(host.SessionId).OrderBy(g => g.Grau).ToList();
-            while (graus.Count < 2)
-            {
-                var novo = servico.ConsultaNovoGrauDeContaContabil(host.SessionId);
-                novo.Digitos = graus.Count == 0 ? 1 : 4;
-                graus.Add(servico.SalvaGrauDeContaContabil(host.SessionId, novo));
-            }
-            return graus;
-        }
-
-        /// <summary>An analytic account (at the highest level) under a synthetic root of its own.</summary>
-        private ContaContabilDTO NovaContaAnalitica(string natureza, string grupoDoDRE = "NÃO SE APLICA")
-        {
-            var graus = Graus();
-            ContaContabilDTO mae = null;
-            string nome = Unico("CONTA");
-            foreach (var grau in graus)
-            {
-                int sequencia = Sorteio.Next(1, (int)Math.Pow(10, grau.Digitos ?? 1) - 1);
-                string classificacao = sequencia.ToString(new string('0', grau.Digitos ?? 1));
-                var conta = new ContaContabilDTO
-                {
-                    Nome = nome + " G" + grau.Grau, Natureza = natureza, GrupoDoDRE = grupoDoDRE, Grau = grau.Grau, DigitosDoGrau = grau.Digitos ?? 0, Ativa = true,
-                    SequenciaClassificacao = sequencia, IdContaMae = mae == null ? (int?)null : mae.Id,
-                    Classificacao = mae == null ? classificacao : mae.Classificacao + "." + classificacao,
-                    CodigoReduzido = Sorteio.Next(100000, 999999999)
-                };
-                mae = servico.SalvaContaContabil(host.SessionId, conta);
-            }
-            return mae;
-        }
-
         private int idUnidade, idCentro;
 
         /// <summary>A manual entry of one debit and one credit; both lines carry a business unit, and an expense line a cost centre (the accounts of the DESPESAS group demand one).</summary>
@@ -158,12 +123,12 @@ namespace SelleZa.Tests
         [Fact]
         public void GrausDeContasContabeis()
         {
-            var graus = Graus();
+            var graus = host.Graus();
             var lido = servico.ConsultaGrauDeContaContabil(host.SessionId, graus[0].Id);
             Assert.Equal(graus[0].Grau, lido.Grau);
             Assert.Equal(graus.Select(g => g.Id).OrderBy(i => i), servico.ListaGrausDeContaContabil(host.SessionId).Select(g => g.Id).OrderBy(i => i));
             Assert.Equal(graus.Max(g => g.Grau) + 1, servico.ConsultaNovoGrauDeContaContabil(host.SessionId).Grau);
-            NovaContaAnalitica("DEVEDORA");
+            host.NovaContaContabil("DEVEDORA");
             Assert.False(servico.PodeExcluirGrauDeContaContabil(host.SessionId, graus[0].Grau));
             Assert.True(servico.PodeExcluirGrauDeContaContabil(host.SessionId, graus.Max(g => g.Grau) + 1));
         }
@@ -171,7 +136,7 @@ namespace SelleZa.Tests
         [Fact]
         public void PlanoDeContas()
         {
-            var conta = NovaContaAnalitica("DEVEDORA");
+            var conta = host.NovaContaContabil("DEVEDORA");
             var lida = servico.ListaContasContabeis(host.SessionId).Single(c => c.Id == conta.Id);
             Assert.Equal(conta.Nome, lida.Nome);
             Assert.Equal(conta.Classificacao, lida.Classificacao);
@@ -219,8 +184,8 @@ namespace SelleZa.Tests
         public void LancamentosContabeis()
         {
             var empresa = NovaEmpresa();
-            var debito = NovaContaAnalitica("DEVEDORA");
-            var credito = NovaContaAnalitica("CREDORA");
+            var debito = host.NovaContaContabil("DEVEDORA");
+            var credito = host.NovaContaContabil("CREDORA");
             var data = new DateTime(2024, 5, 10);
             var lancamento = Lancamento(empresa, data, 150.25m, debito, credito, Unico("HIST"));
             Assert.True(lancamento.Id > 0);
@@ -253,8 +218,8 @@ namespace SelleZa.Tests
         public void LancamentoNumPeriodoEncerradoERecusado()
         {
             var empresa = NovaEmpresa();
-            var debito = NovaContaAnalitica("DEVEDORA");
-            var credito = NovaContaAnalitica("CREDORA");
+            var debito = host.NovaContaContabil("DEVEDORA");
+            var credito = host.NovaContaContabil("CREDORA");
             var erro = Assert.ThrowsAny<FaultException>(() => Lancamento(empresa, new DateTime(1899, 12, 1), 10m, debito, credito, "ANTIGO"));
             Assert.Equal("A contabilidade de 01/12/1899 já está encerrada!", erro.Message);
         }
@@ -263,15 +228,15 @@ namespace SelleZa.Tests
         public void BalanceteRazaoEDiario()
         {
             var empresa = NovaEmpresa();
-            var caixa = NovaContaAnalitica("DEVEDORA");
-            var receita = NovaContaAnalitica("CREDORA", "RECEITA BRUTA");
-            var despesa = NovaContaAnalitica("DEVEDORA", "DESPESAS");
+            var caixa = host.NovaContaContabil("DEVEDORA");
+            var receita = host.NovaContaContabil("CREDORA", "RECEITA BRUTA");
+            var despesa = host.NovaContaContabil("DEVEDORA", "DESPESAS");
             var inicio = new DateTime(2023, 2, 1);
             Lancamento(empresa, inicio.AddDays(1), 1000m, caixa, receita, "VENDA 1");
             Lancamento(empresa, inicio.AddDays(2), 500m, caixa, receita, "VENDA 2");
             Lancamento(empresa, inicio.AddDays(3), 300m, despesa, caixa, "PAGAMENTO");
 
-            var graus = Graus();
+            var graus = host.Graus();
             var balancete = servico.ConsultaBalancete(host.SessionId, new FiltroDoBalanceteDTO
             {
                 DataInicial = inicio, DataFinal = inicio.AddMonths(1).AddDays(-1), IdGrau = graus.Last().Id,
@@ -304,8 +269,8 @@ namespace SelleZa.Tests
         {
             var empresa = NovaEmpresa();
             var ano = servico.ConsultaOuCriaAnoAgricola(host.SessionId, new DateTime(2022, 6, 1));
-            var receita = NovaContaAnalitica("CREDORA");
-            var caixa = NovaContaAnalitica("DEVEDORA");
+            var receita = host.NovaContaContabil("CREDORA");
+            var caixa = host.NovaContaContabil("DEVEDORA");
             Lancamento(empresa, new DateTime(2022, 6, 2), 800m, caixa, receita, "VENDA");
             var movimentos = servico.ListaMovimentosContabeisParaEncerramento(host.SessionId, ano.Id, empresa.Id);
             Assert.NotNull(movimentos);
@@ -330,7 +295,7 @@ namespace SelleZa.Tests
         public void ContasCorrentesParaDeposito()
         {
             var empresa = NovaEmpresa();
-            servico.SalvaContasCorrentesParaDeposito(host.SessionId, empresa.Id, new[] { new ContaCorrenteParaDeposito { IdEmpresa = empresa.Id, IdContaCorrente = 1 } });
+            servico.SalvaContasCorrentesParaDeposito(host.SessionId, empresa.Id, new[] { new ContaCorrenteParaDeposito { IdEmpresa = empresa.Id, IdContaCorrente = host.NovaContaCorrente(empresa.Id).Id } });
             Assert.Single(servico.ListaContasCorrentesParaDeposito(host.SessionId, empresa.Id));
         }
 
@@ -352,7 +317,7 @@ namespace SelleZa.Tests
 
         private Movimento NovoMovimento()
         {
-            var m = new Movimento { Empresa = NovaEmpresa(), Caixa = NovaContaAnalitica("DEVEDORA"), Receita = NovaContaAnalitica("CREDORA", "RECEITA BRUTA"), Despesa = NovaContaAnalitica("DEVEDORA", "DESPESAS") };
+            var m = new Movimento { Empresa = NovaEmpresa(), Caixa = host.NovaContaContabil("DEVEDORA"), Receita = host.NovaContaContabil("CREDORA", "RECEITA BRUTA"), Despesa = host.NovaContaContabil("DEVEDORA", "DESPESAS") };
             m.Venda = Lancamento(m.Empresa, new DateTime(2023, 2, 5), 1000m, m.Caixa, m.Receita, "VENDA");
             m.Pagamento = Lancamento(m.Empresa, new DateTime(2023, 2, 6), 300m, m.Despesa, m.Caixa, "PAGAMENTO");
             return m;

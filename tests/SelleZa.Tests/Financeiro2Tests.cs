@@ -153,21 +153,10 @@ namespace SelleZa.Tests
             Assert.Equal(3, recorrentes.Select(c => c.DataVencimento).Distinct().Count());
             Assert.Equal(5, servico.ListaContasAReceber(host.SessionId, EmAbertoDoCliente(empresa.Id, cliente.Id)).Count);
         }
-        private ContaCorrenteBO NovaConta(int idEmpresa)
-        {
-            var financeiro = host.Cliente<IFinanceiroService>("FinanceiroService");
-            var banco = financeiro.SalvaBanco(host.SessionId, new Banco { Codigo = Sorteio.Next(100, 999).ToString(), Nome = Unico("BANCO") });
-            return financeiro.SalvaContaCorrente(host.SessionId, new ContaCorrenteBO
-            {
-                IdEmpresa = idEmpresa, TipoDeConta = "BANCO CONTA MOVIMENTO", Nome = Unico("CONTA"), IdBanco = banco.Id, Numero = "12345", CodigoAgencia = "0001",
-                Situacao = "ATIVA", IdsUsuariosAutorizados = new List<int> { 1 }
-            });
-        }
-
         [Fact]
         public void MovimentacaoFinanceiraIsConsultedAsDTO()
         {
-            var conta = NovaConta(NovaEmpresa().Id);
+            var conta = host.NovaContaCorrente(NovaEmpresa().Id);
             var movimentacao = host.Cliente<IFinanceiroService>("FinanceiroService").SalvaNovaMovimentacaoFinanceira(host.SessionId, new MovimentacaoFinanceira
             {
                 IdContaCorrente = conta.Id, Data = DateTime.Today, DataVencimento = DateTime.Today, Valor = 321.45m,
@@ -182,7 +171,7 @@ namespace SelleZa.Tests
         [Fact]
         public void ArquivosDeRetornoDeCobrancaAreCheckedByNameAndSequencePerAccount()
         {
-            var conta = NovaConta(NovaEmpresa().Id);
+            var conta = host.NovaContaCorrente(NovaEmpresa().Id);
             Assert.False(servico.ExisteNomeDeArquivoDeRetornoDeCobranca(host.SessionId, conta.Id, "CB" + conta.Id + ".RET"));
             Assert.False(servico.ExisteSequenciaDeArquivoDeRetornoDeCobranca(host.SessionId, conta.Id, 1));
             Assert.Empty(servico.ListaOcorrenciasDeCobranca(host.SessionId, new DateTime(1999, 1, 1), new DateTime(1999, 1, 2)));
@@ -203,31 +192,6 @@ namespace SelleZa.Tests
             servico.ExcluiContaDeAdiantamento(host.SessionId, conta.Id);
             Assert.DoesNotContain(servico.ListaContasDeAdiantamento(host.SessionId), c => c.Id == conta.Id);
         }
-        /// <summary>An analytic ledger account under a synthetic root of its own (the chart needs at least two levels, made once per database as a user sets them up).</summary>
-        private ContaContabilDTO NovaContaContabil(string natureza)
-        {
-            var contabilidade = host.Cliente<IContabilidadeGerencialService>("ContabilidadeGerencialService");
-            var graus = contabilidade.ListaGrausDeContasContabeis(host.SessionId).OrderBy(g => g.Grau).ToList();
-            while (graus.Count < 2)
-            {
-                var novo = contabilidade.ConsultaNovoGrauDeContaContabil(host.SessionId);
-                novo.Digitos = graus.Count == 0 ? 1 : 4;
-                graus.Add(contabilidade.SalvaGrauDeContaContabil(host.SessionId, novo));
-            }
-            ContaContabilDTO mae = null;
-            string nome = Unico("CONTA");
-            foreach (var grau in graus)
-            {
-                int sequencia = Sorteio.Next(1, (int)Math.Pow(10, grau.Digitos ?? 1) - 1);
-                string classificacao = sequencia.ToString(new string('0', grau.Digitos ?? 1));
-                mae = contabilidade.SalvaContaContabil(host.SessionId, new ContaContabilDTO
-                {
-                    Nome = nome + " G" + grau.Grau, Natureza = natureza, Grau = grau.Grau, DigitosDoGrau = grau.Digitos ?? 0, Ativa = true, SequenciaClassificacao = sequencia,
-                    IdContaMae = mae == null ? (int?)null : mae.Id, Classificacao = mae == null ? classificacao : mae.Classificacao + "." + classificacao, CodigoReduzido = Sorteio.Next(100000, 999999999)
-                });
-            }
-            return mae;
-        }
 
         [Fact]
         public void RecebimentoDeTituloIsRegisteredAndCancelled()
@@ -241,8 +205,8 @@ namespace SelleZa.Tests
             }
             var empresa = NovaEmpresa();
             var cliente = NovoCliente();
-            var contaCorrente = NovaConta(empresa.Id);
-            contaCorrente.IdContaContabil = NovaContaContabil("DEVEDORA").Id;
+            var contaCorrente = host.NovaContaCorrente(empresa.Id);
+            contaCorrente.IdContaContabil = host.NovaContaContabil("DEVEDORA").Id;
             contaCorrente = host.Cliente<IFinanceiroService>("FinanceiroService").SalvaContaCorrente(host.SessionId, contaCorrente);
 
             // the receivable is posted (customer's account against revenue), as receiving requires
@@ -252,8 +216,8 @@ namespace SelleZa.Tests
                 IdEmpresa = empresa.Id, DataReferencia = DateTime.Today, Historico = "VENDA", Origem = "ContasAReceber", Valor = 70m,
                 Partidas = new System.ComponentModel.BindingList<LancamentoContabilBO.Partida>
                 {
-                    new LancamentoContabilBO.Partida { IdContaContabil = NovaContaContabil("DEVEDORA").Id, ValorDebito = 70m, IdClienteFornecedor = cliente.Id },
-                    new LancamentoContabilBO.Partida { IdContaContabil = NovaContaContabil("CREDORA").Id, ValorCredito = 70m }
+                    new LancamentoContabilBO.Partida { IdContaContabil = host.NovaContaContabil("DEVEDORA").Id, ValorDebito = 70m, IdClienteFornecedor = cliente.Id },
+                    new LancamentoContabilBO.Partida { IdContaContabil = host.NovaContaContabil("CREDORA").Id, ValorCredito = 70m }
                 }
             };
             var conta = servico.SalvaContaAReceber(host.SessionId, nova);
@@ -283,10 +247,10 @@ namespace SelleZa.Tests
         {
             var empresa = NovaEmpresa();
             var titular = NovoCliente();
-            var contaCorrente = NovaConta(empresa.Id);
-            contaCorrente.IdContaContabil = NovaContaContabil("DEVEDORA").Id;
+            var contaCorrente = host.NovaContaCorrente(empresa.Id);
+            contaCorrente.IdContaContabil = host.NovaContaContabil("DEVEDORA").Id;
             contaCorrente = host.Cliente<IFinanceiroService>("FinanceiroService").SalvaContaCorrente(host.SessionId, contaCorrente);
-            var conta = servico.SalvaContaDeAdiantamento(host.SessionId, new ContaDeAdiantamento { IdTitular = titular.Id, Nome = Unico("ADIANTAMENTOS"), IdEmpresa = empresa.Id, IdContaContabil = NovaContaContabil("DEVEDORA").Id, Ativa = true });
+            var conta = servico.SalvaContaDeAdiantamento(host.SessionId, new ContaDeAdiantamento { IdTitular = titular.Id, Nome = Unico("ADIANTAMENTOS"), IdEmpresa = empresa.Id, IdContaContabil = host.NovaContaContabil("DEVEDORA").Id, Ativa = true });
 
             var adiantamento = servico.SalvaAdiantamento(host.SessionId, new Adiantamento
             {

@@ -266,38 +266,13 @@ namespace SelleZa.Tests
         private void AdicionaPartidas(LancamentoContabilBO lancamento, decimal valor)
         {
             var contabilidade = host.Cliente<IContabilidadeGerencialService>("ContabilidadeGerencialService");
-            var debito = NovaContaAnalitica(contabilidade, "DEVEDORA");
-            var credito = NovaContaAnalitica(contabilidade, "CREDORA");
+            var debito = host.NovaContaContabil("DEVEDORA");
+            var credito = host.NovaContaContabil("CREDORA");
             int idUnidade = contabilidade.SalvaUnidadeDeNegocio(host.SessionId, new UnidadeDeNegocioBO { Nome = Unico("UN") }).Id;
             lancamento.Partidas.Add(new LancamentoContabilBO.Partida { IdContaContabil = debito.Id, CodigoReduzidoDaContaContabil = debito.CodigoReduzido, IdUnidadeDeNegocios = idUnidade, ValorDebito = valor });
             lancamento.Partidas.Add(new LancamentoContabilBO.Partida { IdContaContabil = credito.Id, CodigoReduzidoDaContaContabil = credito.CodigoReduzido, IdUnidadeDeNegocios = idUnidade, ValorCredito = valor });
         }
 
-        /// <summary>An analytic account (at the highest level of the chart, which needs at least two levels) under a synthetic root of its own.</summary>
-        private ContaContabilDTO NovaContaAnalitica(IContabilidadeGerencialService contabilidade, string natureza)
-        {
-            var graus = contabilidade.ListaGrausDeContasContabeis(host.SessionId).OrderBy(g => g.Grau).ToList();
-            while (graus.Count < 2)
-            {
-                var novo = contabilidade.ConsultaNovoGrauDeContaContabil(host.SessionId);
-                novo.Digitos = graus.Count == 0 ? 1 : 4;
-                graus.Add(contabilidade.SalvaGrauDeContaContabil(host.SessionId, novo));
-            }
-            ContaContabilDTO mae = null;
-            string nome = Unico("CONTA");
-            foreach (var grau in graus)
-            {
-                int sequencia = Sorteio.Next(1, (int)Math.Pow(10, grau.Digitos ?? 1) - 1);
-                string classificacao = sequencia.ToString(new string('0', grau.Digitos ?? 1));
-                mae = contabilidade.SalvaContaContabil(host.SessionId, new ContaContabilDTO
-                {
-                    Nome = nome + " G" + grau.Grau, Natureza = natureza, GrupoDoDRE = "NÃO SE APLICA", Grau = grau.Grau, DigitosDoGrau = grau.Digitos ?? 0, Ativa = true,
-                    SequenciaClassificacao = sequencia, IdContaMae = mae == null ? (int?)null : mae.Id,
-                    Classificacao = mae == null ? classificacao : mae.Classificacao + "." + classificacao, CodigoReduzido = Sorteio.Next(100000, 999999999)
-                });
-            }
-            return mae;
-        }
 
         [Fact]
         public void MovimentacoesFinanceirasAreSavedConsultedChangedAndDeleted()
@@ -366,13 +341,7 @@ namespace SelleZa.Tests
         {
             var empresa = new EmpresaBO { Nome = Unico("EMPRESA"), RazaoSocial = Unico("RAZAO"), Natureza = "JURIDICA", CnpjCpf = Sorteio.Next(10000000, 99999999).ToString() + "000100", Ativa = true, Enderecos = new Domain.type.ExtendedBindingList<EmpresaBO.Endereco>() };
             int idEmpresa = host.Cliente<IContabilidadeGerencialService>("ContabilidadeGerencialService").SalvaEmpresa(host.SessionId, empresa).Id;
-            var financeiro = host.Cliente<IFinanceiroService>("FinanceiroService");
-            var banco = financeiro.SalvaBanco(host.SessionId, new Banco { Codigo = Sorteio.Next(100, 999).ToString(), Nome = Unico("BANCO") });
-            return financeiro.SalvaContaCorrente(host.SessionId, new ContaCorrenteBO
-            {
-                IdEmpresa = idEmpresa, TipoDeConta = "BANCO CONTA MOVIMENTO", Nome = Unico("CONTA"), IdBanco = banco.Id, Numero = "12345", CodigoAgencia = "0001",
-                Situacao = "ATIVA", IdsUsuariosAutorizados = new List<int> { 1 }
-            });
+            return host.NovaContaCorrente(idEmpresa);
         }
 
         [Fact]
@@ -438,11 +407,10 @@ namespace SelleZa.Tests
         [Fact]
         public void ContratosDeMutuoAreSavedListedAndDeleted()
         {
-            var contabilidade = host.Cliente<IContabilidadeGerencialService>("ContabilidadeGerencialService");
             var cedente = NovaConta();
             var favorecido = NovaConta();
-            var contaCedente = NovaContaAnalitica(contabilidade, "DEVEDORA");
-            var contaFavorecido = NovaContaAnalitica(contabilidade, "CREDORA");
+            var contaCedente = host.NovaContaContabil("DEVEDORA");
+            var contaFavorecido = host.NovaContaContabil("CREDORA");
             int id = servico.SalvaContratoDeMutuo(host.SessionId, new ContratoDeMutuoDTO
             {
                 Ativo = true, Data = new DateTime(2026, 3, 1), IdCedente = cedente.IdEmpresa, IdFavorecido = favorecido.IdEmpresa,

@@ -52,16 +52,6 @@ namespace SelleZa.Tests
             return fornecedor;
         }
 
-        private ContaCorrenteBO NovaConta(int idEmpresa)
-        {
-            var banco = servico.SalvaBanco(host.SessionId, new Banco { Codigo = Sorteio.Next(100, 999).ToString(), Nome = Unico("BANCO") });
-            return servico.SalvaContaCorrente(host.SessionId, new ContaCorrenteBO
-            {
-                IdEmpresa = idEmpresa, TipoDeConta = "BANCO CONTA MOVIMENTO", Nome = Unico("CONTA"), IdBanco = banco.Id, Numero = "12345", CodigoAgencia = "0001",
-                Situacao = "ATIVA", IdsUsuariosAutorizados = new List<int> { 1 }
-            });
-        }
-
         private static string Unico(string prefixo)
         {
             return prefixo + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -92,31 +82,6 @@ namespace SelleZa.Tests
             }
         }
 
-        /// <summary>An analytic ledger account under a synthetic root of its own (the chart needs at least two levels, made once per database as a user sets them up).</summary>
-        private ContaContabilDTO NovaContaContabil()
-        {
-            var contabilidade = host.Cliente<IContabilidadeGerencialService>("ContabilidadeGerencialService");
-            var graus = contabilidade.ListaGrausDeContasContabeis(host.SessionId).OrderBy(g => g.Grau).ToList();
-            while (graus.Count < 2)
-            {
-                var novo = contabilidade.ConsultaNovoGrauDeContaContabil(host.SessionId);
-                novo.Digitos = graus.Count == 0 ? 1 : 4;
-                graus.Add(contabilidade.SalvaGrauDeContaContabil(host.SessionId, novo));
-            }
-            ContaContabilDTO mae = null;
-            string nome = Unico("CONTA");
-            foreach (var grau in graus)
-            {
-                int sequencia = Sorteio.Next(1, (int)Math.Pow(10, grau.Digitos ?? 1) - 1);
-                string classificacao = sequencia.ToString(new string('0', grau.Digitos ?? 1));
-                mae = contabilidade.SalvaContaContabil(host.SessionId, new ContaContabilDTO
-                {
-                    Nome = nome + " G" + grau.Grau, Natureza = "DEVEDORA", Grau = grau.Grau, DigitosDoGrau = grau.Digitos ?? 0, Ativa = true, SequenciaClassificacao = sequencia,
-                    IdContaMae = mae == null ? (int?)null : mae.Id, Classificacao = mae == null ? classificacao : mae.Classificacao + "." + classificacao, CodigoReduzido = Sorteio.Next(100000, 999999999)
-                });
-            }
-            return mae;
-        }
 
         [Fact]
         public void BancosAreSavedConsultedListedCheckedForUniquenessAndDeleted()
@@ -160,7 +125,7 @@ namespace SelleZa.Tests
         public void ContasCorrentesAreSavedConsultedListedAndDeleted()
         {
             var empresa = NovaEmpresa();
-            var conta = NovaConta(empresa.Id);
+            var conta = host.NovaContaCorrente(empresa.Id);
             Assert.NotEqual(0, conta.Id);
             Assert.Equal(conta.Nome, servico.ConsultaContaCorrente(host.SessionId, conta.Id).Nome);
             Assert.Contains(servico.ListaContasCorrentes(host.SessionId), c => c.Id == conta.Id);
@@ -259,7 +224,7 @@ namespace SelleZa.Tests
         [Fact]
         public void SaldoInicialIsRecordedAndShownInTheStatementAndTheReconciliation()
         {
-            var conta = NovaConta(NovaEmpresa().Id);
+            var conta = host.NovaContaCorrente(NovaEmpresa().Id);
             Assert.False(servico.PossuiMovimentacaoFinanceiraDeSaldoInicial(host.SessionId, conta.Id));
             var movimentacao = servico.SalvaNovaMovimentacaoFinanceira(host.SessionId, new MovimentacaoFinanceira
             {
@@ -339,8 +304,8 @@ namespace SelleZa.Tests
         {
             var empresa = NovaEmpresa();
             var fornecedor = NovoFornecedor();
-            var contaCorrente = NovaConta(empresa.Id);
-            contaCorrente.IdContaContabil = NovaContaContabil().Id;
+            var contaCorrente = host.NovaContaCorrente(empresa.Id);
+            contaCorrente.IdContaContabil = host.NovaContaContabil("DEVEDORA").Id;
             contaCorrente = servico.SalvaContaCorrente(host.SessionId, contaCorrente);
             // the bill is provisioned in the accounts (expense against the supplier), as paying requires
             var titulo = servico.SalvaContaAPagar(host.SessionId, ContaAPagarProvisionada(empresa.Id, fornecedor.Id, 150m));
@@ -371,8 +336,8 @@ namespace SelleZa.Tests
                 IdEmpresa = idEmpresa, DataReferencia = DateTime.Today, Historico = "COMPRA", Origem = "ContasAPagar", Valor = valor,
                 Partidas = new System.ComponentModel.BindingList<LancamentoContabilBO.Partida>
                 {
-                    new LancamentoContabilBO.Partida { IdContaContabil = NovaContaContabil().Id, ValorDebito = valor },
-                    new LancamentoContabilBO.Partida { IdContaContabil = NovaContaContabil().Id, ValorCredito = valor, IdClienteFornecedor = idFornecedor }
+                    new LancamentoContabilBO.Partida { IdContaContabil = host.NovaContaContabil("DEVEDORA").Id, ValorDebito = valor },
+                    new LancamentoContabilBO.Partida { IdContaContabil = host.NovaContaContabil("DEVEDORA").Id, ValorCredito = valor, IdClienteFornecedor = idFornecedor }
                 }
             };
             return conta;
@@ -383,11 +348,11 @@ namespace SelleZa.Tests
         {
             var empresa = NovaEmpresa();
             var fornecedor = NovoFornecedor();
-            var contaCorrente = NovaConta(empresa.Id);
-            contaCorrente.IdContaContabil = NovaContaContabil().Id;
+            var contaCorrente = host.NovaContaCorrente(empresa.Id);
+            contaCorrente.IdContaContabil = host.NovaContaContabil("DEVEDORA").Id;
             contaCorrente = servico.SalvaContaCorrente(host.SessionId, contaCorrente);
             var financeiro2 = host.Cliente<IFinanceiroService2>("FinanceiroService2");
-            var contaContabilDosAdiantamentos = NovaContaContabil();
+            var contaContabilDosAdiantamentos = host.NovaContaContabil("DEVEDORA");
             var contaDeAdiantamento = financeiro2.SalvaContaDeAdiantamento(host.SessionId, new ContaDeAdiantamento { IdTitular = fornecedor.Id, Nome = Unico("ADIANTAMENTOS"), IdEmpresa = empresa.Id, IdContaContabil = contaContabilDosAdiantamentos.Id, Ativa = true });
             financeiro2.SalvaAdiantamento(host.SessionId, new Adiantamento { IdContaDeAdiantamento = contaDeAdiantamento.Id, Natureza = "DEBITO", Data = DateTime.Today, Historico = Unico("ADIANTAMENTO"), Valor = 500m, NumeroDocumento = "A1", Tipo = "Dinheiro", IdContaCorrente = contaCorrente.Id });
             var titulo = servico.SalvaContaAPagar(host.SessionId, ContaAPagarProvisionada(empresa.Id, fornecedor.Id, 150m));
@@ -418,7 +383,7 @@ namespace SelleZa.Tests
         {
             var empresa = NovaEmpresa();
             var fornecedor = NovoFornecedor();
-            var contaCorrente = NovaConta(empresa.Id);
+            var contaCorrente = host.NovaContaCorrente(empresa.Id);
             var titulo = servico.SalvaContaAPagar(host.SessionId, NovaContaAPagar(empresa.Id, fornecedor.Id, 150m));
             var lote = LoteDePagamento(empresa.Id, contaCorrente.Id, titulo);
             var erro = Assert.ThrowsAny<FaultException>(() => servico.SalvaPagamentoDeTitulo(host.SessionId, lote));
@@ -433,15 +398,15 @@ namespace SelleZa.Tests
             var transitoria = administracao.ConsultaParametroDeSistemaPorNome(host.SessionId, "CONTA_CONTABIL_TRANSFERENCIAS");
             if (string.IsNullOrEmpty(transitoria.Valor))
             {
-                transitoria.Valor = NovaContaContabil().CodigoReduzido.ToString();
+                transitoria.Valor = host.NovaContaContabil("DEVEDORA").CodigoReduzido.ToString();
                 administracao.SalvaParametroDeSistema(host.SessionId, transitoria);
             }
             var empresa = NovaEmpresa();
-            var origem = NovaConta(empresa.Id);
-            origem.IdContaContabil = NovaContaContabil().Id;
+            var origem = host.NovaContaCorrente(empresa.Id);
+            origem.IdContaContabil = host.NovaContaContabil("DEVEDORA").Id;
             origem = servico.SalvaContaCorrente(host.SessionId, origem);
-            var destino = NovaConta(empresa.Id);
-            destino.IdContaContabil = NovaContaContabil().Id;
+            var destino = host.NovaContaCorrente(empresa.Id);
+            destino.IdContaContabil = host.NovaContaContabil("DEVEDORA").Id;
             destino = servico.SalvaContaCorrente(host.SessionId, destino);
 
             servico.SalvaTransferenciaEntreContas(host.SessionId, new TransferenciaEntreContasDTO
@@ -463,8 +428,8 @@ namespace SelleZa.Tests
         public void TransferenciaFromAnAccountWithoutLedgerAccountIsRefused()
         {
             var empresa = NovaEmpresa();
-            var origem = NovaConta(empresa.Id);
-            var destino = NovaConta(empresa.Id);
+            var origem = host.NovaContaCorrente(empresa.Id);
+            var destino = host.NovaContaCorrente(empresa.Id);
             var transferencia = new TransferenciaEntreContasDTO
             {
                 Data = DateTime.Today, IdTipoDeTransferencia = 1, IdContaDeOrigem = origem.Id, IdContaDeDestino = destino.Id, Descricao = Unico("TRANSFERENCIA"),

@@ -38,24 +38,12 @@ namespace SelleZa.Tests
             return empresa;
         }
 
-        private List<GrauDeContaContabilDTO> Graus()
-        {
-            var graus = contabilidade.ListaGrausDeContasContabeis(host.SessionId).OrderBy(g => g.Grau).ToList();
-            while (graus.Count < 2)
-            {
-                var novo = contabilidade.ConsultaNovoGrauDeContaContabil(host.SessionId);
-                novo.Digitos = graus.Count == 0 ? 1 : 4;
-                graus.Add(contabilidade.SalvaGrauDeContaContabil(host.SessionId, novo));
-            }
-            return graus;
-        }
-
         /// <summary>An analytic IRPF account (highest level) under a synthetic root of its own.</summary>
         private ContaIRPFDTO NovaContaIRPF(string natureza, string grupoDoDRE)
         {
             ContaIRPFDTO mae = null;
             string nome = Unico("IRPF");
-            foreach (var grau in Graus())
+            foreach (var grau in host.Graus())
             {
                 int sequencia = Sorteio.Next(1, (int)Math.Pow(10, grau.Digitos ?? 1) - 1);
                 string classificacao = sequencia.ToString(new string('0', grau.Digitos ?? 1));
@@ -88,9 +76,10 @@ namespace SelleZa.Tests
         [Fact]
         public void ImportacaoDoPlanoGerencial()
         {
-            var graus = Graus();
+            var graus = host.Graus();
             string nome = Unico("GERENCIAL");
-            var raiz = contabilidade.SalvaContaContabil(host.SessionId, new ContaContabilDTO { Nome = nome, Natureza = "CREDORA", GrupoDoDRE = "RECEITA BRUTA", Grau = 1, DigitosDoGrau = graus[0].Digitos ?? 1, Classificacao = "8", SequenciaClassificacao = 8, Ativa = true, CodigoReduzido = Sorteio.Next(100000, 999999999) });
+            int sequencia = HostFixture.NovaSequenciaDeRaiz();
+            var raiz = contabilidade.SalvaContaContabil(host.SessionId, new ContaContabilDTO { Nome = nome, Natureza = "CREDORA", GrupoDoDRE = "RECEITA BRUTA", Grau = 1, DigitosDoGrau = graus[0].Digitos ?? 1, Classificacao = sequencia.ToString(new string('0', graus[0].Digitos ?? 1)), SequenciaClassificacao = sequencia, Ativa = true, CodigoReduzido = Sorteio.Next(100000, 999999999) });
             servico.ImportaPlanoDeContasGerencial(host.SessionId);
             var importada = servico.ListaContasIRPF(host.SessionId).Single(c => c.Id == raiz.Id);
             Assert.Equal(nome, importada.Nome);
@@ -111,7 +100,7 @@ namespace SelleZa.Tests
             var lido = servico.ListaSaldosIniciaisIRPF(host.SessionId, empresa.Id);
             Assert.Equal(2500m, lido.SaldosSemHierarquia.Single(s => s.IdConta == conta.Id).ValorDebito);
 
-            var graus = Graus();
+            var graus = host.Graus();
             var balancete = servico.ConsultaBalancete(host.SessionId, new FiltroDoBalanceteIRPFDTO { DataInicial = new DateTime(2022, 1, 1), DataFinal = new DateTime(2022, 12, 31), IdGrau = graus.Last().Id, IdsEmpresas = new List<int> { empresa.Id }, IncluirContasSemSaldo = false });
             Assert.Equal(2500m, balancete.Detalhes.Single(d => d.IdConta == conta.Id).SaldoInicial);
 
