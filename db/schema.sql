@@ -4024,47 +4024,67 @@ CREATE TRIGGER "ZeramentoDeHorimetroOdometro_rowversion" BEFORE INSERT OR UPDATE
 -- ============================================================================================================
 -- BEGIN VIEWS
 
--- ------------------------------------------------ views in their plainest working form (base table, names looked up, other columns as defaults)
+-- ------------------------------------------------ views computed from the base tables (view_Faturavel reads view_balancoDeFaturamentoAntecipado)
 
--- plain form over "ContaAPagar"
-CREATE VIEW "view_ContaAPagarVinculadaAFaturavel" AS SELECT
-  b."Id" AS "IdContaAPagar",
-  b."IdEmpresa" AS "IdEmpresa",
-  j0."Nome" AS "NomeDaEmpresa",
-  0 AS "IdCliente",
-  NULL::text AS "NomeDoCliente",
-  j1."Nome" AS "NomeDoFornecedor",
-  j1."Cnpj" AS "CnpjDoFornecedor",
-  b."NumeroDocumento" AS "NumeroDocumento",
-  NULL::text AS "NumeroDoPedido",
-  b."DataEmissao" AS "DataEmissao",
-  b."DataVencimento" AS "DataVencimento",
-  b."NumeroParcela" AS "NumeroParcela",
-  b."ValorPrincipal" AS "ValorPrincipal",
-  b."ValorPago" AS "ValorPago",
-  b."DataDoUltimoPagamento" AS "DataDoUltimoPagamento",
-  0::numeric AS "ValorFaturado",
-  0::numeric AS "ValorFaturamentoAutorizado",
-  0::numeric AS "ValorAguardandoAutorizacao",
-  0::numeric AS "ValorAguardandoEncaminhamento",
-  0::numeric AS "ValorRecebidoPorAdiantamento",
-  0::numeric AS "ValorBrutoNotasFiscais",
-  0::numeric AS "ValorLiquidoNotasFiscais"
-FROM "ContaAPagar" b
-LEFT JOIN "Empresa" j0 ON j0."Id" = b."IdEmpresa"
-LEFT JOIN "ClienteFornecedor" j1 ON j1."Id" = b."IdFornecedor";
+-- payables tied to billable items: the payables of supplier invoices (links "CONTA A PAGAR") whose items were bought on a purchase
+-- order for a client's service order, or of such a purchase order itself (origin "OrdemDeCompra"); one row per payable and order,
+-- with the order's client (OrdemDeCompra.IdCliente) and number (NumeroDoPedido, the service order number), the billables of that
+-- service order (origin "Ordem de serviço", IdOrigem = the order number, same client) summed by situation ("Compensado": offset
+-- against advance billing) and the service invoices not cancelled that billed them
+CREATE VIEW "view_ContaAPagarVinculadaAFaturavel" AS
+SELECT c."Id" AS "IdContaAPagar", c."IdEmpresa", e."Nome" AS "NomeDaEmpresa", o."IdCliente", cl."Nome" AS "NomeDoCliente",
+       fo."Nome" AS "NomeDoFornecedor", fo."Cnpj" AS "CnpjDoFornecedor", c."NumeroDocumento", o."NumeroDoPedido",
+       c."DataEmissao", c."DataVencimento", c."NumeroParcela", c."ValorPrincipal", c."ValorPago", c."DataDoUltimoPagamento",
+       COALESCE(fa."Faturado", 0) AS "ValorFaturado", COALESCE(fa."Autorizado", 0) AS "ValorFaturamentoAutorizado",
+       COALESCE(fa."AguardandoAutorizacao", 0) AS "ValorAguardandoAutorizacao", COALESCE(fa."AguardandoEncaminhamento", 0) AS "ValorAguardandoEncaminhamento",
+       COALESCE(fa."Compensado", 0) AS "ValorRecebidoPorAdiantamento",
+       COALESCE(nf."Bruto", 0) AS "ValorBrutoNotasFiscais", COALESCE(nf."Liquido", 0) AS "ValorLiquidoNotasFiscais"
+  FROM (SELECT x."IdObjeto" AS "IdContaAPagar", oi."IdOrdem"
+          FROM "IxverencaoDeNotaFiscalDeFornecedor" x
+          JOIN "ItemDeNotaFiscalDeFornecedor" i ON i."IdNota" = x."IdNotaFiscal"
+          JOIN "ItemDeOrdemDeCompra" oi ON oi."Id" = i."IdItemDeOrdemDeCompra"
+         WHERE x."TipoDeIxverencao" = 'CONTA A PAGAR'
+        UNION
+        SELECT p."Id", p."IdOrigem" FROM "ContaAPagar" p WHERE p."Origem" = 'OrdemDeCompra' AND p."IdOrigem" IS NOT NULL) v
+  JOIN "ContaAPagar" c ON c."Id" = v."IdContaAPagar"
+  JOIN "OrdemDeCompra" o ON o."Id" = v."IdOrdem" AND o."IdCliente" IS NOT NULL
+  LEFT JOIN "Empresa" e ON e."Id" = c."IdEmpresa"
+  LEFT JOIN "ClienteFornecedor" cl ON cl."Id" = o."IdCliente"
+  LEFT JOIN "ClienteFornecedor" fo ON fo."Id" = c."IdFornecedor"
+  LEFT JOIN LATERAL (SELECT SUM(f."ValorTotal") FILTER (WHERE f."Situacao" = 'Faturado') AS "Faturado",
+                            SUM(f."ValorTotal") FILTER (WHERE f."Situacao" = 'Faturamento autorizado') AS "Autorizado",
+                            SUM(f."ValorTotal") FILTER (WHERE f."Situacao" = 'Aguardando autorização') AS "AguardandoAutorizacao",
+                            SUM(f."ValorTotal") FILTER (WHERE f."Situacao" = 'Aguardando encaminhamento') AS "AguardandoEncaminhamento",
+                            SUM(f."ValorTotal") FILTER (WHERE f."Situacao" = 'Compensado') AS "Compensado"
+                       FROM "Faturavel" f
+                      WHERE f."Origem" = 'Ordem de serviço' AND f."IdCliente" = o."IdCliente" AND f."IdOrigem"::text = trim(o."NumeroDoPedido")) fa ON true
+  LEFT JOIN LATERAL (SELECT SUM(n."ValorTotalBruto") AS "Bruto", SUM(n."ValorTotalLiquido") AS "Liquido"
+                       FROM "NotaFiscalDeServicos" n
+                      WHERE n."DataDoCancelamento" IS NULL
+                        AND n."Id" IN (SELECT inf."IdNota" FROM "Faturavel" f JOIN "ItemDeNotaFiscalDeServicos" inf ON inf."Id" = f."IdItemDeNotaFiscal"
+                                        WHERE f."Origem" = 'Ordem de serviço' AND f."IdCliente" = o."IdCliente"
+                                          AND f."IdOrigem"::text = trim(o."NumeroDoPedido"))) nf ON true;
 
--- plain form over "NotaFiscalDeServicos"
-CREATE VIEW "view_balancoDeFaturamentoAntecipado" AS SELECT
-  b."IdEmpresa" AS "IdEmpresa",
-  b."IdCliente" AS "IdCliente",
-  j0."Nome" AS "NomeDaEmpresa",
-  b."NomeDoCliente" AS "NomeDoCliente",
-  b."NomeFantasiaDoCliente" AS "NomeFantasiaDoCliente",
-  0::numeric AS "ValorCreditos",
-  0::numeric AS "ValorDebitos"
-FROM "NotaFiscalDeServicos" b
-LEFT JOIN "Empresa" j0 ON j0."Id" = b."IdEmpresa";
+-- advance billing per company and client: the ledger lines (no forecasts) of the account whose reduced code is the parameter
+-- CONTA_CONTABIL_FATURAMENTO_ANTECIPADO_CLIENTES (as ContaContabilRepository.ConsultaContaParametrizada reads it); credits are the
+-- services billed in advance (service invoices and receipts crediting it), debits the billables offset against it
+-- (CompensaFaturavel, partner = the billed party); the client is the line's partner or else the client of the invoice or receipt
+CREATE VIEW "view_balancoDeFaturamentoAntecipado" AS
+SELECT m."IdEmpresa", m."IdCliente", e."Nome" AS "NomeDaEmpresa", cl."Nome" AS "NomeDoCliente", cl."NomeFantasia" AS "NomeFantasiaDoCliente",
+       COALESCE(SUM(m."Valor") FILTER (WHERE m."Natureza" = 'CREDITO'), 0) AS "ValorCreditos",
+       COALESCE(SUM(m."Valor") FILTER (WHERE m."Natureza" = 'DEBITO'), 0) AS "ValorDebitos"
+  FROM (SELECT l."IdEmpresa", COALESCE(NULLIF(p."IdClienteFornecedor", 0), nf."IdCliente", r."IdCliente") AS "IdCliente", p."Natureza", p."Valor"
+          FROM "PartidaContabil" p
+          JOIN "LancamentoContabil" l ON l."Id" = p."IdLancamento"
+          LEFT JOIN "NotaFiscalDeServicos" nf ON l."Origem" = 'NotaFiscalDeServicosReceita' AND nf."Id" = l."IdOrigem"
+          LEFT JOIN "ReciboDeServicos" r ON l."Origem" = 'Recibo de Serviços' AND r."Id" = l."IdOrigem"
+         WHERE COALESCE(l."IsPrevisao", 0) = 0
+           AND p."IdContaContabil" IN (SELECT cc."Id" FROM "ContaContabil" cc JOIN "ParametroDeSistema" ps ON ps."Nome" = 'CONTA_CONTABIL_FATURAMENTO_ANTECIPADO_CLIENTES'
+                                        WHERE cc."CodigoReduzido" = CASE WHEN ps."Valor" ~ '^\s*[0-9]{1,9}\s*$' THEN trim(ps."Valor")::integer END)) m
+  LEFT JOIN "Empresa" e ON e."Id" = m."IdEmpresa"
+  LEFT JOIN "ClienteFornecedor" cl ON cl."Id" = m."IdCliente"
+ WHERE m."IdCliente" IS NOT NULL
+ GROUP BY m."IdEmpresa", m."IdCliente", e."Nome", cl."Nome", cl."NomeFantasia";
 
 -- ingredients still demanded by the feed orders: for each item of an order not cancelled, the quantity not yet assigned to
 -- batches (DestinoDeBatelada) times the active formula of the feed, whose quantities are per 1000 kg of feed
@@ -4152,10 +4172,13 @@ SELECT c."IdEmpresa", c."IdTitular" AS "IdCliente",
  WHERE cf."IsCliente" <> 0
  GROUP BY c."IdEmpresa", c."IdTitular";
 
--- payable with the names of its supplier, company, business unit, currency and financing contract
+-- payable with the names of its supplier, company, business unit, currency and financing contract, and the exchange status of its
+-- foreign-currency document (DocumentoEmMoedaEstrangeira "Conta a Pagar"; none: NULL)
 CREATE VIEW "view_contaAPagar" AS
 SELECT c."Id", c."Contabilizacao", c."DataEmissao", c."DataVencimento", c."FormaDeCobranca", c."IdAnoAgricola", c."IdEmpresa",
-       c."IdFornecedor", c."IdMoeda", NULL::integer AS "IdSituacaoDoCambio", c."IdUnidadeDeNegocio", c."NumeroDocumento", c."NumeroParcela",
+       c."IdFornecedor", c."IdMoeda",
+       (SELECT d."IdSituacaoDoCambio" FROM "DocumentoEmMoedaEstrangeira" d WHERE d."TipoDeDocumento" = 'Conta a Pagar' AND d."IdDocumento" = c."Id"
+         ORDER BY d."Id" DESC LIMIT 1) AS "IdSituacaoDoCambio", c."IdUnidadeDeNegocio", c."NumeroDocumento", c."NumeroParcela",
        c."Observacoes", sa."Valor" AS "SaldoDeAdiantamentos", c."CodigoDeBarras", c."Tag1", c."Tag2", c."Tipo", c."Valor",
        ta."Valor" AS "ValorAutorizado", c."ValorPrincipal", c."ValorTotalEmMoedaEstrangeira",
        f."Nome" AS "NomeDoFornecedor", f."NomeFantasia" AS "NomeFantasiaDoFornecedor", e."Nome" AS "NomeDaEmpresa",
@@ -4349,7 +4372,9 @@ SELECT v."IdEmpresa", e."Nome" AS "NomeDaEmpresa", v."IdAnoAgricola", a."AnoForm
   LEFT JOIN "ClienteFornecedor" cf ON cf."Id" = v."IdCliente"
  WHERE NOT EXISTS (SELECT 1 FROM "ItemDeFatura" i WHERE i."TipoDeOrigem" = v."TipoDeOrigem" AND i."IdOrigem" = v."IdOrigem");
 
--- billable items with their company, payer, service contract item, invoice/receipt numbers and revenue account
+-- billable items with their company, payer, service contract item (a timesheet's through its contract item), invoice/receipt numbers
+-- and revenue account, and the advance billing balance (credits less debits of view_balancoDeFaturamentoAntecipado) of its company
+-- and payer, the party CompensaFaturavel debits the offset to
 CREATE VIEW "view_Faturavel" AS
 SELECT f."Id", f."TimeStamp", f."IdEmpresa", f."IdCliente", f."Origem", f."IdOrigem", f."Descricao", f."Quantidade", f."UnidadeDeMedida",
        f."ValorUnitario", f."ValorTotal", f."DataDeVencimento", f."IdItemDeNotaFiscal", f."IdItemDeRecibo", e."Nome" AS "NomeDaEmpresa",
@@ -4359,20 +4384,22 @@ SELECT f."Id", f."TimeStamp", f."IdEmpresa", f."IdCliente", f."Origem", f."IdOri
        COALESCE(ic."IdContaDeReceita", cl."IdContaDeReceita", 0) AS "IdContaDeReceita", COALESCE(cr."CodigoReduzido", 0) AS "CodigoReduzidoDaContaDeReceita",
        cr."Nome" AS "NomeDaContaDeReceita", k."NumeroContrato" AS "NumeroDoContrato",
        nf."NumeroDaNota"::text AS "NumeroDaNotaFiscal", ir."IdRecibo" AS "NumeroDoRecibo", f."Situacao",
-       0::numeric AS "SaldoFaturamentoAntecipado", f."ValorMateriais", f."ValorServicos", f."NumeroDaNotaDeEmpenho", f."NumeroDaDotacao",
+       COALESCE(fa."ValorCreditos" - fa."ValorDebitos", 0) AS "SaldoFaturamentoAntecipado", f."ValorMateriais", f."ValorServicos", f."NumeroDaNotaDeEmpenho", f."NumeroDaDotacao",
        f."NomeDoDepartamento", f."NomeDaUnidade", f."NomeDoCentroDeCustos", f."PlacaOuIdentificacao", f."DataDeCriacao",
        f."NumerosNFsCanceladas", f."Observacoes", f."ValorAjuste"
   FROM "Faturavel" f
   LEFT JOIN "Empresa" e ON e."Id" = f."IdEmpresa"
   LEFT JOIN "ClienteFornecedor" s ON s."Id" = f."IdSacado"
   LEFT JOIN "ClienteFornecedor" cl ON cl."Id" = f."IdCliente"
-  LEFT JOIN "ItemDeContratoDeServicos" ic ON f."Origem" = 'Item de contrato de serviços' AND ic."Id" = f."IdOrigem"
+  LEFT JOIN "FolhaDeServicos" fs ON f."Origem" = 'Folha de serviços' AND fs."Id" = f."IdOrigem"
+  LEFT JOIN "ItemDeContratoDeServicos" ic ON ic."Id" = CASE WHEN f."Origem" = 'Item de contrato de serviços' THEN f."IdOrigem" ELSE fs."IdItemDeContrato" END
   LEFT JOIN "ContratoDeServicos" k ON k."Id" = ic."IdContrato"
   LEFT JOIN "UnidadeDeNegocio" u ON u."Id" = COALESCE(k."IdUnidadeDeNegocio", cl."IdUnidadeDeNegocio")
   LEFT JOIN "ContaContabil" cr ON cr."Id" = COALESCE(ic."IdContaDeReceita", cl."IdContaDeReceita")
   LEFT JOIN "ItemDeNotaFiscalDeServicos" inf ON inf."Id" = f."IdItemDeNotaFiscal"
   LEFT JOIN "NotaFiscalDeServicos" nf ON nf."Id" = inf."IdNota"
-  LEFT JOIN "ItemDeReciboDeServicos" ir ON ir."Id" = f."IdItemDeRecibo";
+  LEFT JOIN "ItemDeReciboDeServicos" ir ON ir."Id" = f."IdItemDeRecibo"
+  LEFT JOIN "view_balancoDeFaturamentoAntecipado" fa ON fa."IdEmpresa" = f."IdEmpresa" AND fa."IdCliente" = f."IdSacado";
 
 -- per service contract: invoiced (service invoices and receipts of its items) and received
 CREATE VIEW "view_balancoContratoDeServicos" AS
@@ -4403,6 +4430,7 @@ SELECT c."IdOrigem" AS "IdOrdem", COALESCE(SUM(c."ValorPago"), 0) AS "ValorPago"
  GROUP BY c."IdOrigem";
 
 -- purchase-order items with their order, names and what was received
+-- ClassificacaoExtraContabil stays NULL: the table "ClassificacaoExtraContabil" holds no name or description (Id and TimeStamp only)
 CREATE VIEW "view_itemDeOrdemDeCompra" AS
 SELECT o."Id" AS "IdOrdem", i."Id" AS "IdItemDeOrdem", o."DataDeElaboracao", o."Titulo", o."IdEmpresa", e."Nome" AS "NomeDaEmpresa",
        f."Nome" AS "NomeDoFornecedor", o."EnderecoDeEntrega", o."PrazoDeEntrega", o."NumeroDoPedido", cu."Nome" AS "NomeDaCultura",
@@ -4570,7 +4598,10 @@ SELECT k."Id" AS "IdContrato",
        COALESCE((SELECT SUM(r."PesoLiquidoFinalOrigem") FROM "Romaneio" r WHERE r."IdContrato" = k."Id" AND r."Finalidade" = 'ENTREGA'
                    AND COALESCE(r."PesoLiquidoFinalDestino", 0) = 0), 0)::integer AS "VolumeEmTransito",
        COALESCE(fat."Volume", 0)::integer AS "VolumeFaturado",
-       0::numeric AS "ValorAdiantamentos",
+       COALESCE((SELECT SUM(CASE WHEN p."Natureza" = 'CREDITO' THEN p."Valor" WHEN p."Natureza" = 'DEBITO' THEN -p."Valor" ELSE 0 END)
+                  FROM "PartidaContabil" p JOIN "LancamentoContabil" l ON l."Id" = p."IdLancamento"
+                 WHERE p."TipoDeVinculo" = 'Contrato de venda de grãos' AND p."IdVinculo" = k."Id" AND p."IdClienteFornecedor" = k."IdCliente"
+                   AND COALESCE(l."IsPrevisao", 0) = 0), 0) AS "ValorAdiantamentos",
        COALESCE(fat."ValorBruto", 0) AS "ValorBrutoFaturado", COALESCE(fat."ValorLiquido", 0) AS "ValorLiquidoFaturado",
        COALESCE(rec."Principal", 0) AS "ValorPrincipalRecebido", COALESCE(rec."Liquido", 0) AS "ValorLiquidoRecebido",
        COALESCE(fx."VolumeCBOT", 0)::integer AS "VolumeFixadoCBOT", COALESCE(fx."VolumePremio", 0)::integer AS "VolumeFixadoPremio",
@@ -4824,6 +4855,7 @@ SELECT p."IdAnoAgricola", p."Safra", p."IdCultura", p."IdFazenda", p."IdOperacao
 
 -- ---------------------------------------------------------------- fleet and maintenance
 -- maintenance of fixed assets: maintenance records and supplier-invoice items charged to an asset
+-- Especialidade of a maintenance record stays NULL: "ManutencaoAtivoFixo" and its items have no specialty column (only invoice items do)
 CREATE VIEW "view_ManutencaoDeAtivoFixo" AS
 SELECT m."IdItemDeImobilizado", cat."Nome" AS "Categoria", im."Descricao", im."CodigoDeFrota", im."AnoDeFabricacao", u."Nome" AS "UnidadeDeNegocio",
        fz."Nome" AS "Fazenda", m."DataReferencia" AS "Data", 'MANUTENÇÃO'::text AS "Documento", m."Id" AS "NumeroDoDocumento", m."Tipo" AS "TipoDeManutencao",
@@ -4954,7 +4986,8 @@ SELECT m."IdItem", m."IdLocal", MAX(m."DataReferencia") AS "DataReferencia",
   FROM "MovimentoDeEstoque" m
  GROUP BY m."IdItem", m."IdLocal";
 
--- supplier-invoice items with their invoice, freight, order, asset and names
+-- supplier-invoice items with their invoice, freight, order, asset and names; an item bought on a purchase order for a client's
+-- service order carries the order's client (ItemIdClienteDaOS) and number (ItemNumeroDoPedido)
 CREATE VIEW "view_itemDeNotaFiscalDeFornecedor" AS
 SELECT
        n."Id" AS "NotaId",
@@ -5023,7 +5056,7 @@ SELECT
        COALESCE(i."Quantidade", 0) AS "ItemQuantidade",
        COALESCE(i."Valor", 0) AS "ItemValor",
        COALESCE(i."ValorUnitario", 0) AS "ItemValorUnitario",
-       NULL::integer AS "ItemIdClienteDaOS",
+       o."IdCliente" AS "ItemIdClienteDaOS",
        i."IdItemDeOrdemDeCompra" AS "ItemIdItemDeOrdemDeCompra",
        i."IdLocalDeArmazenagem" AS "ItemIdLocalDeArmazenagem",
        i."Especificacoes" AS "ItemEspecificacoes",
@@ -5142,11 +5175,12 @@ SELECT it."Nome" AS "NomeItemDeEstoque", r."IdAnoAgricola", r."TipoDeOrigem", r.
   LEFT JOIN "LocalDeArmazenagem" ld ON ld."Id" = r."IdLocalDestino"
   LEFT JOIN "Fazenda" fz ON fz."Id" = r."IdFazenda";
 
--- feed order items: ordered, on loading orders, shipped and delivered
+-- feed order items: ordered, scheduled for production (assigned to batches, DestinoDeBatelada), produced (of those, in batches whose
+-- production is registered), on loading orders, shipped and delivered
 CREATE VIEW "view_itemDePedidoDeRacao" AS
 SELECT p."Id" AS "IdPedido", p."IdGranja", g."Nome" AS "NomeDaGranja", i."Id" AS "IdItemDePedido", COALESCE(i."Numero", 0) AS "NumeroDoItem",
        i."IdItemDeEstoque", it."Nome" AS "NomeDoItemDeEstoque", COALESCE(it."IdGrupo", 0) AS "IdGrupoDeEstoque", COALESCE(i."Quantidade", 0) AS "QuantidadePedida",
-       COALESCE(q."Programada", 0)::integer AS "QuantidadeProgramada", 0 AS "QuantidadeProduzida", COALESCE(q."Programada", 0)::integer AS "QuantidadeComOrdemDeCarregamento",
+       COALESCE(b."Programada", 0)::integer AS "QuantidadeProgramada", COALESCE(b."Produzida", 0)::integer AS "QuantidadeProduzida", COALESCE(q."Programada", 0)::integer AS "QuantidadeComOrdemDeCarregamento",
        COALESCE(q."Embarcada", 0)::integer AS "QuantidadeEmbarcada", COALESCE(q."Entregue", 0)::integer AS "QuantidadeEntregue"
   FROM "ItemDePedidoDeRacao" i
   JOIN "PedidoDeRacao" p ON p."Id" = i."IdPedidoDeRacao"
@@ -5156,7 +5190,10 @@ SELECT p."Id" AS "IdPedido", p."IdGranja", g."Nome" AS "NomeDaGranja", i."Id" AS
                             SUM(oi."Quantidade") FILTER (WHERE o."DataDeEmbarque" IS NOT NULL) AS "Embarcada",
                             SUM(oi."Quantidade") FILTER (WHERE o."DataDeEntrega" IS NOT NULL) AS "Entregue"
                        FROM "ItemDeOrdemDeCarregamentoDeRacao" oi JOIN "OrdemDeCarregamentoDeRacao" o ON o."Id" = oi."IdOrdem"
-                      WHERE oi."IdItemDePedido" = i."Id") q ON true;
+                      WHERE oi."IdItemDePedido" = i."Id") q ON true
+  LEFT JOIN LATERAL (SELECT SUM(d."Quantidade") AS "Programada", SUM(d."Quantidade") FILTER (WHERE ba."QuantidadeProduzida" > 0) AS "Produzida"
+                       FROM "DestinoDeBatelada" d JOIN "BateladaDeRacao" ba ON ba."Id" = d."IdBatelada"
+                      WHERE d."IdItemDePedido" = i."Id") b ON true;
 
 -- situation of each bank slip from its receivable
 CREATE VIEW "view_situacaoDeBoleto" AS
@@ -5168,6 +5205,7 @@ SELECT b."Id" AS "idBoleto",
   FROM "BoletoBancario" b LEFT JOIN "ContaAReceber" c ON c."Id" = b."IdContaAReceber";
 
 -- animal movements (herd movement + animal line) with location, company and document names
+-- Historico stays NULL: neither "MovimentoDeRebanho" nor "MovimentoDeAnimal" holds a history text
 CREATE VIEW "view_movimentoDeAnimal" AS
 SELECT m."Id" AS "IdMovimentoDeAnimal", r."Id" AS "IdMovimentoDeRebanho",
        (SELECT t."Id" FROM "TransferenciaDeAnimais" t WHERE t."IdMovimentoDeOrigem" = r."Id" OR t."IdMovimentoDeDestino" = r."Id" LIMIT 1) AS "IdTransferencia",
@@ -5187,12 +5225,13 @@ SELECT m."Id" AS "IdMovimentoDeAnimal", r."Id" AS "IdMovimentoDeRebanho",
   LEFT JOIN "NotaFiscalDeSaida" ns ON ns."Id" = r."IdNotaDeSaida"
   LEFT JOIN "ClienteFornecedor" fc ON fc."Id" = ns."IdCliente";
 
--- origin of each payable: the supplier invoice (number, entry date, value) or the DORNEVO service order it came from
+-- origin of each payable: the supplier invoice (number, entry date, value) or the DORNEVO service order it came from, with the
+-- order's client (the client whose Cnpj the orders are saved under: OrdemDeServicoDORNEVORepository.SalvaOrdens(cliente.Cnpj, ...))
 CREATE VIEW "view_origemDeContaAPagar" AS
 SELECT c."Origem", c."Id" AS "IdContaAPagar", c."DataVencimento", c."NumeroParcela", c."ValorPrincipal", c."Valor",
        COALESCE(n."NumeroNotaFiscal", CASE WHEN c."NumeroDocumento" ~ '^\s*[0-9]{1,9}\s*$' THEN trim(c."NumeroDocumento")::integer END) AS "NumeroDocumento",
        n."DataDeEntrada" AS "DataEntrada", COALESCE(n."Observacao", c."Observacoes") AS "Descricao", os."NumeroDaOS",
-       NULL::integer AS "IdCliente", os."NomeDepartamento" AS "NomeDoDepartamento", os."NomeUnidade" AS "NomeDaUnidade",
+       (SELECT MIN(cl."Id") FROM "ClienteFornecedor" cl WHERE cl."Cnpj" = os."CnpjDoCliente") AS "IdCliente", os."NomeDepartamento" AS "NomeDoDepartamento", os."NomeUnidade" AS "NomeDaUnidade",
        os."NomeCentroDeCusto" AS "NomeDoCentroDeCustos", os."PlacaOuIdentificacao",
        COALESCE(n."ValorLiquido", os."ValorTotal", c."Valor") AS "ValorDaOrigem"
   FROM "ContaAPagar" c
@@ -5336,7 +5375,10 @@ SELECT r."Id" AS "IdCarga", r."IdAnoAgricola", a."AnoFormatado" AS "AnoAgricola"
  GROUP BY r."Id", a."AnoFormatado", it."Nome", lo."Nome", fz."Nome", t."Codigo", lv."Area", va."Nome", cf."Nome", ld."Nome";
 
 -- ============================================================================================================
--- Unique keys the code recognises by constraint name (repositories map "_UK.." in the provider message to their own text)
+-- Named constraints: the foreign and unique keys whose violations the code recognises by name (repositories and
+-- ExcecaoVO look for "<TABLE>_FKnn" / "_UKnn" in the provider's message and answer with their own text). Each group
+-- names the code it rests on. ON DELETE CASCADE only where the code deletes the parent without deleting these rows
+-- first; elsewhere the delete is refused, as the deleting code expects ("... possui histórico!").
 -- ============================================================================================================
 ALTER TABLE "RacaAnimal" ADD CONSTRAINT "RacaAnimal_UK01" UNIQUE ("Nome");
 ALTER TABLE "ValorDeTag" ADD CONSTRAINT "ValorDeTag_UK01" UNIQUE ("IdTag", "Valor");
@@ -5347,3 +5389,533 @@ ALTER TABLE "Balanca" ADD CONSTRAINT "Balanca_UK01" UNIQUE ("Nome");
 ALTER TABLE "Balanca" ADD CONSTRAINT "Balanca_UK02" UNIQUE ("Prefixo");
 -- an inscrição estadual number belongs to one registration (InscricaoEstadualRepository.SalvaInscricao maps InscricaoEstadual_UK01 to its message)
 ALTER TABLE "InscricaoEstadual" ADD CONSTRAINT "InscricaoEstadual_UK01" UNIQUE ("Numero");
+
+-- ExcecaoVO.cs:43 "Animal já consta no rebanho!" (the animal's code)
+ALTER TABLE "Animal" ADD CONSTRAINT "Animal_UK01" UNIQUE ("Codigo");
+-- ExcecaoVO.cs:44 "Raça não cadastrada!"
+ALTER TABLE "Animal" ADD CONSTRAINT "Animal_FK01" FOREIGN KEY ("IdRaca") REFERENCES "RacaAnimal" ("Id");
+
+-- FichaDeAplicacaoDeInsumosRepository.cs:464/467 "Item de estoque não cadastrado" / "Lavoura não cadastrada!"
+ALTER TABLE "AplicacaoDeInsumo" ADD CONSTRAINT "AplicacaoDeInsumo_FK02" FOREIGN KEY ("IdItemDeEstoque") REFERENCES "ItemDeEstoque" ("Id");
+ALTER TABLE "AplicacaoDeInsumo" ADD CONSTRAINT "AplicacaoDeInsumo_FK03" FOREIGN KEY ("IdLavoura") REFERENCES "Lavoura" ("Id");
+
+-- ArquivoRepository.cs:135/203/234/262 "Pasta não encontrada!"; PastaRepository.Exclui deletes the folder without
+-- deleting its files (and maps only the subfolder FK to a refusal), so the folder's files go with it
+ALTER TABLE "Arquivo" ADD CONSTRAINT "Arquivo_FK01" FOREIGN KEY ("IdPasta") REFERENCES "Pasta" ("Id") ON DELETE CASCADE;
+
+-- OcorrenciaDeCobrancaRepository.cs:88/89 "Conta corrente não encontrada!" / "Usuário não encontrado!"
+ALTER TABLE "ArquivoDeRetornoDeCobranca" ADD CONSTRAINT "ArquivoDeRetornoDeCobranca_FK01" FOREIGN KEY ("IdContaCorrente") REFERENCES "ContaCorrente" ("Id");
+ALTER TABLE "ArquivoDeRetornoDeCobranca" ADD CONSTRAINT "ArquivoDeRetornoDeCobranca_FK02" FOREIGN KEY ("IdUsuario") REFERENCES "Usuario" ("Id");
+
+-- TagRepository.cs:270 "Duas associações à mesma tela!" (one tag, one screen)
+ALTER TABLE "AssociacaoDeTag" ADD CONSTRAINT "AssociacaoDeTag_UK01" UNIQUE ("IdTag", "Tela");
+-- TagRepository.cs:274 "Tag inexistente!"; TagRepository.ExcluiTag deletes the tag without deleting its associations
+ALTER TABLE "AssociacaoDeTag" ADD CONSTRAINT "AssociacaoDeTag_FK01" FOREIGN KEY ("IdTag") REFERENCES "Tag" ("Id") ON DELETE CASCADE;
+
+-- AutorizacaoDePagamentoRepository.cs:138 "Conta corrente não encontrada!"
+ALTER TABLE "AutorizacaoDePagamento" ADD CONSTRAINT "AutorizacaoDePagamento_FK01" FOREIGN KEY ("IdContaCorrente") REFERENCES "ContaCorrente" ("Id");
+
+-- BalancaRepository.cs:177/181 "Empresa não cadastrada!" / "Usuário bloqueador não cadastrado!" (NULL when unlocked)
+ALTER TABLE "Balanca" ADD CONSTRAINT "Balanca_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+ALTER TABLE "Balanca" ADD CONSTRAINT "Balanca_FK02" FOREIGN KEY ("IdUsuarioBloqueador") REFERENCES "Usuario" ("Id");
+
+-- BeneficiamentoRepository.cs:160/162 "Matéria prima não encontrada no cadastro de itens de estoque!" / "Local de armazenagem não encontrado!"
+ALTER TABLE "Beneficiamento" ADD CONSTRAINT "Beneficiamento_FK01" FOREIGN KEY ("IdMateriaPrima") REFERENCES "ItemDeEstoque" ("Id");
+ALTER TABLE "Beneficiamento" ADD CONSTRAINT "Beneficiamento_FK02" FOREIGN KEY ("IdLocalDeArmazenagemDaMateriaPrima") REFERENCES "LocalDeArmazenagem" ("Id");
+
+-- ExcecaoVO.cs:80 "Romaneio inexistente!": the grain classification's discounts (DescontoEmRomaneio, written by
+-- ClassificacaoDeGraosService/RomaneioManager); GraosService.ExcluiRomaneio -> RomaneioRepository.Exclui deletes the
+-- ticket without deleting its discounts
+ALTER TABLE "DescontoEmRomaneio" ADD CONSTRAINT "ClassificacaoDeGraos_FK_01" FOREIGN KEY ("IdRomaneio") REFERENCES "Romaneio" ("Id") ON DELETE CASCADE;
+
+-- ClienteFornecedorRepository.cs:608/613/618 "Conta contábil do cliente/fornecedor inexistente!" / "Município inexistente!";
+-- FinanceiroService3.cs:534 refuses the município's delete on FK04
+ALTER TABLE "ClienteFornecedor" ADD CONSTRAINT "ClienteFornecedor_FK01" FOREIGN KEY ("IdContaCliente") REFERENCES "ContaContabil" ("Id");
+ALTER TABLE "ClienteFornecedor" ADD CONSTRAINT "ClienteFornecedor_FK02" FOREIGN KEY ("IdContaFornecedor") REFERENCES "ContaContabil" ("Id");
+ALTER TABLE "ClienteFornecedor" ADD CONSTRAINT "ClienteFornecedor_FK04" FOREIGN KEY ("IdMunicipio") REFERENCES "Municipio" ("Id");
+
+-- ClienteFornecedorRepository.cs:664 "Cliente/fornecedor inexistente!"; ExcluiClienteFornecedor deletes the
+-- cliente/fornecedor without deleting its categories (saved with it by salvaCategorias)
+ALTER TABLE "ClienteFornecedorCategoria" ADD CONSTRAINT "ClienteFornecedorCategoria_FK01" FOREIGN KEY ("IdClienteFornecedor") REFERENCES "ClienteFornecedor" ("Id") ON DELETE CASCADE;
+-- ClienteFornecedorRepository.cs:669 "Categoria inexistente!"; CategoriaDeClienteFornecedorRepository.cs:130 refuses the category's delete
+ALTER TABLE "ClienteFornecedorCategoria" ADD CONSTRAINT "ClienteFornecedorCategoria_FK02" FOREIGN KEY ("IdCategoria") REFERENCES "CategoriaDeClienteFornecedor" ("Id");
+
+-- ConfirmacaoDeEntregaRepository.cs:156 "Nota fiscal não encontrada!" (a nota fiscal de saída); NotaFiscalDeSaidaRepository.Exclui
+-- deletes the nota without deleting its delivery confirmation
+ALTER TABLE "ConfirmacaoDeEntrega" ADD CONSTRAINT "ConfirmacaoDeEntrega_FK01" FOREIGN KEY ("IdNota") REFERENCES "NotaFiscalDeSaida" ("Id") ON DELETE CASCADE;
+
+-- ContaAPagarRepository.cs:212-218, ExcecaoVO.cs:107-110
+ALTER TABLE "ContaAPagar" ADD CONSTRAINT "ContaAPagar_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+ALTER TABLE "ContaAPagar" ADD CONSTRAINT "ContaAPagar_FK02" FOREIGN KEY ("IdFornecedor") REFERENCES "ClienteFornecedor" ("Id");
+-- ContaAPagar_FK05 ("Ano exercício não cadastrado!", IdAnoAgricola -> "AnoAgricola") left out: the code stores 0 in
+-- the int IdAnoAgricola when no year is given (FinanceiroService.SalvaContaAPagar saves the account as sent; the
+-- payables jobs of FinanceiroTests/Financeiro3Tests send none), so the key would refuse those saves
+ALTER TABLE "ContaAPagar" ADD CONSTRAINT "ContaAPagar_FK06" FOREIGN KEY ("IdUnidadeDeNegocio") REFERENCES "UnidadeDeNegocio" ("Id");
+
+-- LoteDePrevisoesDeContasAReceberRepository.cs:32/34/36 "Empresa não cadastrada!" / "Cliente não cadastrado!" / "Ano não cadastrado!"
+ALTER TABLE "ContaAReceber" ADD CONSTRAINT "ContaAReceber_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+ALTER TABLE "ContaAReceber" ADD CONSTRAINT "ContaAReceber_FK02" FOREIGN KEY ("IdCliente") REFERENCES "ClienteFornecedor" ("Id");
+-- ContaAReceber_FK05 ("Ano não cadastrado!", IdAnoAgricola -> "AnoAgricola") left out: as ContaAPagar_FK05, the
+-- int IdAnoAgricola holds 0 when no year is given (the receivables jobs of Financeiro2Tests send none)
+
+-- ExcecaoVO.cs:41 "Conta mãe inexistente!"; ContaContabilRepository.Exclui refuses a delete on any _FK
+ALTER TABLE "ContaContabil" ADD CONSTRAINT "ContaContabil_FK01" FOREIGN KEY ("IdContaMae") REFERENCES "ContaContabil" ("Id");
+
+-- ContaCorrenteRepository.cs:192/196/200 (IdContaContabil, IdUnidadeDeNegocio are NULL when not given)
+ALTER TABLE "ContaCorrente" ADD CONSTRAINT "ContaCorrente_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+ALTER TABLE "ContaCorrente" ADD CONSTRAINT "ContaCorrente_FK02" FOREIGN KEY ("IdContaContabil") REFERENCES "ContaContabil" ("Id");
+ALTER TABLE "ContaCorrente" ADD CONSTRAINT "ContaCorrente_FK03" FOREIGN KEY ("IdUnidadeDeNegocio") REFERENCES "UnidadeDeNegocio" ("Id");
+
+-- ClienteFornecedorRepository.cs:733 "Cliente/fornecedor inexistente!"; ExcluiClienteFornecedor deletes the
+-- cliente/fornecedor without deleting its bank accounts (saved with it by salvaContasCorrentes)
+ALTER TABLE "ContaCorrenteDeClienteFornecedor" ADD CONSTRAINT "ContaCorrenteDeClienteFornecedor_FK01" FOREIGN KEY ("IdClienteFornecedor") REFERENCES "ClienteFornecedor" ("Id") ON DELETE CASCADE;
+-- ClienteFornecedorRepository.cs:738 "Banco inexistente!"
+ALTER TABLE "ContaCorrenteDeClienteFornecedor" ADD CONSTRAINT "ContaCorrenteDeClienteFornecedor_FK02" FOREIGN KEY ("IdBanco") REFERENCES "Banco" ("Id");
+
+-- ContaCorrenteParaDepositoRepository.cs:46 "Conta corrente já consta na lista de contas selecionadas da empresa!"
+ALTER TABLE "ContaCorrenteParaDeposito" ADD CONSTRAINT "ContaCorrenteParaDeposito_UK01" UNIQUE ("IdEmpresa", "IdContaCorrente");
+-- ContaCorrenteParaDepositoRepository.cs:48/50; EmpresaRepository.ExcluiEmpresa and ContaCorrenteRepository.ExcluiConta refuse on _FK
+ALTER TABLE "ContaCorrenteParaDeposito" ADD CONSTRAINT "ContaCorrenteParaDeposito_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+ALTER TABLE "ContaCorrenteParaDeposito" ADD CONSTRAINT "ContaCorrenteParaDeposito_FK02" FOREIGN KEY ("IdContaCorrente") REFERENCES "ContaCorrente" ("Id");
+
+-- ExcecaoVO.cs:115/116 "Empresa não cadastrada!" / "Fornecedor não cadastrado!"
+ALTER TABLE "ContratoDeFinanciamento" ADD CONSTRAINT "ContratoDeFinanciamento_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+ALTER TABLE "ContratoDeFinanciamento" ADD CONSTRAINT "ContratoDeFinanciamento_FK02" FOREIGN KEY ("IdFornecedor") REFERENCES "ClienteFornecedor" ("Id");
+
+-- ContratoDeServicosRepository.cs:330-336; the representante (NULL when none) is a cliente/fornecedor, the only register of persons
+ALTER TABLE "ContratoDeServicos" ADD CONSTRAINT "ContratoDeServicos_FK01" FOREIGN KEY ("IdCliente") REFERENCES "ClienteFornecedor" ("Id");
+ALTER TABLE "ContratoDeServicos" ADD CONSTRAINT "ContratoDeServicos_FK02" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+ALTER TABLE "ContratoDeServicos" ADD CONSTRAINT "ContratoDeServicos_FK03" FOREIGN KEY ("IdRepresentante") REFERENCES "ClienteFornecedor" ("Id");
+-- "Há outro contrato com o mesmo número!"
+ALTER TABLE "ContratoDeServicos" ADD CONSTRAINT "ContratoDeServicos_IX01" UNIQUE ("NumeroContrato");
+
+-- FaturaRepository.cs:566 "Fatura {0} inexistente!"; FaturaRepository.ExcluiFatura deletes the fatura without deleting its discounts
+ALTER TABLE "DescontoEmFatura" ADD CONSTRAINT "DescontoEmFatura_FK01" FOREIGN KEY ("IdFatura") REFERENCES "Fatura" ("Id") ON DELETE CASCADE;
+-- FaturaRepository.cs:570 "Conta contábil inexistente!"
+ALTER TABLE "DescontoEmFatura" ADD CONSTRAINT "DescontoEmFatura_FK02" FOREIGN KEY ("IdContaContabil") REFERENCES "ContaContabil" ("Id");
+
+-- DescricaoParaNotaDeDebitoDAO.cs:38 "Descrição já existente!"
+ALTER TABLE "DescricaoParaNotaDeDebito" ADD CONSTRAINT "DescricaoParaNotaDeDebito_UK01" UNIQUE ("Nome");
+
+-- DeterminacaoDeUmidade_FK01 left out: DeterminacaoDeUmidadeRepository.cs:60 "Determinador não cadastrado!", but neither
+-- the entity nor the table has a determinador column (nothing to reference)
+
+-- DocumentoEmMoedaEstrangeiraRepository.cs:111/139/174 "Documento em moeda estrangeira já consta no sistema!" (one per document, as the repository looks it up)
+ALTER TABLE "DocumentoEmMoedaEstrangeira" ADD CONSTRAINT "DocumentoEmMoedaEstrangeira_UK01" UNIQUE ("TipoDeDocumento", "IdDocumento");
+-- DocumentoEmMoedaEstrangeiraRepository.cs:114/142/177 "Moeda não cadastrada!"
+ALTER TABLE "DocumentoEmMoedaEstrangeira" ADD CONSTRAINT "DocumentoEmMoedaEstrangeira_FK01" FOREIGN KEY ("IdMoeda") REFERENCES "Moeda" ("Id");
+
+-- EmpresaRepository.cs:324 "Empresa já cadastrada!" (the company's name: a CNPJ/CPF may repeat, EmpresaRepository.CnpjCpfExiste only reports it)
+ALTER TABLE "Empresa" ADD CONSTRAINT "Empresa_UK01" UNIQUE ("Nome");
+-- EmpresaRepository.cs:326/328 (NULL when not given)
+ALTER TABLE "Empresa" ADD CONSTRAINT "Empresa_FK02" FOREIGN KEY ("IdNaturezaTributacaoMunicipal") REFERENCES "NaturezaTributacaoMunicipal" ("Id");
+ALTER TABLE "Empresa" ADD CONSTRAINT "Empresa_FK03" FOREIGN KEY ("IdRegimeTributacaoMunicipal") REFERENCES "RegimeTributacaoMunicipal" ("Id");
+
+-- EmpresaRepository.cs:370 "Empresa não encontrada!"; the addresses are saved with the company (salvaEnderecos) and
+-- EmpresaRepository.ExcluiEmpresa deletes the company without deleting them
+ALTER TABLE "EnderecoDeEmpresa" ADD CONSTRAINT "EnderecoDeEmpresa_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id") ON DELETE CASCADE;
+-- EmpresaRepository.cs:372 "Município não encontrado!"
+ALTER TABLE "EnderecoDeEmpresa" ADD CONSTRAINT "EnderecoDeEmpresa_FK03" FOREIGN KEY ("IdMunicipio") REFERENCES "Municipio" ("Id");
+
+-- PastaRepository.cs:90 "Pasta já existe!": a folder's name within its parent folder (root folders included: NULLS NOT DISTINCT)
+ALTER TABLE "Pasta" ADD CONSTRAINT "EstruturaArquivo_UQ01" UNIQUE NULLS NOT DISTINCT ("IdPastaMae", "Nome");
+
+-- EventoFinanceiroDAO.cs:36 "Já existe um evento contábil com este nome!"
+ALTER TABLE "EventoFinanceiro" ADD CONSTRAINT "EventoFinanceiro_UK01" UNIQUE ("Nome");
+
+-- TabelaDeCustosDeRecepcaoRepository.cs:171 "Repetição de umidade!" (within one table)
+ALTER TABLE "FaixaDeCustoDeRecepcao" ADD CONSTRAINT "FaixaDeCustoDeRecepcao_UK01" UNIQUE ("IdTabela", "Umidade");
+-- TabelaDeCustosDeRecepcaoRepository.cs:173 "Tabela inexistente!"; ExcluiTabela deletes the table without deleting its bands
+ALTER TABLE "FaixaDeCustoDeRecepcao" ADD CONSTRAINT "FaixaDeCustoDeRecepcao_FK01" FOREIGN KEY ("IdTabela") REFERENCES "TabelaDeCustosDeRecepcao" ("Id") ON DELETE CASCADE;
+
+-- FaturaRepository.cs:314-330 / 377-393 (IdAnoAgricola, IdFaturaPadrao, IdUnidadeDeNegocio are NULL when not given);
+-- ClienteFornecedorRepository.ExcluiClienteFornecedor refuses on "FATURA"
+ALTER TABLE "Fatura" ADD CONSTRAINT "Fatura_FK01" FOREIGN KEY ("IdAnoAgricola") REFERENCES "AnoAgricola" ("Id");
+ALTER TABLE "Fatura" ADD CONSTRAINT "Fatura_FK02" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+ALTER TABLE "Fatura" ADD CONSTRAINT "Fatura_FK03" FOREIGN KEY ("IdCliente") REFERENCES "ClienteFornecedor" ("Id");
+ALTER TABLE "Fatura" ADD CONSTRAINT "Fatura_FK04" FOREIGN KEY ("IdFaturaPadrao") REFERENCES "FaturaPadrao" ("Id");
+ALTER TABLE "Fatura" ADD CONSTRAINT "Fatura_FK05" FOREIGN KEY ("IdUnidadeDeNegocio") REFERENCES "UnidadeDeNegocio" ("Id");
+
+-- FaturaPadraoDAO.cs:37 "Já existe uma fatura padrão com este nome no sistema!"
+ALTER TABLE "FaturaPadrao" ADD CONSTRAINT "FaturaPadrao_UK01" UNIQUE ("Nome");
+
+-- FichaDeAplicacaoDeInsumosRepository.cs:384/387/390
+ALTER TABLE "FichaDeAplicacaoDeInsumos" ADD CONSTRAINT "FichaDeAplicacaoDeInsumos_FK01" FOREIGN KEY ("IdAnoAgricola") REFERENCES "AnoAgricola" ("Id");
+ALTER TABLE "FichaDeAplicacaoDeInsumos" ADD CONSTRAINT "FichaDeAplicacaoDeInsumos_FK02" FOREIGN KEY ("IdFazenda") REFERENCES "Fazenda" ("Id");
+ALTER TABLE "FichaDeAplicacaoDeInsumos" ADD CONSTRAINT "FichaDeAplicacaoDeInsumos_FK03" FOREIGN KEY ("IdLocalDeArmazenagem") REFERENCES "LocalDeArmazenagem" ("Id");
+
+-- ExcecaoVO.cs:40 "Classificação já utilizada em outra conta!" (Repositorio.SubmitChanges, saving a ContaContabilBO).
+ALTER TABLE "ContaContabil" ADD CONSTRAINT "ContaContabil_UK01" UNIQUE ("Classificacao");
+
+-- a filter name is unique: FiltroDeFluxoDeCaixaRepository.salvaFiltro finds the filter to overwrite by Nome alone
+ALTER TABLE "FiltroDeFluxoDeCaixa" ADD CONSTRAINT "FiltroDeFluxoDeCaixa_UK01" UNIQUE ("Nome");
+-- FiltrosDeFluxoDeCaixaManager.Exclui deletes the filter without its items
+ALTER TABLE "ItemDeFiltroDeFluxoDeCaixa" ADD CONSTRAINT "ItemDeFiltroDeFluxoDeCaixa_FK01" FOREIGN KEY ("IdFiltro") REFERENCES "FiltroDeFluxoDeCaixa" ("Id") ON DELETE CASCADE;
+
+-- ImpostoDAO.Salva: "the company already has a tax with this name" (taxes are listed per IdEmpresa)
+ALTER TABLE "Imposto" ADD CONSTRAINT "Imposto_UK01" UNIQUE ("IdEmpresa", "Nome");
+-- ContabilidadeGerencialService2.ExcluiImposto refuses deleting a tax that has invoice rows ("Imposto já possui lançamentos");
+-- IdNota cannot carry it: it points at an invoice of the kind TipoDeNota names, not at one table
+ALTER TABLE "ImpostoSobreNotaFiscal" ADD CONSTRAINT "ImpostoSobreNotaFiscal_FK01" FOREIGN KEY ("IdImposto") REFERENCES "Imposto" ("Id");
+
+-- InscricaoEstadualRepository.SalvaInscricao: "Empresa não cadastrada!" (EmpresaRepository.ExcluiEmpresa refuses on any _FK)
+ALTER TABLE "InscricaoEstadual" ADD CONSTRAINT "InscricaoEstadual_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+
+-- OrdemDeServicoRepository.salvaInsumos / salvaLavouras; ExcluiOrdens and OrdemDeServicoManager.Exclui delete the order alone
+ALTER TABLE "InsumoDeOrdemDeServico" ADD CONSTRAINT "InsumoDeOrdemDeServico_FK01" FOREIGN KEY ("IdOrdemDeServico") REFERENCES "OrdemDeServico" ("Id") ON DELETE CASCADE;
+ALTER TABLE "InsumoDeOrdemDeServico" ADD CONSTRAINT "InsumoDeOrdemDeServico_FK02" FOREIGN KEY ("IdItemDeEstoque") REFERENCES "ItemDeEstoque" ("Id");
+ALTER TABLE "LavouraDeOrdemDeServico" ADD CONSTRAINT "LavouraDeOrdemDeServico_FK01" FOREIGN KEY ("IdOrdemDeServico") REFERENCES "OrdemDeServico" ("Id") ON DELETE CASCADE;
+-- LavouraManager.Exclui refuses on any _FK ("Lavoura possui histórico")
+ALTER TABLE "LavouraDeOrdemDeServico" ADD CONSTRAINT "LavouraDeOrdemDeServico_FK02" FOREIGN KEY ("IdLavoura") REFERENCES "Lavoura" ("Id");
+
+-- InventarioDeRacoesEmGranjaDAO.Salva: "O inventário desta granja e mês já consta em outro documento!"
+ALTER TABLE "InventarioDeRacoesEmGranja" ADD CONSTRAINT "InventarioDeRacoesEmGranja_UK01" UNIQUE ("IdGranja", "Mes", "Ano");
+
+-- AutorizacaoDePagamentoRepository.ExcluiAutorizacoes deletes the authorisations without their items
+ALTER TABLE "ItemDeAutorizacaoDePagamento" ADD CONSTRAINT "ItemDeAutorizacaoDePagamento_FK01" FOREIGN KEY ("IdAutorizacao") REFERENCES "AutorizacaoDePagamento" ("Id") ON DELETE CASCADE;
+-- ContaAPagarRepository.ExcluiContasAPagar refuses: "Há título(s) com pagamento autorizado!"
+ALTER TABLE "ItemDeAutorizacaoDePagamento" ADD CONSTRAINT "ItemDeAutorizacaoDePagamento_FK02" FOREIGN KEY ("IdContaAPagar") REFERENCES "ContaAPagar" ("Id");
+
+-- ConfirmacaoDeEntregaRepository.ExcluiConfirmacao deletes the confirmation without its items
+ALTER TABLE "ItemDeConfirmacaoDeEntrega" ADD CONSTRAINT "ItemDeConfirmacaoDeEntrega_FK01" FOREIGN KEY ("IdConfirmacao") REFERENCES "ConfirmacaoDeEntrega" ("Id") ON DELETE CASCADE;
+-- the item of the outgoing invoice; NotaFiscalDeSaidaRepository.salvaItens deletes removed invoice lines without their confirmed lines
+ALTER TABLE "ItemDeConfirmacaoDeEntrega" ADD CONSTRAINT "ItemDeConfirmacaoDeEntrega_FK02" FOREIGN KEY ("IdItemDeNota") REFERENCES "ItemDeNotaFiscalDeSaida" ("Id") ON DELETE CASCADE;
+
+-- ContratoDeServicosRepository.salvaItens
+ALTER TABLE "ItemDeContratoDeServicos" ADD CONSTRAINT "ItemDeContratoDeServicos_FK02" FOREIGN KEY ("IdServico") REFERENCES "Servico" ("Id");
+ALTER TABLE "ItemDeContratoDeServicos" ADD CONSTRAINT "ItemDeContratoDeServicos_FK03" FOREIGN KEY ("IdSacado") REFERENCES "ClienteFornecedor" ("Id");
+-- ItemDeContratoDeServicos_FK04 ("Unidade de negócio não cadastrada!") left out: the item has no business-unit column (the unit is ContratoDeServicos.IdUnidadeDeNegocio)
+-- Not named by the code, but ContratoDeServicosRepository.Exclui deletes the contract alone and expects ItemDeFolhaDeServicos_FK04
+-- (on the contract's items) to refuse it: the items go with the contract, and a sheet line still on one of them stops the delete
+ALTER TABLE "ItemDeContratoDeServicos" ADD CONSTRAINT "ItemDeContratoDeServicos_FK01" FOREIGN KEY ("IdContrato") REFERENCES "ContratoDeServicos" ("Id") ON DELETE CASCADE;
+-- ContratoDeServicosRepository.Exclui refuses: "... vinculações com folhas de serviços ..."
+ALTER TABLE "ItemDeFolhaDeServicos" ADD CONSTRAINT "ItemDeFolhaDeServicos_FK04" FOREIGN KEY ("IdItemDeContrato") REFERENCES "ItemDeContratoDeServicos" ("Id");
+-- ServicosService.ExcluiServico refuses: "Serviço já foi utilizado em notas fiscais ..."
+ALTER TABLE "ItemDeNotaFiscalDeServicos" ADD CONSTRAINT "ItemDeNotaFiscalDeServicos_FK02" FOREIGN KEY ("IdServico") REFERENCES "Servico" ("Id");
+-- ContratoDeServicosRepository.Exclui refuses: "... vinculações com notas fiscais ..."
+ALTER TABLE "ItemDeNotaFiscalDeServicos" ADD CONSTRAINT "ItemDeNotaFiscalDeServicos_FK03" FOREIGN KEY ("IdContrato") REFERENCES "ContratoDeServicos" ("Id");
+
+-- FaturaRepository.ExcluiFatura deletes the invoice without its items
+ALTER TABLE "ItemDeFatura" ADD CONSTRAINT "ItemDeFatura_FK01" FOREIGN KEY ("IdFatura") REFERENCES "Fatura" ("Id") ON DELETE CASCADE;
+-- FaturaFactory: IdContrato is the grain sale contract (ViewVendaAFaturar.IdContrato, ItemDeNotaFiscalDeSaida.IdContratoDeVendaDeGraos)
+ALTER TABLE "ItemDeFatura" ADD CONSTRAINT "ItemDeFatura_FK02" FOREIGN KEY ("IdContrato") REFERENCES "ContratoDeVendaDeGraos" ("Id");
+
+-- ItemDeImobilizadoRepository.salvaItem / salvaComponentes; excluiItem refuses on any _FK and deletes the components first
+ALTER TABLE "ItemDeImobilizado" ADD CONSTRAINT "ItemDeImobilizado_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+ALTER TABLE "ItemDeImobilizado" ADD CONSTRAINT "ItemDeImobilizado_FK02" FOREIGN KEY ("IdCategoria") REFERENCES "CategoriaDeImobilizado" ("Id");
+ALTER TABLE "ItemDeImobilizado" ADD CONSTRAINT "ItemDeImobilizado_FK03" FOREIGN KEY ("IdUnidadeDeMedida") REFERENCES "UnidadeDeMedida" ("Id");
+ALTER TABLE "ItemDeImobilizado" ADD CONSTRAINT "ItemDeImobilizado_FK04" FOREIGN KEY ("IdContaContabil") REFERENCES "ContaContabil" ("Id");
+ALTER TABLE "ItemDeImobilizado" ADD CONSTRAINT "ItemDeImobilizado_FK05" FOREIGN KEY ("IdUnidadeDeNegocio") REFERENCES "UnidadeDeNegocio" ("Id");
+ALTER TABLE "ItemDeImobilizado" ADD CONSTRAINT "ItemDeImobilizado_FK06" FOREIGN KEY ("IdFazenda") REFERENCES "Fazenda" ("Id");
+ALTER TABLE "ItemDeImobilizado" ADD CONSTRAINT "ItemDeImobilizado_FK07" FOREIGN KEY ("IdContaContabilDepreciacao") REFERENCES "ContaContabil" ("Id");
+ALTER TABLE "ItemDeImobilizado" ADD CONSTRAINT "ItemDeImobilizado_FK08" FOREIGN KEY ("IdCentroDeCustoDepreciacao") REFERENCES "CentroDeCusto" ("Id");
+ALTER TABLE "ItemDeImobilizado" ADD CONSTRAINT "ItemDeImobilizado_FK09" FOREIGN KEY ("IdItemPrincipal") REFERENCES "ItemDeImobilizado" ("Id");
+
+-- NotaFiscalDeFornecedorRepository.salvaItens (and ExcecaoVO); ExcluiNota deletes the invoice without its items
+ALTER TABLE "ItemDeNotaFiscalDeFornecedor" ADD CONSTRAINT "ItemDeNotaFiscalDeFornecedor_FK01" FOREIGN KEY ("IdNota") REFERENCES "NotaFiscalDeFornecedor" ("Id") ON DELETE CASCADE;
+ALTER TABLE "ItemDeNotaFiscalDeFornecedor" ADD CONSTRAINT "ItemDeNotaFiscalDeFornecedor_FK02" FOREIGN KEY ("IdItem") REFERENCES "ItemDeEstoque" ("Id");
+ALTER TABLE "ItemDeNotaFiscalDeFornecedor" ADD CONSTRAINT "ItemDeNotaFiscalDeFornecedor_FK03" FOREIGN KEY ("IdUnidade") REFERENCES "UnidadeDeMedida" ("Id");
+-- ItemDeOrdemDeCompraDAO refuses: "Exclusão não permitida. Item já vinculado a nota fiscal de fornecedor!"
+ALTER TABLE "ItemDeNotaFiscalDeFornecedor" ADD CONSTRAINT "ItemDeNotaFiscalDeFornecedor_FK04" FOREIGN KEY ("IdItemDeOrdemDeCompra") REFERENCES "ItemDeOrdemDeCompra" ("Id");
+ALTER TABLE "ItemDeNotaFiscalDeFornecedor" ADD CONSTRAINT "ItemDeNotaFiscalDeFornecedor_FK05" FOREIGN KEY ("IdLocalDeArmazenagem") REFERENCES "LocalDeArmazenagem" ("Id");
+ALTER TABLE "ItemDeNotaFiscalDeFornecedor" ADD CONSTRAINT "ItemDeNotaFiscalDeFornecedor_FK06" FOREIGN KEY ("IdItemDeImobilizado") REFERENCES "ItemDeImobilizado" ("Id");
+-- ItemDeNotaFiscalDeFornecedor_FK07/FK08 ("CFOP não cadastrado!") left out: db/seed.sql holds no "Cfop" rows, and the CFOPs of an
+-- imported NF-e (6101, 6102, 6949 in tests/SelleZa.Tests/data/nfeProc_v4.00.xml) are saved as read; they belong here once the seed has the CFOP table
+-- ALTER TABLE "ItemDeNotaFiscalDeFornecedor" ADD CONSTRAINT "ItemDeNotaFiscalDeFornecedor_FK07" FOREIGN KEY ("CfopSaida") REFERENCES "Cfop" ("Id");
+-- ALTER TABLE "ItemDeNotaFiscalDeFornecedor" ADD CONSTRAINT "ItemDeNotaFiscalDeFornecedor_FK08" FOREIGN KEY ("CfopEntrada") REFERENCES "Cfop" ("Id");
+
+-- NotaFiscalDeSaidaRepository.salvaItens
+ALTER TABLE "ItemDeNotaFiscalDeSaida" ADD CONSTRAINT "ItemDeNotaFiscalDeSaida_FK02" FOREIGN KEY ("IdItem") REFERENCES "ItemDeEstoque" ("Id");
+ALTER TABLE "ItemDeNotaFiscalDeSaida" ADD CONSTRAINT "ItemDeNotaFiscalDeSaida_FK03" FOREIGN KEY ("IdUnidadeDeMedida") REFERENCES "UnidadeDeMedida" ("Id");
+ALTER TABLE "ItemDeNotaFiscalDeSaida" ADD CONSTRAINT "ItemDeNotaFiscalDeSaida_FK04" FOREIGN KEY ("IdLocalDeArmazenagem") REFERENCES "LocalDeArmazenagem" ("Id");
+ALTER TABLE "ItemDeNotaFiscalDeSaida" ADD CONSTRAINT "ItemDeNotaFiscalDeSaida_FK05" FOREIGN KEY ("IdContaDeReceita") REFERENCES "ContaContabil" ("Id");
+ALTER TABLE "ItemDeNotaFiscalDeSaida" ADD CONSTRAINT "ItemDeNotaFiscalDeSaida_FK06" FOREIGN KEY ("IdUnidadeDeNegocio") REFERENCES "UnidadeDeNegocio" ("Id");
+-- ItemDeNotaFiscalDeSaida_FK07 ("CFOP não cadastrado!") left out for the same reason: no "Cfop" rows in db/seed.sql (an imported NF-e keeps its CFOPs)
+-- ALTER TABLE "ItemDeNotaFiscalDeSaida" ADD CONSTRAINT "ItemDeNotaFiscalDeSaida_FK07" FOREIGN KEY ("CfopSaida") REFERENCES "Cfop" ("Id");
+ALTER TABLE "ItemDeNotaFiscalDeSaida" ADD CONSTRAINT "ItemDeNotaFiscalDeSaida_FK08" FOREIGN KEY ("IdContratoDeVendaDeGraos") REFERENCES "ContratoDeVendaDeGraos" ("Id");
+
+-- OrdemDeCompraRepository.IncluiOrdens; ExcluiOrdem deletes the order alone (a line already on a supplier invoice still refuses it, through ItemDeNotaFiscalDeFornecedor_FK04)
+ALTER TABLE "ItemDeOrdemDeCompra" ADD CONSTRAINT "ItemDeOrdemDeCompra_FK01" FOREIGN KEY ("IdOrdem") REFERENCES "OrdemDeCompra" ("Id") ON DELETE CASCADE;
+ALTER TABLE "ItemDeOrdemDeCompra" ADD CONSTRAINT "ItemDeOrdemDeCompra_FK02" FOREIGN KEY ("IdUnidadeDeMedida") REFERENCES "UnidadeDeMedida" ("Id");
+ALTER TABLE "ItemDeOrdemDeCompra" ADD CONSTRAINT "ItemDeOrdemDeCompra_FK03" FOREIGN KEY ("IdItemDeImobilizado") REFERENCES "ItemDeImobilizado" ("Id");
+
+-- ReciboDeServicosRepository.salvaItens / salvaNovosItens; Exclui deletes the receipt without its items
+ALTER TABLE "ItemDeReciboDeServicos" ADD CONSTRAINT "ItemDeReciboDeServicos_FK01" FOREIGN KEY ("IdRecibo") REFERENCES "ReciboDeServicos" ("Id") ON DELETE CASCADE;
+-- ItemDeReciboDeServicos_FK02 ("Conta contábil não cadastrada!") left out: a receipt made from a billable without revenue account
+-- stores 0 in the int IdContaCredito (ReciboDeServicosFactory.cs:47 takes Faturavel.IdContaDeReceita, tolerating an unknown account)
+-- ALTER TABLE "ItemDeReciboDeServicos" ADD CONSTRAINT "ItemDeReciboDeServicos_FK02" FOREIGN KEY ("IdContaCredito") REFERENCES "ContaContabil" ("Id");
+
+-- RequisicaoDeMaterialRepository.salvaItens; ExcluiRequisicao deletes the requisition without its items
+ALTER TABLE "ItemDeRequisicaoDeMaterial" ADD CONSTRAINT "ItemDeRequisicaoDeMaterial_FK01" FOREIGN KEY ("IdRequisicaoDeMaterial") REFERENCES "RequisicaoDeMaterial" ("Id") ON DELETE CASCADE;
+ALTER TABLE "ItemDeRequisicaoDeMaterial" ADD CONSTRAINT "ItemDeRequisicaoDeMaterial_FK02" FOREIGN KEY ("IdItemDeEstoque") REFERENCES "ItemDeEstoque" ("Id");
+ALTER TABLE "ItemDeRequisicaoDeMaterial" ADD CONSTRAINT "ItemDeRequisicaoDeMaterial_FK03" FOREIGN KEY ("IdUnidadeDeMedida") REFERENCES "UnidadeDeMedida" ("Id");
+ALTER TABLE "ItemDeRequisicaoDeMaterial" ADD CONSTRAINT "ItemDeRequisicaoDeMaterial_FK04" FOREIGN KEY ("IdItemDeImobilizado") REFERENCES "ItemDeImobilizado" ("Id");
+ALTER TABLE "ItemDeRequisicaoDeMaterial" ADD CONSTRAINT "ItemDeRequisicaoDeMaterial_FK05" FOREIGN KEY ("IdContaDebito") REFERENCES "ContaContabil" ("Id");
+
+-- LancamentoContabilRepository.Salva
+ALTER TABLE "LancamentoContabil" ADD CONSTRAINT "LancamentoContabil_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+-- LancamentoContabil_FK02 ("Ano não cadastrado!") left out: an entry takes the crop year of its payable, receivable or advance
+-- (LancamentoContabilFactory.2.cs:372, .3.cs:56, LancamentoContabilDeAdiantamentoFactory.cs:40), which the code saves as 0 when
+-- none is given (the same reason ContaAPagar_FK05 / ContaAReceber_FK05 are left out)
+-- ALTER TABLE "LancamentoContabil" ADD CONSTRAINT "LancamentoContabil_FK02" FOREIGN KEY ("IdAnoAgricola") REFERENCES "AnoAgricola" ("Id");
+
+-- ExcecaoVO; the IRPF record of an accounting entry (LancamentoIRPF*Factory: IdOrigem = LancamentoContabil.Id);
+-- LancamentoContabilRepository.Exclui deletes entries without their IRPF records
+ALTER TABLE "LancamentoIRPF" ADD CONSTRAINT "LancamentoIRPF_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+ALTER TABLE "LancamentoIRPF" ADD CONSTRAINT "LancamentoIRPF_FK02" FOREIGN KEY ("IdOrigem") REFERENCES "LancamentoContabil" ("Id") ON DELETE CASCADE;
+
+-- LocalDeArmazenagemRepository.SalvaLocal
+ALTER TABLE "LocalDeArmazenagem" ADD CONSTRAINT "LocalDeArmazenagem_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+
+-- MoedaRepository.SalvaMoeda: "Moeda já cadastrada!"
+ALTER TABLE "Moeda" ADD CONSTRAINT "Moeda_UK01" UNIQUE ("Nome");
+
+-- MovimentacaoFinanceiraDAO / LoteFinanceiroRepository / ExcecaoVO; ContaCorrenteRepository.ExcluiConta refuses on any _FK;
+-- ConciliacaoDeSaldoRepository.ExcluiConciliacao unlinks the movements first
+ALTER TABLE "MovimentacaoFinanceira" ADD CONSTRAINT "MovimentacaoFinanceira_FK01" FOREIGN KEY ("IdContaCorrente") REFERENCES "ContaCorrente" ("Id");
+ALTER TABLE "MovimentacaoFinanceira" ADD CONSTRAINT "MovimentacaoFinanceira_FK02" FOREIGN KEY ("IdConciliacaoDeSaldo") REFERENCES "ConciliacaoDeSaldo" ("Id");
+-- TransferenciaEntreContasBO.Exclui deletes the transfer alone; its two movements go with it
+ALTER TABLE "MovimentacaoFinanceira" ADD CONSTRAINT "MovimentacaoFinanceira_FK03" FOREIGN KEY ("IdTransferencia") REFERENCES "TransferenciaEntreContas" ("Id") ON DELETE CASCADE;
+
+-- ExcecaoVO; MovimentoDeRebanhoRepository.ExcluiMovimentos deletes the movements without their animals
+ALTER TABLE "MovimentoDeAnimal" ADD CONSTRAINT "MovimentoDeAnimal_FK01" FOREIGN KEY ("IdMovimento") REFERENCES "MovimentoDeRebanho" ("Id") ON DELETE CASCADE;
+ALTER TABLE "MovimentoDeAnimal" ADD CONSTRAINT "MovimentoDeAnimal_FK02" FOREIGN KEY ("IdAnimal") REFERENCES "Animal" ("Id");
+-- "Animal consta mais de uma vez no movimento!" (the code names it MOVIMENTODEANIMAL_UK)
+ALTER TABLE "MovimentoDeAnimal" ADD CONSTRAINT "MovimentoDeAnimal_UK" UNIQUE ("IdMovimento", "IdAnimal");
+
+-- MovimentoDeEstoqueRepository.Salva (MovimentoDeEstoqueRepository.cs:116-126, ExcecaoVO.cs:82-86). The parents refuse their own delete
+-- with their own "_FK" message (ExcluiLocal: "O local possui movimentação!", ExcluiItem, ExcluiUnidade), so no cascade.
+ALTER TABLE "MovimentoDeEstoque" ADD CONSTRAINT "MovimentoDeEstoque_FK01" FOREIGN KEY ("IdLocal") REFERENCES "LocalDeArmazenagem" ("Id");
+ALTER TABLE "MovimentoDeEstoque" ADD CONSTRAINT "MovimentoDeEstoque_FK02" FOREIGN KEY ("IdItem") REFERENCES "ItemDeEstoque" ("Id");
+ALTER TABLE "MovimentoDeEstoque" ADD CONSTRAINT "MovimentoDeEstoque_FK03" FOREIGN KEY ("IdUsuario") REFERENCES "Usuario" ("Id");
+ALTER TABLE "MovimentoDeEstoque" ADD CONSTRAINT "MovimentoDeEstoque_FK04" FOREIGN KEY ("IdUnidadeDeMedida") REFERENCES "UnidadeDeMedida" ("Id");
+ALTER TABLE "MovimentoDeEstoque" ADD CONSTRAINT "MovimentoDeEstoque_FK05" FOREIGN KEY ("IdUnidadeDeVolume") REFERENCES "UnidadeDeMedida" ("Id");
+ALTER TABLE "MovimentoDeEstoque" ADD CONSTRAINT "MovimentoDeEstoque_FK06" FOREIGN KEY ("IdPesagem") REFERENCES "Pesagem" ("Id");
+
+-- Herd movements (ExcecaoVO.cs:46-50, read by Repositorio.SubmitChanges). A local, company or note still used by a movement is not deleted
+-- (the movement is unlinked from a note by DesvinculaMovimentoDeNota*; deleting it with the note would lose the animals' history).
+ALTER TABLE "MovimentoDeRebanho" ADD CONSTRAINT "MovimentoDeRebanho_FK01" FOREIGN KEY ("IdLocal") REFERENCES "LocalDePecuaria" ("Id");
+-- MovimentoDeRebanho_FK02 ("Tipo de movimento desconhecido!") left out: IdTipoDeMovimento points into the fixed catalogue TipoDeMovimentoDeRebanhoVO, no table.
+ALTER TABLE "MovimentoDeRebanho" ADD CONSTRAINT "MovimentoDeRebanho_FK03" FOREIGN KEY ("IdEmpresaGTA") REFERENCES "Empresa" ("Id");
+ALTER TABLE "MovimentoDeRebanho" ADD CONSTRAINT "MovimentoDeRebanho_FK04" FOREIGN KEY ("IdNotaDeFornecedor") REFERENCES "NotaFiscalDeFornecedor" ("Id");
+ALTER TABLE "MovimentoDeRebanho" ADD CONSTRAINT "MovimentoDeRebanho_FK05" FOREIGN KEY ("IdNotaDeSaida") REFERENCES "NotaFiscalDeSaida" ("Id");
+
+-- NaturezaTributacaoMunicipalDAO.Salva: "Já existe uma natureza com esta descrição!"
+ALTER TABLE "NaturezaTributacaoMunicipal" ADD CONSTRAINT "NaturezaTributacaoMunicipal_UK01" UNIQUE ("Descricao");
+
+-- NotaFiscalDeFornecedorRepository.salvaNota (NotaFiscalDeFornecedorRepository.cs:726-747, ExcecaoVO.cs:88-94).
+ALTER TABLE "NotaFiscalDeFornecedor" ADD CONSTRAINT "NotaFiscalDeFornecedor_FK01" FOREIGN KEY ("IdFornecedor") REFERENCES "ClienteFornecedor" ("Id");
+-- NotaFiscalDeFornecedor_FK03 ("Usuário não cadastrado!") left out: the table has no user column.
+ALTER TABLE "NotaFiscalDeFornecedor" ADD CONSTRAINT "NotaFiscalDeFornecedor_FK04" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+-- NotaFiscalDeFornecedorRepository.cs / ExcecaoVO.cs:90 "Autorização de pagamento de serviços não encontrada!" (_FK05, the financial
+-- movement, names no column of the table). CancelaAutorizacao unlinks the notes (DesvinculaAutorizacaoDePagamentoDeServicos) before it
+-- deletes the authorisation, so no cascade.
+ALTER TABLE "NotaFiscalDeFornecedor" ADD CONSTRAINT "NotaFiscalDeFornecedor_FK06" FOREIGN KEY ("IdAutorizacaoDePagamentoDoFrete") REFERENCES "AutorizacaoDePagamentoDeServicos" ("Id");
+ALTER TABLE "NotaFiscalDeFornecedor" ADD CONSTRAINT "NotaFiscalDeFornecedor_FK07" FOREIGN KEY ("IdUnidadeDeNegocio") REFERENCES "UnidadeDeNegocio" ("Id");
+ALTER TABLE "NotaFiscalDeFornecedor" ADD CONSTRAINT "NotaFiscalDeFornecedor_FK08" FOREIGN KEY ("IdPesagem") REFERENCES "Pesagem" ("Id");
+-- "Nota já consta no sistema!": a note is the supplier's number and series (ConsultaNota(chave, idFornecedor, numero, serie)); a missing
+-- series counts as one value, as in SQL Server's unique keys.
+ALTER TABLE "NotaFiscalDeFornecedor" ADD CONSTRAINT "NotaFiscalDeFornecedor_UK01" UNIQUE NULLS NOT DISTINCT ("IdFornecedor", "NumeroNotaFiscal", "SerieNotaFiscal");
+
+-- NotaFiscalDeSaidaRepository.salvaNota (NotaFiscalDeSaidaRepository.cs:301-324).
+ALTER TABLE "NotaFiscalDeSaida" ADD CONSTRAINT "NotaFiscalDeSaida_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+ALTER TABLE "NotaFiscalDeSaida" ADD CONSTRAINT "NotaFiscalDeSaida_FK02" FOREIGN KEY ("IdCliente") REFERENCES "ClienteFornecedor" ("Id");
+ALTER TABLE "NotaFiscalDeSaida" ADD CONSTRAINT "NotaFiscalDeSaida_FK03" FOREIGN KEY ("IdAnoAgricola") REFERENCES "AnoAgricola" ("Id");
+ALTER TABLE "NotaFiscalDeSaida" ADD CONSTRAINT "NotaFiscalDeSaida_FK04" FOREIGN KEY ("IdInscricaoEstadual") REFERENCES "InscricaoEstadual" ("Id");
+ALTER TABLE "NotaFiscalDeSaida" ADD CONSTRAINT "NotaFiscalDeSaida_FK05" FOREIGN KEY ("IdPesagem") REFERENCES "Pesagem" ("Id");
+-- "Nota {número}/{série} do emitente {empresa, or inscrição estadual when the note has one} já consta no sistema!"
+ALTER TABLE "NotaFiscalDeSaida" ADD CONSTRAINT "NotaFiscalDeSaida_UK01" UNIQUE NULLS NOT DISTINCT ("IdEmpresa", "IdInscricaoEstadual", "NumeroNotaFiscal", "SerieNotaFiscal");
+
+-- NotificacaoDePagamentoRepository.Salva (NotificacaoDePagamentoRepository.cs:49-50).
+ALTER TABLE "NotificacaoDePagamento" ADD CONSTRAINT "NotificacaoDePagamento_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+ALTER TABLE "NotificacaoDePagamento" ADD CONSTRAINT "NotificacaoDePagamento_FK02" FOREIGN KEY ("IdFornecedor") REFERENCES "ClienteFornecedor" ("Id");
+
+-- OcorrenciaDeCobrancaRepository.salvaOcorrencias: "Arquivo inexistente!" (the entity OcorrenciaDeCobranca keeps the older name in its key).
+ALTER TABLE "OcorrenciaDeCobranca" ADD CONSTRAINT "OcorrenciaDeCobrancaBancaria_FK01" FOREIGN KEY ("IdArquivo") REFERENCES "ArquivoDeRetornoDeCobranca" ("Id");
+
+-- OpcaoDeVendaRepository.Salva (OpcaoDeVendaRepository.cs:67-82).
+ALTER TABLE "OpcaoDeVenda" ADD CONSTRAINT "OpcaoDeVenda_FK01" FOREIGN KEY ("IdAnoAgricola") REFERENCES "AnoAgricola" ("Id");
+ALTER TABLE "OpcaoDeVenda" ADD CONSTRAINT "OpcaoDeVenda_FK02" FOREIGN KEY ("IdProduto") REFERENCES "ItemDeEstoque" ("Id");
+ALTER TABLE "OpcaoDeVenda" ADD CONSTRAINT "OpcaoDeVenda_FK03" FOREIGN KEY ("IdVendedor") REFERENCES "Empresa" ("Id");
+ALTER TABLE "OpcaoDeVenda" ADD CONSTRAINT "OpcaoDeVenda_FK04" FOREIGN KEY ("IdComprador") REFERENCES "ClienteFornecedor" ("Id");
+ALTER TABLE "OpcaoDeVenda" ADD CONSTRAINT "OpcaoDeVenda_FK05" FOREIGN KEY ("IdUnidadeDeNegocio") REFERENCES "UnidadeDeNegocio" ("Id");
+ALTER TABLE "OpcaoDeVenda" ADD CONSTRAINT "OpcaoDeVenda_FK06" FOREIGN KEY ("IdMoeda") REFERENCES "Moeda" ("Id");
+
+-- OrcamentoRepository.salvaOrcamento: "Versão já existe!" (a budget number with its version).
+ALTER TABLE "Orcamento" ADD CONSTRAINT "Orcamento_UK01" UNIQUE ("Numero", "Versao");
+
+-- OrdemDeCompraRepository.Salva (OrdemDeCompraRepository.cs:200-218). ExcluiOrdem deletes only the order: its instalments go with it;
+-- anything else still pointing at the order refuses the delete ("Exclusão não permitida!").
+ALTER TABLE "OrdemDeCompra" ADD CONSTRAINT "OrdemDeCompra_FK02" FOREIGN KEY ("IdFornecedor") REFERENCES "ClienteFornecedor" ("Id");
+ALTER TABLE "OrdemDeCompra" ADD CONSTRAINT "OrdemDeCompra_FK03" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+ALTER TABLE "OrdemDeCompra" ADD CONSTRAINT "OrdemDeCompra_FK05" FOREIGN KEY ("IdCultura") REFERENCES "Cultura" ("Id");
+ALTER TABLE "OrdemDeCompra" ADD CONSTRAINT "OrdemDeCompra_FK07" FOREIGN KEY ("IdUnidadeDeNegocio") REFERENCES "UnidadeDeNegocio" ("Id");
+ALTER TABLE "OrdemDeCompra" ADD CONSTRAINT "OrdemDeCompra_FK08" FOREIGN KEY ("IdClassificacaoExtraContabil") REFERENCES "ClassificacaoExtraContabil" ("Id");
+ALTER TABLE "OrdemDeCompra" ADD CONSTRAINT "OrdemDeCompra_FK09" FOREIGN KEY ("IdMoeda") REFERENCES "Moeda" ("Id");
+ALTER TABLE "ParcelaDeOrdemDeCompra" ADD CONSTRAINT "ParcelaDeOrdemDeCompra_FK01" FOREIGN KEY ("IdOrdemDeCompra") REFERENCES "OrdemDeCompra" ("Id") ON DELETE CASCADE;
+
+-- OrdemDeServicoRepository.salvaOrdem (OrdemDeServicoRepository.cs:205-215).
+ALTER TABLE "OrdemDeServico" ADD CONSTRAINT "OrdemDeServico_FK01" FOREIGN KEY ("IdAnoAgricola") REFERENCES "AnoAgricola" ("Id");
+ALTER TABLE "OrdemDeServico" ADD CONSTRAINT "OrdemDeServico_FK02" FOREIGN KEY ("IdUsuario") REFERENCES "Usuario" ("Id");
+ALTER TABLE "OrdemDeServico" ADD CONSTRAINT "OrdemDeServico_FK03" FOREIGN KEY ("IdFazenda") REFERENCES "Fazenda" ("Id");
+ALTER TABLE "OrdemDeServico" ADD CONSTRAINT "OrdemDeServico_FK04" FOREIGN KEY ("IdOperador") REFERENCES "Operador" ("Id");
+ALTER TABLE "OrdemDeServico" ADD CONSTRAINT "OrdemDeServico_FK05" FOREIGN KEY ("IdCultura") REFERENCES "Cultura" ("Id");
+ALTER TABLE "OrdemDeServico" ADD CONSTRAINT "OrdemDeServico_FK06" FOREIGN KEY ("IdOperacaoAgricola") REFERENCES "OperacaoAgricola" ("Id");
+
+-- RequisicaoDeMaterialRepository.salvaOrdens (RequisicaoDeMaterialRepository.cs:363-365). ExcluiRequisicao deletes only the requisition:
+-- its list of service orders goes with it; a service order named by a requisition is not deleted (ExcluiOrdens: "Exclusão não permitida!").
+ALTER TABLE "OrdemDeServicoDeRequisicaoDeMaterial" ADD CONSTRAINT "OrdemDeServicoDeRequisicaoDeMaterial_FK01" FOREIGN KEY ("IdRequisicaoDeMaterial") REFERENCES "RequisicaoDeMaterial" ("Id") ON DELETE CASCADE;
+ALTER TABLE "OrdemDeServicoDeRequisicaoDeMaterial" ADD CONSTRAINT "OrdemDeServicoDeRequisicaoDeMaterial_FK02" FOREIGN KEY ("IdOrdemDeServico") REFERENCES "OrdemDeServico" ("Id");
+
+-- ParametrosDeIxverencaoDORNEVORepository.SalvaOrigens: "Cliente inexistente!"
+ALTER TABLE "OrigemDeIxverencao" ADD CONSTRAINT "OrigemDeIxverencao_FK01" FOREIGN KEY ("IdCliente") REFERENCES "ClienteFornecedor" ("Id");
+
+-- PagamentoDeTitulosRepository.Salva (PagamentoDeTitulosRepository.cs:51-57, ExcecaoVO.cs:35-38). No cascade: ContaAPagarRepository's delete
+-- reads PAGAMENTODETITULO as "Há título(s) já pagos!" (ContaAPagarRepository.cs:271), ExcluiConta a current account with payments as
+-- "Conta corrente possui movimentação!".
+ALTER TABLE "PagamentoDeTitulo" ADD CONSTRAINT "PagamentoDeTitulo_FK01" FOREIGN KEY ("IdContaAPagar") REFERENCES "ContaAPagar" ("Id");
+ALTER TABLE "PagamentoDeTitulo" ADD CONSTRAINT "PagamentoDeTitulo_FK02" FOREIGN KEY ("IdContaCorrente") REFERENCES "ContaCorrente" ("Id");
+ALTER TABLE "PagamentoDeTitulo" ADD CONSTRAINT "PagamentoDeTitulo_FK03" FOREIGN KEY ("IdMovimentacaoFinanceira") REFERENCES "MovimentacaoFinanceira" ("Id");
+ALTER TABLE "PagamentoDeTitulo" ADD CONSTRAINT "PagamentoDeTitulo_FK04" FOREIGN KEY ("IdNotificacao") REFERENCES "NotificacaoDePagamento" ("Id");
+
+-- LancamentoContabilRepository (LancamentoContabilRepository.cs:196-208, 263-275; PartidaContabilDAO.cs:188). The entry's delete removes
+-- only the header ("removal of its lines depends on the database"), so the lines go with it. A cost centre, account or business unit
+-- with lines is not deleted (CentroDeCustoDAO.cs:103 "Há lançamentos contábeis vinculados ao centro de custos!").
+ALTER TABLE "PartidaContabil" ADD CONSTRAINT "PartidaContabil_FK01" FOREIGN KEY ("IdLancamento") REFERENCES "LancamentoContabil" ("Id") ON DELETE CASCADE;
+ALTER TABLE "PartidaContabil" ADD CONSTRAINT "PartidaContabil_FK02" FOREIGN KEY ("IdContaContabil") REFERENCES "ContaContabil" ("Id");
+ALTER TABLE "PartidaContabil" ADD CONSTRAINT "PartidaContabil_FK03" FOREIGN KEY ("IdCentroDeCusto") REFERENCES "CentroDeCusto" ("Id");
+ALTER TABLE "PartidaContabil" ADD CONSTRAINT "PartidaContabil_FK04" FOREIGN KEY ("IdUnidadeDeNegocio") REFERENCES "UnidadeDeNegocio" ("Id");
+
+-- Permissions (BalancaRepository.salvaPermissoes, ContaCorrenteRepository.salvaPermissoes, LocalDeArmazenagemRepository.salvaPermissoes).
+-- ExcluiBalanca, ExcluiConta and ExcluiLocal delete only the scale / account / location, and ExcluiUsuario only the user; the permission
+-- rows go with them (ExcluiConta and ExcluiLocal read any "_FK" as "possui movimentação!", which a mere permission is not).
+ALTER TABLE "PermissaoDeAcessoABalanca" ADD CONSTRAINT "PermissaoDeAcessoABalanca_FK01" FOREIGN KEY ("IdBalanca") REFERENCES "Balanca" ("Id") ON DELETE CASCADE;
+ALTER TABLE "PermissaoDeAcessoABalanca" ADD CONSTRAINT "PermissaoDeAcessoABalanca_FK02" FOREIGN KEY ("IdUsuario") REFERENCES "Usuario" ("Id") ON DELETE CASCADE;
+ALTER TABLE "PermissaoDeAcessoABalanca" ADD CONSTRAINT "PermissaoDeAcessoABalanca_UK" UNIQUE ("IdBalanca", "IdUsuario");
+ALTER TABLE "PermissaoDeContaCorrente" ADD CONSTRAINT "PermissaoDeContaCorrente_FK01" FOREIGN KEY ("IdContaCorrente") REFERENCES "ContaCorrente" ("Id") ON DELETE CASCADE;
+ALTER TABLE "PermissaoDeContaCorrente" ADD CONSTRAINT "PermissaoDeContaCorrente_FK02" FOREIGN KEY ("IdUsuario") REFERENCES "Usuario" ("Id") ON DELETE CASCADE;
+ALTER TABLE "PermissaoDeContaCorrente" ADD CONSTRAINT "PermissaoDeContaCorrente_UK01" UNIQUE ("IdContaCorrente", "IdUsuario");
+ALTER TABLE "PermissaoDeLocalDeArmazenagem" ADD CONSTRAINT "PermissaoDeLocalDeArmazenagem_FK01" FOREIGN KEY ("IdLocalDeArmazenagem") REFERENCES "LocalDeArmazenagem" ("Id") ON DELETE CASCADE;
+ALTER TABLE "PermissaoDeLocalDeArmazenagem" ADD CONSTRAINT "PermissaoDeLocalDeArmazenagem_FK02" FOREIGN KEY ("IdUsuario") REFERENCES "Usuario" ("Id") ON DELETE CASCADE;
+
+-- PermissaoPastaRepository.Salva: folder (Pasta) and user of a folder permission. PastaRepository.Exclui and
+-- UsuarioDAO.Exclui delete the folder / user without its permission rows.
+ALTER TABLE "PermissaoPasta" ADD CONSTRAINT "PermissaoEstruturaArquivo_FK01" FOREIGN KEY ("IdPasta") REFERENCES "Pasta" ("Id") ON DELETE CASCADE;
+ALTER TABLE "PermissaoPasta" ADD CONSTRAINT "PermissaoEstruturaArquivo_FK02" FOREIGN KEY ("IdUsuario") REFERENCES "Usuario" ("Id") ON DELETE CASCADE;
+
+-- PermissaoPorFuncionalidadeRepository.SalvaPermissoes: one permission per profile and interface element.
+-- PerfilManager.Exclui deletes the profile (PodeExcluir only checks its users) without its permissions.
+ALTER TABLE "PermissaoPorFuncionalidade" ADD CONSTRAINT "PermissaoPorFuncionalidade_UK01" UNIQUE ("IdPerfil", "IdElementoDeInterface");
+ALTER TABLE "PermissaoPorFuncionalidade" ADD CONSTRAINT "PermissaoPorFuncionalidade_FK01" FOREIGN KEY ("IdPerfil") REFERENCES "Perfil" ("Id") ON DELETE CASCADE;
+ALTER TABLE "PermissaoPorFuncionalidade" ADD CONSTRAINT "PermissaoPorFuncionalidade_FK02" FOREIGN KEY ("IdElementoDeInterface") REFERENCES "ElementoDeInterface" ("Id");
+
+-- PesagemRepository.SalvaPesagem: ticket numbers run per scale (ObtemProximoNumeroDeTicket(IdBalanca)).
+-- Weighings are cancelled, never deleted: deleting a scale that has weighings is refused.
+ALTER TABLE "Pesagem" ADD CONSTRAINT "Pesagem_UK01" UNIQUE ("IdBalanca", "NumeroDoTicket");
+ALTER TABLE "Pesagem" ADD CONSTRAINT "Pesagem_FK01" FOREIGN KEY ("IdBalanca") REFERENCES "Balanca" ("Id");
+
+-- FaixaDePrazoDePagamentoRepository.salvaPrazos; ExcluiFaixa deletes the range without its instalments.
+ALTER TABLE "PrazoDePagamento" ADD CONSTRAINT "PrazoDePagamento_FK01" FOREIGN KEY ("IdFaixa") REFERENCES "FaixaDePrazoDePagamento" ("Id") ON DELETE CASCADE;
+
+-- BeneficiamentoRepository.salvaProdutos; ExcluiBeneficiamento deletes only the header row.
+ALTER TABLE "ProdutoDeBeneficiamento" ADD CONSTRAINT "ProdutoDeBeneficiamento_FK01" FOREIGN KEY ("IdBeneficiamento") REFERENCES "Beneficiamento" ("Id") ON DELETE CASCADE;
+ALTER TABLE "ProdutoDeBeneficiamento" ADD CONSTRAINT "ProdutoDeBeneficiamento_FK02" FOREIGN KEY ("IdItemDeEstoque") REFERENCES "ItemDeEstoque" ("Id");
+ALTER TABLE "ProdutoDeBeneficiamento" ADD CONSTRAINT "ProdutoDeBeneficiamento_FK03" FOREIGN KEY ("IdLocalDeArmazenagem") REFERENCES "LocalDeArmazenagem" ("Id");
+
+-- QuebraTecnicaRepository
+ALTER TABLE "QuebraTecnica" ADD CONSTRAINT "QuebraTecnica_FK01" FOREIGN KEY ("IdItemDeEstoque") REFERENCES "ItemDeEstoque" ("Id");
+ALTER TABLE "QuebraTecnica" ADD CONSTRAINT "QuebraTecnica_FK02" FOREIGN KEY ("IdLocalDeArmazenagem") REFERENCES "LocalDeArmazenagem" ("Id");
+
+-- ContasAReceberManager (receipt); FK01 refuses deleting received receivables (FaturaRepository, NotaFiscalDeSaidaRepository).
+ALTER TABLE "RecebimentoDeTitulo" ADD CONSTRAINT "RecebimentoDeTitulo_FK01" FOREIGN KEY ("IdContaAReceber") REFERENCES "ContaAReceber" ("Id");
+ALTER TABLE "RecebimentoDeTitulo" ADD CONSTRAINT "RecebimentoDeTitulo_FK02" FOREIGN KEY ("IdContaCorrente") REFERENCES "ContaCorrente" ("Id");
+
+-- NotaFiscalDeServicosRepository.SalvaReceitas; a note is deleted (NotaFiscalDeServicosDAO.Salva, State DELETED) without its revenue lines.
+ALTER TABLE "ReceitaDeNotaFiscalDeServicos" ADD CONSTRAINT "ReceitaDeNotaFiscalDeServicos_FK01" FOREIGN KEY ("IdNota") REFERENCES "NotaFiscalDeServicos" ("Id") ON DELETE CASCADE;
+ALTER TABLE "ReceitaDeNotaFiscalDeServicos" ADD CONSTRAINT "ReceitaDeNotaFiscalDeServicos_FK02" FOREIGN KEY ("IdContaContabil") REFERENCES "ContaContabil" ("Id");
+ALTER TABLE "ReceitaDeNotaFiscalDeServicos" ADD CONSTRAINT "ReceitaDeNotaFiscalDeServicos_FK03" FOREIGN KEY ("IdUnidadeDeNegocio") REFERENCES "UnidadeDeNegocio" ("Id");
+ALTER TABLE "ReceitaDeNotaFiscalDeServicos" ADD CONSTRAINT "ReceitaDeNotaFiscalDeServicos_FK04" FOREIGN KEY ("IdContrato") REFERENCES "ContratoDeServicos" ("Id");
+
+-- ReciboRepository: one receipt per origin (ConsultaRecibo(origem, idOrigem)).
+ALTER TABLE "Recibo" ADD CONSTRAINT "Recibo_UK01" UNIQUE ("Origem", "IdOrigem");
+
+-- ReciboDeServicosRepository.salvaRecibo / salvaNovosRecibos; ClienteFornecedorRepository refuses deleting a client with receipts ("RECIBODESERVICOS").
+ALTER TABLE "ReciboDeServicos" ADD CONSTRAINT "ReciboDeServicos_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+ALTER TABLE "ReciboDeServicos" ADD CONSTRAINT "ReciboDeServicos_FK02" FOREIGN KEY ("IdCliente") REFERENCES "ClienteFornecedor" ("Id");
+-- ReciboDeServicos_FK03 (business unit) left out: "ReciboDeServicos" has no business-unit column (the unit is on "ItemDeReciboDeServicos").
+
+-- RegimeTributacaoMunicipalDAO: "Já existe um regime com esta descrição!"
+ALTER TABLE "RegimeTributacaoMunicipal" ADD CONSTRAINT "RegimeTributacaoMunicipal_UK01" UNIQUE ("Descricao");
+
+-- OrcamentoRepository: budget relations and amounts; ExcluiOrcamento deletes only the budget row.
+ALTER TABLE "RelacaoOrcamentoCentroDeCusto" ADD CONSTRAINT "RelacaoOrcamentoCentroDeCusto_UK01" UNIQUE ("IdOrcamento", "IdCentro");
+ALTER TABLE "RelacaoOrcamentoCentroDeCusto" ADD CONSTRAINT "RelacaoOrcamentoCentroDeCusto_FK01" FOREIGN KEY ("IdOrcamento") REFERENCES "Orcamento" ("Id") ON DELETE CASCADE;
+ALTER TABLE "RelacaoOrcamentoCentroDeCusto" ADD CONSTRAINT "RelacaoOrcamentoCentroDeCusto_FK02" FOREIGN KEY ("IdCentro") REFERENCES "CentroDeCusto" ("Id");
+ALTER TABLE "RelacaoOrcamentoEmpresa" ADD CONSTRAINT "RelacaoOrcamentoEmpresa_UK01" UNIQUE ("IdOrcamento", "IdEmpresa");
+ALTER TABLE "RelacaoOrcamentoEmpresa" ADD CONSTRAINT "RelacaoOrcamentoEmpresa_FK01" FOREIGN KEY ("IdOrcamento") REFERENCES "Orcamento" ("Id") ON DELETE CASCADE;
+ALTER TABLE "RelacaoOrcamentoEmpresa" ADD CONSTRAINT "RelacaoOrcamentoEmpresa_FK02" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
+ALTER TABLE "RelacaoOrcamentoUnidadeDeNegocio" ADD CONSTRAINT "RelacaoOrcamentoUnidadeDeNegocio_UK01" UNIQUE ("IdOrcamento", "IdUnidade");
+ALTER TABLE "RelacaoOrcamentoUnidadeDeNegocio" ADD CONSTRAINT "RelacaoOrcamentoUnidadeDeNegocio_FK01" FOREIGN KEY ("IdOrcamento") REFERENCES "Orcamento" ("Id") ON DELETE CASCADE;
+ALTER TABLE "RelacaoOrcamentoUnidadeDeNegocio" ADD CONSTRAINT "RelacaoOrcamentoUnidadeDeNegocio_FK02" FOREIGN KEY ("IdUnidade") REFERENCES "UnidadeDeNegocio" ("Id");
+ALTER TABLE "VerbaDeOrcamento" ADD CONSTRAINT "VerbaDeOrcamento_FK01" FOREIGN KEY ("IdOrcamento") REFERENCES "Orcamento" ("Id") ON DELETE CASCADE;
+ALTER TABLE "VerbaDeOrcamento" ADD CONSTRAINT "VerbaDeOrcamento_FK02" FOREIGN KEY ("IdConta") REFERENCES "ContaContabil" ("Id");
+
+-- RequisicaoDeMaterialRepository.salvaRequisicao (ExcluiRequisicao refuses any "_FK" as history).
+ALTER TABLE "RequisicaoDeMaterial" ADD CONSTRAINT "RequisicaoDeMaterial_FK01" FOREIGN KEY ("IdLocalDeArmazenagem") REFERENCES "LocalDeArmazenagem" ("Id");
+ALTER TABLE "RequisicaoDeMaterial" ADD CONSTRAINT "RequisicaoDeMaterial_FK02" FOREIGN KEY ("IdCentroDeCusto") REFERENCES "CentroDeCusto" ("Id");
+ALTER TABLE "RequisicaoDeMaterial" ADD CONSTRAINT "RequisicaoDeMaterial_FK03" FOREIGN KEY ("IdAprovador") REFERENCES "Usuario" ("Id");
+ALTER TABLE "RequisicaoDeMaterial" ADD CONSTRAINT "RequisicaoDeMaterial_FK04" FOREIGN KEY ("IdAnoAgricola") REFERENCES "AnoAgricola" ("Id");
+
+-- RequisitosParaFaturamentoRepository.SalvaRequisitos: one row per client
+-- (ClienteFornecedorRepository.ExcluiClienteFornecedor refuses any other "_FK" as history).
+ALTER TABLE "RequisitosParaFaturamento" ADD CONSTRAINT "RequisitosParaFaturamento_UK01" UNIQUE ("IdCliente");
+ALTER TABLE "RequisitosParaFaturamento" ADD CONSTRAINT "RequisitosParaFaturamento_FK01" FOREIGN KEY ("IdCliente") REFERENCES "ClienteFornecedor" ("Id");
+
+-- NotaFiscalDeFornecedorRepository.salvaRetencoes; ExcluiNota deletes the invoice without its withholdings.
+ALTER TABLE "RetencaoEmNotaFiscalDeFornecedor" ADD CONSTRAINT "RetencaoEmNotaFiscalDeFornecedor_FK01" FOREIGN KEY ("IdNota") REFERENCES "NotaFiscalDeFornecedor" ("Id") ON DELETE CASCADE;
+
+-- ExcecaoVO (Repositorio.SubmitChanges): grain tickets. ClienteFornecedorRepository refuses deleting a client with tickets ("ROMANEIO").
+ALTER TABLE "Romaneio" ADD CONSTRAINT "Romaneio_FK01" FOREIGN KEY ("IdAnoAgricola") REFERENCES "AnoAgricola" ("Id");
+ALTER TABLE "Romaneio" ADD CONSTRAINT "Romaneio_FK02" FOREIGN KEY ("IdFazenda") REFERENCES "Fazenda" ("Id");
+ALTER TABLE "Romaneio" ADD CONSTRAINT "Romaneio_FK03" FOREIGN KEY ("IdLavoura") REFERENCES "Lavoura" ("Id");
+ALTER TABLE "Romaneio" ADD CONSTRAINT "Romaneio_FK04" FOREIGN KEY ("IdItemDeEstoque") REFERENCES "ItemDeEstoque" ("Id");
+ALTER TABLE "Romaneio" ADD CONSTRAINT "Romaneio_FK05" FOREIGN KEY ("IdCliente") REFERENCES "ClienteFornecedor" ("Id");
+ALTER TABLE "Romaneio" ADD CONSTRAINT "Romaneio_FK06" FOREIGN KEY ("IdLocalOrigem") REFERENCES "LocalDeArmazenagem" ("Id");
+ALTER TABLE "Romaneio" ADD CONSTRAINT "Romaneio_FK07" FOREIGN KEY ("IdLocalDestino") REFERENCES "LocalDeArmazenagem" ("Id");
+ALTER TABLE "Romaneio" ADD CONSTRAINT "Romaneio_FK08" FOREIGN KEY ("IdTabelaDeClassificacao") REFERENCES "TabelaDeClassificacaoDeGraos" ("Id");
+ALTER TABLE "Romaneio" ADD CONSTRAINT "Romaneio_FK09" FOREIGN KEY ("IdUsuario") REFERENCES "Usuario" ("Id");
+ALTER TABLE "Romaneio" ADD CONSTRAINT "Romaneio_FK10" FOREIGN KEY ("IdContrato") REFERENCES "ContratoDeVendaDeGraos" ("Id");
+ALTER TABLE "Romaneio" ADD CONSTRAINT "Romaneio_FK11" FOREIGN KEY ("IdTransportadora") REFERENCES "ClienteFornecedor" ("Id");
+ALTER TABLE "Romaneio" ADD CONSTRAINT "Romaneio_FK12" FOREIGN KEY ("IdContaAPagarFrete") REFERENCES "ContaAPagar" ("Id");
+ALTER TABLE "Romaneio" ADD CONSTRAINT "Romaneio_FK13" FOREIGN KEY ("IdAutorizacaoDePagamentoDoFrete") REFERENCES "AutorizacaoDePagamentoDeServicos" ("Id");
+ALTER TABLE "Romaneio" ADD CONSTRAINT "Romaneio_FK14" FOREIGN KEY ("IdPesagem") REFERENCES "Pesagem" ("Id");
+ALTER TABLE "Romaneio" ADD CONSTRAINT "Romaneio_FK15" FOREIGN KEY ("IdDeterminacaoDeUmidade") REFERENCES "DeterminacaoDeUmidade" ("Id");
+
+-- ServicoDAO.Salva: "Já existe um serviço com o mesmo nome!"
+ALTER TABLE "Servico" ADD CONSTRAINT "Servico_UK01" UNIQUE ("Nome");
+
+-- TipoDeDocumentoDAO.Salva: "Já existe este tipo de documento!"
+ALTER TABLE "TipoDeDocumento" ADD CONSTRAINT "TipoDeDocumento_UK01" UNIQUE ("Tipo");
+
+-- ExcecaoVO: animal transfers; PecuariaService deletes the transfers before their movements.
+ALTER TABLE "TransferenciaDeAnimais" ADD CONSTRAINT "TransferenciaDeAnimais_FK01" FOREIGN KEY ("IdMovimentoDeOrigem") REFERENCES "MovimentoDeRebanho" ("Id");
+ALTER TABLE "TransferenciaDeAnimais" ADD CONSTRAINT "TransferenciaDeAnimais_FK02" FOREIGN KEY ("IdMovimentoDeDestino") REFERENCES "MovimentoDeRebanho" ("Id");
+
+-- UnidadeDaFederacaoDAO.Salva: UK01 the abbreviation, UK02 the name.
+ALTER TABLE "UnidadeDaFederacao" ADD CONSTRAINT "UnidadeDaFederacao_UK01" UNIQUE ("Sigla");
+ALTER TABLE "UnidadeDaFederacao" ADD CONSTRAINT "UnidadeDaFederacao_UK02" UNIQUE ("Nome");
+
+-- JCUserRepository: the login name (Usuario.Nome) is unique; PerfilManager.PodeExcluir refuses deleting a profile with users.
+ALTER TABLE "Usuario" ADD CONSTRAINT "Usuario_UK01" UNIQUE ("Nome");
+ALTER TABLE "Usuario" ADD CONSTRAINT "Usuario_FK01" FOREIGN KEY ("IdPerfil") REFERENCES "Perfil" ("Id");
+
+-- TagRepository.SalvaTag (ValorDeTag_UK01 is in db/schema.sql); ExcluiTag deletes the tag without its values.
+ALTER TABLE "ValorDeTag" ADD CONSTRAINT "ValorDeTag_FK01" FOREIGN KEY ("IdTag") REFERENCES "Tag" ("Id") ON DELETE CASCADE;
+
+-- ConfirmacaoDeEntregaRepository.salvaVolumes; ExcluiConfirmacao deletes the confirmation without its volumes, and
+-- NotaFiscalDeSaidaRepository.salvaVolumes deletes the invoice volumes taken off the invoice without the confirmed ones.
+ALTER TABLE "VolumeDeConfirmacaoDeEntrega" ADD CONSTRAINT "VolumeDeConfirmacaoDeEntrega_FK01" FOREIGN KEY ("IdConfirmacao") REFERENCES "ConfirmacaoDeEntrega" ("Id") ON DELETE CASCADE;
+ALTER TABLE "VolumeDeConfirmacaoDeEntrega" ADD CONSTRAINT "VolumeDeConfirmacaoDeEntrega_FK02" FOREIGN KEY ("IdVolumeDeNota") REFERENCES "VolumeDeNotaFiscalDeSaida" ("Id") ON DELETE CASCADE;
+
+-- HistoricoDeHorimetroOdometroRepository.SalvaZeramentoDeHorimetroOdometro (ItemDeImobilizadoRepository.excluiItem refuses any "_FK" as history).
+ALTER TABLE "ZeramentoDeHorimetroOdometro" ADD CONSTRAINT "ZeramentoDeHorimetroOdometro_FK01" FOREIGN KEY ("IdItemDeImobilizado") REFERENCES "ItemDeImobilizado" ("Id");

@@ -243,7 +243,7 @@ namespace SelleZa.Tests
             Assert.Contains(servico.ListaLocaisDeArmazenagemPermitidos(Sid), l => l.Id == id);
 
             local.Id = id;
-            local.IdsUsuariosAutorizados = new List<int> { -5 };
+            local.IdsUsuariosAutorizados = new List<int>();
             local.TimeStamp = servico.ListaLocaisDeArmazenagem(Sid).First(l => l.Id == id).TimeStamp;
             servico.SalvaLocalDeArmazenagem(Sid, local);
             Assert.DoesNotContain(servico.ListaLocaisDeArmazenagemPermitidos(Sid), l => l.Id == id);

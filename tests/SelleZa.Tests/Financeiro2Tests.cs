@@ -182,7 +182,7 @@ namespace SelleZa.Tests
         {
             var empresa = NovaEmpresa();
             var titular = NovoCliente();
-            var conta = servico.SalvaContaDeAdiantamento(host.SessionId, new ContaDeAdiantamento { IdTitular = titular.Id, Nome = Unico("ADIANTAMENTOS"), IdEmpresa = empresa.Id, IdContaContabil = 1, Ativa = true });
+            var conta = servico.SalvaContaDeAdiantamento(host.SessionId, new ContaDeAdiantamento { IdTitular = titular.Id, Nome = Unico("ADIANTAMENTOS"), IdEmpresa = empresa.Id, IdContaContabil = host.NovaContaContabil("CREDORA").Id, Ativa = true });
             Assert.NotEqual(0, conta.Id);
             Assert.Contains(servico.ListaContasDeAdiantamento(host.SessionId), c => c.Id == conta.Id);
             Assert.Equal(conta.Nome, servico.ConsultaContaDeAdiantamento(host.SessionId, conta.Id).Nome);

@@ -114,16 +114,17 @@ namespace SelleZa.Tests
 
         private static Frota NovaFrota(bool comEstoque)
         {
+            // the stock scenario's group has its stock account, as a fill-up's accounting needs
+            int idGrupo = CenarioDeEstoques.Do(null).IdGrupo, idConta = CenarioDeEstoques.Do(null).IdContaContabil;
             return NoBanco(db =>
             {
                 var f = new Frota();
                 f.Empresa = Insere(db, new Empresa { Nome = Unico("EMPRESA"), RazaoSocial = Unico("EMPRESA"), Ativa = true });
-                var grupo = Insere(db, new GrupoDeEstoque { Nome = Unico("COMBUSTIVEIS"), Ativo = true });
-                f.Combustivel = Insere(db, new ItemDeEstoque { Nome = Unico("DIESEL"), Ativo = true, IdGrupo = grupo.Id, IdUnidade = 4, IdTipo = 1 });
+                f.Combustivel = Insere(db, new ItemDeEstoque { Nome = Unico("DIESEL"), Ativo = true, IdGrupo = idGrupo, IdUnidade = 4, IdTipo = 1 });
                 f.Tanque = Insere(db, new LocalDeArmazenagem { Nome = Unico("TANQUE"), IdEmpresa = f.Empresa.Id, ArmazenaCombustivel = true });
                 Insere(db, new PermissaoDeLocalDeArmazenagem { IdLocalDeArmazenagem = f.Tanque.Id, IdUsuario = 1 });
                 var categoria = Insere(db, new CategoriaDeImobilizado { Nome = Unico("TRATORES") });
-                f.Trator = Insere(db, new ItemDeImobilizado { Descricao = Unico("TRATOR"), CodigoDeFrota = "TR-01", IdEmpresa = f.Empresa.Id, IdCategoria = categoria.Id, DataDeAquisicao = DateTime.Today, Ativo = true, ConsomeCombustivel = true, IdUnidadeDeMedida = 4, Quantidade = 1, UnidadeDeTrabalho = "HORAS" });
+                f.Trator = Insere(db, new ItemDeImobilizado { Descricao = Unico("TRATOR"), CodigoDeFrota = "TR-01", IdEmpresa = f.Empresa.Id, IdCategoria = categoria.Id, DataDeAquisicao = DateTime.Today, Ativo = true, ConsomeCombustivel = true, IdContaContabil = idConta, IdUnidadeDeMedida = 4, Quantidade = 1, UnidadeDeTrabalho = "HORAS" });
                 f.Ano = Insere(db, new AnoAgricola { AnoInicial = DateTime.Today.Year, AnoFinal = DateTime.Today.Year + 1, Ativo = true });
                 if (comEstoque)
                 {
@@ -135,7 +136,8 @@ namespace SelleZa.Tests
 
         private static AbastecimentoDeCombustivel NovoAbastecimento(Frota f, decimal litros, int horimetro)
         {
-            return new AbastecimentoDeCombustivel { IdAnoAgricola = f.Ano.Id, IdLocalDeArmazenagem = f.Tanque.Id, IdItemDeEstoque = f.Combustivel.Id, IdItemDeImobilizado = f.Trator.Id, DataReferencia = DateTime.Today, DataEHora = DateTime.Now, Quantidade = litros, HorimetroOdometro = horimetro, IdUsuario = 1 };
+            return new AbastecimentoDeCombustivel { IdAnoAgricola = f.Ano.Id, IdLocalDeArmazenagem = f.Tanque.Id, IdItemDeEstoque = f.Combustivel.Id, IdItemDeImobilizado = f.Trator.Id, DataReferencia = DateTime.Today, DataEHora = DateTime.Now, Quantidade = litros, HorimetroOdometro = horimetro, IdUsuario = 1,
+                IdContaDebito = CenarioDeEstoques.Do(null).IdContaDeCustos, IdCentroDeCusto = CenarioDeEstoques.Do(null).IdCentroDeCusto };
         }
 
         [Fact]

@@ -78,6 +78,13 @@ namespace SelleZa.Tests
             return mae;
         }
 
+        /// <summary>A business unit of its own.</summary>
+        public int NovaUnidadeDeNegocio()
+        {
+            var contabilidade = Cliente<IContabilidadeGerencialService>("ContabilidadeGerencialService");
+            return contabilidade.SalvaUnidadeDeNegocio(SessionId, new UnidadeDeNegocioBO { Nome = "UN " + Guid.NewGuid().ToString("N").Substring(0, 8) }).Id;
+        }
+
         /// <summary>A bank account of the company, in a bank of its own.</summary>
         public ContaCorrenteBO NovaContaCorrente(int idEmpresa)
         {

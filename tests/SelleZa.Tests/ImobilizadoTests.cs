@@ -56,7 +56,7 @@ namespace SelleZa.Tests
             return new ItemDeImobilizadoBO
             {
                 IdEmpresa = idEmpresa, IdCategoria = idCategoria, Descricao = descricao, Marca = "MARCA", Modelo = "MODELO", CodigoDeFrota = descricao.Substring(descricao.Length - 8),
-                AnoDeFabricacao = 2020, DataDeAquisicao = new DateTime(2021, 1, 15), IdContaContabil = 1, IdUnidadeDeMedida = 1, Quantidade = 1,
+                AnoDeFabricacao = 2020, DataDeAquisicao = new DateTime(2021, 1, 15), IdContaContabil = host.NovaContaContabil("DEVEDORA").Id, IdUnidadeDeMedida = 1, Quantidade = 1,
                 ValorDeAquisicao = 120000m, ValorAtual = 120000m, Ativo = true, ConsomeCombustivel = consomeCombustivel, UnidadeDeTrabalho = "HORA"
             };
         }

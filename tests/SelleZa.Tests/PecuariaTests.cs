@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
+using BusinessObjects.dao;
 using BusinessObjects.dataContext;
 using BusinessObjects.repository;
 using Domain.bo;
@@ -167,7 +168,23 @@ namespace SelleZa.Tests
         {
             var local = NovoLocal("CONFINAMENTO");
             var compra = NovaCompra(local, DateTime.Today.AddDays(-4), Unico("BRINCO"));
-            int idNota = new Random().Next(100000000, 2000000000);
+            // a supplier's invoice and an outbound invoice of the scenario's company, to link the movements to
+            var cenario = CenarioDeEstoques.Do(host);
+            int numero = new Random().Next(100000000, 2000000000);
+            int idNota = CenarioDeEstoques.NoBanco(() =>
+            {
+                WorkingUnit.StartTransaction();
+                var notaDeFornecedor = DAO<NotaFiscalDeFornecedor>.Save(new NotaFiscalDeFornecedor { IdFornecedor = cenario.Fornecedor.Id, IdEmpresa = cenario.Empresa.Id, NumeroNotaFiscal = numero, DataDeEmissao = DateTime.Today, DataDeEntrada = DateTime.Today });
+                WorkingUnit.CommitTransaction();
+                return notaDeFornecedor.Id;
+            });
+            int idNotaDeSaida = CenarioDeEstoques.NoBanco(() =>
+            {
+                WorkingUnit.StartTransaction();
+                var notaDeSaida = DAO<NotaFiscalDeSaidaEntity>.Save(new NotaFiscalDeSaidaEntity { IdEmpresa = cenario.Empresa.Id, IdCliente = cenario.Fornecedor.Id, NumeroNotaFiscal = numero.ToString(), DataDeEmissao = DateTime.Today, DataDeSaida = DateTime.Today });
+                WorkingUnit.CommitTransaction();
+                return notaDeSaida.Id;
+            });
 
             Assert.Contains(servico.ListaMovimentosDeRebanhoNaoVinculadosANotaDeFornecedor(Sid), m => m.IdMovimento == compra.Id);
             servico.VinculaMovimentoDeRebanhoANotaDeFornecedor(Sid, compra.Id, idNota);
@@ -183,10 +200,10 @@ namespace SelleZa.Tests
             });
             Assert.Equal(0, servico.ConsultaNumeroDeAnimaisNoLocal(Sid, local.Id, DateTime.Today));
             Assert.Contains(servico.ListaMovimentosDeRebanhoNaoVinculadosANotaDeSaida(Sid), m => m.IdMovimento == venda.Id);
-            servico.VinculaMovimentoDeRebanhoANotaDeSaida(Sid, venda.Id, idNota);
-            Assert.Contains(servico.ListaMovimentosDeRebanhoVinculadosANotaDeSaida(Sid, idNota), m => m.IdMovimento == venda.Id);
+            servico.VinculaMovimentoDeRebanhoANotaDeSaida(Sid, venda.Id, idNotaDeSaida);
+            Assert.Contains(servico.ListaMovimentosDeRebanhoVinculadosANotaDeSaida(Sid, idNotaDeSaida), m => m.IdMovimento == venda.Id);
             servico.DesvinculaMovimentoDeRebanhoDeNotaDeSaida(Sid, venda.Id);
-            Assert.Empty(servico.ListaMovimentosDeRebanhoVinculadosANotaDeSaida(Sid, idNota));
+            Assert.Empty(servico.ListaMovimentosDeRebanhoVinculadosANotaDeSaida(Sid, idNotaDeSaida));
             var erro = Assert.ThrowsAny<FaultException>(() => servico.DesvinculaMovimentoDeRebanhoDeNotaDeSaida(Sid, -1));
             Assert.Equal("Movimento não encontrado!", erro.Message);
         }

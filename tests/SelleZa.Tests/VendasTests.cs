@@ -45,7 +45,7 @@ namespace SelleZa.Tests
                 IdProduto = cenario.IdItem,
                 IdVendedor = cenario.Empresa.Id,
                 IdComprador = cenario.Cliente.Id,
-                IdUnidadeDeNegocio = 1,
+                IdUnidadeDeNegocio = host.NovaUnidadeDeNegocio(),
                 IdMoeda = 1,
                 DataDaOpcao = DateTime.Today,
                 Quantidade = 6000M,
@@ -90,7 +90,7 @@ namespace SelleZa.Tests
                 VolumeNegociado = volume,
                 PrecoDeVenda = 120M,
                 Situacao = "Entregando",
-                IdUnidadeDeNegocio = 1,
+                IdUnidadeDeNegocio = host.NovaUnidadeDeNegocio(),
                 Entregas = new List<EntregaDeContratoDeVendaDeGraos>(),
                 Vencimentos = new List<VencimentoDeContratoDeVendaDeGraos>()
             });
@@ -191,10 +191,11 @@ namespace SelleZa.Tests
             var recusa = Assert.ThrowsAny<FaultException>(() => servico.SalvaNotaFiscalDeSaida(Sid, nota));
             Assert.Contains("Conta contábil do item 1 não informada!", recusa.Message);
             Assert.Contains("Unidade de negócio do item 3 não informada!", recusa.Message);
+            int idReceita = host.NovaContaContabil("CREDORA").Id, idUnidade = host.NovaUnidadeDeNegocio();
             foreach (var item in nota.Itens.Where(i => !i.IsTotal))
             {
-                item.IdContaDeReceita = 1;
-                item.IdUnidadeDeNegocio = 1;
+                item.IdContaDeReceita = idReceita;
+                item.IdUnidadeDeNegocio = idUnidade;
                 item.IdUnidadeDeMedida = 2;
                 // The factory sums additions before it reads the item's IPI and ICMS ST; the screen recomputes the line on edit.
                 item.CalculaValorAcrescimosEDescontos();
@@ -202,7 +203,7 @@ namespace SelleZa.Tests
             }
             var semConta = Assert.ThrowsAny<FaultException>(() => servico.SalvaNotaFiscalDeSaida(Sid, nota));
             Assert.Equal("Cliente não possui uma conta contábil vinculada!", semConta.Message);
-            nota.IdContaContabilDoCliente = 2;
+            nota.IdContaContabilDoCliente = host.NovaContaContabil("DEVEDORA").Id;
             Assert.Equal(296.60M, nota.ValorTotalDasDuplicatas);
             Assert.Equal(296.60M, nota.ValorLiquido);
 
@@ -214,9 +215,10 @@ namespace SelleZa.Tests
 
             // With the company's taxes and their accounts the invoice is kept, and found by its key.
             var contabilidade = host.Cliente<IContabilidadeGerencialService2>("ContabilidadeGerencialService2");
+            int idDespesa = host.NovaContaContabil("DEVEDORA").Id, idProvisao = host.NovaContaContabil("CREDORA").Id;
             foreach (string imposto in new[] { "ICMS", "ICMS ST", "IPI", "PIS", "PIS ST", "COFINS", "COFINS ST" })
             {
-                contabilidade.SalvaImposto(Sid, new Imposto { Nome = imposto, IdEmpresa = cenario.Empresa.Id, Ativo = true, IdContaContabilDebito = 1, IdContaContabilCredito = 2 });
+                contabilidade.SalvaImposto(Sid, new Imposto { Nome = imposto, IdEmpresa = cenario.Empresa.Id, Ativo = true, IdContaContabilDebito = idDespesa, IdContaContabilCredito = idProvisao });
             }
             int idNota = servico.SalvaNotaFiscalDeSaida(Sid, nota).Id;
             Assert.True(idNota > 0);

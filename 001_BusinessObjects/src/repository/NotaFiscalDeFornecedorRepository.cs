@@ -732,10 +732,10 @@ namespace BusinessObjects.repository
                 if (exception.Message.ToUpper().Contains("NOTAFISCALDEFORNECEDOR_FK04"))
                     throw new Exception("Destinatário não cadastrado!");
 
-                if (exception.Message.ToUpper().Contains("NOTAFISCALDEFORNECEDOR_FK04"))
+                if (exception.Message.ToUpper().Contains("NOTAFISCALDEFORNECEDOR_FK05"))
                     throw new Exception("Movimentação financeira não encontrada!");
 
-                if (exception.Message.ToUpper().Contains("NOTAFISCALDEFORNECEDOR_FK05"))
+                if (exception.Message.ToUpper().Contains("NOTAFISCALDEFORNECEDOR_FK06"))
                     throw new Exception("Autorização de pagamento de serviços não encontrada!");
 
                 if (exception.Message.ToUpper().Contains("NOTAFISCALDEFORNECEDOR_FK07"))

@@ -248,13 +248,13 @@ namespace BusinessObjects.repository
                 // Foreign-key violations are recognised by the constraint name in the database
                 // message and turned into user messages. Anything else is rethrown unchanged,
                 // keeping its stack trace.
-                if (e.Message.ToUpper().Contains("[REQUISICAODEMATERIAL_FK01]"))
+                if (e.Message.ToUpper().Contains("REQUISICAODEMATERIAL_FK01"))
                     throw new Exception("Local de armazenagem não encontrado!");
-                if (e.Message.ToUpper().Contains("[REQUISICAODEMATERIAL_FK02]"))
+                if (e.Message.ToUpper().Contains("REQUISICAODEMATERIAL_FK02"))
                     throw new Exception("Centro de custos não encontrado!");
-                if (e.Message.ToUpper().Contains("[REQUISICAODEMATERIAL_FK03]"))
+                if (e.Message.ToUpper().Contains("REQUISICAODEMATERIAL_FK03"))
                     throw new Exception("Usuário aprovador não encontrado!");
-                if (e.Message.ToUpper().Contains("[REQUISICAODEMATERIAL_FK04]"))
+                if (e.Message.ToUpper().Contains("REQUISICAODEMATERIAL_FK04"))
                     throw new Exception("Ano não encontrado!");
                 throw;
             }

@@ -1,0 +1,263 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using BusinessObjects.dataContext;
+using BusinessObjects.repository;
+using Domain.bo;
+using Domain.dto;
+using Domain.entity;
+using Domain.normalizer;
+using Domain.service;
+using SelleZaDataServices.services;
+using Xunit;
+
+namespace SelleZa.Tests
+{
+    /// <summary>Values the database views compute, read through the services that show them.</summary>
+    [Collection("Host")]
+    public class VisoesTests
+    {
+        private readonly HostFixture host;
+        private readonly CenarioDeComprasEVendas cenario;
+
+        public VisoesTests(HostFixture host)
+        {
+            this.host = host;
+            cenario = CenarioDeComprasEVendas.Do(host);
+        }
+
+        private string Sid
+        {
+            get { return host.SessionId; }
+        }
+
+        private static string Unico(string prefixo)
+        {
+            return prefixo + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        /// <summary>
+        /// Advance billing (job "Advance-billing balance", ConsultaBalancoDeFaturamentoAntecipado, and the billing queue's
+        /// CompensaFaturavel): a service billed in advance is credited to the client in the account of the parameter
+        /// CONTA_CONTABIL_FATURAMENTO_ANTECIPADO_CLIENTES; a billable of that client then shows that balance, and offsetting it
+        /// debits the account, which the balance and the next billable's balance show.
+        /// </summary>
+        [Fact]
+        public void FaturamentoAntecipadoCreditadoECompensadoPorFaturavel()
+        {
+            var contabilidade = host.Cliente<IContabilidadeGerencialService>("ContabilidadeGerencialService");
+            var administracao = host.Cliente<IAdministracaoService>("AdministracaoService");
+            var servicos = host.Cliente<IServicosService>("ServicosService");
+            var servicos2 = host.Cliente<IServicosService2>("ServicosService2");
+
+            var antecipado = host.NovaContaContabil("CREDORA");
+            var banco = host.NovaContaContabil("DEVEDORA");
+            var receita = host.NovaContaContabil("CREDORA");
+            int idUnidade = contabilidade.SalvaUnidadeDeNegocio(Sid, new UnidadeDeNegocioBO { Nome = Unico("UN") }).Id;
+            CenarioDeComprasEVendas.NoBanco(() =>
+            {
+                // The current year the offset is booked in, as the parameter screen sets it when still empty.
+                var parametros = new ParametroDeSistemaRepository();
+                if (parametros.ValorDeParametroAsInt("ID_ANO_AGRICOLA_ATUAL") == 0)
+                {
+                    WorkingUnit.StartTransaction();
+                    parametros.AtualizaParametro("ID_ANO_AGRICOLA_ATUAL", cenario.IdAnoAgricola, true);
+                    WorkingUnit.CommitTransaction();
+                }
+                return 0;
+            });
+
+            var parametro = administracao.ConsultaParametroDeSistemaPorNome(Sid, "CONTA_CONTABIL_FATURAMENTO_ANTECIPADO_CLIENTES");
+            string original = parametro.Valor;
+            parametro.Valor = antecipado.CodigoReduzido.ToString();
+            administracao.SalvaParametroDeSistema(Sid, parametro);
+            try
+            {
+                // 1000.00 billed in advance to the client: bank debited, the client credited in the advance-billing account
+                var lancamento = new LancamentoContabilBO
+                {
+                    IdEmpresa = cenario.Empresa.Id, IdAnoAgricola = cenario.IdAnoAgricola, DataReferencia = DateTime.Today, Historico = Unico("FATURAMENTO ANTECIPADO"),
+                    NumeroDocumento = Unico("FA").Substring(3), Valor = 1000M, Origem = "Manual", Partidas = new BindingList<LancamentoContabilBO.Partida>()
+                };
+                lancamento.Partidas.Add(new LancamentoContabilBO.Partida { IdContaContabil = banco.Id, CodigoReduzidoDaContaContabil = banco.CodigoReduzido, IdUnidadeDeNegocios = idUnidade, ValorDebito = 1000M });
+                lancamento.Partidas.Add(new LancamentoContabilBO.Partida { IdContaContabil = antecipado.Id, CodigoReduzidoDaContaContabil = antecipado.CodigoReduzido, IdUnidadeDeNegocios = idUnidade, IdClienteFornecedor = cenario.Cliente.Id, ValorCredito = 1000M });
+                contabilidade.SalvaLancamentoContabilBO(Sid, lancamento);
+
+                var filtro = new BalancoDeFaturamentoAntecipado.Filtro { IdsEmpresas = new List<int> { cenario.Empresa.Id }, ConsiderarComSaldo = true, ConsiderarSemSaldo = true };
+                var linha = servicos2.ConsultaBalancoDeFaturamentoAntecipado(Sid, filtro).Detalhes.Single(d => !d.IsTotal && d.IdCliente == cenario.Cliente.Id);
+                Assert.Equal(1000M, linha.ValorCreditos);
+                Assert.Equal(0M, linha.ValorDebitos);
+                Assert.Equal(cenario.Cliente.Nome, linha.NomeDoCliente);
+
+                // a timesheet of 450.00 billed to the client (payer) through a contract item whose revenue goes to its own account
+                var servico = servicos.SalvaServico(Sid, new Servico { Nome = Unico("HORA TECNICA"), Ativo = true, ValorUnitario = 150M });
+                var contrato = new ContratoDeServicos { Ativo = true, NumeroContrato = Unico("CT"), DataContratacao = DateTime.Today, DataInicio = DateTime.Today, DataTermino = DateTime.Today.AddYears(1), IdEmpresa = cenario.Empresa.Id, IdUnidadeDeNegocio = idUnidade, IdCliente = cenario.Cliente.Id, FormaDeCobranca = "Mensal", FormaDeRemuneracao = "Por hora" };
+                contrato.Itens.Add(new ContratoDeServicos.Item { IdServico = servico.Id, DescricaoParaNF = "Horas técnicas", FormaDeRemuneracao = "Por hora", ValorTotal = 0M, DiaDeVencimento = 10, IdSacado = cenario.Cliente.Id, IdContaDeReceita = receita.Id, Parcelas = new List<ContratoDeServicos.Parcela>(), ParcelasExcluidas = new List<ContratoDeServicos.Parcela>() });
+                contrato = servicos.SalvaContrato(Sid, contrato);
+                var folha = servicos2.SalvaFolhaDeServicos(Sid, new FolhaDeServicos
+                {
+                    DataDeAbertura = DateTime.Today, IdEmpresa = cenario.Empresa.Id, IdCliente = cenario.Cliente.Id, IdItemDeContrato = servicos.ConsultaContrato(Sid, contrato.Id).Itens.Single().Id,
+                    Profissional = Unico("PROFISSIONAL"), DescricaoDosServicos = "Horas de consultoria", ValorUnitario = 150M, ValorTotal = 450M, DataDeVencimento = DateTime.Today.AddDays(30),
+                    Itens = new BindingList<ItemDeFolhaDeServicos> { new ItemDeFolhaDeServicos { DataDeExecucao = DateTime.Today, DescricaoDosServicos = "Visita", Quantidade = 3M, ValorUnitario = 150M, Valor = 450M } }
+                });
+                int idFaturavel = CenarioDeComprasEVendas.NoBanco(() => WorkingUnit.GetDb().GetTable<FaturavelEntity>().Single(f => f.Origem == "Folha de serviços" && f.IdOrigem == folha.Id).Id);
+                Assert.Equal(1000M, servicos2.ListaFaturaveisIdentificados(Sid, new[] { idFaturavel }).Single().SaldoFaturamentoAntecipado);
+
+                servicos2.CompensaFaturavel(Sid, idFaturavel);
+
+                var compensado = servicos2.ListaFaturaveisIdentificados(Sid, new[] { idFaturavel }).Single();
+                Assert.Equal("Compensado", compensado.Situacao);
+                Assert.Equal(450M, compensado.ValorTotal);
+                Assert.Equal(550M, compensado.SaldoFaturamentoAntecipado);
+                linha = servicos2.ConsultaBalancoDeFaturamentoAntecipado(Sid, filtro).Detalhes.Single(d => !d.IsTotal && d.IdCliente == cenario.Cliente.Id);
+                Assert.Equal(1000M, linha.ValorCreditos);
+                Assert.Equal(450M, linha.ValorDebitos);
+            }
+            finally
+            {
+                var atual = administracao.ConsultaParametroDeSistema(Sid, parametro.Id);
+                atual.Valor = original;
+                administracao.SalvaParametroDeSistema(Sid, atual);
+            }
+        }
+
+        /// <summary>
+        /// Feed orders (job "Feed orders", ListaItensDoPedido / ListaItensDePedidosEmAberto): an item's scheduled quantity is what
+        /// the production batches assign to it (DestinoDeBatelada), so the item stays open to schedule until batches cover it.
+        /// </summary>
+        [Fact]
+        public void QuantidadeProgramadaDoPedidoDeRacaoVemDasBateladas()
+        {
+            var racao = host.Cliente<IRacaoService>("RacaoService");
+            var estoques = CenarioDeEstoques.Do(host);
+            CenarioDeEstoques.NoBanco(() =>
+            {
+                // The feed mill's store and company, as the parameter screen sets them when still empty.
+                var parametros = new ParametroDeSistemaRepository();
+                WorkingUnit.StartTransaction();
+                if (parametros.ValorDeParametroAsInt("RACOES_ID_LOCAL_DE_ARMAZENAGEM") == 0)
+                    parametros.AtualizaParametro("RACOES_ID_LOCAL_DE_ARMAZENAGEM", estoques.IdLocal, true);
+                if (parametros.ValorDeParametroAsInt("RACOES_ID_EMPRESA") == 0)
+                    parametros.AtualizaParametro("RACOES_ID_EMPRESA", estoques.Empresa.Id, true);
+                WorkingUnit.CommitTransaction();
+                return 0;
+            });
+            int idIngrediente = estoques.NovoItem("MILHO", Domain.vo.TipoDeEstoque.Insumo);
+            int idRacao = estoques.NovoItem("RACAO", Domain.vo.TipoDeEstoque.Produto);
+            var formula = new FormulaDeRacao { IdProduto = idRacao, DataDaImplantacao = DateTime.Today, IdUsuario = 1, Itens = new BindingList<ItemDeFormulaDeRacao> { new ItemDeFormulaDeRacao { IdProduto = idIngrediente, Quantidade = 500M } } };
+            racao.AtivaFormula(Sid, racao.SalvaFormula(Sid, formula));
+            var granja = racao.SalvaGranja(Sid, new Granja
+            {
+                Nome = Unico("GRANJA"), Ativo = true, IdLocalDeArmazenagem = estoques.IdLocal,
+                UsuariosAutorizados = new BindingList<UsuarioEmGranja> { new UsuarioEmGranja { IdUsuario = 1 } },
+                CentrosDeCustosAssociados = new BindingList<CentroDeCustoEmGranja> { new CentroDeCustoEmGranja { IdCentroDeCusto = estoques.IdCentroDeCusto } }
+            });
+            var pedido = racao.SalvaPedido(Sid, new PedidoDeRacao
+            {
+                DataDeEmissao = DateTime.Today, IdGranja = granja.Id,
+                Itens = new BindingList<ItemDePedidoDeRacao> { new ItemDePedidoDeRacao { IdItemDeEstoque = idRacao, IdGranja = granja.Id, Numero = 1, Quantidade = 1000 } }
+            }, "INCLUSÃO");
+            int idItem = pedido.Itens.Single().Id;
+
+            racao.SalvaBatelada(Sid, new BateladaDeRacao { DataDeProducao = DateTime.Today, NumeroDaBatelada = 1, idItemDeEstoque = idRacao, QuantidadeAProduzir = 600, Destinos = new List<DestinoDeBatelada> { new DestinoDeBatelada { IdItemDePedido = idItem, Quantidade = 600 } } });
+            var item = racao.ListaItensDoPedido(Sid, pedido.Id).Single();
+            Assert.Equal(600, item.QuantidadeProgramada);
+            Assert.Equal(400, item.SaldoAProduzir);
+            Assert.Contains(racao.ListaItensDePedidosEmAberto(Sid), i => i.Id == idItem && i.SaldoAProduzir == 400);
+
+            racao.SalvaBatelada(Sid, new BateladaDeRacao { DataDeProducao = DateTime.Today, NumeroDaBatelada = 2, idItemDeEstoque = idRacao, QuantidadeAProduzir = 400, Destinos = new List<DestinoDeBatelada> { new DestinoDeBatelada { IdItemDePedido = idItem, Quantidade = 400 } } });
+            Assert.Equal(1000, racao.ListaItensDoPedido(Sid, pedido.Id).Single().QuantidadeProgramada);
+            Assert.DoesNotContain(racao.ListaItensDePedidosEmAberto(Sid), i => i.Id == idItem);
+        }
+
+        /// <summary>
+        /// Payables tied to receivables (job "Payables tied to receivables report", EmiteRelatorioDeContasAPagarVinculadasAContasAReceber):
+        /// a supplier invoice bought on a purchase order for a client's service order (the order's client and number) is put in
+        /// payables; its payable shows that client and order and how much of the service order's billables is in each situation.
+        /// </summary>
+        [Fact]
+        public void ContaAPagarDaCompraParaOrdemDeServicoMostraOsFaturaveisDoCliente()
+        {
+            var compras = host.Cliente<IComprasService>("ComprasService");
+            var financeiro = host.Cliente<IFinanceiroService3>("FinanceiroService3");
+            int numeroDaOS = cenario.NovoNumero();
+
+            // the purchase order for the client's service order, through the order form
+            var formulario = compras.CarregaFormularioDeOrdemDeCompra(Sid, 0).OrdemDeCompra;
+            formulario.IdEmpresa = cenario.Empresa.Id;
+            formulario.IdFornecedor = cenario.Fornecedor.Id;
+            formulario.IdCliente = cenario.Cliente.Id;
+            formulario.NumeroDoPedido = numeroDaOS.ToString();
+            formulario.Data = DateTime.Today;
+            formulario.Titulo = Unico("OS");
+            formulario.IdMoeda = 1;
+            formulario.Total = 100M;
+            formulario.Aprovar = true;
+            formulario.Itens = new List<EditaOrdemDeCompraDTO.ItemDeOrdemDeCompraDTO>
+            {
+                new EditaOrdemDeCompraDTO.ItemDeOrdemDeCompraDTO
+                {
+                    IdItemDeEstoque = cenario.IdItem, NomeDoItem = "INSUMO", Quantidade = 10M, IdUnidadeDeMedida = 2, PrecoUnitario = 10M,
+                    ValorBruto = 100M, ValorDaCompra = 100M, Prioridade = "Normal", Destino = "Estoque",
+                    State = Domain.type.State.NEW, ItensDeRequisicoes = new List<ItemDeRequisicaoDeCompra>()
+                }
+            };
+            formulario.Parcelas = new List<EditaOrdemDeCompraDTO.ParcelaDTO> { new EditaOrdemDeCompraDTO.ParcelaDTO { NumeroParcela = 1, DataVencimento = DateTime.Today.AddDays(30), Valor = 100M } };
+            var ordem = compras.SalvaFormularioDeOrdemDeCompra(Sid, formulario);
+            int idItemDaOrdem = compras.ListaItensDaOrdemDeCompra(Sid, ordem.IdOrdem).Single().Id;
+
+            // the service order's billables as the DORNEVO reading makes them (origin "Ordem de serviço", IdOrigem = the order number)
+            CenarioDeComprasEVendas.NoBanco(() =>
+            {
+                WorkingUnit.StartTransaction();
+                foreach (var parte in new[] { new { Valor = 300M, Situacao = "Faturamento autorizado" }, new { Valor = 120M, Situacao = "Aguardando encaminhamento" } })
+                    new FaturavelRepository().SalvaFaturavel(new Faturavel
+                    {
+                        IdEmpresa = cenario.Empresa.Id, IdCliente = cenario.Cliente.Id, IdSacado = cenario.Cliente.Id, Origem = "Ordem de serviço", IdOrigem = numeroDaOS,
+                        Descricao = "OS " + numeroDaOS, Quantidade = 1M, ValorUnitario = parte.Valor, ValorTotal = parte.Valor, DataDeVencimento = DateTime.Today.AddDays(10), Situacao = parte.Situacao
+                    });
+                WorkingUnit.CommitTransaction();
+                return 0;
+            });
+
+            // the supplier invoice of that order, put in payables
+            var unidades = CenarioDeComprasEVendas.NoBanco(() => new UnidadeDeMedidaRepository().ListaUnidades());
+            var nota = ComprasTests.LeNFe(() => new XmlDomainSerializer().DesserializaNotaFiscalDeFornecedor(ComprasTests.Dado("nfeProc_v4.00.xml"), new List<ItemDeEstoqueBO>(), unidades));
+            int numero = cenario.NovoNumero();
+            nota.Empresa = cenario.Empresa;
+            nota.IdEmpresa = cenario.Empresa.Id;
+            nota.IdFornecedor = cenario.Fornecedor.Id;
+            nota.NumeroNotaFiscal = numero;
+            nota.ChaveDeAcesso = ComprasTests.ChaveUnica(numero);
+            nota.LancamentoContabil = new LancamentoContabilBO();
+            nota.Itens.RemoveAt(2);
+            nota.Itens.RemoveAt(1);
+            nota.Itens[0].IdItemDeOrdemDeCompra = idItemDaOrdem;
+            nota.Itens[0].ItemDeEstoque = new ItemDeEstoqueBO { Id = cenario.IdItem, Nome = "INSUMO" };
+            compras.SalvaNotaFiscalDeFornecedor(Sid, nota);
+            nota = compras.ConsultaNotaFiscalDeFornecedorPelaChaveOuNumero(Sid, nota.ChaveDeAcesso, 0, 0, null);
+            compras.LancaNotasFiscaisDeFornecedoresEmContasAPagar(Sid, new List<NotaFiscalDeFornecedorBO> { nota }, new LancamentoDeContasAPagarDTO
+            {
+                DataEmissao = DateTime.Today, Origem = "NotaFiscalDeFornecedor", IdAnoAgricola = cenario.IdAnoAgricola, IdEmpresa = cenario.Empresa.Id, IdFornecedor = cenario.Fornecedor.Id,
+                ValorTotal = 100M, NumeroDocumento = numero.ToString(), NumeroDeParcelas = 1, IdMoeda = 1,
+                Parcelas = new BindingList<LancamentoDeContasAPagarDTO.Parcela> { new LancamentoDeContasAPagarDTO.Parcela { Numero = 1, ValorPrincipal = 100M, DataVencimento = DateTime.Today.AddDays(30) } }
+            });
+
+            var relatorio = financeiro.EmiteRelatorioDeContasAPagarVinculadasAContasAReceber(Sid, new FiltroDeContasAPagarVinculadasAContasAReceberDTO
+            {
+                IdsEmpresas = new List<int> { cenario.Empresa.Id }, IdsClientes = new List<int> { cenario.Cliente.Id },
+                PeriodoDeEmissao = new PeriodoDTO(DateTime.Today.AddDays(-1), DateTime.Today.AddDays(1)), PeriodoDeVencimento = new PeriodoDTO(DateTime.Today, DateTime.Today.AddDays(60))
+            });
+            relatorio.Denormalize();
+            var conta = Assert.Single(relatorio.Itens, i => i.NumeroDoPedido == numeroDaOS.ToString());
+            Assert.Equal(cenario.Cliente.Id, conta.IdCliente);
+            Assert.Equal(cenario.Cliente.Nome, conta.NomeDoCliente);
+            Assert.Equal(cenario.Fornecedor.Nome, conta.NomeDoFornecedor);
+            Assert.Equal(100M, conta.ValorPrincipal);
+            Assert.Equal(300M, conta.ValorFaturamentoAutorizado);
+            Assert.Equal(120M, conta.ValorAguardandoEncaminhamento);
+            Assert.Equal(0M, conta.ValorFaturado);
+        }
+    }
+}
