@@ -5447,16 +5447,13 @@ ALTER TABLE "ConfirmacaoDeEntrega" ADD CONSTRAINT "ConfirmacaoDeEntrega_FK01" FO
 -- ContaAPagarRepository.cs:212-218, ExcecaoVO.cs:107-110
 ALTER TABLE "ContaAPagar" ADD CONSTRAINT "ContaAPagar_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
 ALTER TABLE "ContaAPagar" ADD CONSTRAINT "ContaAPagar_FK02" FOREIGN KEY ("IdFornecedor") REFERENCES "ClienteFornecedor" ("Id");
--- ContaAPagar_FK05 ("Ano exercício não cadastrado!", IdAnoAgricola -> "AnoAgricola") left out: the code stores 0 in
--- the int IdAnoAgricola when no year is given (FinanceiroService.SalvaContaAPagar saves the account as sent; the
--- payables jobs of FinanceiroTests/Financeiro3Tests send none), so the key would refuse those saves
+ALTER TABLE "ContaAPagar" ADD CONSTRAINT "ContaAPagar_FK05" FOREIGN KEY ("IdAnoAgricola") REFERENCES "AnoAgricola" ("Id");
 ALTER TABLE "ContaAPagar" ADD CONSTRAINT "ContaAPagar_FK06" FOREIGN KEY ("IdUnidadeDeNegocio") REFERENCES "UnidadeDeNegocio" ("Id");
 
 -- LoteDePrevisoesDeContasAReceberRepository.cs:32/34/36 "Empresa não cadastrada!" / "Cliente não cadastrado!" / "Ano não cadastrado!"
 ALTER TABLE "ContaAReceber" ADD CONSTRAINT "ContaAReceber_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
 ALTER TABLE "ContaAReceber" ADD CONSTRAINT "ContaAReceber_FK02" FOREIGN KEY ("IdCliente") REFERENCES "ClienteFornecedor" ("Id");
--- ContaAReceber_FK05 ("Ano não cadastrado!", IdAnoAgricola -> "AnoAgricola") left out: as ContaAPagar_FK05, the
--- int IdAnoAgricola holds 0 when no year is given (the receivables jobs of Financeiro2Tests send none)
+ALTER TABLE "ContaAReceber" ADD CONSTRAINT "ContaAReceber_FK05" FOREIGN KEY ("IdAnoAgricola") REFERENCES "AnoAgricola" ("Id");
 
 -- ExcecaoVO.cs:41 "Conta mãe inexistente!"; ContaContabilRepository.Exclui refuses a delete on any _FK
 ALTER TABLE "ContaContabil" ADD CONSTRAINT "ContaContabil_FK01" FOREIGN KEY ("IdContaMae") REFERENCES "ContaContabil" ("Id");
@@ -5654,10 +5651,9 @@ ALTER TABLE "ItemDeRequisicaoDeMaterial" ADD CONSTRAINT "ItemDeRequisicaoDeMater
 
 -- LancamentoContabilRepository.Salva
 ALTER TABLE "LancamentoContabil" ADD CONSTRAINT "LancamentoContabil_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
--- LancamentoContabil_FK02 ("Ano não cadastrado!") left out: an entry takes the crop year of its payable, receivable or advance
--- (LancamentoContabilFactory.2.cs:372, .3.cs:56, LancamentoContabilDeAdiantamentoFactory.cs:40), which the code saves as 0 when
--- none is given (the same reason ContaAPagar_FK05 / ContaAReceber_FK05 are left out)
--- ALTER TABLE "LancamentoContabil" ADD CONSTRAINT "LancamentoContabil_FK02" FOREIGN KEY ("IdAnoAgricola") REFERENCES "AnoAgricola" ("Id");
+-- "Ano não cadastrado!": an entry takes the crop year of its payable, receivable or advance
+-- (LancamentoContabilFactory.2.cs:372, .3.cs:56, LancamentoContabilDeAdiantamentoFactory.cs:40)
+ALTER TABLE "LancamentoContabil" ADD CONSTRAINT "LancamentoContabil_FK02" FOREIGN KEY ("IdAnoAgricola") REFERENCES "AnoAgricola" ("Id");
 
 -- ExcecaoVO; the IRPF record of an accounting entry (LancamentoIRPF*Factory: IdOrigem = LancamentoContabil.Id);
 -- LancamentoContabilRepository.Exclui deletes entries without their IRPF records

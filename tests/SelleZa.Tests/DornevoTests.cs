@@ -62,6 +62,9 @@ namespace SelleZa.Tests
                 NoBanco(() =>
                 {
                     WorkingUnit.StartTransaction();
+                    // the purchase orders read from DORNEVO belong to company 1 (OrdemDeCompraFactory), the installation's first
+                    if (!WorkingUnit.GetDb().GetTable<Empresa>().Any(e => e.Id == 1))
+                        new EmpresaRepository().SalvaEmpresa(new EmpresaBO { Nome = "EMPRESA " + execucao, RazaoSocial = "EMPRESA " + execucao, CnpjCpf = Cnpj(4), Ativa = true, Natureza = "Jurídica", Enderecos = new Domain.type.ExtendedBindingList<EmpresaBO.Endereco>() });
                     Cliente = NovoClienteFornecedor("CLIENTE DORNEVO", Cnpj(1), true, false);
                     Orgao = NovoClienteFornecedor("ORGAO DO EMPENHO", Cnpj(2), true, false);
                     Fornecedor = NovoClienteFornecedor("OFICINA", Cnpj(3), false, true);

@@ -48,7 +48,7 @@ namespace SelleZa.Tests
         {
             return new ContaAReceber
             {
-                IdEmpresa = idEmpresa, IdCliente = idCliente, IdMoeda = 1, Tipo = "Titulo", NumeroDocumento = Guid.NewGuid().ToString("N").Substring(0, 8), NumeroParcela = "1",
+                IdAnoAgricola = CenarioDeComprasEVendas.AnoAgricola(DateTime.Today), IdEmpresa = idEmpresa, IdCliente = idCliente, IdMoeda = 1, Tipo = "Titulo", NumeroDocumento = Guid.NewGuid().ToString("N").Substring(0, 8), NumeroParcela = "1",
                 DataEmissao = DateTime.Today, DataVencimento = DateTime.Today.AddDays(10), DataFluxoDeCaixa = DateTime.Today.AddDays(10), ValorPrincipal = valor,
                 Origem = "Contas a receber", LancamentoContabil = new LancamentoContabilBO { Partidas = new System.ComponentModel.BindingList<LancamentoContabilBO.Partida>() }
             };
@@ -213,7 +213,7 @@ namespace SelleZa.Tests
             var nova = NovaContaAReceber(empresa.Id, cliente.Id, 70m);
             nova.LancamentoContabil = new LancamentoContabilBO
             {
-                IdEmpresa = empresa.Id, DataReferencia = DateTime.Today, Historico = "VENDA", Origem = "ContasAReceber", Valor = 70m,
+                IdAnoAgricola = nova.IdAnoAgricola, IdEmpresa = empresa.Id, DataReferencia = DateTime.Today, Historico = "VENDA", Origem = "ContasAReceber", Valor = 70m,
                 Partidas = new System.ComponentModel.BindingList<LancamentoContabilBO.Partida>
                 {
                     new LancamentoContabilBO.Partida { IdContaContabil = host.NovaContaContabil("DEVEDORA").Id, ValorDebito = 70m, IdClienteFornecedor = cliente.Id },
@@ -225,7 +225,7 @@ namespace SelleZa.Tests
             servico.SalvaRecebimentoDeTitulo(host.SessionId, new RecebimentoDeTitulosBO
             {
                 DataDeRecebimento = DateTime.Today, IdContaFavorecida = contaCorrente.Id, TitulosRecebidos = new List<ContaAReceber> { servico.ConsultaContaAReceber(host.SessionId, conta.Id) },
-                Recebimentos = new ExtendedBindingList<RecebimentoDeTitulo> { new RecebimentoDeTitulo { IdContaAReceber = conta.Id, ValorPrincipal = 70m } },
+                Recebimentos = new ExtendedBindingList<RecebimentoDeTitulo> { new RecebimentoDeTitulo { IdAnoAgricola = conta.IdAnoAgricola, IdContaAReceber = conta.Id, ValorPrincipal = 70m } },
                 ClassificacaoDesconto = new RecebimentoDeTitulosBO.ClassificacaoContabil(), ClassificacaoMulta = new RecebimentoDeTitulosBO.ClassificacaoContabil(),
                 ClassificacaoJuros = new RecebimentoDeTitulosBO.ClassificacaoContabil(), ClassificacaoOutrosAcrescimos = new RecebimentoDeTitulosBO.ClassificacaoContabil(),
                 ClassificacaoVariacaoCambial = new RecebimentoDeTitulosBO.ClassificacaoContabil()
@@ -254,7 +254,7 @@ namespace SelleZa.Tests
 
             var adiantamento = servico.SalvaAdiantamento(host.SessionId, new Adiantamento
             {
-                IdContaDeAdiantamento = conta.Id, Natureza = "DEBITO", Data = DateTime.Today, Historico = Unico("ADIANTAMENTO"), Valor = 500m, NumeroDocumento = "A1",
+                IdAnoAgricola = CenarioDeComprasEVendas.AnoAgricola(DateTime.Today), IdContaDeAdiantamento = conta.Id, Natureza = "DEBITO", Data = DateTime.Today, Historico = Unico("ADIANTAMENTO"), Valor = 500m, NumeroDocumento = "A1",
                 Tipo = "Dinheiro", IdContaCorrente = contaCorrente.Id
             });
             Assert.NotEqual(0, adiantamento.Id);

@@ -130,6 +130,7 @@ namespace SelleZa.Tests
             {
                 lancamento.DataReferencia = DateTime.Today;
                 lancamento.IdEmpresa = idEmpresa;
+                lancamento.IdAnoAgricola = CenarioDeComprasEVendas.AnoAgricola(DateTime.Today);
                 lancamento.Historico = "TITULO";
                 lancamento.Origem = "ContasAPagar";
                 lancamento.Valor = valor;
@@ -137,7 +138,7 @@ namespace SelleZa.Tests
             }
             return host.Cliente<IFinanceiroService>("FinanceiroService").SalvaContaAPagar(host.SessionId, new ContaAPagar
             {
-                IdEmpresa = idEmpresa, IdFornecedor = idFornecedor, IdMoeda = 1, Tipo = "Titulo", NumeroDocumento = Guid.NewGuid().ToString("N").Substring(0, 8), NumeroParcela = "1",
+                IdAnoAgricola = CenarioDeComprasEVendas.AnoAgricola(DateTime.Today), IdEmpresa = idEmpresa, IdFornecedor = idFornecedor, IdMoeda = 1, Tipo = "Titulo", NumeroDocumento = Guid.NewGuid().ToString("N").Substring(0, 8), NumeroParcela = "1",
                 DataEmissao = DateTime.Today, DataVencimento = DateTime.Today.AddDays(10), DataFluxoDeCaixa = DateTime.Today.AddDays(10), Valor = valor, ValorPrincipal = valor,
                 Origem = "Contas a pagar", LancamentoContabil = lancamento
             });

@@ -61,7 +61,7 @@ namespace SelleZa.Tests
         {
             return new ContaAPagar
             {
-                IdEmpresa = idEmpresa, IdFornecedor = idFornecedor, IdMoeda = 1, Tipo = "Titulo", NumeroDocumento = Guid.NewGuid().ToString("N").Substring(0, 8), NumeroParcela = "1",
+                IdAnoAgricola = CenarioDeComprasEVendas.AnoAgricola(DateTime.Today), IdEmpresa = idEmpresa, IdFornecedor = idFornecedor, IdMoeda = 1, Tipo = "Titulo", NumeroDocumento = Guid.NewGuid().ToString("N").Substring(0, 8), NumeroParcela = "1",
                 DataEmissao = DateTime.Today, DataVencimento = DateTime.Today.AddDays(10), DataFluxoDeCaixa = DateTime.Today.AddDays(10), Valor = valor, ValorPrincipal = valor,
                 Origem = "Contas a pagar", LancamentoContabil = new LancamentoContabilBO { Partidas = new System.ComponentModel.BindingList<LancamentoContabilBO.Partida>() }
             };
@@ -289,7 +289,7 @@ namespace SelleZa.Tests
                 DataDePagamento = DateTime.Today, IdContaSacada = idContaSacada, IdEmpresa = idEmpresa, IdEmpresaPagadora = idEmpresa, FormaDePagamento = "DINHEIRO",
                 Pagamentos = new System.ComponentModel.BindingList<PagamentoDeTitulosBO.Pagamento>
                 {
-                    new PagamentoDeTitulosBO.Pagamento { IdContaAPagar = titulo.Id, DataVencimento = titulo.DataVencimento, NumeroDocumento = titulo.NumeroDocumento, ValorPrincipal = titulo.Valor, IdFornecedor = titulo.IdFornecedor, NumeroParcela = "1" }
+                    new PagamentoDeTitulosBO.Pagamento { IdAnoAgricola = titulo.IdAnoAgricola, IdContaAPagar = titulo.Id, DataVencimento = titulo.DataVencimento, NumeroDocumento = titulo.NumeroDocumento, ValorPrincipal = titulo.Valor, IdFornecedor = titulo.IdFornecedor, NumeroParcela = "1" }
                 },
                 TitulosPagos = new List<ContaAPagar> { servico.ConsultaContaAPagar(host.SessionId, titulo.Id) },
                 Favorecidos = new List<PagamentoDeTitulosBO.Favorecido>(), Origens = new List<OrigemDeContaAPagarDTO>(),
@@ -333,7 +333,7 @@ namespace SelleZa.Tests
             var conta = NovaContaAPagar(idEmpresa, idFornecedor, valor);
             conta.LancamentoContabil = new LancamentoContabilBO
             {
-                IdEmpresa = idEmpresa, DataReferencia = DateTime.Today, Historico = "COMPRA", Origem = "ContasAPagar", Valor = valor,
+                IdAnoAgricola = conta.IdAnoAgricola, IdEmpresa = idEmpresa, DataReferencia = DateTime.Today, Historico = "COMPRA", Origem = "ContasAPagar", Valor = valor,
                 Partidas = new System.ComponentModel.BindingList<LancamentoContabilBO.Partida>
                 {
                     new LancamentoContabilBO.Partida { IdContaContabil = host.NovaContaContabil("DEVEDORA").Id, ValorDebito = valor },
@@ -354,7 +354,7 @@ namespace SelleZa.Tests
             var financeiro2 = host.Cliente<IFinanceiroService2>("FinanceiroService2");
             var contaContabilDosAdiantamentos = host.NovaContaContabil("DEVEDORA");
             var contaDeAdiantamento = financeiro2.SalvaContaDeAdiantamento(host.SessionId, new ContaDeAdiantamento { IdTitular = fornecedor.Id, Nome = Unico("ADIANTAMENTOS"), IdEmpresa = empresa.Id, IdContaContabil = contaContabilDosAdiantamentos.Id, Ativa = true });
-            financeiro2.SalvaAdiantamento(host.SessionId, new Adiantamento { IdContaDeAdiantamento = contaDeAdiantamento.Id, Natureza = "DEBITO", Data = DateTime.Today, Historico = Unico("ADIANTAMENTO"), Valor = 500m, NumeroDocumento = "A1", Tipo = "Dinheiro", IdContaCorrente = contaCorrente.Id });
+            financeiro2.SalvaAdiantamento(host.SessionId, new Adiantamento { IdAnoAgricola = CenarioDeComprasEVendas.AnoAgricola(DateTime.Today), IdContaDeAdiantamento = contaDeAdiantamento.Id, Natureza = "DEBITO", Data = DateTime.Today, Historico = Unico("ADIANTAMENTO"), Valor = 500m, NumeroDocumento = "A1", Tipo = "Dinheiro", IdContaCorrente = contaCorrente.Id });
             var titulo = servico.SalvaContaAPagar(host.SessionId, ContaAPagarProvisionada(empresa.Id, fornecedor.Id, 150m));
 
             servico.SalvaBaixaDeContasAPagarContraAdiantamento(host.SessionId, new BaixaDeContasAPagarContraAdiantamentoBO
@@ -363,7 +363,7 @@ namespace SelleZa.Tests
                 IdContaContabilVinculadaAosAdiantamentos = contaContabilDosAdiantamentos.Id,
                 Baixas = new System.ComponentModel.BindingList<BaixaDeContasAPagarContraAdiantamentoBO.Baixa>
                 {
-                    new BaixaDeContasAPagarContraAdiantamentoBO.Baixa { IdContaAPagar = titulo.Id, DataVencimento = titulo.DataVencimento, NumeroDocumento = titulo.NumeroDocumento, NumeroParcela = "1", ValorPrincipal = 150m, IdFornecedor = fornecedor.Id }
+                    new BaixaDeContasAPagarContraAdiantamentoBO.Baixa { IdAnoAgricola = titulo.IdAnoAgricola, IdContaAPagar = titulo.Id, DataVencimento = titulo.DataVencimento, NumeroDocumento = titulo.NumeroDocumento, NumeroParcela = "1", ValorPrincipal = 150m, IdFornecedor = fornecedor.Id }
                 },
                 TitulosABaixar = new List<ContaAPagar> { servico.ConsultaContaAPagar(host.SessionId, titulo.Id) },
                 ClassificacaoDesconto = new BaixaDeContasAPagarContraAdiantamentoBO.ClassificacaoContabil(), ClassificacaoMulta = new BaixaDeContasAPagarContraAdiantamentoBO.ClassificacaoContabil(),

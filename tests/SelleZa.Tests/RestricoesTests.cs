@@ -280,7 +280,7 @@ namespace SelleZa.Tests
             fornecedor.Id = financeiro.SalvaClienteFornecedor(Sid, fornecedor).Id;
             var titulo = financeiro.SalvaContaAPagar(Sid, new ContaAPagar
             {
-                IdEmpresa = empresa.Id, IdFornecedor = fornecedor.Id, IdMoeda = 1, Tipo = "Titulo", NumeroDocumento = Guid.NewGuid().ToString("N").Substring(0, 8), NumeroParcela = "1",
+                IdAnoAgricola = CenarioDeComprasEVendas.AnoAgricola(DateTime.Today), IdEmpresa = empresa.Id, IdFornecedor = fornecedor.Id, IdMoeda = 1, Tipo = "Titulo", NumeroDocumento = Guid.NewGuid().ToString("N").Substring(0, 8), NumeroParcela = "1",
                 DataEmissao = DateTime.Today, DataVencimento = DateTime.Today.AddDays(10), DataFluxoDeCaixa = DateTime.Today.AddDays(10), Valor = 321m, ValorPrincipal = 321m,
                 Origem = "Contas a pagar", LancamentoContabil = new LancamentoContabilBO { Partidas = new BindingList<LancamentoContabilBO.Partida>() }
             });
