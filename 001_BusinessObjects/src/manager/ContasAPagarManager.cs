@@ -338,12 +338,7 @@ namespace BusinessObjects.manager
                 // fine 20, paid interest 0, provisioned interest 30, other charges 0 and exchange
                 // variation 0 give 1050.
                 titulo.Valor = titulo.ValorPrincipal - titulo.ValorDosDescontos + titulo.ValorDaMulta + titulo.ValorDosJurosPagos + titulo.ValorDosJurosProvisionados + titulo.ValorDeOutrosAcrescimos + titulo.ValorDaVariacaoCambial;
-                titulo.ValorPago -= pagamentoACancelar.ValorPago;
-                titulo.ValorPrincipalPago -= pagamentoACancelar.ValorPrincipal;
-                titulo.ValorDaMultaPaga -= pagamentoACancelar.ValorDaMulta;
-                titulo.ValorDeOutrosAcrescimosPagos -= pagamentoACancelar.ValorDeOutrosAcrescimos;
-                titulo.ValorDaVariacaoCambialPaga -= pagamentoACancelar.ValorDaVariacaoCambial;
-                titulo.ValorDosDescontosAplicados -= pagamentoACancelar.ValorDosDescontos;
+                retiraTotaisPagos(titulo, pagamentoACancelar);
             }
 
             // The payments are deleted and submitted before the movement they reference.
@@ -641,12 +636,7 @@ namespace BusinessObjects.manager
                 titulo.ValorDeOutrosAcrescimos -= pagamento.ValorDeOutrosAcrescimos;
                 titulo.ValorDosJurosProvisionados += pagamento.ValorBaixaProvisaoJuros;
                 titulo.Valor = titulo.ValorPrincipal - titulo.ValorDosDescontos + titulo.ValorDaMulta + titulo.ValorDosJurosPagos + titulo.ValorDosJurosProvisionados + titulo.ValorDeOutrosAcrescimos + titulo.ValorDaVariacaoCambial;
-                titulo.ValorPago -= pagamento.ValorPago;
-                titulo.ValorPrincipalPago -= pagamento.ValorPrincipal;
-                titulo.ValorDaMultaPaga -= pagamento.ValorDaMulta;
-                titulo.ValorDeOutrosAcrescimosPagos -= pagamento.ValorDeOutrosAcrescimos;
-                titulo.ValorDaVariacaoCambialPaga -= pagamento.ValorDaVariacaoCambial;
-                titulo.ValorDosDescontosAplicados -= pagamento.ValorDosDescontos;
+                retiraTotaisPagos(titulo, pagamento);
             }
 
             new PagamentoDeTituloDAO().Exclui(pagamentos);
@@ -807,6 +797,17 @@ namespace BusinessObjects.manager
                 string ids = MyString.FromArray<int>(idsSemLancamentos.ToArray(), ", ");
                 throw new Exception(string.Format("Os títulos {0} não foram contabilizados!", ids));
             }
+        }
+
+        // The paid totals of a bill lose what the cancelled payment had added to them.
+        private void retiraTotaisPagos(ContaAPagar titulo, PagamentoDeTitulo pagamento)
+        {
+            titulo.ValorPago -= pagamento.ValorPago;
+            titulo.ValorPrincipalPago -= pagamento.ValorPrincipal;
+            titulo.ValorDaMultaPaga -= pagamento.ValorDaMulta;
+            titulo.ValorDeOutrosAcrescimosPagos -= pagamento.ValorDeOutrosAcrescimos;
+            titulo.ValorDaVariacaoCambialPaga -= pagamento.ValorDaVariacaoCambial;
+            titulo.ValorDosDescontosAplicados -= pagamento.ValorDosDescontos;
         }
 
         /// <summary>
