@@ -42,27 +42,10 @@ namespace SelleZa.Tests
             return prefixo + " " + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
         }
 
-        /// <summary>Runs work on the database directly (rows no service creates), committed.</summary>
-        private static T NoBanco<T>(Func<AppDataContext, T> trabalho)
-        {
-            try
-            {
-                WorkingUnit.InitWithoutSession(HostFixture.Banco);
-                WorkingUnit.StartTransaction();
-                T resultado = trabalho(WorkingUnit.GetDb());
-                WorkingUnit.CommitTransaction();
-                return resultado;
-            }
-            finally
-            {
-                WorkingUnit.FinalizeWork();
-            }
-        }
-
         /// <summary>An inactive user of its own (inactive: it does not count against the licence), saved behind the services.</summary>
         private static Usuario NovoUsuario()
         {
-            return NoBanco(db => new UsuarioDAO().Salva(new Usuario { Nome = Unico("USUARIO"), Senha = "x", Ativo = false, IdPerfil = 1 }));
+            return HostFixture.NoBancoComTransacao(db => new UsuarioDAO().Salva(new Usuario { Nome = Unico("USUARIO"), Senha = "x", Ativo = false, IdPerfil = 1 }));
         }
 
         private static string NovaSessao(Usuario usuario)
@@ -73,7 +56,7 @@ namespace SelleZa.Tests
 
         private static int ContaTransacoes(string tela, string tipo, string nomeDoUsuario)
         {
-            return NoBanco(db => db.GetTable<TransacaoRealizada>().Count(t => t.Tela == tela && t.Transacao == tipo && t.NomeDoUsuario == nomeDoUsuario));
+            return HostFixture.NoBancoComTransacao(db => db.GetTable<TransacaoRealizada>().Count(t => t.Tela == tela && t.Transacao == tipo && t.NomeDoUsuario == nomeDoUsuario));
         }
 
         // ---- IAutenticacaoService
@@ -104,7 +87,7 @@ namespace SelleZa.Tests
 
             autenticacao.EncerraSessao(sessao, new List<PreferenciaDeUsuarioBO> { preferencia });
 
-            Assert.Equal("ESCURO", NoBanco(db => db.GetTable<PreferenciaDeUsuario>().Single(p => p.IdUsuario == usuario.Id && p.NomeDaVariavel == "TEMA").ValorDaVariavel));
+            Assert.Equal("ESCURO", HostFixture.NoBancoComTransacao(db => db.GetTable<PreferenciaDeUsuario>().Single(p => p.IdUsuario == usuario.Id && p.NomeDaVariavel == "TEMA").ValorDaVariavel));
             Assert.Equal(1, ContaTransacoes("LOGIN", "LOGOFF", usuario.Nome));
             var erro = Assert.Throws<Exception>(() => SessionController.ValidateSession(sessao));
             Assert.Equal("Chave de sessão inválida", erro.Message);
@@ -122,7 +105,7 @@ namespace SelleZa.Tests
         public void FeaturePermissionsOfAProfileAreSavedListedAndRemoved()
         {
             var perfil = administracao.SalvaPerfil(Sid, new Perfil { Nome = Unico("PERFIL") });
-            var elemento = NoBanco(db =>
+            var elemento = HostFixture.NoBancoComTransacao(db =>
             {
                 var e = new ElementoDeInterface { Nome = Unico("TELA"), Disponivel = true };
                 db.GetTable<ElementoDeInterface>().InsertOnSubmit(e);
@@ -150,7 +133,7 @@ namespace SelleZa.Tests
         public void SessionBootstrapBringsPermissionsPreferencesAndElements()
         {
             var perfil = administracao.SalvaPerfil(Sid, new Perfil { Nome = Unico("PERFIL") });
-            var elemento = NoBanco(db =>
+            var elemento = HostFixture.NoBancoComTransacao(db =>
             {
                 var e = new ElementoDeInterface { Nome = Unico("TELA"), Disponivel = true };
                 db.GetTable<ElementoDeInterface>().InsertOnSubmit(e);
@@ -159,7 +142,7 @@ namespace SelleZa.Tests
             });
             administracao.AtualizaCache(Sid);
             administracao.SalvaPermissoes(Sid, new List<PermissaoPorFuncionalidadeBO> { new PermissaoPorFuncionalidadeBO { IdPerfil = perfil.Id, IdElementoDeInterface = elemento.Id } });
-            var usuario = NoBanco(db => new UsuarioDAO().Salva(new Usuario { Nome = Unico("USUARIO"), Senha = "x", Ativo = false, IdPerfil = perfil.Id }));
+            var usuario = HostFixture.NoBancoComTransacao(db => new UsuarioDAO().Salva(new Usuario { Nome = Unico("USUARIO"), Senha = "x", Ativo = false, IdPerfil = perfil.Id }));
             autenticacao.EncerraSessao(NovaSessao(usuario), new List<PreferenciaDeUsuarioBO> { new PreferenciaDeUsuarioBO { IdUsuario = usuario.Id, NomeDaVariavel = "GRADE", ValorDaVariavel = "COMPACTA" } });
 
             var dto = administracao.ConsultaPermissoesEPreferencias(NovaSessao(usuario));
@@ -405,7 +388,7 @@ namespace SelleZa.Tests
         public void ReleaseNotesAreListedAndMarkedAsReadAndNoticesListed()
         {
             string versao = Unico("V");
-            var boletim = NoBanco(db =>
+            var boletim = HostFixture.NoBancoComTransacao(db =>
             {
                 var b = new BoletimDeVersaoEntity { Versao = versao, Data = DateTime.Today };
                 db.GetTable<BoletimDeVersaoEntity>().InsertOnSubmit(b);
@@ -416,7 +399,7 @@ namespace SelleZa.Tests
 
             administracao.RegistraVisualizacaoDeBoletinsDeVersao(Sid, new List<int> { boletim.Id });
             administracao.RegistraVisualizacaoDeBoletinsDeVersao(Sid, new List<int> { boletim.Id });
-            Assert.Equal(1, NoBanco(db => db.GetTable<VisualizacaoDeBoletimDeVersaoEntity>().Count(v => v.IdBoletim == boletim.Id && v.IdUsuario == 1)));
+            Assert.Equal(1, HostFixture.NoBancoComTransacao(db => db.GetTable<VisualizacaoDeBoletimDeVersaoEntity>().Count(v => v.IdBoletim == boletim.Id && v.IdUsuario == 1)));
 
             Assert.NotNull(administracao.ListaNotificacoesDoSistema(Sid));
         }
@@ -426,7 +409,7 @@ namespace SelleZa.Tests
         {
             administracao.ListaElementosDeInterface(Sid);
             string nome = Unico("TELA");
-            NoBanco(db =>
+            HostFixture.NoBancoComTransacao(db =>
             {
                 db.GetTable<ElementoDeInterface>().InsertOnSubmit(new ElementoDeInterface { Nome = nome, Disponivel = true });
                 db.SubmitChanges();

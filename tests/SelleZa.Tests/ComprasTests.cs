@@ -46,7 +46,7 @@ namespace SelleZa.Tests
         private CenarioDeComprasEVendas()
         {
             proximoNumero = Sorteio.Next(100000, 900000000);
-            NoBanco(() =>
+            HostFixture.NoBanco(() =>
             {
                 WorkingUnit.StartTransaction();
                 var empresa = new EmpresaBO { Nome = "EMPRESA " + Execucao, RazaoSocial = "EMPRESA TESTE " + Execucao, CnpjCpf = Cnpj(9), Ativa = true, Natureza = "Jurídica", Enderecos = new Domain.type.ExtendedBindingList<EmpresaBO.Endereco>() };
@@ -54,17 +54,17 @@ namespace SelleZa.Tests
                 WorkingUnit.CommitTransaction();
                 return empresa;
             });
-            Empresa = NoBanco(() => new EmpresaRepository().ListaEmpresas().First(e => e.Nome == "EMPRESA " + Execucao));
-            Fornecedor = NoBanco(() => NovoClienteFornecedor("FORNECEDOR", Cnpj(1), false, true));
-            Cliente = NoBanco(() => NovoClienteFornecedor("CLIENTE", Cnpj(2), true, false));
-            IdItem = NoBanco(() => NovoItem("INSUMO " + Execucao));
+            Empresa = HostFixture.NoBanco(() => new EmpresaRepository().ListaEmpresas().First(e => e.Nome == "EMPRESA " + Execucao));
+            Fornecedor = HostFixture.NoBanco(() => NovoClienteFornecedor("FORNECEDOR", Cnpj(1), false, true));
+            Cliente = HostFixture.NoBanco(() => NovoClienteFornecedor("CLIENTE", Cnpj(2), true, false));
+            IdItem = HostFixture.NoBanco(() => NovoItem("INSUMO " + Execucao));
             IdAnoAgricola = AnoAgricola(DateTime.Today);
         }
 
         /// <summary>The crop year starting in the year of the date, made if missing (in a transaction of its own).</summary>
         public static int AnoAgricola(DateTime data)
         {
-            return NoBanco(() =>
+            return HostFixture.NoBanco(() =>
             {
                 WorkingUnit.StartTransaction();
                 int id = new AnoAgricolaRepository().ConsultaOuCriaAno(data).Id;
@@ -82,19 +82,6 @@ namespace SelleZa.Tests
         public int NovoNumero()
         {
             return Interlocked.Increment(ref proximoNumero);
-        }
-
-        public static T NoBanco<T>(Func<T> trabalho)
-        {
-            try
-            {
-                WorkingUnit.InitWithoutSession(HostFixture.Banco);
-                return trabalho();
-            }
-            finally
-            {
-                WorkingUnit.FinalizeWork();
-            }
         }
 
         private ClienteFornecedorBO NovoClienteFornecedor(string nome, string cnpj, bool cliente, bool fornecedor)
@@ -351,7 +338,7 @@ namespace SelleZa.Tests
         [Fact]
         public void NotaFiscalDeFornecedorImportadaDoXmlESalvaConsultadaListadaEExcluida()
         {
-            var unidades = CenarioDeComprasEVendas.NoBanco(() => new UnidadeDeMedidaRepository().ListaUnidades());
+            var unidades = HostFixture.NoBanco(() => new UnidadeDeMedidaRepository().ListaUnidades());
             var nota = LeNFe(() => new XmlDomainSerializer().DesserializaNotaFiscalDeFornecedor(Dado("nfeProc_v4.00.xml"), new List<ItemDeEstoqueBO>(), unidades));
             Assert.Equal("SAÍDA", nota.TipoDeOperacao);
             Assert.Equal("12345678000195", nota.CnpjCpfDoFornecedor);
@@ -390,7 +377,7 @@ namespace SelleZa.Tests
         /// <summary>The NF-e sample read and saved as a supplier invoice of this run (own number and key); returns it as consulted back.</summary>
         private NotaFiscalDeFornecedorBO NotaImportada(Action<NotaFiscalDeFornecedorBO> ajuste = null)
         {
-            var unidades = CenarioDeComprasEVendas.NoBanco(() => new UnidadeDeMedidaRepository().ListaUnidades());
+            var unidades = HostFixture.NoBanco(() => new UnidadeDeMedidaRepository().ListaUnidades());
             var nota = LeNFe(() => new XmlDomainSerializer().DesserializaNotaFiscalDeFornecedor(Dado("nfeProc_v4.00.xml"), new List<ItemDeEstoqueBO>(), unidades));
             int numero = cenario.NovoNumero();
             nota.Empresa = cenario.Empresa;

@@ -154,18 +154,7 @@ namespace SelleZa.Tests
         /// </summary>
         private static T NoBanco<T>(Func<T> trabalho)
         {
-            return NumaLinhaPropria(() =>
-            {
-                try
-                {
-                    WorkingUnit.InitWithoutSession(HostFixture.Banco);
-                    return trabalho();
-                }
-                finally
-                {
-                    WorkingUnit.FinalizeWork();
-                }
-            });
+            return NumaLinhaPropria(() => HostFixture.NoBanco(trabalho));
         }
 
         /// <summary>Also the MariaDB connections of the tests: MySql.Data would enlist them in that transaction, which never commits.</summary>

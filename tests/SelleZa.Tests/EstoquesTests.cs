@@ -50,7 +50,7 @@ namespace SelleZa.Tests
         {
             proximoNumero = Sorteio.Next(100000, 900000000);
             string cnpj = string.Format("{0:D10}{1:D2}01", Execucao, 71);
-            NoBanco(() =>
+            HostFixture.NoBanco(() =>
             {
                 var empresa = new EmpresaBO { Nome = "ESTOQUES " + Execucao, RazaoSocial = "ESTOQUES TESTE " + Execucao, CnpjCpf = cnpj, Ativa = true, Natureza = "Jurídica", Enderecos = new Domain.type.ExtendedBindingList<EmpresaBO.Endereco>() };
                 WorkingUnit.StartTransaction();
@@ -58,8 +58,8 @@ namespace SelleZa.Tests
                 WorkingUnit.CommitTransaction();
                 return empresa;
             });
-            Empresa = NoBanco(() => new EmpresaRepository().ListaEmpresas().First(e => e.Nome == "ESTOQUES " + Execucao));
-            Fornecedor = NoBanco(() =>
+            Empresa = HostFixture.NoBanco(() => new EmpresaRepository().ListaEmpresas().First(e => e.Nome == "ESTOQUES " + Execucao));
+            Fornecedor = HostFixture.NoBanco(() =>
             {
                 var clifor = new ClienteFornecedorBO { Nome = "FORNECEDOR ESTOQUES " + Execucao, Juridica = true, Cnpj = string.Format("{0:D10}{1:D2}01", Execucao, 72), Ativo = true, IsFornecedor = true, IdMunicipio = 1, FormaDeLancamentoDosRebates = FormasDeLancamentoDeRebates.NaoSeAplica, IdsCategorias = new List<int>(), ContasCorrentes = new List<ClienteFornecedorBO.ContaCorrente>() };
                 WorkingUnit.StartTransaction();
@@ -71,7 +71,7 @@ namespace SelleZa.Tests
             IdContaContrapartida = NovaConta("CONTRAPARTIDA", 2);
             IdContaDeCustos = NovaConta("CUSTOS", 3, true); // an expense account (DRE group DESPESAS) takes cost centres
             IdContaDeReceita = NovaConta("RECEITA", 4);
-            IdGrupo = NoBanco(() =>
+            IdGrupo = HostFixture.NoBanco(() =>
             {
                 var grupo = new GrupoDeEstoqueBO { Nome = "GRUPO " + Execucao, Ativo = true, IdContaContabil = IdContaContabil, IdCustoDespesa = IdContaContrapartida };
                 WorkingUnit.StartTransaction();
@@ -80,8 +80,8 @@ namespace SelleZa.Tests
                 return grupo.Id;
             });
             IdLocal = NovoLocal("DEPOSITO");
-            IdAnoAgricola = NoBanco(() => new AnoAgricolaRepository().ConsultaOuCriaAno(DateTime.Today).Id);
-            IdCentroDeCusto = NoBanco(() =>
+            IdAnoAgricola = HostFixture.NoBanco(() => new AnoAgricolaRepository().ConsultaOuCriaAno(DateTime.Today).Id);
+            IdCentroDeCusto = HostFixture.NoBanco(() =>
             {
                 var centro = new CentroDeCustoBO { Nome = "OFICINA " + Execucao, Ativo = true, Tipo = "Auxiliar", Origem = "Manual" };
                 WorkingUnit.StartTransaction();
@@ -93,7 +93,7 @@ namespace SelleZa.Tests
 
         private int NovaConta(string nome, int sequencia, bool exigeCentroDeCustos = false)
         {
-            return NoBanco(() =>
+            return HostFixture.NoBanco(() =>
             {
                 // Analytic: the chart the accounting tests set up has two levels.
                 var conta = new ContaContabil { Nome = nome + " " + Execucao, Natureza = "Devedora", Grau = 2, Classificacao = "9." + Execucao + "." + sequencia, Ativa = true, GrupoDoDRE = exigeCentroDeCustos ? "DESPESAS" : null, CodigoReduzido = NovoNumero() };
@@ -112,23 +112,10 @@ namespace SelleZa.Tests
             return Interlocked.Increment(ref proximoNumero);
         }
 
-        public static T NoBanco<T>(Func<T> trabalho)
-        {
-            try
-            {
-                WorkingUnit.InitWithoutSession(HostFixture.Banco);
-                return trabalho();
-            }
-            finally
-            {
-                WorkingUnit.FinalizeWork();
-            }
-        }
-
         /// <summary>A new storage location of the scenario's company, open to the session user (ADMIN, id 1).</summary>
         public int NovoLocal(string nome)
         {
-            return NoBanco(() =>
+            return HostFixture.NoBanco(() =>
             {
                 var local = new LocalDeArmazenagemBO { Nome = nome + " " + NovoNumero(), IdEmpresa = Empresa.Id, ArmazenaInsumos = true, ArmazenaGraos = true, IdsUsuariosAutorizados = new List<int> { 1 } };
                 WorkingUnit.StartTransaction();
@@ -141,7 +128,7 @@ namespace SelleZa.Tests
         /// <summary>A new stock item of the scenario's group, in the seeded unit.</summary>
         public int NovoItem(string nome, TipoDeEstoque tipo, bool porLote = false)
         {
-            return NoBanco(() =>
+            return HostFixture.NoBanco(() =>
             {
                 var item = new ItemDeEstoqueBO { Nome = nome + " " + NovoNumero(), Ativo = true, IdGrupo = IdGrupo, IdUnidade = 1, IdTipo = tipo.Id, Tipo = tipo, ControlarEstoquePorLote = porLote };
                 WorkingUnit.StartTransaction();
@@ -430,7 +417,7 @@ namespace SelleZa.Tests
             var erro = Assert.ThrowsAny<FaultException>(() => servico.SalvaTransferenciaDeEstoque(Sid, mesmoLocal));
             Assert.Contains("Local de destino igual ao de origem!", erro.Message);
 
-            var idTransferencia = CenarioDeEstoques.NoBanco(() => WorkingUnit.GetDb().GetTable<MovimentoDeEstoque>().Where(m => m.Origem == "Transferência" && m.IdItem == idItem).Select(m => m.IdOrigem).First());
+            var idTransferencia = HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<MovimentoDeEstoque>().Where(m => m.Origem == "Transferência" && m.IdItem == idItem).Select(m => m.IdOrigem).First());
             var consultada = servico.ConsultaTransferenciaDeEstoque(Sid, idTransferencia);
             Assert.Equal(12M, consultada.Quantidade);
             Assert.Equal(idDestino, consultada.IdLocalDeDestino);
@@ -462,7 +449,7 @@ namespace SelleZa.Tests
             servico.SalvaAjusteDeEstoque(Sid, ajuste);
             Assert.Equal(8M, servico.ConsultaSaldoAtual(Sid, cenario.IdLocal, idItem, null).Quantidade);
 
-            var idAjuste = CenarioDeEstoques.NoBanco(() => WorkingUnit.GetDb().GetTable<MovimentoDeEstoque>().Where(m => m.Origem == "Ajuste" && m.IdItem == idItem).Select(m => m.Id).First());
+            var idAjuste = HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<MovimentoDeEstoque>().Where(m => m.Origem == "Ajuste" && m.IdItem == idItem).Select(m => m.Id).First());
             var consultado = servico.ConsultaAjusteDeEstoque(Sid, idAjuste);
             Assert.Equal(2M, consultado.Quantidade);
             Assert.Equal("SAIDA", consultado.Natureza);
@@ -576,7 +563,7 @@ namespace SelleZa.Tests
             var cenario = CenarioDeEstoques.Do(host);
             int idDiesel = cenario.NovoItem("DIESEL", TipoDeEstoque.Combustivel);
             Implanta(idDiesel, DateTime.Today.AddDays(-5), 1000M, 4000M);
-            int idAdiantamentos = CenarioDeEstoques.NoBanco(() =>
+            int idAdiantamentos = HostFixture.NoBanco(() =>
             {
                 // The advance settings of the parameter screen, as a user sets them when still empty.
                 var parametros = new ParametroDeSistemaRepository();

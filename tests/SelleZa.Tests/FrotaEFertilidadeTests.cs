@@ -37,23 +37,6 @@ namespace SelleZa.Tests
             return prefixo + " " + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
         }
 
-        /// <summary>Runs work on the database directly (rows of other services' registers), committed.</summary>
-        private static T NoBanco<T>(Func<AppDataContext, T> trabalho)
-        {
-            try
-            {
-                WorkingUnit.InitWithoutSession(HostFixture.Banco);
-                WorkingUnit.StartTransaction();
-                T resultado = trabalho(WorkingUnit.GetDb());
-                WorkingUnit.CommitTransaction();
-                return resultado;
-            }
-            finally
-            {
-                WorkingUnit.FinalizeWork();
-            }
-        }
-
         private static T Insere<T>(AppDataContext db, T entidade) where T : class
         {
             db.GetTable<T>().InsertOnSubmit(entidade);
@@ -66,7 +49,7 @@ namespace SelleZa.Tests
         [Fact]
         public void SoilMacroAnalysesAreSavedListedPerFarmAndFieldAndDeleted()
         {
-            var talhoes = NoBanco(db =>
+            var talhoes = HostFixture.NoBancoComTransacao(db =>
             {
                 var fazenda = Insere(db, new Fazenda { Nome = Unico("FAZENDA"), Ativa = 1 });
                 return new[]
@@ -116,7 +99,7 @@ namespace SelleZa.Tests
         {
             // the stock scenario's group has its stock account, as a fill-up's accounting needs
             int idGrupo = CenarioDeEstoques.Do(null).IdGrupo, idConta = CenarioDeEstoques.Do(null).IdContaContabil;
-            return NoBanco(db =>
+            return HostFixture.NoBancoComTransacao(db =>
             {
                 var f = new Frota();
                 f.Empresa = Insere(db, new Empresa { Nome = Unico("EMPRESA"), RazaoSocial = Unico("EMPRESA"), Ativa = true });

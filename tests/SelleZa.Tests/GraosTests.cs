@@ -42,7 +42,7 @@ namespace SelleZa.Tests
         /// <summary>A crop of this test's own, saved with the program's own DAO.</summary>
         private static Cultura NovaCultura()
         {
-            return CenarioDeComprasEVendas.NoBanco(() =>
+            return HostFixture.NoBanco(() =>
             {
                 WorkingUnit.StartTransaction();
                 var cultura = DAO<Cultura>.Save(new Cultura { Nome = Unico("SOJA"), Comercial = 1, Ativo = true, IdUnidadeDeMedida = 1, FatorDeConversaoBushelSaca = 2.2046M, PesoEspecifico = 750 });
@@ -92,7 +92,7 @@ namespace SelleZa.Tests
         /// <summary>A grain storage of its own (the program's own repository), so stock balances start empty.</summary>
         private int NovoLocal()
         {
-            return CenarioDeComprasEVendas.NoBanco(() =>
+            return HostFixture.NoBanco(() =>
             {
                 var local = new LocalDeArmazenagemBO { Nome = Unico("SILO"), IdEmpresa = cenario.Empresa.Id, ArmazenaGraos = true, IdsUsuariosAutorizados = new List<int> { 1 } };
                 WorkingUnit.StartTransaction();
@@ -105,7 +105,7 @@ namespace SelleZa.Tests
         /// <summary>A farm of the scenario's company: a load ticket belongs to the company of its farm.</summary>
         private int NovaFazenda()
         {
-            return CenarioDeComprasEVendas.NoBanco(() =>
+            return HostFixture.NoBanco(() =>
             {
                 WorkingUnit.StartTransaction();
                 var fazenda = DAO<Fazenda>.Save(new Fazenda { IdEmpresa = cenario.Empresa.Id, Nome = Unico("FAZENDA"), IdUnidadeDeNegocio = 1, Ativa = 1 });
@@ -116,7 +116,7 @@ namespace SelleZa.Tests
 
         private static List<MovimentoDeEstoque> MovimentosDoRomaneio(int idRomaneio)
         {
-            return CenarioDeComprasEVendas.NoBanco(() => WorkingUnit.GetDb().GetTable<MovimentoDeEstoque>().Where(m => m.Origem == "Romaneio" && m.IdOrigem == idRomaneio).ToList());
+            return HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<MovimentoDeEstoque>().Where(m => m.Origem == "Romaneio" && m.IdOrigem == idRomaneio).ToList());
         }
 
         private RomaneioDeEntradaDTO NovoRomaneioDeEntrada(int idLocal, int numero, int pesoLiquido, DateTime? entrada = null)
@@ -160,7 +160,7 @@ namespace SelleZa.Tests
             Assert.Equal(30000M, entrada.Quantidade);
 
             servico.SalvaRomaneiosDeEntrada(Sid, new[] { NovoRomaneioDeEntrada(idLocal, cenario.NovoNumero(), 10000), NovoRomaneioDeEntrada(idLocal, cenario.NovoNumero(), 12000) });
-            Assert.Equal(52000M, CenarioDeComprasEVendas.NoBanco(() => WorkingUnit.GetDb().GetTable<MovimentoDeEstoque>().Where(m => m.Origem == "Romaneio" && m.IdLocal == idLocal).Sum(m => m.Quantidade)));
+            Assert.Equal(52000M, HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<MovimentoDeEstoque>().Where(m => m.Origem == "Romaneio" && m.IdLocal == idLocal).Sum(m => m.Quantidade)));
 
             servico.ExcluiRomaneio(Sid, id);
             Assert.Empty(MovimentosDoRomaneio(id));
@@ -308,11 +308,11 @@ namespace SelleZa.Tests
 
             var ids = custos.Select(c => c.Id).ToList();
             servico.SalvaQuebrasTecnicas(Sid, ids, estoques.IdAnoAgricola, estoques.IdContaDeCustos, estoques.IdCentroDeCusto);
-            var quebra = Assert.Single(CenarioDeComprasEVendas.NoBanco(() => WorkingUnit.GetDb().GetTable<MovimentoDeEstoque>().Where(m => m.Origem == "Custo quebra técnica" && m.IdLocal == idLocal).ToList()));
+            var quebra = Assert.Single(HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<MovimentoDeEstoque>().Where(m => m.Origem == "Custo quebra técnica" && m.IdLocal == idLocal).ToList()));
             Assert.Equal("SAIDA", quebra.Natureza);
             Assert.Equal(90M, quebra.Quantidade);
             servico.ExcluiQuebrasTecnicas(Sid, ids);
-            Assert.Empty(CenarioDeComprasEVendas.NoBanco(() => WorkingUnit.GetDb().GetTable<MovimentoDeEstoque>().Where(m => m.Origem == "Custo quebra técnica" && m.IdLocal == idLocal).ToList()));
+            Assert.Empty(HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<MovimentoDeEstoque>().Where(m => m.Origem == "Custo quebra técnica" && m.IdLocal == idLocal).ToList()));
 
             servico.ExcluiCustosDeArmazenagem(Sid, ids);
             Assert.Empty(servico.ListaCustosDeArmazenagem(Sid, idLocal, idItem, inicial, final));

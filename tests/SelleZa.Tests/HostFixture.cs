@@ -4,6 +4,7 @@ using System.Configuration;
 using System.Linq;
 using System.Threading;
 using System.ServiceModel;
+using BusinessObjects.dataContext;
 using BusinessObjects.service;
 using Domain.bo;
 using Domain.dto;
@@ -33,6 +34,32 @@ namespace SelleZa.Tests
         {
             var binding = new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue, SendTimeout = TimeSpan.FromMinutes(2) };
             return new ChannelFactory<T>(binding, new EndpointAddress("http://127.0.0.1:" + Port + "/" + servico + ".svc")).CreateChannel();
+        }
+
+        /// <summary>Work with the program's own repositories on the test database, outside any session.</summary>
+        public static T NoBanco<T>(Func<T> trabalho)
+        {
+            try
+            {
+                WorkingUnit.InitWithoutSession(Banco);
+                return trabalho();
+            }
+            finally
+            {
+                WorkingUnit.FinalizeWork();
+            }
+        }
+
+        /// <summary>Runs work on the database directly (rows no service creates), committed.</summary>
+        public static T NoBancoComTransacao<T>(Func<AppDataContext, T> trabalho)
+        {
+            return NoBanco(() =>
+            {
+                WorkingUnit.StartTransaction();
+                T resultado = trabalho(WorkingUnit.GetDb());
+                WorkingUnit.CommitTransaction();
+                return resultado;
+            });
         }
 
         private static readonly Random Sorteio = new Random(Guid.NewGuid().GetHashCode());

@@ -45,7 +45,7 @@ namespace SelleZa.Tests
             var cenario = CenarioDeEstoques.Do(host);
             if (idUnidadeDeNegocio == 0)
             {
-                idUnidadeDeNegocio = CenarioDeEstoques.NoBanco(() =>
+                idUnidadeDeNegocio = HostFixture.NoBanco(() =>
                 {
                     var unidade = new UnidadeDeNegocioBO { Nome = Unico("PECUARIA") };
                     WorkingUnit.StartTransaction();
@@ -171,14 +171,14 @@ namespace SelleZa.Tests
             // a supplier's invoice and an outbound invoice of the scenario's company, to link the movements to
             var cenario = CenarioDeEstoques.Do(host);
             int numero = new Random().Next(100000000, 2000000000);
-            int idNota = CenarioDeEstoques.NoBanco(() =>
+            int idNota = HostFixture.NoBanco(() =>
             {
                 WorkingUnit.StartTransaction();
                 var notaDeFornecedor = DAO<NotaFiscalDeFornecedor>.Save(new NotaFiscalDeFornecedor { IdFornecedor = cenario.Fornecedor.Id, IdEmpresa = cenario.Empresa.Id, NumeroNotaFiscal = numero, DataDeEmissao = DateTime.Today, DataDeEntrada = DateTime.Today });
                 WorkingUnit.CommitTransaction();
                 return notaDeFornecedor.Id;
             });
-            int idNotaDeSaida = CenarioDeEstoques.NoBanco(() =>
+            int idNotaDeSaida = HostFixture.NoBanco(() =>
             {
                 WorkingUnit.StartTransaction();
                 var notaDeSaida = DAO<NotaFiscalDeSaidaEntity>.Save(new NotaFiscalDeSaidaEntity { IdEmpresa = cenario.Empresa.Id, IdCliente = cenario.Fornecedor.Id, NumeroNotaFiscal = numero.ToString(), DataDeEmissao = DateTime.Today, DataDeSaida = DateTime.Today });

@@ -50,7 +50,7 @@ namespace SelleZa.Tests
             var cenario = CenarioDeEstoques.Do(host);
             if (idGrupoDeRacoes == 0)
             {
-                idGrupoDeRacoes = CenarioDeEstoques.NoBanco(() =>
+                idGrupoDeRacoes = HostFixture.NoBanco(() =>
                 {
                     var grupo = new GrupoDeEstoqueBO { Nome = Unico("RACOES"), Ativo = true, IdContaContabil = cenario.IdContaContrapartida, IdCustoDespesa = cenario.IdContaDeCustos };
                     WorkingUnit.StartTransaction();
@@ -61,7 +61,7 @@ namespace SelleZa.Tests
                 idMilhoUmido = cenario.NovoItem("SILAGEM DE MILHO UMIDO", TipoDeEstoque.Insumo);
                 idMilhoSeco = cenario.NovoItem("MILHO SECO", TipoDeEstoque.Insumo);
             }
-            CenarioDeEstoques.NoBanco(() =>
+            HostFixture.NoBanco(() =>
             {
                 WorkingUnit.StartTransaction();
                 new ParametroDeSistemaRepository().AtualizaParametro("RACOES_ID_LOCAL_DE_ARMAZENAGEM", cenario.IdLocal, true);
@@ -91,7 +91,7 @@ namespace SelleZa.Tests
         /// <summary>A feed: a stock item of the feed group (its own stock account, apart from the ingredients').</summary>
         private int NovaRacao(string nome)
         {
-            return CenarioDeEstoques.NoBanco(() =>
+            return HostFixture.NoBanco(() =>
             {
                 var item = new ItemDeEstoqueBO { Nome = Unico(nome), Ativo = true, IdGrupo = idGrupoDeRacoes, IdUnidade = 1, IdTipo = TipoDeEstoque.Produto.Id, Tipo = TipoDeEstoque.Produto };
                 WorkingUnit.StartTransaction();
@@ -342,7 +342,7 @@ namespace SelleZa.Tests
         public void ProducaoDaBateladaRegistradaEEstornada()
         {
             var cenario = Parametriza();
-            CenarioDeEstoques.NoBanco(() =>
+            HostFixture.NoBanco(() =>
             {
                 // The accounting year the feed mill books production in, as the parameter screen sets it when still empty.
                 var parametros = new ParametroDeSistemaRepository();

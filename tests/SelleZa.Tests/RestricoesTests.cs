@@ -58,31 +58,14 @@ namespace SelleZa.Tests
                 Nome = nome, RazaoSocial = nome, CnpjCpf = Sorteio.Next(10000000, 99999999) + "000100", Ativa = true, Natureza = "Jurídica",
                 SerieNFServicos = Guid.NewGuid().ToString("N").Substring(0, 6), Enderecos = new ExtendedBindingList<EmpresaBO.Endereco>()
             };
-            CenarioDeComprasEVendas.NoBanco(() =>
+            HostFixture.NoBanco(() =>
             {
                 WorkingUnit.StartTransaction();
                 new EmpresaRepository().SalvaEmpresa(empresa);
                 WorkingUnit.CommitTransaction();
                 return empresa;
             });
-            return CenarioDeComprasEVendas.NoBanco(() => new EmpresaRepository().ListaEmpresas().First(e => e.Nome == nome));
-        }
-
-        /// <summary>Runs work on the database directly (rows no service creates), committed.</summary>
-        private static T NoBanco<T>(Func<AppDataContext, T> trabalho)
-        {
-            try
-            {
-                WorkingUnit.InitWithoutSession(HostFixture.Banco);
-                WorkingUnit.StartTransaction();
-                T resultado = trabalho(WorkingUnit.GetDb());
-                WorkingUnit.CommitTransaction();
-                return resultado;
-            }
-            finally
-            {
-                WorkingUnit.FinalizeWork();
-            }
+            return HostFixture.NoBanco(() => new EmpresaRepository().ListaEmpresas().First(e => e.Nome == nome));
         }
 
         [Fact]
@@ -266,12 +249,7 @@ namespace SelleZa.Tests
             var financeiro = host.Cliente<IFinanceiroService>("FinanceiroService");
             var financeiro3 = host.Cliente<IFinanceiroService3>("FinanceiroService3");
             var empresa = NovaEmpresa();
-            var banco = financeiro.SalvaBanco(Sid, new Banco { Codigo = Sorteio.Next(100, 999).ToString(), Nome = Unico("BANCO") });
-            var conta = financeiro.SalvaContaCorrente(Sid, new ContaCorrenteBO
-            {
-                IdEmpresa = empresa.Id, TipoDeConta = "BANCO CONTA MOVIMENTO", Nome = Unico("CONTA"), IdBanco = banco.Id, Numero = "12345", CodigoAgencia = "0001",
-                Situacao = "ATIVA", IdsUsuariosAutorizados = new List<int> { 1 }
-            });
+            var conta = host.NovaContaCorrente(empresa.Id);
             var fornecedor = new ClienteFornecedorBO
             {
                 Nome = Unico("FORNECEDOR"), Juridica = true, Cnpj = Sorteio.Next(10000000, 99999999) + "000199", IdMunicipio = financeiro3.ListaMunicipios(Sid).First().Id,
@@ -330,7 +308,7 @@ namespace SelleZa.Tests
             Assert.Contains(servico.ListaLocaisDeArmazenagemPermitidos(Sid), l => l.Id == idVazio);
             Assert.True(servico.ExcluiLocalDeArmazenagem(Sid, idVazio));
             Assert.DoesNotContain(servico.ListaLocaisDeArmazenagem(Sid), l => l.Id == idVazio);
-            Assert.Empty(CenarioDeEstoques.NoBanco(() => WorkingUnit.GetDb().GetTable<PermissaoDeLocalDeArmazenagem>().Where(p => p.IdLocalDeArmazenagem == idVazio).ToList()));
+            Assert.Empty(HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<PermissaoDeLocalDeArmazenagem>().Where(p => p.IdLocalDeArmazenagem == idVazio).ToList()));
         }
 
         /// <summary>
@@ -391,7 +369,7 @@ namespace SelleZa.Tests
         {
             var compras = host.Cliente<IComprasService>("ComprasService");
             var cenario = CenarioDeComprasEVendas.Do(host);
-            var unidades = CenarioDeComprasEVendas.NoBanco(() => new UnidadeDeMedidaRepository().ListaUnidades());
+            var unidades = HostFixture.NoBanco(() => new UnidadeDeMedidaRepository().ListaUnidades());
             int numero = cenario.NovoNumero();
             Func<NotaFiscalDeFornecedorBO> nova = () =>
             {
@@ -448,7 +426,7 @@ namespace SelleZa.Tests
         {
             var administracao = host.Cliente<IAdministracaoService>("AdministracaoService");
             var perfil = administracao.SalvaPerfil(Sid, new Perfil { Nome = Unico("PERFIL") });
-            var elemento = NoBanco(db =>
+            var elemento = HostFixture.NoBancoComTransacao(db =>
             {
                 var e = new ElementoDeInterface { Nome = Unico("TELA"), Disponivel = true };
                 db.GetTable<ElementoDeInterface>().InsertOnSubmit(e);
@@ -466,7 +444,7 @@ namespace SelleZa.Tests
             var pasta = administracao.SalvaPasta(Sid, new Pasta { Nome = Unico("PASTA") });
             erro = Assert.ThrowsAny<FaultException>(() => administracao.SalvaPermissoesDeAcessoAPasta(Sid, new List<PermissaoPasta> { new PermissaoPasta { IdPasta = pasta.Id, IdUsuario = -1, Selecionado = true } }));
             Assert.Equal("Usuário não encontrado!", erro.Message);
-            var usuario = NoBanco(db => new UsuarioDAO().Salva(new Usuario { Nome = Unico("USUARIO"), Senha = "x", Ativo = false, IdPerfil = 1 }));
+            var usuario = HostFixture.NoBancoComTransacao(db => new UsuarioDAO().Salva(new Usuario { Nome = Unico("USUARIO"), Senha = "x", Ativo = false, IdPerfil = 1 }));
             administracao.SalvaPermissoesDeAcessoAPasta(Sid, new List<PermissaoPasta> { new PermissaoPasta { IdPasta = pasta.Id, IdUsuario = usuario.Id, Selecionado = true } });
             Assert.Contains(administracao.ListaPermissoesDeAcessoAPasta(Sid, pasta.Id), p => p.IdUsuario == usuario.Id && p.Selecionado);
             administracao.ExcluiUsuario(Sid, usuario.Id);

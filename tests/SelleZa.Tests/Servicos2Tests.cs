@@ -40,7 +40,7 @@ namespace SelleZa.Tests
         /// <summary>The billable item a timesheet made (read straight from the table: the services give no lookup by origin).</summary>
         private static int IdDoFaturavelDaFolha(int idFolha)
         {
-            return CenarioDeComprasEVendas.NoBanco(() => WorkingUnit.GetDb().GetTable<FaturavelEntity>().Single(f => f.Origem == "Folha de serviços" && f.IdOrigem == idFolha).Id);
+            return HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<FaturavelEntity>().Single(f => f.Origem == "Folha de serviços" && f.IdOrigem == idFolha).Id);
         }
 
         /// <summary>A service contract item of the customer (timesheets bill through one), made with IServicosService.</summary>
@@ -292,7 +292,7 @@ namespace SelleZa.Tests
         public void ReciboGeradoAPartirDeFaturavel()
         {
             // A receipt carries the payer's address, so this customer is saved with its municipality, as the program's screen saves one.
-            var cliente = CenarioDeComprasEVendas.NoBanco(() =>
+            var cliente = HostFixture.NoBanco(() =>
             {
                 var clifor = new ClienteFornecedorBO { Nome = Unico("CLIENTE RECIBO"), Juridica = true, Cnpj = cenario.Cnpj(new Random(Guid.NewGuid().GetHashCode()).Next(30, 99)), Ativo = true, IsCliente = true, IdMunicipio = 1, Municipio = new MunicipioBO { Id = 1, Nome = "PORTO VELHO", SiglaDoEstado = "RO" }, FormaDeLancamentoDosRebates = Domain.constants.FormasDeLancamentoDeRebates.NaoSeAplica, IdsCategorias = new List<int>(), ContasCorrentes = new List<ClienteFornecedorBO.ContaCorrente>() };
                 WorkingUnit.StartTransaction();

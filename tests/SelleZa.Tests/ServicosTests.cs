@@ -44,7 +44,7 @@ namespace SelleZa.Tests
         {
             string nome = Unico("EMPRESA SERVICOS");
             string serie = Guid.NewGuid().ToString("N").Substring(0, 6);
-            CenarioDeComprasEVendas.NoBanco(() =>
+            HostFixture.NoBanco(() =>
             {
                 var empresa = new EmpresaBO { Nome = nome, RazaoSocial = nome, CnpjCpf = cenario.Cnpj(20 + new Random().Next(70)), Ativa = true, Natureza = "Jurídica", SerieNFServicos = serie, Enderecos = new ExtendedBindingList<EmpresaBO.Endereco>() };
                 WorkingUnit.StartTransaction();
@@ -52,7 +52,7 @@ namespace SelleZa.Tests
                 WorkingUnit.CommitTransaction();
                 return empresa;
             });
-            return CenarioDeComprasEVendas.NoBanco(() => new EmpresaRepository().ListaEmpresas().First(e => e.Nome == nome));
+            return HostFixture.NoBanco(() => new EmpresaRepository().ListaEmpresas().First(e => e.Nome == nome));
         }
 
         private NotaFiscalDeServicos NovaNota(EmpresaBO empresa, DateTime emissao, decimal valor)
@@ -98,7 +98,7 @@ namespace SelleZa.Tests
 
             string email = Unico("cliente") + "@exemplo.com.br";
             servico.RegistraEnvioDeNFesPorEmail(Sid, new List<SolicitacaoDeEnvioDeNFePorEmailDTO> { new SolicitacaoDeEnvioDeNFePorEmailDTO { IdNota = nota.Id, IdCliente = cenario.Cliente.Id, Destinatarios = email, AtualizarCadastroDoCliente = false } }, empresa.Id);
-            var envios = CenarioDeComprasEVendas.NoBanco(() => new TransacaoRealizadaRepository().Lista("NOTAS FISCAIS DE SERVIÇOS", nota.Id));
+            var envios = HostFixture.NoBanco(() => new TransacaoRealizadaRepository().Lista("NOTAS FISCAIS DE SERVIÇOS", nota.Id));
             Assert.Contains(envios, t => t.Transacao == "ENVIO POR E-MAIL");
         }
 

@@ -55,7 +55,7 @@ namespace SelleZa.Tests
             var banco = host.NovaContaContabil("DEVEDORA");
             var receita = host.NovaContaContabil("CREDORA");
             int idUnidade = contabilidade.SalvaUnidadeDeNegocio(Sid, new UnidadeDeNegocioBO { Nome = Unico("UN") }).Id;
-            CenarioDeComprasEVendas.NoBanco(() =>
+            HostFixture.NoBanco(() =>
             {
                 // The current year the offset is booked in, as the parameter screen sets it when still empty.
                 var parametros = new ParametroDeSistemaRepository();
@@ -101,7 +101,7 @@ namespace SelleZa.Tests
                     Profissional = Unico("PROFISSIONAL"), DescricaoDosServicos = "Horas de consultoria", ValorUnitario = 150M, ValorTotal = 450M, DataDeVencimento = DateTime.Today.AddDays(30),
                     Itens = new BindingList<ItemDeFolhaDeServicos> { new ItemDeFolhaDeServicos { DataDeExecucao = DateTime.Today, DescricaoDosServicos = "Visita", Quantidade = 3M, ValorUnitario = 150M, Valor = 450M } }
                 });
-                int idFaturavel = CenarioDeComprasEVendas.NoBanco(() => WorkingUnit.GetDb().GetTable<FaturavelEntity>().Single(f => f.Origem == "Folha de serviços" && f.IdOrigem == folha.Id).Id);
+                int idFaturavel = HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<FaturavelEntity>().Single(f => f.Origem == "Folha de serviços" && f.IdOrigem == folha.Id).Id);
                 Assert.Equal(1000M, servicos2.ListaFaturaveisIdentificados(Sid, new[] { idFaturavel }).Single().SaldoFaturamentoAntecipado);
 
                 servicos2.CompensaFaturavel(Sid, idFaturavel);
@@ -131,7 +131,7 @@ namespace SelleZa.Tests
         {
             var racao = host.Cliente<IRacaoService>("RacaoService");
             var estoques = CenarioDeEstoques.Do(host);
-            CenarioDeEstoques.NoBanco(() =>
+            HostFixture.NoBanco(() =>
             {
                 // The feed mill's store and company, as the parameter screen sets them when still empty.
                 var parametros = new ParametroDeSistemaRepository();
@@ -208,7 +208,7 @@ namespace SelleZa.Tests
             int idItemDaOrdem = compras.ListaItensDaOrdemDeCompra(Sid, ordem.IdOrdem).Single().Id;
 
             // the service order's billables as the DORNEVO reading makes them (origin "Ordem de serviço", IdOrigem = the order number)
-            CenarioDeComprasEVendas.NoBanco(() =>
+            HostFixture.NoBanco(() =>
             {
                 WorkingUnit.StartTransaction();
                 foreach (var parte in new[] { new { Valor = 300M, Situacao = "Faturamento autorizado" }, new { Valor = 120M, Situacao = "Aguardando encaminhamento" } })
@@ -222,7 +222,7 @@ namespace SelleZa.Tests
             });
 
             // the supplier invoice of that order, put in payables
-            var unidades = CenarioDeComprasEVendas.NoBanco(() => new UnidadeDeMedidaRepository().ListaUnidades());
+            var unidades = HostFixture.NoBanco(() => new UnidadeDeMedidaRepository().ListaUnidades());
             var nota = ComprasTests.LeNFe(() => new XmlDomainSerializer().DesserializaNotaFiscalDeFornecedor(ComprasTests.Dado("nfeProc_v4.00.xml"), new List<ItemDeEstoqueBO>(), unidades));
             int numero = cenario.NovoNumero();
             nota.Empresa = cenario.Empresa;
