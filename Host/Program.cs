@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.ServiceModel;
@@ -53,6 +54,8 @@ namespace Host
             // Under Mono each open service host keeps thread-pool threads waiting for requests; without
             // enough threads at hand the first calls wait for the pool to grow.
             ThreadPool.SetMinThreads(200, 200);
+            // a Brazilian installation: what the program writes (decimals, dates) and reads back agree in pt-BR
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.GetCultureInfo("pt-BR");
             List<ServiceHost> hosts = new List<ServiceHost>();
             foreach (Type serviceClass in ServiceClasses())
             {

@@ -31,5 +31,16 @@ namespace SelleZa.Tests
             Assert.NotNull(planejamento2.LoadFormOperacoesAgricolas(host.SessionId));
             Assert.False(planejamento2.ExisteOrcamentoOperacional(host.SessionId, -1));
         }
+
+        /// <summary>The program runs in pt-BR: a decimal setting is written and read back in the same culture.</summary>
+        [Fact]
+        public void PlantingAdjustmentCoefficientReadsBackAsSaved()
+        {
+            var planejamento = host.Cliente<IPlanejamentoAgricolaService>("PlanejamentoAgricolaService");
+            var preferencia = planejamento.ConsultaPreferenciasDeLavoura(host.SessionId).Preferencia;
+            preferencia.CoeficienteDeAjuste = 1.05m;
+            planejamento.SalvaPreferenciasLavoura(host.SessionId, preferencia);
+            Assert.Equal(1.05m, planejamento.ConsultaPreferenciasDeLavoura(host.SessionId).Preferencia.CoeficienteDeAjuste);
+        }
     }
 }
