@@ -134,6 +134,19 @@ namespace SelleZa.Tests
         }
 
         [Fact]
+        public void GrauDeContaContabilAlterado()
+        {
+            var grau = host.Graus().Last();
+            int digitos = grau.Digitos.Value;
+            grau.Digitos = digitos + 1;
+            servico.SalvaGrauDeContaContabil(host.SessionId, grau);
+            var lido = servico.ConsultaGrauDeContaContabil(host.SessionId, grau.Id);
+            grau.Digitos = digitos;
+            servico.SalvaGrauDeContaContabil(host.SessionId, grau);
+            Assert.Equal(digitos + 1, lido.Digitos);
+        }
+
+        [Fact]
         public void PlanoDeContas()
         {
             var conta = host.NovaContaContabil("DEVEDORA");
@@ -269,11 +282,12 @@ namespace SelleZa.Tests
         {
             var empresa = NovaEmpresa();
             var ano = servico.ConsultaOuCriaAnoAgricola(host.SessionId, new DateTime(2022, 6, 1));
-            var receita = host.NovaContaContabil("CREDORA");
+            var receita = host.NovaContaContabil("CREDORA", "RECEITA BRUTA");
             var caixa = host.NovaContaContabil("DEVEDORA");
             Lancamento(empresa, new DateTime(2022, 6, 2), 800m, caixa, receita, "VENDA");
-            var movimentos = servico.ListaMovimentosContabeisParaEncerramento(host.SessionId, ano.Id, empresa.Id);
-            Assert.NotNull(movimentos);
+            var movimento = servico.ListaMovimentosContabeisParaEncerramento(host.SessionId, ano.Id, empresa.Id).Single();
+            Assert.Equal(receita.Id, movimento.IdConta);
+            Assert.Equal(800m, movimento.ValorCredito);
             Assert.Contains(servico.ListaEncerramentosDeAno(host.SessionId, ano.Id), e => e.IdEmpresa == empresa.Id);
             Assert.Null(servico.ConsultaLancamentoDeEncerramentoDeExercicio(host.SessionId, ano.Id, empresa.Id));
             var erro = Assert.ThrowsAny<FaultException>(() => servico.ReverteEncerramentoDeAno(host.SessionId, ano.Id, empresa.Id));

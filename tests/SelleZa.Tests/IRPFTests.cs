@@ -103,6 +103,7 @@ namespace SelleZa.Tests
             var graus = host.Graus();
             var balancete = servico.ConsultaBalancete(host.SessionId, new FiltroDoBalanceteIRPFDTO { DataInicial = new DateTime(2022, 1, 1), DataFinal = new DateTime(2022, 12, 31), IdGrau = graus.Last().Id, IdsEmpresas = new List<int> { empresa.Id }, IncluirContasSemSaldo = false });
             Assert.Equal(2500m, balancete.Detalhes.Single(d => d.IdConta == conta.Id).SaldoInicial);
+            Assert.Equal(2500m, balancete.Detalhes.Single(d => d.IdConta == conta.IdContaMae).SaldoInicial);
 
             var razao = servico.ConsultaRazaoParaIRPF(host.SessionId, new FiltroDoRazaoIRPFDTO { DataInicial = new DateTime(2022, 1, 1), DataFinal = new DateTime(2022, 12, 31), IdContaContabil = conta.Id, IdsEmpresas = new List<int> { empresa.Id } });
             Assert.Equal(2500m, Math.Abs(razao.SaldoInicial.ValorSaldo ?? 0));

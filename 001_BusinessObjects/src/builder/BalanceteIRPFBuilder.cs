@@ -102,7 +102,7 @@ namespace BusinessObjects.builder
             var saldos = new List<SaldosIniciaisIRPFContainerDTO.Saldo>();
             foreach (var saldoEmpresa in saldosPorEmpresa)
             {
-                saldos.AddRange(saldoEmpresa.SaldosSemHierarquia);
+                saldos.AddRange(saldoEmpresa.SaldosSemHierarquia.Where(s => s.Saldos == null || !s.Saldos.Any()));
             }
                     
             var saldosPorContaContabil = from saldo in saldos

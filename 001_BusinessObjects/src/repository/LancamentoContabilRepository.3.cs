@@ -36,7 +36,7 @@ namespace BusinessObjects.repository
         }
 
         /// <summary>
-        /// Debit and credit totals per income-statement account (accounts with a DRE group) of the
+        /// Debit and credit totals per income-statement account (DRE group other than NÃO SE APLICA) of the
         /// company in the year, leaving out the closing entry itself, by reduced code.
         /// </summary>
         public List<MovimentoContabilDTO> ListaMovimentosContabeisParaEncerramento(int idAnoExercicio, int idEmpresa)
@@ -44,7 +44,7 @@ namespace BusinessObjects.repository
             var query = from partida in QueryViewPartida
                         where partida.LancamentoIdAnoAgricola == idAnoExercicio && partida.LancamentoIdEmpresa == idEmpresa
                               && partida.LancamentoOrigem != "EncerramentoDeExercicio"
-                              && partida.ContaGrupoDoDRE != null && partida.ContaGrupoDoDRE != ""
+                              && partida.ContaGrupoDoDRE != null && partida.ContaGrupoDoDRE != "" && partida.ContaGrupoDoDRE != "NÃO SE APLICA"
                         group partida by new { partida.PartidaIdContaContabil, partida.ContaCodigoReduzido, partida.ContaNome } into grupo
                         orderby grupo.Key.ContaCodigoReduzido
                         select new MovimentoContabilDTO

@@ -44,7 +44,8 @@ namespace BusinessObjects.service
         {
             try
             {
-                db.GetTable<T>().Attach(entity, true);
+                if (db.GetTable<T>().GetOriginalEntityState(entity) == null)
+                    db.GetTable<T>().Attach(entity, true);
                 db.SubmitChanges();
 
                 entity.State = State.consistent;
