@@ -449,15 +449,15 @@ namespace SelleZaDataServices.services
                 WorkingUnit.StartTransaction();
 
                 // Here the split depends on IdItemDeContrato, not on IdCliente as in the save
-                // method. The faturáveis are generated from the sheet as it arrived from the
-                // caller, before it is re-read and deleted.
+                // method. The faturáveis are deleted by the sheet as it arrived from the caller,
+                // before the sheet itself is re-read and deleted.
                 if (!folha.IdItemDeContrato.HasValue)
                 {
-                    new FaturavelRepository().GeraFaturaveis(folha);
+                    new FaturavelRepository().ExcluiFaturaveis(folha);
                 }
                 else
                 {
-                    new FaturavelRepository().GeraFaturavel(folha);
+                    new FaturavelRepository().ExcluiFaturavel(folha);
                 }
 
                 var manager = new FolhaDeServicosManager();

@@ -1,4 +1,10 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using BusinessObjects.dataContext;
+using Domain.bo;
+using Domain.dto;
+using Domain.entity;
 using SelleZaDataServices.services;
 using Xunit;
 
@@ -41,6 +47,52 @@ namespace SelleZa.Tests
             preferencia.CoeficienteDeAjuste = 1.05m;
             planejamento.SalvaPreferenciasLavoura(host.SessionId, preferencia);
             Assert.Equal(1.05m, planejamento.ConsultaPreferenciasDeLavoura(host.SessionId).Preferencia.CoeficienteDeAjuste);
+        }
+
+        private static T Insere<T>(AppDataContext db, T entidade) where T : class
+        {
+            db.GetTable<T>().InsertOnSubmit(entidade);
+            db.SubmitChanges();
+            return entidade;
+        }
+
+        /// <summary>A third-party order is posted to the services account (which demands a cost centre) with its planting's cost centre.</summary>
+        [Fact]
+        public void OrdemDeTerceiroEncerradaComOCentroDeCustoDaLavoura()
+        {
+            var cenario = CenarioDeComprasEVendas.Do(host);
+            string nome = Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+            var contaDeServicos = host.NovaContaContabil("DEVEDORA", "DESPESAS");
+            int idUnidade = host.NovaUnidadeDeNegocio();
+            int idCentro = host.Cliente<IContabilidadeGerencialService>("ContabilidadeGerencialService").SalvaCentroDeCusto(host.SessionId, new CentroDeCusto { Nome = "CC " + nome, Ativo = true, Tipo = "A", IdUnidade = idUnidade }).Id;
+            var administracao = host.Cliente<IAdministracaoService>("AdministracaoService");
+            var parametro = administracao.ConsultaParametroDeSistemaPorNome(host.SessionId, "CONTA_CONTABIL_SERVICOS_DE_TERCEIROS");
+            parametro.Valor = contaDeServicos.CodigoReduzido.ToString();
+            administracao.SalvaParametroDeSistema(host.SessionId, parametro);
+            var fornecedor = new ClienteFornecedorBO { Nome = "FORNECEDOR " + nome, Juridica = true, Cnpj = new Random(Guid.NewGuid().GetHashCode()).Next(10000000, 99999999) + "000177", IdMunicipio = 1, IsFornecedor = true, Ativo = true, IdContaFornecedor = host.NovaContaContabil("CREDORA").Id, IdsCategorias = new List<int>(), ContasCorrentes = new List<ClienteFornecedorBO.ContaCorrente>() };
+            int idFornecedor = host.Cliente<IFinanceiroService>("FinanceiroService").SalvaClienteFornecedor(host.SessionId, fornecedor).Id;
+            var controle = host.Cliente<IControleAgricolaService>("ControleAgricolaService");
+            var contrato = controle.SalvaContratoDeServico(host.SessionId, new ContratoDeServicoAgricola { IdEmpresa = cenario.Empresa.Id, IdFornecedor = idFornecedor, NumeroContrato = nome, DataInicio = DateTime.Today, DataTermino = DateTime.Today.AddYears(1), Ativo = true, OperacoesDeServico = new System.ComponentModel.BindingList<OperacaoDeContratoDeServicoAgricola>() });
+            var ordem = HostFixture.NoBancoComTransacao(db =>
+            {
+                var fazenda = Insere(db, new Fazenda { Nome = "FAZENDA " + nome, Ativa = 1, IdEmpresa = cenario.Empresa.Id, IdUnidadeDeNegocio = idUnidade });
+                var talhao = Insere(db, new Talhao { IdAnoAgricola = cenario.IdAnoAgricola, IdFazenda = fazenda.Id, Codigo = "T1", Nome = "TALHAO " + nome, AreaUtil = 10m });
+                var cultura = Insere(db, new Cultura { Nome = "CULTURA " + nome, Ativo = true, IdUnidadeDeMedida = 1 });
+                var lavoura = Insere(db, new Lavoura { IdAnoAgricola = cenario.IdAnoAgricola, IdEmpresa = cenario.Empresa.Id, IdFazenda = fazenda.Id, IdTalhao = talhao.Id, IdCultura = cultura.Id, IdCentroDeCusto = idCentro, Area = 10m, Situacao = true });
+                return new OrdemDeServicoBO
+                {
+                    IdAnoAgricola = cenario.IdAnoAgricola, DataDeEmissao = DateTime.Today, DataExecucaoInicial = DateTime.Today, DataExecucaoFinal = DateTime.Today, IdFazenda = fazenda.Id, IdCultura = cultura.Id,
+                    IdOperador = Insere(db, new Operador { Nome = "OPERADOR " + nome, Ativo = true }).Id, IdOperacaoAgricola = Insere(db, new OperacaoAgricola { Nome = "OPERACAO " + nome, IdUnidadeDeMedida = 1, Ativa = true }).Id,
+                    Situacao = "Em Aberto", QuantidadeDeLavouras = 1, AreaTotal = 10m, ValorPorHa = 25m, IdContratoDeServico = contrato.Id,
+                    Lavouras = new List<OrdemDeServicoBO.Lavoura> { new OrdemDeServicoBO.Lavoura { IdLavoura = lavoura.Id, Sequencia = 1, Area = 10m } }, Insumos = new List<OrdemDeServicoBO.Insumo>()
+                };
+            });
+            int idOrdem = controle.SalvaOrdemDeServicoBO(host.SessionId, ordem).Id;
+
+            controle.EncerraOrdemDeServico(host.SessionId, new EncerramentoDeOrdemDeServicoDTO { IdOrdem = idOrdem, DataRealizacao = DateTime.Today, HorasTrabalhadas = 2m });
+            var encerrada = controle.ConsultaOrdemDeServico(host.SessionId, idOrdem);
+            Assert.Equal("Encerrada", encerrada.Situacao);
+            Assert.Equal(idCentro, encerrada.Lavouras.Single().IdCentroDeCusto);
         }
     }
 }

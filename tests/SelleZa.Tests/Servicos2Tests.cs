@@ -128,8 +128,11 @@ namespace SelleZa.Tests
             Assert.Equal(450M, faturavel.ValorTotal);
             Assert.Equal("Aguardando autorização", faturavel.Situacao);
 
+            // The sheet's billable leaves the billing queue with it; only an authorized one may be deleted.
+            servico.AutorizaFaturamentoDeFolhaDeServicos(Sid, folha.Id);
             servico.ExcluiFolhaDeServicos(Sid, consultada);
             Assert.Null(servico.ConsultaFolhaDeServicos(Sid, folha.Id));
+            Assert.Empty(servico.ListaFaturaveisIdentificados(Sid, new[] { faturavel.Id }));
         }
 
         [Fact]

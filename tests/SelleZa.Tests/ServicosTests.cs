@@ -189,7 +189,7 @@ namespace SelleZa.Tests
                 FormaDeCobranca = "Mensal",
                 FormaDeRemuneracao = "Apuração mensal"
             };
-            contrato.Itens.Add(new ContratoDeServicos.Item { IdServico = idServico, DescricaoParaNF = "Assessoria", FormaDeRemuneracao = "Apuração mensal", ValorTotal = 100M, DiaDeVencimento = 10, IdSacado = cenario.Cliente.Id, IdContaDeReceita = 1, Parcelas = new List<ContratoDeServicos.Parcela>(), ParcelasExcluidas = new List<ContratoDeServicos.Parcela>() });
+            contrato.Itens.Add(new ContratoDeServicos.Item { IdServico = idServico, DescricaoParaNF = "Assessoria", FormaDeRemuneracao = "Apuração mensal", ValorTotal = 100M, DiaDeVencimento = 10, IdSacado = cenario.Cliente.Id, IdContaDeReceita = 1, Parcelas = new List<ContratoDeServicos.Parcela> { new ContratoDeServicos.Parcela { DataDeVencimento = DateTime.Today, Valor = 100M, Situacao = "Aguardando autorização", IdSacado = cenario.Cliente.Id } }, ParcelasExcluidas = new List<ContratoDeServicos.Parcela>() });
             return servico.SalvaContrato(Sid, contrato);
         }
 
@@ -212,8 +212,10 @@ namespace SelleZa.Tests
             Assert.Contains("IGPM", servico.ListaIndicesDeReajustesDeContratos(Sid));
             Assert.Contains("Em andamento", servico.ListaSituacoesDeProjetos(Sid));
 
+            int idParcela = consultado.Itens.Single().Parcelas.Single().Id;
             servico.ExcluiContrato(Sid, consultado);
             Assert.Null(servico.ConsultaContrato(Sid, contrato.Id));
+            Assert.Empty(host.Cliente<IServicosService2>("ServicosService2").ListaFaturaveisIdentificados(Sid, new[] { idParcela }));
             var erro = Assert.ThrowsAny<FaultException>(() => servico.ExcluiContrato(Sid, consultado));
             Assert.Equal("Contrato não encontrado!", erro.Message);
         }

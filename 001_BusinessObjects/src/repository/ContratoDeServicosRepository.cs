@@ -252,6 +252,7 @@ namespace BusinessObjects.repository
                 if (entity == null)
                     throw new Exception("Contrato não encontrado!");
 
+                new FaturavelRepository().ExcluiFaturaveis(contrato.Itens);
                 Db.GetTable<ContratoDeServicosEntity>().DeleteOnSubmit(entity);
 
                 Db.SubmitChanges();

@@ -149,7 +149,7 @@ namespace BusinessObjects.repository
                            IdFazenda = lavoura.IdFazenda,
                            Area = lavouraDaOrdem.Area,
                            AreaDaLavoura = lavoura.Area,
-                           IdCentroDeCusto = lavouraDaOrdem.IdCentroDeCusto,
+                           IdCentroDeCusto = lavoura.IdCentroDeCusto,
                            IdUnidadeDeNegocio = fazenda.IdUnidadeDeNegocio,
                            NomeDaCultura = cultura.Nome,
                            NomeDaVariedade = variedade == null ? null : variedade.Nome,
