@@ -7,6 +7,7 @@ using BusinessObjects.repository;
 using Domain.bo;
 using Domain.constants;
 using Domain.entity;
+using Domain.ixverencao;
 using MySql.Data.MySqlClient;
 using SelleZaDataServices.services;
 using Xunit;
@@ -59,6 +60,7 @@ namespace SelleZa.Tests
             {
                 EsperaPeloPoolDeThreads();
                 proximaOS = Sorteio.Next(100000000, 1000000000);
+                int idGrupo = CenarioDeEstoques.Do(host).IdGrupo;
                 NoBanco(() =>
                 {
                     WorkingUnit.StartTransaction();
@@ -68,8 +70,8 @@ namespace SelleZa.Tests
                     Cliente = NovoClienteFornecedor("CLIENTE DORNEVO", Cnpj(1), true, false);
                     Orgao = NovoClienteFornecedor("ORGAO DO EMPENHO", Cnpj(2), true, false);
                     Fornecedor = NovoClienteFornecedor("OFICINA", Cnpj(3), false, true);
-                    IdItemPecas = NovoItem("PECAS DORNEVO " + execucao);
-                    IdItemServicos = NovoItem("SERVICOS DORNEVO " + execucao);
+                    IdItemPecas = NovoItem("PECAS DORNEVO " + execucao, idGrupo);
+                    IdItemServicos = NovoItem("SERVICOS DORNEVO " + execucao, idGrupo);
                     new FaixaDePrazoDePagamentoRepository().SalvaFaixa(new FaixaDePrazoDePagamentoBO
                     {
                         ValorLimite = 999999999M,
@@ -206,9 +208,9 @@ namespace SelleZa.Tests
             return clifor;
         }
 
-        private static int NovoItem(string nome)
+        private static int NovoItem(string nome, int idGrupo)
         {
-            var item = new ItemDeEstoqueBO { Nome = nome, Ativo = true, IdGrupo = 1, IdUnidade = 1, IdTipo = 1 };
+            var item = new ItemDeEstoqueBO { Nome = nome, Ativo = true, IdGrupo = idGrupo, IdUnidade = 1, IdTipo = 1 };
             new ItemDeEstoqueRepository().SalvaItem(item);
             return item.Id;
         }
@@ -394,7 +396,8 @@ namespace SelleZa.Tests
         [Fact]
         public void AFeeWithAnUnknownAgencyBecomesAnExceptionAndReprocessingResolvesIt()
         {
-            var cnpjDesconhecido = cenario.Cnpj(11);
+            // the agency is registered through the service, which takes a CNPJ with valid check digits
+            var cnpjDesconhecido = Enumerable.Range(0, 100).Select(d => cenario.Cnpj(11).Substring(0, 12) + d.ToString("D2")).First(Domain.service.ValidadorDeCnpj.Valida);
             var sequencia = TaxaNoDornevo(cnpjDesconhecido, 80M);
 
             Assert.Equal(1, servico.RealizaLeituraDORNEVOImediata(host.SessionId));
@@ -402,17 +405,14 @@ namespace SelleZa.Tests
             var taxa = NoBanco(() => WorkingUnit.GetDb().GetTable<TaxaDeAdministracaoDORNEVOEntity>().Single(t => t.CnpjDoCliente == cenario.Cliente.Cnpj && t.SequenciaRegistro == sequencia));
             var excecao = Assert.Single(servico.ListaExcecoesDORNEVO(host.SessionId), e => e.Objeto == "Taxa Adm." && e.IdObjeto == taxa.Id);
 
-            var orgao = NoBanco(() =>
+            var idOrgao = servico.SalvaClienteFornecedor(host.SessionId, new ClienteFornecedorIxverendo
             {
-                WorkingUnit.StartTransaction();
-                var novo = NovoClienteFornecedor("ORGAO DA TAXA", cnpjDesconhecido, true, false);
-                WorkingUnit.CommitTransaction();
-                return novo;
+                Nome = "ORGAO DA TAXA " + cnpjDesconhecido, NomeFantasia = "ORGAO DA TAXA", Juridica = true, Cnpj = cnpjDesconhecido, NomeDoMunicipio = "PORTO VELHO", SiglaDaUnidadeDaFederacao = "RO", Cliente = true, Ativo = true
             });
             servico.ReprocessaExcecoesDORNEVO(host.SessionId, new[] { excecao.Id });
 
             Assert.DoesNotContain(servico.ListaExcecoesDORNEVO(host.SessionId), e => e.Id == excecao.Id);
-            Assert.Equal(orgao.Id, Assert.Single(Faturaveis("Taxa de administração", taxa.Id)).IdSacado);
+            Assert.Equal(idOrgao, Assert.Single(Faturaveis("Taxa de administração", taxa.Id)).IdSacado);
         }
 
         [Fact]

@@ -122,6 +122,24 @@ namespace SelleZa.Tests
         }
 
         [Fact]
+        public void ClienteFornecedorIsEditedAfterItsEmailAndItsServiceInvoiceModelAreUpdated()
+        {
+            var fornecedor = NovoFornecedor();
+            servico.AtualizaEmailsDeClientesFornecedores(host.SessionId, new List<AtualizacaoDeEmailDTO> { new AtualizacaoDeEmailDTO { Id = fornecedor.Id, Email = "notas@fornecedor.com.br" } });
+            var lido = servico.ListaClientesFornecedores(host.SessionId).Single(c => c.Id == fornecedor.Id);
+            lido.Telefone = "1111-1111";
+            servico.SalvaClienteFornecedor(host.SessionId, lido);
+
+            int idModelo = Sorteio.Next(1000000, int.MaxValue);
+            servico.AtualizaVinculosDeClientesComModeloDeNFDeServicos(host.SessionId, idModelo, new[] { fornecedor.Id });
+            lido = servico.ListaClientesFornecedores(host.SessionId).Single(c => c.Id == fornecedor.Id);
+            Assert.Equal(idModelo, lido.IdModeloNFServicos);
+            lido.Telefone = "2222-2222";
+            servico.SalvaClienteFornecedor(host.SessionId, lido);
+            Assert.Equal("2222-2222", servico.ListaClientesFornecedores(host.SessionId).Single(c => c.Id == fornecedor.Id).Telefone);
+        }
+
+        [Fact]
         public void ContasCorrentesAreSavedConsultedListedAndDeleted()
         {
             var empresa = NovaEmpresa();
@@ -375,7 +393,11 @@ namespace SelleZa.Tests
             var pagamento = Assert.Single(baixada.Pagamentos);
 
             servico.CancelaBaixaDeContasAPagarContraAdiantamento(host.SessionId, pagamento.Id);
-            Assert.Empty(servico.ConsultaContaAPagar(host.SessionId, titulo.Id).Pagamentos ?? new List<PagamentoDeTitulo>());
+            var cancelada = servico.ConsultaContaAPagar(host.SessionId, titulo.Id);
+            Assert.Empty(cancelada.Pagamentos ?? new List<PagamentoDeTitulo>());
+            // the bill is open again: nothing paid
+            Assert.Equal(0m, cancelada.ValorPago);
+            Assert.Equal(0m, cancelada.ValorPrincipalPago);
         }
 
         [Fact]

@@ -800,7 +800,7 @@ namespace BusinessObjects.manager
         }
 
         // The paid totals of a bill lose what the cancelled payment had added to them.
-        private void retiraTotaisPagos(ContaAPagar titulo, PagamentoDeTitulo pagamento)
+        internal void retiraTotaisPagos(ContaAPagar titulo, PagamentoDeTitulo pagamento)
         {
             titulo.ValorPago -= pagamento.ValorPago;
             titulo.ValorPrincipalPago -= pagamento.ValorPrincipal;

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using BusinessObjects.cache;
 using Domain.entity;
 using Domain.ixverencao;
 
@@ -108,6 +109,9 @@ namespace BusinessObjects.repository
 
             // The service returns the generated key.
             clifor.Id = entity.Id;
+
+            // ClienteFornecedorRepository's per-database cache is loaded again on its next read, so it holds the saved row.
+            CacheProvider.RecuperaCache(Db.Connection.Database).ClientesFornecedores = null;
         }
 
         public void Exclui(int id)
@@ -119,6 +123,10 @@ namespace BusinessObjects.repository
 
             Db.GetTable<ClienteFornecedorEntity>().DeleteOnSubmit(entity);
             Db.SubmitChanges();
+
+            // Taken out of ClienteFornecedorRepository's per-database cache, as its own delete does.
+            var cache = CacheProvider.RecuperaCache(Db.Connection.Database).ClientesFornecedores;
+            if (cache != null) cache.Exclui(id);
         }
     }
 }

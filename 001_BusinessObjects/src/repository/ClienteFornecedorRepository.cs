@@ -248,19 +248,18 @@ namespace BusinessObjects.repository
                         cliente.Email = email;
                     }
 
+                    Db.SubmitChanges();
+
                     var clienteBO = ConsultaClienteFornecedor(atualizacao.Id);
                     if (clienteBO != null)
                     {
                         clienteBO.Email = email;
-                        // The cache gets the timestamp from before SubmitChanges, which runs only
-                        // after the loop.
+                        // The cache gets the timestamp of the row just submitted.
                         clienteBO.TimeStamp = cliente.TimeStamp;
                         cache.Atualiza(clienteBO);
                     }
                 }
             }
-
-            Db.SubmitChanges();
         }
 
         public void AtualizaEmails(List<SolicitacaoDeEnvioDeFaturaDeServicosPorEmailDTO> solicitacoes)
@@ -401,10 +400,10 @@ namespace BusinessObjects.repository
                     {
                         var clienteEntity = clientesEntities[clienteAAtualizar.Id];
                         clienteEntity.IdModeloNFServicos = clienteAAtualizar.IdModeloNFServicos;
+                        Db.SubmitChanges();
+                        clienteAAtualizar.TimeStamp = clienteEntity.TimeStamp;
                     }
                 }
-
-                Db.SubmitChanges();
             }
             catch (Exception e)
             {

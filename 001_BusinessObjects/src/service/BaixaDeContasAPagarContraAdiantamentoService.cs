@@ -162,6 +162,7 @@ namespace BusinessObjects.service
             titulo.ValorDosJurosProvisionados += pagamento.ValorBaixaProvisaoJuros;
             // The total is rebuilt from its parts, e.g. 1000 - 50 + 20 + 10 + 30 + 0 + 5 = 1015.
             titulo.Valor = titulo.ValorPrincipal - titulo.ValorDosDescontos + titulo.ValorDaMulta + titulo.ValorDosJurosPagos + titulo.ValorDosJurosProvisionados + titulo.ValorDeOutrosAcrescimos + titulo.ValorDaVariacaoCambial;
+            new ContasAPagarManager().retiraTotaisPagos(titulo, pagamento);
 
             // The accounting entries are deleted through the repository before the advance row
             // they point to is removed.
