@@ -226,7 +226,7 @@ namespace BusinessObjects.manager
                     Nome = grupo.Nome,
                     Itens = new BindingList<ComposicaoDeContaDeOrcamentoDTO.ItemDTO>()
                 };
-                foreach (var item in itens.Where(i => i.Grupo != null && i.Grupo.Id == grupo.Id).OrderBy(i => i.Nome))
+                foreach (var item in itens.Where(i => i.IdGrupo == grupo.Id).OrderBy(i => i.Nome))
                 {
                     var preco = precos.FirstOrDefault(p => p.IdItemDeEstoque == item.Id);
                     grupoDto.Itens.Add(new ComposicaoDeContaDeOrcamentoDTO.ItemDTO
@@ -329,7 +329,7 @@ namespace BusinessObjects.manager
                     IdItemDeEstoque = item.Id,
                     NomeDoItemDeEstoque = item.Nome,
                     Unidade = item.Unidade == null ? null : item.Unidade.Abreviatura,
-                    IdGrupoDeEstoque = item.Grupo == null ? 0 : item.Grupo.Id,
+                    IdGrupoDeEstoque = item.IdGrupo,
                     Coeficientes = new List<decimal?>(),
                     Areas = new List<decimal?>()
                 };

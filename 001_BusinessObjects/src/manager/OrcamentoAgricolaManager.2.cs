@@ -33,8 +33,7 @@ namespace BusinessObjects.manager
             var anoPadrao = new PreferenciaDeUsuarioRepository().ConsultaPreferencia(idUsuario, "ID_ANO_AGRICOLA");
             var safraPadrao = new PreferenciaDeUsuarioRepository().ConsultaPreferencia(idUsuario, "SAFRA");
 
-            // Without a stored year preference the filter uses year id 0. The year and crop-name
-            // lookups below then depend on how that id is handled.
+            // Without a stored year preference the filter uses year id 0, which has no name.
             filtro.IdAno = anoPadrao == null ? 0 : anoPadrao.ValorDaVariavel.ToInt();
             filtro.Safra = safraPadrao == null ? "VERÃO" : safraPadrao.ValorDaVariavel;
             filtro.IdsEmpresas = new EmpresaRepository().ListaEmpresas().OrderBy(c => c.Id).Select(c => c.Id).ToList();
@@ -50,7 +49,7 @@ namespace BusinessObjects.manager
                                       lavoura.IdAnoAgricola == filtro.IdAno && lavoura.Safra == filtro.Safra
                                   select new { cultura, lavoura }).Select(a => a.cultura.Id).ToList();
 
-            filtro.NomeAno = new AnoAgricolaRepository().ConsultaAno(filtro.IdAno).AnoFormatado;
+            filtro.NomeAno = new AnoAgricolaRepository().ConsultaAno(filtro.IdAno)?.AnoFormatado;
             // The farm and crop names are appended with a " - " prefix only when the filter
             // narrows to a single item. Otherwise they are left empty.
             filtro.NomeFazenda = filtro.IdsFazendas.Count == 1 ? " - " + FazendaDAO.Get(db, filtro.IdsFazendas.First()).Nome : string.Empty;

@@ -37,14 +37,14 @@ namespace BusinessObjects.manager
         {
             errorMessage = string.Empty;
             // All cost records for this version and account are loaded once. They are then matched
-            // in memory by field and stock item.
+            // in memory by field, stock item and operation.
             var custos = CustoVariavelDeLavouraDAO.GetCustos(dto.IdVersao, dto.IdContaContabil).ToList();
             CustoVariavelDeLavoura custo;
             foreach (var itemDto in dto.Itens.Where(c => !c.IsTotal))
             {
                 foreach (var colunaDto in dto.Colunas)
                 {
-                    custo = custos.FirstOrDefault(c => c.IdLavoura == itemDto.IdLavoura && c.IdItemDeEstoque == colunaDto.IdItemDeEstoque);
+                    custo = custos.FirstOrDefault(c => c.IdLavoura == itemDto.IdLavoura && c.IdItemDeEstoque == colunaDto.IdItemDeEstoque && c.IdServico == colunaDto.IdOperacao);
                     if (custo == null)
                     {
                         custo = new CustoVariavelDeLavoura
