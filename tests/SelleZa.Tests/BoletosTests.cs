@@ -12,8 +12,10 @@ namespace SelleZa.Tests
 {
     /// <summary>
     /// MitaLia's services through the named pipe: each MitaLiaFacade call starts a real MitaLia process (MitaLia.exe beside
-    /// BrinoVel.dll) that does the work with the CobreBemX stand-in. One class, so the single-instance pipe is never shared.
+    /// BrinoVel.dll) that does the work with the CobreBemX stand-in. In the services' collection (whose slips go through the
+    /// same pipe), so the single-instance pipe is never shared.
     /// </summary>
+    [Collection("Host")]
     public class BoletosTests
     {
         private const string Licenca = "Banco=237";
@@ -51,7 +53,7 @@ namespace SelleZa.Tests
         }
 
         /// <summary>Modulo 11, weights 2 to 9 from the right; 10 and 11 give 0.</summary>
-        private static int Modulo11(string numero)
+        internal static int Modulo11(string numero)
         {
             int soma = 0, peso = 2;
             for (int i = numero.Length - 1; i >= 0; i--)
@@ -253,7 +255,7 @@ namespace SelleZa.Tests
             return arquivo;
         }
 
-        private static string Linha(params object[] campos)
+        internal static string Linha(params object[] campos)
         {
             char[] linha = new string(' ', 400).ToCharArray();
             for (int i = 0; i < campos.Length; i += 2)

@@ -331,6 +331,103 @@ namespace SelleZa.Tests
         }
 
         [Fact]
+        public void BoletosAreMadeForEveryInstalmentOfAnInvoice()
+        {
+            var conta = NovaConta();
+            var fatura = host.Cliente<IVendasService>("VendasService").SalvaFatura(host.SessionId, new FaturaBO
+            {
+                TipoDeFatura = "Serviços", DataDeEmissao = DateTime.Today, IdEmpresa = conta.IdEmpresa, IdCliente = NovoFornecedor().Id, Observacoes = Unico("FATURA"),
+                Itens = new System.ComponentModel.BindingList<FaturaBO.Item>(), Descontos = new System.ComponentModel.BindingList<FaturaBO.Desconto>(),
+                Duplicatas = new System.ComponentModel.BindingList<FaturaBO.Duplicata>
+                {
+                    new FaturaBO.Duplicata { NumeroParcela = "1", DataVencimento = DateTime.Today.AddDays(30), Valor = 100m },
+                    new FaturaBO.Duplicata { NumeroParcela = "2", DataVencimento = DateTime.Today.AddDays(60), Valor = 200m }
+                }
+            });
+            var boletos = servico.GeraBoletosBancariosAPartirDeFaturas(host.SessionId, new List<int> { fatura.Id }, conta.Id);
+            Assert.Equal(new[] { 100m, 200m }, boletos.Select(b => b.Valor));
+        }
+
+        [Fact]
+        public void BoletosKeepTheAccountSavableAndAreFoundAndSettledByTheirNossoNumero()
+        {
+            var financeiro = host.Cliente<IFinanceiroService>("FinanceiroService");
+            var financeiro2 = host.Cliente<IFinanceiroService2>("FinanceiroService2");
+            var administracao = host.Cliente<IAdministracaoService>("AdministracaoService");
+            var historico = administracao.ConsultaParametroDeSistemaPorNome(host.SessionId, "HISTORICO_RECEBIMENTOS_DE_TITULOS");
+            // a return file's receipts are consolidated: their description repeats the block in braces per receivable
+            if (historico.Valor == null || !historico.Valor.Contains("{"))
+            {
+                historico.Valor = "RECEBTO [NomeDoCliente] {[NumeroDocumento]}";
+                administracao.SalvaParametroDeSistema(host.SessionId, historico);
+            }
+            // a collection account whose licence is for bank 001: a nosso número of 10 digits
+            var conta = NovaConta();
+            string numero = Sorteio.Next(1000000, 9999999).ToString("0000000000");
+            conta.Numero = Sorteio.Next(100000, 999999).ToString();
+            conta.ProximoNossoNumero = numero;
+            conta.IdContaContabil = host.NovaContaContabil("DEVEDORA").Id;
+            conta = financeiro.SalvaContaCorrente(host.SessionId, conta);
+            HostFixture.NoBancoComTransacao(db => { db.GetTable<LicencaCobranca>().InsertOnSubmit(new LicencaCobranca { IdContaCorrente = conta.Id, Licenca = "Banco=001" }); db.SubmitChanges(); return 0; });
+            // a receivable posted against the customer, as receiving requires
+            var cliente = NovoFornecedor();
+            int idAno = CenarioDeComprasEVendas.AnoAgricola(DateTime.Today);
+            var titulo = financeiro2.SalvaContaAReceber(host.SessionId, new ContaAReceber
+            {
+                IdAnoAgricola = idAno, IdEmpresa = conta.IdEmpresa, IdCliente = cliente.Id, IdMoeda = 1, Tipo = "Titulo", NumeroDocumento = Guid.NewGuid().ToString("N").Substring(0, 8), NumeroParcela = "1",
+                DataEmissao = DateTime.Today, DataVencimento = DateTime.Today.AddDays(10), DataFluxoDeCaixa = DateTime.Today.AddDays(10), ValorPrincipal = 70m, Origem = "Contas a receber",
+                LancamentoContabil = new LancamentoContabilBO
+                {
+                    IdAnoAgricola = idAno, IdEmpresa = conta.IdEmpresa, DataReferencia = DateTime.Today, Historico = "VENDA", Origem = "ContasAReceber", Valor = 70m,
+                    Partidas = new System.ComponentModel.BindingList<LancamentoContabilBO.Partida>
+                    {
+                        new LancamentoContabilBO.Partida { IdContaContabil = host.NovaContaContabil("DEVEDORA").Id, ValorDebito = 70m, IdClienteFornecedor = cliente.Id },
+                        new LancamentoContabilBO.Partida { IdContaContabil = host.NovaContaContabil("CREDORA").Id, ValorCredito = 70m }
+                    }
+                }
+            });
+
+            var boleto = Assert.Single(servico.GeraBoletosBancariosAPartirDeContasAReceber(host.SessionId, new List<int> { titulo.Id }, conta.Id));
+            Assert.Equal(numero + "-" + BoletosTests.Modulo11(numero), boleto.NossoNumeroCompleto);
+            // the account saves after the slip and after the adjustment moved its next number
+            string proximo = (long.Parse(numero) + 1).ToString("0000000000");
+            var lida = financeiro.ConsultaContaCorrente(host.SessionId, conta.Id);
+            Assert.Equal(proximo, lida.ProximoNossoNumero);
+            lida.ProximoNossoNumero = numero;
+            financeiro.SalvaContaCorrente(host.SessionId, lida);
+            servico.AjustaNossoNumeroDosBoletosBancarios(host.SessionId, conta.Id);
+            lida = financeiro.ConsultaContaCorrente(host.SessionId, conta.Id);
+            Assert.Equal(proximo, lida.ProximoNossoNumero);
+            financeiro.SalvaContaCorrente(host.SessionId, lida);
+
+            Assert.Equal(boleto.Id, Assert.Single(servico.ListaBoletosBancariosPeloNossoNumero(host.SessionId, new List<string> { boleto.NossoNumeroCompleto }, conta.Numero)).Id);
+            Assert.Equal(boleto.Id, servico.ConsultaBoletoBancarioPeloNossoNumero(host.SessionId, boleto.NossoNumeroCompleto, titulo.Id).Id);
+
+            // a return file's payment, read by the component, settles the slip's receivable
+            string hoje = DateTime.Today.ToString("ddMMyy"), arquivo = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(arquivo, string.Join("\r\n", BoletosTests.Linha(1, "02RETORNO", 77, "001", 95, hoje, 109, "00001", 395, "000001"),
+                BoletosTests.Linha(1, "1", 63, "0" + numero + BoletosTests.Modulo11(numero), 109, "06", 111, hoje, 254, "0000000007000", 296, hoje, 395, "000002"),
+                BoletosTests.Linha(1, "9", 395, "000003")) + "\r\n");
+            var componente = new CobreBemX.ContaCorrenteClass { ArquivoLicencaTexto = "Banco=001" };
+            componente.ArquivoRetorno.Diretorio = System.IO.Path.GetDirectoryName(arquivo);
+            componente.ArquivoRetorno.Arquivo = System.IO.Path.GetFileName(arquivo);
+            componente.ArquivoRetorno.Layout = "CNAB400";
+            componente.CarregaArquivosRetorno();
+            var ocorrencia = componente.OcorrenciasCobranca.Single();
+            financeiro2.SalvaArquivoDeRetornoDeCobranca(host.SessionId, new ArquivoDeRetornoDeCobrancaDTO
+            {
+                IdContaCorrente = conta.Id, Sequencia = componente.ArquivoRetorno.Sequencia, Nome = componente.ArquivoRetorno.Arquivo, DataDaGravacao = componente.ArquivoRetorno.DataGravacao,
+                Detalhes = new List<ArquivoDeRetornoDeCobrancaDTO.Detalhe> { new ArquivoDeRetornoDeCobrancaDTO.Detalhe
+                {
+                    NossoNumero = ocorrencia.NossoNumero, CodigoDaOcorrencia = ocorrencia.CodigoOcorrencia, IsPagamento = ocorrencia.Pagamento,
+                    DataDaOcorrencia = ocorrencia.DataOcorrencia, DataDoCredito = ocorrencia.DataCredito, ValorRecebido = (decimal)ocorrencia.ValorPago
+                } }
+            });
+            Assert.Equal(70m, financeiro2.ConsultaContaAReceber(host.SessionId, titulo.Id).ValorPrincipalRecebido);
+            Assert.Contains(financeiro2.ListaOcorrenciasDeCobranca(host.SessionId, DateTime.Today, DateTime.Today), o => o.IdContaAReceber == titulo.Id);
+        }
+
+        [Fact]
         public void DocumentosEmMoedaEstrangeiraUnknownAreNone()
         {
             Assert.Empty(servico.ListaDocumentosEmMoedaEstrangeira(host.SessionId, "CONTA A PAGAR", new List<int> { int.MaxValue }));
@@ -383,19 +480,26 @@ namespace SelleZa.Tests
         }
 
         [Fact]
-        public void ProjecaoDeSaldoSumsTheMovementsDueAndToCome()
+        public void ProjecaoDeSaldoSumsTheMovementsDueAndToComeLessTheAuthorisedPayments()
         {
             var conta = NovaConta();
-            // an account without any movement due has no current balance to project from: LINQ to SQL's SUM over no rows
-            var erro = Assert.Throws<FaultException<ExceptionDetail>>(() => servico.ConsultaProjecaoDeSaldoEmContaCorrente(host.SessionId, DateTime.Today.AddDays(60), conta.Id, 0));
-            Assert.Contains("null value cannot be assigned", erro.Message);
+            // an account without any movement due starts from zero
+            Assert.Equal(0m, servico.ConsultaProjecaoDeSaldoEmContaCorrente(host.SessionId, DateTime.Today.AddDays(60), conta.Id, 0).ValorDoSaldoAtual);
 
-            NovaMovimentacao(conta, DateTime.Today.AddDays(-10), "ENTRADA", 1000m);
+            NovaMovimentacao(conta, DateTime.Today.AddDays(-10), "ENTRADA", 1000m, true);
             NovaMovimentacao(conta, DateTime.Today.AddDays(-5), "SAIDA", 300m);
             NovaMovimentacao(conta, DateTime.Today.AddDays(30), "SAIDA", 200m);
+            // payments authorised up to the projection date go out; one authorised after it does not count
+            int idTitulo = NovaContaAPagar(conta.IdEmpresa, NovoFornecedor().Id, 2250m).Id;
+            foreach (var dias in new[] { 20, 90 })
+                servico.SalvaAutorizacaoDePagamento(host.SessionId, new AutorizacaoDePagamentoBO
+                {
+                    DataDeReferencia = DateTime.Today.AddDays(dias), IdContaCorrente = conta.Id, IdEmpresa = conta.IdEmpresa,
+                    Itens = new List<AutorizacaoDePagamentoBO.Item> { new AutorizacaoDePagamentoBO.Item { IdContaAPagar = idTitulo, ValorAutorizado = dias == 20 ? 2250m : 1000m } }
+                });
             var projecao = servico.ConsultaProjecaoDeSaldoEmContaCorrente(host.SessionId, DateTime.Today.AddDays(60), conta.Id, 0);
             Assert.Equal(700m, projecao.ValorDoSaldoAtual);
-            Assert.Equal(-200m, projecao.ValorDaMovimentacaoFutura);
+            Assert.Equal(-200m - 2250m, projecao.ValorDaMovimentacaoFutura);
         }
 
         [Fact]

@@ -78,7 +78,7 @@ namespace BusinessObjects.dao {
 							nomeDaEmpresa = empresa.Nome,
 							nomeDaMoeda = moeda.Nome,
 							simboloDaMoeda = moeda.Simbolo,
-							nomeDaUnidade = unidade.Nome,
+							nomeDaUnidade = unidade == null ? null : unidade.Nome,
 							nomeDoCliente = cliente.Nome,
 							nomeFantasiaDoCliente = cliente.NomeFantasia,
 							emailDoCliente = cliente.Email,

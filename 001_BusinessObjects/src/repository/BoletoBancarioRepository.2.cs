@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using BusinessObjects.cache;
 using Domain.bo;
 using Domain.entity;
 
@@ -55,8 +56,9 @@ namespace BusinessObjects.repository
         /// Issues one slip per receivable on the current account: the drawee (sacado) data come
         /// from the client, the value is the balance still to receive and each slip takes the
         /// account's next "nosso número", which is then advanced keeping its width. The slips are
-        /// stored and returned with their Ids; the full number with the bank's check digit is
-        /// computed by the slip library on the client.
+        /// stored and returned with their Ids, with the full number with the bank's check digit as
+        /// the slip library computes it with the account's collection licence (also kept on the
+        /// receivable, which return files are settled by).
         /// </summary>
         private List<BoletoBancario> geraBoletos(List<ContaAReceber> contasAReceber, int idContaCorrente)
         {
@@ -129,7 +131,13 @@ namespace BusinessObjects.repository
 
             contaCorrente.ProximoNossoNumero = proximoNossoNumero.ToString().PadLeft(largura, '0');
 
+            boletos = new BrinoVel.MitaLiaFacade().GeraNossoNumero(new ContaCorrenteRepository().ConsultaLicencaCobranca(idContaCorrente), boletos);
+            for (int i = 0; i < boletos.Count; i++)
+                entities[i].NossoNumeroCompleto = contasAReceber[i].NossoNumero = boletos[i].NossoNumeroCompleto;
+
             Db.SubmitChanges();
+            // The cached account is read again, with its new next number and TimeStamp.
+            CacheProvider.RecuperaCache(Db.Connection.Database).ContasCorrentes = null;
 
             for (int i = 0; i < boletos.Count; i++)
                 boletos[i].Id = entities[i].Id;

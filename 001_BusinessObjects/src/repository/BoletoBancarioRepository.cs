@@ -12,10 +12,7 @@ namespace BusinessObjects.repository
         public List<BoletoBancario> GeraBoletosAPartirDeNotasFiscais(List<int> idsNotasFiscais, int idContaCorrente)
         {
             var contas = new dao.ContaAReceberDAO().ListaContasDasNotasFiscais(idsNotasFiscais);
-            // The count check assumes one receivable per id with no duplicate ids; a duplicate id,
-            // or a document with two receivables, makes the counts differ and throws even when
-            // every entry exists.
-            if (contas.Count != idsNotasFiscais.Count) throw new Exception("Uma ou mais contas a receber não foram encontradas!");
+            if (contas.Select(c => c.IdOrigem).Distinct().Count() != idsNotasFiscais.Distinct().Count()) throw new Exception("Uma ou mais contas a receber não foram encontradas!");
             validaContasAReceberParaEmissaoDeBoletos(contas);
             var boletos = geraBoletos(contas, idContaCorrente);
             return boletos;
@@ -24,7 +21,7 @@ namespace BusinessObjects.repository
         public List<BoletoBancario> GeraBoletosAPartirDeFaturas(List<int> idsFaturas, int idContaCorrente)
         {
             var contas = new dao.ContaAReceberDAO().ListaContasDasFaturas(idsFaturas);
-            if (contas.Count != idsFaturas.Count) throw new Exception("Uma ou mais contas a receber não foram encontradas!");
+            if (contas.Select(c => c.IdFatura).Distinct().Count() != idsFaturas.Distinct().Count()) throw new Exception("Uma ou mais contas a receber não foram encontradas!");
             validaContasAReceberParaEmissaoDeBoletos(contas);
             var boletos = geraBoletos(contas, idContaCorrente);
             return boletos;

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using BusinessObjects.cache;
 using BusinessObjects.dataContext;
 using Domain.entity;
 
@@ -41,6 +42,7 @@ namespace BusinessObjects.service
             conta.ProximoNossoNumero = (maior + 1).ToString().PadLeft(largura, '0');
 
             db.SubmitChanges();
+            CacheProvider.RecuperaCache(db.Connection.Database).ContasCorrentes = null;
         }
     }
 }

@@ -32,7 +32,7 @@ namespace BusinessObjects.service
                  {
                      Valor = movimentacao.Natureza == "ENTRADA" ? movimentacao.Valor : -movimentacao.Valor
                  }
-                 ).Sum(m => m.Valor);
+                 ).Sum(m => (decimal?)m.Valor) ?? 0;
             
             // Only movements due strictly after today and up to the reference date; a reference
             // date of today or earlier leaves this range empty.
@@ -58,15 +58,15 @@ namespace BusinessObjects.service
                 projecao.ValorDaMovimentacaoFutura = 0;
             }
             
-            // Every authorized item of each matching authorization is added with its own sign, not
-            // negated like outflow movements.
+            // Every authorized item of each authorization up to the reference date is an outflow,
+            // so it is subtracted.
             var projecaoDaAutirizacao =
                 (from autorizacao in
                      Db.GetTable<AutorizacaoDePagamentoEntity>()
                      join item in Db.GetTable<ItemDeAutorizacaoDePagamentoEntity>()
                      on autorizacao.Id equals item.IdAutorizacao
                  where
-                     autorizacao.DataDeReferencia >= dataDeReferencia &&
+                     autorizacao.DataDeReferencia <= dataDeReferencia &&
                      autorizacao.IdContaCorrente == idContaCorrente &&
                      autorizacao.Id != idAutorizacaoADesconsiderar 
                  select item.ValorAutorizado);
@@ -75,7 +75,7 @@ namespace BusinessObjects.service
             // above.
             try
             {
-                projecao.ValorDaMovimentacaoFutura += projecaoDaAutirizacao.Sum();
+                projecao.ValorDaMovimentacaoFutura -= projecaoDaAutirizacao.Sum();
             }
             catch (Exception)
             {
