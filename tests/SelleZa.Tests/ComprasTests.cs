@@ -57,7 +57,8 @@ namespace SelleZa.Tests
             Empresa = HostFixture.NoBanco(() => new EmpresaRepository().ListaEmpresas().First(e => e.Nome == "EMPRESA " + Execucao));
             Fornecedor = HostFixture.NoBanco(() => NovoClienteFornecedor("FORNECEDOR", Cnpj(1), false, true));
             Cliente = HostFixture.NoBanco(() => NovoClienteFornecedor("CLIENTE", Cnpj(2), true, false));
-            IdItem = HostFixture.NoBanco(() => NovoItem("INSUMO " + Execucao));
+            int idGrupo = CenarioDeEstoques.Do(null).IdGrupo;
+            IdItem = HostFixture.NoBanco(() => NovoItem("INSUMO " + Execucao, idGrupo));
             IdAnoAgricola = AnoAgricola(DateTime.Today);
         }
 
@@ -105,9 +106,9 @@ namespace SelleZa.Tests
             return clifor;
         }
 
-        private static int NovoItem(string nome)
+        private static int NovoItem(string nome, int idGrupo)
         {
-            var item = new ItemDeEstoqueBO { Nome = nome, Ativo = true, IdGrupo = 1, IdUnidade = 1, IdTipo = 1 };
+            var item = new ItemDeEstoqueBO { Nome = nome, Ativo = true, IdGrupo = idGrupo, IdUnidade = 1, IdTipo = 1 };
             WorkingUnit.StartTransaction();
             new ItemDeEstoqueRepository().SalvaItem(item);
             WorkingUnit.CommitTransaction();

@@ -397,7 +397,7 @@ namespace SelleZa.Tests
             servico2.ExcluiAtivacaoDeCustosAgricolas(host.SessionId, ano.Id, -1);
 
             string nomeDoProduto = Unico("RACAO");
-            int idItem = host.Cliente<IEstoquesService>("EstoquesService").SalvaItemDeEstoque(host.SessionId, new ItemDeEstoqueBO { Nome = nomeDoProduto, Ativo = true, IdTipo = 1, IdGrupo = 1, IdUnidade = 1 }).Id;
+            int idItem = host.Cliente<IEstoquesService>("EstoquesService").SalvaItemDeEstoque(host.SessionId, new ItemDeEstoqueBO { Nome = nomeDoProduto, Ativo = true, IdTipo = 1, IdGrupo = CenarioDeEstoques.Do(host).IdGrupo, IdUnidade = 1 }).Id;
             var fabrica = servico.SalvaCentroDeCusto(host.SessionId, new CentroDeCusto { Nome = Unico("FABRICA"), Ativo = true, Tipo = "A", Capacidade = 100m, QuantidadeProduzida = 80m, IdItemDeEstoque = idItem });
             var demonstrativo = servico2.MontaDemonstrativoDeCustosDeProducao(host.SessionId, new DemonstrativoDeCustosDeProducao.Filtro { IdItemDeEstoque = idItem, IdsCentrosDeCustosSelecionados = new List<int> { fabrica.Id }, Ordem = "Classificação" });
             Assert.Equal(nomeDoProduto, demonstrativo.DocumentHeader.NomeDoProduto);

@@ -63,8 +63,10 @@ namespace SelleZa.Tests
             implantacao.Valor = 14M;
             host.Cliente<IEstoquesService>("EstoquesService").SalvaImplantacaoDeEstoque(Sid, implantacao);
 
-            // View_ultimoSaldoDeEstoque maps no columns (no file reads them), so only the rows can be seen.
-            Assert.NotEmpty(servico.ListaUltimosSaldosDeEstoque(Sid));
+            var saldo = Assert.Single(servico.ListaUltimosSaldosDeEstoque(Sid), s => s.IdItem == idItem && s.IdLocal == cenario.IdLocal);
+            Assert.Equal(DateTime.Today.AddDays(-2), saldo.DataReferencia);
+            Assert.Equal(7M, saldo.Quantidade);
+            Assert.Equal(14M, saldo.Valor);
         }
 
         [Fact]

@@ -80,7 +80,7 @@ namespace SelleZa.Tests
                 return grupo.Id;
             });
             IdLocal = NovoLocal("DEPOSITO");
-            IdAnoAgricola = HostFixture.NoBanco(() => new AnoAgricolaRepository().ConsultaOuCriaAno(DateTime.Today).Id);
+            IdAnoAgricola = CenarioDeComprasEVendas.AnoAgricola(DateTime.Today);
             IdCentroDeCusto = HostFixture.NoBanco(() =>
             {
                 var centro = new CentroDeCustoBO { Nome = "OFICINA " + Execucao, Ativo = true, Tipo = "Auxiliar", Origem = "Manual" };

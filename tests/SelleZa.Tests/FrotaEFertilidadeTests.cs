@@ -98,7 +98,7 @@ namespace SelleZa.Tests
         private static Frota NovaFrota(bool comEstoque)
         {
             // the stock scenario's group has its stock account, as a fill-up's accounting needs
-            int idGrupo = CenarioDeEstoques.Do(null).IdGrupo, idConta = CenarioDeEstoques.Do(null).IdContaContabil;
+            int idGrupo = CenarioDeEstoques.Do(null).IdGrupo, idConta = CenarioDeEstoques.Do(null).IdContaContabil, idAno = CenarioDeEstoques.Do(null).IdAnoAgricola;
             return HostFixture.NoBancoComTransacao(db =>
             {
                 var f = new Frota();
@@ -108,7 +108,7 @@ namespace SelleZa.Tests
                 Insere(db, new PermissaoDeLocalDeArmazenagem { IdLocalDeArmazenagem = f.Tanque.Id, IdUsuario = 1 });
                 var categoria = Insere(db, new CategoriaDeImobilizado { Nome = Unico("TRATORES") });
                 f.Trator = Insere(db, new ItemDeImobilizado { Descricao = Unico("TRATOR"), CodigoDeFrota = "TR-01", IdEmpresa = f.Empresa.Id, IdCategoria = categoria.Id, DataDeAquisicao = DateTime.Today, Ativo = true, ConsomeCombustivel = true, IdContaContabil = idConta, IdUnidadeDeMedida = 4, Quantidade = 1, UnidadeDeTrabalho = "HORAS" });
-                f.Ano = Insere(db, new AnoAgricola { AnoInicial = DateTime.Today.Year, AnoFinal = DateTime.Today.Year + 1, Ativo = true });
+                f.Ano = db.GetTable<AnoAgricola>().Single(a => a.Id == idAno);
                 if (comEstoque)
                 {
                     Insere(db, new MovimentoDeEstoque { IdItem = f.Combustivel.Id, IdLocal = f.Tanque.Id, IdUsuario = 1, IdEmpresa = f.Empresa.Id, DataEHora = DateTime.Today.AddDays(-5), DataReferencia = DateTime.Today.AddDays(-5), Natureza = "ENTRADA", Quantidade = 100, Valor = 500, CustoMedio = 5, Origem = "TESTE", IdUnidadeDeMedida = 4, Multiplo = 1, NumeroDeVolumes = 100, IdUnidadeDeVolume = 4 });

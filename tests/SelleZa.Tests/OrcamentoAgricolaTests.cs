@@ -38,19 +38,21 @@ namespace SelleZa.Tests
 
         /// <summary>
         /// A crop year of its own (through the services) with one summer planting of 10 ha (farm, field, crop and
-        /// planting: rows no service creates), and the filter of a budget account of its own on it.
+        /// planting with a cost centre: rows no service creates), and the filter of a budget account of its own on it.
         /// </summary>
         private FiltroOrcamentoAgricolaDTO.FiltroDTO NovoFiltro(out Lavoura lavoura)
         {
             int inicial = Sorteio.Next(1000, 9000);
-            int idAno = host.Cliente<IContabilidadeGerencialService>("ContabilidadeGerencialService").SalvaAnoAgricola(Sid, new AnoAgricolaBO { AnoInicial = inicial, AnoFinal = inicial + 1, Ativo = true }).Id;
+            var contabilidade = host.Cliente<IContabilidadeGerencialService>("ContabilidadeGerencialService");
+            int idAno = contabilidade.SalvaAnoAgricola(Sid, new AnoAgricolaBO { AnoInicial = inicial, AnoFinal = inicial + 1, Ativo = true }).Id;
+            int idCentro = contabilidade.SalvaCentroDeCusto(Sid, new CentroDeCusto { Nome = Unico("CC"), Ativo = true, Tipo = "A", IdUnidade = host.NovaUnidadeDeNegocio() }).Id;
             int idEmpresa = CenarioDeEstoques.Do(host).Empresa.Id;
             lavoura = HostFixture.NoBancoComTransacao(db =>
             {
                 var fazenda = DAO<Fazenda>.Save(new Fazenda { IdEmpresa = idEmpresa, Nome = Unico("FAZENDA"), IdUnidadeDeNegocio = 1, Ativa = 1 });
                 var talhao = DAO<Talhao>.Save(new Talhao { IdAnoAgricola = idAno, IdFazenda = fazenda.Id, Codigo = "T1", Nome = Unico("TALHAO"), AreaUtil = 10m });
                 var cultura = DAO<Cultura>.Save(new Cultura { Nome = Unico("SOJA"), Comercial = 1, Ativo = true, IdUnidadeDeMedida = 1, FatorDeConversaoBushelSaca = 2.2046M, PesoEspecifico = 750 });
-                return DAO<Lavoura>.Save(new Lavoura { IdAnoAgricola = idAno, Safra = "VERÃO", IdFazenda = fazenda.Id, IdTalhao = talhao.Id, IdCultura = cultura.Id, IdEmpresa = idEmpresa, Area = 10m, CoeficienteDeAjuste = 1m, Situacao = true });
+                return DAO<Lavoura>.Save(new Lavoura { IdAnoAgricola = idAno, Safra = "VERÃO", IdFazenda = fazenda.Id, IdTalhao = talhao.Id, IdCultura = cultura.Id, IdEmpresa = idEmpresa, IdCentroDeCusto = idCentro, Area = 10m, CoeficienteDeAjuste = 1m, Situacao = true });
             });
             return new FiltroOrcamentoAgricolaDTO.FiltroDTO
             {

@@ -538,5 +538,110 @@ namespace SelleZa.Tests
             Assert.Equal("Item possui histórico. Exclusão não permitida!", erro.Message);
             Assert.NotNull(servico.ConsultaItemDeImobilizado(Sid, id));
         }
+
+        /// <summary>AnoAgricola_UK01, Tag_UK01, TabelaDeCustosDeRecepcao_UK01, CustoDeArmazenagem_UK01: what is already there is refused.</summary>
+        [Fact]
+        public void AnoTagTabelaECustosRepetidosSaoRecusados()
+        {
+            var contabilidade = host.Cliente<IContabilidadeGerencialService>("ContabilidadeGerencialService");
+            int inicial = Sorteio.Next(9000, 10000);
+            contabilidade.SalvaAnoAgricola(Sid, new AnoAgricolaBO { AnoInicial = inicial, AnoFinal = inicial + 1, Ativo = true });
+            var erro = Assert.ThrowsAny<FaultException>(() => contabilidade.SalvaAnoAgricola(Sid, new AnoAgricolaBO { AnoInicial = inicial, AnoFinal = inicial + 1, Ativo = true }));
+            Assert.Equal("Ano já cadastrado!", erro.Message);
+
+            var administracao = host.Cliente<IAdministracaoService>("AdministracaoService");
+            Func<string, TagBO> tag = nome => new TagBO { Nome = nome, Valores = new List<TagBO.ValorDeTag>(), Associacoes = new List<TagBO.Associacao>() };
+            string nomeDaTag = Unico("TAG");
+            administracao.SalvaTag(Sid, tag(nomeDaTag));
+            erro = Assert.ThrowsAny<FaultException>(() => administracao.SalvaTag(Sid, tag(nomeDaTag)));
+            Assert.Equal("Tag já existe!", erro.Message);
+
+            var graos = host.Cliente<IGraosService>("GraosService");
+            var cenario = CenarioDeEstoques.Do(host);
+            int idItem = cenario.NovoItem("MILHO", TipoDeEstoque.ProdutoAgricola), idLocal = cenario.NovoLocal("SILO");
+            Func<string, TabelaDeCustosDeRecepcaoBO> tabela = nome => new TabelaDeCustosDeRecepcaoBO { IdItemDeEstoque = idItem, Nome = nome, Ativa = true, Faixas = new List<TabelaDeCustosDeRecepcaoBO.Faixa> { new TabelaDeCustosDeRecepcaoBO.Faixa { Umidade = 0M, CustoPorTonelada = 10M } } };
+            string nomeDaTabela = Unico("RECEPCAO");
+            int idTabela = graos.SalvaTabelaDeCustosDeRecepcao(Sid, tabela(nomeDaTabela)).Id;
+            erro = Assert.ThrowsAny<FaultException>(() => graos.SalvaTabelaDeCustosDeRecepcao(Sid, tabela(nomeDaTabela)));
+            Assert.Equal("Tabela já existe!", erro.Message);
+
+            var quinzena = new Quinzena { Ano = 2030, Mes = 1, Numero = 1 };
+            var seguinte = quinzena.Clona();
+            seguinte.AdicionaQuinzena(1);
+            var parametros = new ParametrosCustosDeArmazenagemDTO { TaxaDeArmazenagem = 1M, QuinzenaInicial = quinzena, QuinzenaFinal = seguinte, IdItemDeEstoque = idItem, IdTabelaDeCustosDeRecepcao = idTabela, IdsLocaisDeArmazenagem = new List<int> { idLocal } };
+            graos.CalculaCustosDeArmazenagem(Sid, parametros);
+            erro = Assert.ThrowsAny<FaultException>(() => graos.CalculaCustosDeArmazenagem(Sid, parametros));
+            Assert.Equal("Custos já calculados anteriormente!", erro.Message);
+            Assert.Single(graos.ListaCustosDeArmazenagem(Sid, idLocal, idItem, quinzena, seguinte));
+        }
+
+        private static T Insere<T>(AppDataContext db, T entidade) where T : class
+        {
+            db.GetTable<T>().InsertOnSubmit(entidade);
+            db.SubmitChanges();
+            return entidade;
+        }
+
+        /// <summary>Lavoura_FK02/FK03/FK05 and ContaCorrente_FK04: the farm, field and crop of a planting, and the bank of an account, stay.</summary>
+        [Fact]
+        public void FazendaTalhaoCulturaEBancoEmUsoNaoSaoExcluidos()
+        {
+            int idAno = CenarioDeEstoques.Do(host).IdAnoAgricola;
+            var lavoura = HostFixture.NoBancoComTransacao(db =>
+            {
+                var fazenda = Insere(db, new Fazenda { Nome = Unico("FAZENDA"), Ativa = 1 });
+                var talhao = Insere(db, new Talhao { IdAnoAgricola = idAno, IdFazenda = fazenda.Id, Codigo = "T1", Nome = Unico("TALHAO"), AreaUtil = 10m });
+                var cultura = Insere(db, new Cultura { Nome = Unico("CULTURA"), Ativo = true, IdUnidadeDeMedida = 1 });
+                var centro = Insere(db, new CentroDeCusto { Nome = Unico("CC"), Ativo = true, Tipo = "A" });
+                return Insere(db, new Lavoura { IdAnoAgricola = idAno, IdFazenda = fazenda.Id, IdTalhao = talhao.Id, IdCultura = cultura.Id, IdCentroDeCusto = centro.Id, Area = 10m, Situacao = true });
+            });
+            var planejamento = host.Cliente<IPlanejamentoAgricolaService>("PlanejamentoAgricolaService");
+
+            var erro = Assert.ThrowsAny<FaultException>(() => planejamento.ExcluiFazenda(Sid, lavoura.IdFazenda));
+            Assert.Equal("Fazenda possui lançamentos. Utilize a opção inativar!", erro.Message);
+            string mensagem;
+            planejamento.ExcluiTalhao(Sid, lavoura.IdTalhao, out mensagem);
+            Assert.Equal("Erro ao excluir o talhão.", mensagem);
+            Assert.Contains(planejamento.ListaTalhoes(Sid), t => t.Id == lavoura.IdTalhao);
+            planejamento.ExcluiCulturaDTO(Sid, new EditaCulturaDTO { IdCultura = lavoura.IdCultura }, out mensagem);
+            Assert.Equal("Esta cultura não pode ser excluída porque possui histórico no sistema.\nUtilize o botão Desativar.", mensagem);
+            Assert.Contains(planejamento.ListaCulturas(Sid), c => c.Id == lavoura.IdCultura);
+
+            var financeiro = host.Cliente<IFinanceiroService>("FinanceiroService");
+            var conta = host.NovaContaCorrente(NovaEmpresa().Id);
+            financeiro.ExcluiBanco(Sid, financeiro.ListaBancos(Sid).Single(b => b.Id == conta.IdBanco));
+            Assert.Contains(financeiro.ListaBancos(Sid), b => b.Id == conta.IdBanco);
+        }
+
+        /// <summary>ContaAReceber_FK06, VencimentoDeContratoDeVendaDeGraos_FK01, EntregaDeContratoDeVendaDeGraos_FK01, FixacaoDePreco_FK01: the rows go with their invoice or contract.</summary>
+        [Fact]
+        public void FaturaEContratoDeVendaExcluidosComSuasParcelasVencimentosEntregasEFixacoes()
+        {
+            var vendas = host.Cliente<IVendasService>("VendasService");
+            var cenario = CenarioDeComprasEVendas.Do(host);
+            var fatura = vendas.SalvaFatura(Sid, new FaturaBO
+            {
+                TipoDeFatura = "Serviços", DataDeEmissao = DateTime.Today, IdEmpresa = cenario.Empresa.Id, IdCliente = cenario.Cliente.Id, Itens = new BindingList<FaturaBO.Item>(), Descontos = new BindingList<FaturaBO.Desconto>(),
+                Duplicatas = new BindingList<FaturaBO.Duplicata> { new FaturaBO.Duplicata { NumeroParcela = "1/1", DataVencimento = DateTime.Today.AddDays(30), Valor = 150M } }
+            });
+            Func<int> parcelas = () => HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<ContaAReceber>().Count(c => c.IdFatura == fatura.Id));
+            Assert.Equal(1, parcelas());
+            vendas.ExcluiFatura(Sid, fatura.Id);
+            Assert.Equal(0, parcelas());
+
+            var contrato = vendas.SalvaContrato(Sid, new ContratoDeVendaDeGraos
+            {
+                IdAnoAgricola = cenario.IdAnoAgricola, DataDoContrato = DateTime.Today, Tipo = "Fixo", Criterio = "Peso de origem", ResponsabilidadeDoFrete = "Cliente", Numero = "CT-" + cenario.NovoNumero(),
+                IdEmpresa = cenario.Empresa.Id, IdCliente = cenario.Cliente.Id, IdItemDeEstoque = cenario.IdItem, VolumeNegociado = 1000, PrecoDeVenda = 120M, Situacao = "Entregando", IdUnidadeDeNegocio = host.NovaUnidadeDeNegocio(),
+                Entregas = new List<EntregaDeContratoDeVendaDeGraos> { new EntregaDeContratoDeVendaDeGraos() },
+                Vencimentos = new List<VencimentoDeContratoDeVendaDeGraos> { new VencimentoDeContratoDeVendaDeGraos { Data = DateTime.Today.AddDays(60), Quantidade = 1000, ValorEstimado = 120000M } }
+            });
+            vendas.SalvaFixacaoDePreco(Sid, new FixacaoDePreco { IdContrato = contrato.Id, NumeroDoContratoDeFixacao = "FX-1", Data = DateTime.Today, Tipo = "Preço flat em R$/sc", VolumeFixado = 500, PrecoFlat = 125M, FatorDeConversaoBushelSaca = 2.204622M });
+            Func<int> linhas = () => HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<VencimentoDeContratoDeVendaDeGraos>().Count(v => v.IdContratoDeVenda == contrato.Id)
+                + WorkingUnit.GetDb().GetTable<EntregaDeContratoDeVendaDeGraos>().Count(e => e.IdContratoDeVenda == contrato.Id) + WorkingUnit.GetDb().GetTable<FixacaoDePreco>().Count(f => f.IdContrato == contrato.Id));
+            Assert.Equal(3, linhas());
+            vendas.ExcluiContrato(Sid, vendas.ConsultaContrato(Sid, contrato.Id));
+            Assert.Equal(0, linhas());
+        }
     }
 }

@@ -8,6 +8,7 @@ using Domain.bo;
 using Domain.dto;
 using Domain.entity;
 using Domain.normalizer;
+using Domain.selectable;
 using Domain.service;
 using SelleZaDataServices.services;
 using Xunit;
@@ -258,6 +259,133 @@ namespace SelleZa.Tests
             Assert.Equal(300M, conta.ValorFaturamentoAutorizado);
             Assert.Equal(120M, conta.ValorAguardandoEncaminhamento);
             Assert.Equal(0M, conta.ValorFaturado);
+        }
+
+        /// <summary>
+        /// Input usage per plot (job "Input usage reports", MontaRelatorioDeUtilizacaoDeInsumosPorTalhao): an input applied
+        /// through an application sheet is valued at the stock withdrawal of its application (view_aplicacaoDeInsumos).
+        /// </summary>
+        [Fact]
+        public void InsumoDaFichaDeAplicacaoValeASuaBaixaDeEstoque()
+        {
+            var estoques = CenarioDeEstoques.Do(host);
+            int idUnidade = host.NovaUnidadeDeNegocio();
+            string safra = Unico("SAFRA");
+            var lavoura = HostFixture.NoBancoComTransacao(db =>
+            {
+                var fazenda = new Fazenda { IdEmpresa = estoques.Empresa.Id, Nome = Unico("FAZENDA"), IdUnidadeDeNegocio = idUnidade, Ativa = 1 };
+                db.GetTable<Fazenda>().InsertOnSubmit(fazenda);
+                db.SubmitChanges();
+                var talhao = new Talhao { IdAnoAgricola = estoques.IdAnoAgricola, IdFazenda = fazenda.Id, Codigo = "T1", Nome = Unico("TALHAO"), AreaUtil = 10M };
+                var cultura = new Cultura { Nome = Unico("SOJA"), Ativo = true, IdUnidadeDeMedida = 1 };
+                db.GetTable<Talhao>().InsertOnSubmit(talhao);
+                db.GetTable<Cultura>().InsertOnSubmit(cultura);
+                db.SubmitChanges();
+                var nova = new Lavoura { IdAnoAgricola = estoques.IdAnoAgricola, Safra = safra, IdFazenda = fazenda.Id, IdTalhao = talhao.Id, IdCultura = cultura.Id, IdCentroDeCusto = estoques.IdCentroDeCusto, Area = 10M, IdEmpresa = estoques.Empresa.Id };
+                db.GetTable<Lavoura>().InsertOnSubmit(nova);
+                db.SubmitChanges();
+                return nova;
+            });
+            // 10 kg of adjuvant at 5.00 and 100 L of herbicide at 10.00 in stock, applied in that order: the herbicide's
+            // application has an Id other than the sheet's
+            var ficha = new FichaDeAplicacaoDeInsumos { IdAnoAgricola = estoques.IdAnoAgricola, IdFazenda = lavoura.IdFazenda, IdLocalDeArmazenagem = estoques.IdLocal, DataDaAplicacao = DateTime.Today };
+            foreach (var insumo in new[] { new { Nome = "ADJUVANTE", Estoque = 10M, Valor = 50M, Dose = 0.4M }, new { Nome = "HERBICIDA", Estoque = 100M, Valor = 1000M, Dose = 2.5M } })
+            {
+                int idItem = estoques.NovoItem(insumo.Nome, Domain.vo.TipoDeEstoque.Insumo);
+                host.Cliente<IEstoquesService>("EstoquesService").SalvaImplantacaoDeEstoque(Sid, new ImplantacaoDeEstoqueDTO
+                {
+                    IdItem = idItem, IdLocal = estoques.IdLocal, Idusuario = 1, DataReferencia = DateTime.Today.AddDays(-1), DataEHora = DateTime.Now, Natureza = "ENTRADA", Historico = "IMPLANTAÇÃO",
+                    Quantidade = insumo.Estoque, Valor = insumo.Valor
+                });
+                ficha.Aplicacoes.Add(new FichaDeAplicacaoDeInsumos.Aplicacao
+                {
+                    IdItemDeEstoque = idItem, IdLavoura = lavoura.Id, Area = 10M, Dose = insumo.Dose, QuantidadeTotal = insumo.Dose * 10M, IdUnidadeDeMedida = 1, IdEmpresa = estoques.Empresa.Id,
+                    IdContaContabilEstoque = estoques.IdContaContabil, IdContaContabilCusto = estoques.IdContaDeCustos, IdCentroDeCusto = estoques.IdCentroDeCusto, IdUnidadeDeNegocio = idUnidade
+                });
+            }
+            var controle = host.Cliente<IControleAgricolaService>("ControleAgricolaService");
+            controle.SalvaFichaDeAplicacaoDeInsumos(Sid, ficha);
+
+            // 25 L of herbicide applied: 250.00 taken out of stock
+            var herbicida = Assert.Single(controle.MontaRelatorioDeUtilizacaoDeInsumosPorTalhao(Sid, estoques.IdAnoAgricola, safra), u => u.IdItemDeEstoque == ficha.Aplicacoes[1].IdItemDeEstoque);
+            Assert.Equal(25M, herbicida.QuantidadeUtilizada);
+            Assert.Equal(250M, herbicida.ValorUtilizado);
+        }
+
+        /// <summary>
+        /// Paying a bill (job "Pay bills", SalvaPagamentoDeTitulo) settles what the bill's entry credited to the supplier
+        /// (view_provisaoContabilDeContaAPagar): the supplier's ledger (job "Partner ledger", ConsultaRazaoClienteFornecedor)
+        /// shows the supplier's account debited by the payment as much as the bill credited it.
+        /// </summary>
+        [Fact]
+        public void PagamentoDeTituloDebitaOFornecedorNoSeuRazao()
+        {
+            var financeiro = host.Cliente<IFinanceiroService>("FinanceiroService");
+            var administracao = host.Cliente<IAdministracaoService>("AdministracaoService");
+            var historico = administracao.ConsultaParametroDeSistemaPorNome(Sid, "HISTORICO_PAGAMENTOS_DE_TITULOS");
+            if (string.IsNullOrEmpty(historico.Valor))
+            {
+                historico.Valor = "PAGTO [NomeDoFornecedor] [NumeroDocumento][NumeroParcela] [DataVencimento]";
+                administracao.SalvaParametroDeSistema(Sid, historico);
+            }
+            var contaCorrente = host.NovaContaCorrente(cenario.Empresa.Id);
+            contaCorrente.IdContaContabil = host.NovaContaContabil("DEVEDORA").Id;
+            contaCorrente = financeiro.SalvaContaCorrente(Sid, contaCorrente);
+            var contaDoFornecedor = host.NovaContaContabil("CREDORA");
+
+            // a bill of 150.00: the expense debited, the supplier credited in its account
+            var titulo = financeiro.SalvaContaAPagar(Sid, new ContaAPagar
+            {
+                IdAnoAgricola = cenario.IdAnoAgricola, IdEmpresa = cenario.Empresa.Id, IdFornecedor = cenario.Fornecedor.Id, IdMoeda = 1, Tipo = "Titulo", NumeroDocumento = Guid.NewGuid().ToString("N").Substring(0, 8),
+                NumeroParcela = "1", DataEmissao = DateTime.Today, DataVencimento = DateTime.Today.AddDays(10), DataFluxoDeCaixa = DateTime.Today.AddDays(10), Valor = 150M, ValorPrincipal = 150M, Origem = "Contas a pagar",
+                LancamentoContabil = new LancamentoContabilBO
+                {
+                    IdAnoAgricola = cenario.IdAnoAgricola, IdEmpresa = cenario.Empresa.Id, DataReferencia = DateTime.Today, Historico = "COMPRA", Origem = "ContasAPagar", Valor = 150M,
+                    Partidas = new BindingList<LancamentoContabilBO.Partida>
+                    {
+                        new LancamentoContabilBO.Partida { IdContaContabil = host.NovaContaContabil("DEVEDORA").Id, ValorDebito = 150M },
+                        new LancamentoContabilBO.Partida { IdContaContabil = contaDoFornecedor.Id, ValorCredito = 150M, IdClienteFornecedor = cenario.Fornecedor.Id }
+                    }
+                }
+            });
+            financeiro.SalvaPagamentoDeTitulo(Sid, new PagamentoDeTitulosBO
+            {
+                DataDePagamento = DateTime.Today, IdContaSacada = contaCorrente.Id, IdEmpresa = cenario.Empresa.Id, IdEmpresaPagadora = cenario.Empresa.Id, FormaDePagamento = "DINHEIRO",
+                Pagamentos = new BindingList<PagamentoDeTitulosBO.Pagamento>
+                {
+                    new PagamentoDeTitulosBO.Pagamento { IdAnoAgricola = titulo.IdAnoAgricola, IdContaAPagar = titulo.Id, DataVencimento = titulo.DataVencimento, NumeroDocumento = titulo.NumeroDocumento, ValorPrincipal = 150M, IdFornecedor = titulo.IdFornecedor, NumeroParcela = "1" }
+                },
+                TitulosPagos = new List<ContaAPagar> { financeiro.ConsultaContaAPagar(Sid, titulo.Id) }, Favorecidos = new List<PagamentoDeTitulosBO.Favorecido>(), Origens = new List<OrigemDeContaAPagarDTO>(),
+                ClassificacaoDesconto = new PagamentoDeTitulosBO.ClassificacaoContabil(), ClassificacaoMulta = new PagamentoDeTitulosBO.ClassificacaoContabil(), ClassificacaoJuros = new PagamentoDeTitulosBO.ClassificacaoContabil(),
+                ClassificacaoOutrosAcrescimos = new PagamentoDeTitulosBO.ClassificacaoContabil(), ClassificacaoVariacaoCambial = new PagamentoDeTitulosBO.ClassificacaoContabil()
+            });
+
+            var razao = host.Cliente<IFinanceiroService2>("FinanceiroService2").ConsultaRazaoClienteFornecedor(Sid, new FiltroDoRazaoDeClienteFornecedor
+            {
+                IdClienteFornecedor = cenario.Fornecedor.Id, Empresas = new SelectableList { new SelectableItem(true, cenario.Empresa.Id, cenario.Empresa.Nome, null) },
+                IncluirPrevisoes = true, IncluirAdiantamentos = true, IncluirOutrasContas = true
+            });
+            var naContaDoFornecedor = razao.Details.Where(d => d.IdContaContabil == contaDoFornecedor.Id).ToList();
+            Assert.Equal(150M, naContaDoFornecedor.Sum(d => d.ValorCredito ?? 0));
+            Assert.Equal(150M, naContaDoFornecedor.Sum(d => d.ValorDebito ?? 0));
+        }
+
+        /// <summary>
+        /// Purchase-order items (job "Purchase reports", ListaItensDeOrdemDeCompra) show the name of their order's
+        /// extra-accounting classification (view_itemDeOrdemDeCompra).
+        /// </summary>
+        [Fact]
+        public void ItemDeOrdemDeCompraMostraAClassificacaoExtraContabilDaOrdem()
+        {
+            var compras = host.Cliente<IComprasService>("ComprasService");
+            var classificacao = compras.SalvaClassificacaoExtraContabil(Sid, new ClassificacaoExtraContabil { Nome = Unico("CLASSIFICACAO") });
+            var ordem = compras.SalvaOrdemDeCompra(Sid, new OrdemDeCompra
+            {
+                IdEmpresa = cenario.Empresa.Id, IdFornecedor = cenario.Fornecedor.Id, DataDeElaboracao = DateTime.Today, Titulo = Unico("ORDEM"), Situacao = (int)OrdemDeCompraBO.Situacoes.Nova,
+                IdMoeda = 1, IdClassificacaoExtraContabil = classificacao.Id
+            });
+            var item = Assert.Single(compras.ListaItensDeOrdemDeCompra(Sid, true, DateTime.Today.AddDays(-1), true, DateTime.Today.AddDays(1), true, true), i => i.IdOrdem == ordem.Id);
+            Assert.Equal(classificacao.Nome, item.ClassificacaoExtraContabil);
         }
     }
 }

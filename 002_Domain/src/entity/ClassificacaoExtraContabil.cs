@@ -11,6 +11,7 @@ namespace Domain.entity {
 
         private int id;
         private byte[] timeStamp;
+        private string nome;
 
         [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public override int Id {
@@ -28,6 +29,16 @@ namespace Domain.entity {
             set {
                 timeStamp = value;
                 OnPropertyChanged("TimeStamp");
+            }
+        }
+
+        [Column]
+        public string Nome {
+            get { return nome; }
+            set {
+                if (nome == value) return;
+                nome = value;
+                OnPropertyChanged("Nome");
             }
         }
     }
