@@ -8,6 +8,7 @@ using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.ServiceModel.Web;
 using System.Threading;
+using System.Transactions;
 
 namespace Host
 {
@@ -76,6 +77,9 @@ namespace Host
                 host.Open();
                 hosts.Add(host);
             }
+            // Under Mono, ServiceHost.Open leaves an ambient (serializable) transaction on the opening thread, which
+            // MySql.Data connections opened later on that thread (a pool thread, in the tests) would enlist in and hold locks for.
+            Transaction.Current = null;
             return hosts;
         }
     }

@@ -61,7 +61,7 @@ namespace SelleZa.Tests
                 EsperaPeloPoolDeThreads();
                 proximaOS = Sorteio.Next(100000000, 1000000000);
                 int idGrupo = CenarioDeEstoques.Do(host).IdGrupo;
-                NoBanco(() =>
+                HostFixture.NoBanco(() =>
                 {
                     WorkingUnit.StartTransaction();
                     // the purchase orders read from DORNEVO belong to company 1 (OrdemDeCompraFactory), the installation's first
@@ -149,39 +149,6 @@ namespace SelleZa.Tests
             }
         }
 
-        /// <summary>
-        /// Work with the program's own repositories, on a thread of its own: under Mono, opening the service
-        /// hosts leaves an ambient System.Transactions transaction on the thread that opened them, and Npgsql
-        /// would enlist every connection of that thread in it.
-        /// </summary>
-        private static T NoBanco<T>(Func<T> trabalho)
-        {
-            return NumaLinhaPropria(() => HostFixture.NoBanco(trabalho));
-        }
-
-        /// <summary>Also the MariaDB connections of the tests: MySql.Data would enlist them in that transaction, which never commits.</summary>
-        private static T NumaLinhaPropria<T>(Func<T> trabalho)
-        {
-            T resultado = default(T);
-            Exception falha = null;
-            var linha = new System.Threading.Thread(() =>
-            {
-                try
-                {
-                    resultado = trabalho();
-                }
-                catch (Exception e)
-                {
-                    falha = e;
-                }
-            });
-            linha.Start();
-            linha.Join();
-            if (falha != null)
-                throw new Exception(falha.Message, falha);
-            return resultado;
-        }
-
         private static ClienteFornecedorBO NovoClienteFornecedor(string nome, string cnpj, bool cliente, bool fornecedor)
         {
             return NovoClienteFornecedor(nome, cnpj, cliente, fornecedor, FormasDeLancamentoDeRebates.NaoSeAplica, 0M, 0M);
@@ -218,17 +185,14 @@ namespace SelleZa.Tests
         /// <summary>Runs an insert in DORNEVO's database; returns the key it generated.</summary>
         private static long Dornevo(string sql, params object[] valores)
         {
-            return NumaLinhaPropria(() =>
+            using (var conexao = new MySqlConnection(ConexaoDornevo))
             {
-                using (var conexao = new MySqlConnection(ConexaoDornevo))
-                {
-                    conexao.Open();
-                    var comando = new MySqlCommand(sql + "; select last_insert_id()", conexao);
-                    for (int i = 0; i < valores.Length; i++)
-                        comando.Parameters.AddWithValue("@p" + i, valores[i]);
-                    return Convert.ToInt64(comando.ExecuteScalar());
-                }
-            });
+                conexao.Open();
+                var comando = new MySqlCommand(sql + "; select last_insert_id()", conexao);
+                for (int i = 0; i < valores.Length; i++)
+                    comando.Parameters.AddWithValue("@p" + i, valores[i]);
+                return Convert.ToInt64(comando.ExecuteScalar());
+            }
         }
 
         /// <summary>An order of service as DORNEVO lists it; returns its Sequencia.</summary>
@@ -254,12 +218,12 @@ namespace SelleZa.Tests
 
         private static List<FaturavelEntity> Faturaveis(string origem, int idOrigem)
         {
-            return NoBanco(() => WorkingUnit.GetDb().GetTable<FaturavelEntity>().Where(f => f.Origem == origem && f.IdOrigem == idOrigem).ToList());
+            return HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<FaturavelEntity>().Where(f => f.Origem == origem && f.IdOrigem == idOrigem).ToList());
         }
 
         private OrigemDeIxverencaoEntity OrigemGravada()
         {
-            return NoBanco(() => WorkingUnit.GetDb().GetTable<OrigemDeIxverencaoEntity>().Single(o => o.IdCliente == cenario.Cliente.Id));
+            return HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<OrigemDeIxverencaoEntity>().Single(o => o.IdCliente == cenario.Cliente.Id));
         }
 
         [Fact]
@@ -310,11 +274,11 @@ namespace SelleZa.Tests
             Assert.Equal(1, leitura.NumeroDeTaxasDeManutencao);
             Assert.Equal(0, leitura.NumeroDeExcecoes);
 
-            var ordem = NoBanco(() => WorkingUnit.GetDb().GetTable<OrdemDeServicoDORNEVOEntity>().Single(o => o.CnpjDoCliente == cenario.Cliente.Cnpj && o.NumeroDaOS == os));
+            var ordem = HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<OrdemDeServicoDORNEVOEntity>().Single(o => o.CnpjDoCliente == cenario.Cliente.Cnpj && o.NumeroDaOS == os));
             Assert.Equal(1000M, ordem.ValorTotal);
             Assert.Equal(DateTime.Today, ordem.DataDeFaturamento);
             // a quote without parts and services values takes them in the order's proportion (600/400 of 1000)
-            var orcamento = NoBanco(() => WorkingUnit.GetDb().GetTable<OrcamentoDORNEVOEntity>().Single(o => o.IdOrdem == ordem.Id));
+            var orcamento = HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<OrcamentoDORNEVOEntity>().Single(o => o.IdOrdem == ordem.Id));
             Assert.Equal(150M, orcamento.ValorDasPecas);
             Assert.Equal(100M, orcamento.ValorDosServicos);
 
@@ -323,13 +287,13 @@ namespace SelleZa.Tests
             Assert.Equal(cenario.Orgao.Id, faturavel.IdSacado);
             Assert.Equal(1000M, faturavel.ValorTotal);
 
-            var taxaGravada = NoBanco(() => WorkingUnit.GetDb().GetTable<TaxaDeAdministracaoDORNEVOEntity>().Single(t => t.CnpjDoCliente == cenario.Cliente.Cnpj && t.SequenciaRegistro == taxa));
+            var taxaGravada = HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<TaxaDeAdministracaoDORNEVOEntity>().Single(t => t.CnpjDoCliente == cenario.Cliente.Cnpj && t.SequenciaRegistro == taxa));
             Assert.Equal(2, taxaGravada.NumeroDeVeiculosEmManutencao);
             var faturavelDaTaxa = Assert.Single(Faturaveis("Taxa de administração", taxaGravada.Id));
             Assert.Equal(123.45M, faturavelDaTaxa.ValorTotal);
             Assert.Equal(cenario.Orgao.Id, faturavelDaTaxa.IdSacado);
 
-            Assert.True(NoBanco(() => WorkingUnit.GetDb().GetTable<OrdemDeCompra>().Any(o => o.IdFornecedor == cenario.Fornecedor.Id)));
+            Assert.True(HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<OrdemDeCompra>().Any(o => o.IdFornecedor == cenario.Fornecedor.Id)));
         }
 
         [Fact]
@@ -368,7 +332,7 @@ namespace SelleZa.Tests
 
             Assert.Equal(1, servico.RealizaLeituraDORNEVOImediata(host.SessionId));
 
-            var ordem = NoBanco(() => WorkingUnit.GetDb().GetTable<OrdemDeServicoDORNEVOEntity>().Single(o => o.CnpjDoCliente == cenario.Cliente.Cnpj && o.NumeroDaOS == os));
+            var ordem = HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<OrdemDeServicoDORNEVOEntity>().Single(o => o.CnpjDoCliente == cenario.Cliente.Cnpj && o.NumeroDaOS == os));
             var excecao = Assert.Single(servico.ListaExcecoesDORNEVO(host.SessionId), e => e.Objeto == "Ordem de serviço" && e.IdObjeto == ordem.Id);
             Assert.Equal(cenario.Cliente.Id, excecao.IdCliente);
             Assert.Contains("não encontrado", excecao.Descricao);
@@ -378,7 +342,7 @@ namespace SelleZa.Tests
             servico.ReprocessaExcecoesDORNEVO(host.SessionId, new[] { excecao.Id });
             Assert.Contains(servico.ListaExcecoesDORNEVO(host.SessionId), e => e.Id == excecao.Id);
 
-            var orgao = NoBanco(() =>
+            var orgao = HostFixture.NoBanco(() =>
             {
                 WorkingUnit.StartTransaction();
                 var novo = NovoClienteFornecedor("ORGAO NOVO", cnpjDesconhecido, true, false);
@@ -402,7 +366,7 @@ namespace SelleZa.Tests
 
             Assert.Equal(1, servico.RealizaLeituraDORNEVOImediata(host.SessionId));
 
-            var taxa = NoBanco(() => WorkingUnit.GetDb().GetTable<TaxaDeAdministracaoDORNEVOEntity>().Single(t => t.CnpjDoCliente == cenario.Cliente.Cnpj && t.SequenciaRegistro == sequencia));
+            var taxa = HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<TaxaDeAdministracaoDORNEVOEntity>().Single(t => t.CnpjDoCliente == cenario.Cliente.Cnpj && t.SequenciaRegistro == sequencia));
             var excecao = Assert.Single(servico.ListaExcecoesDORNEVO(host.SessionId), e => e.Objeto == "Taxa Adm." && e.IdObjeto == taxa.Id);
 
             var idOrgao = servico.SalvaClienteFornecedor(host.SessionId, new ClienteFornecedorIxverendo
@@ -418,7 +382,7 @@ namespace SelleZa.Tests
         [Fact]
         public void ASupplierBillingItsRebatesGetsARebateBillableAndThePurchaseIsListed()
         {
-            var fornecedor = NoBanco(() =>
+            var fornecedor = HostFixture.NoBanco(() =>
             {
                 WorkingUnit.StartTransaction();
                 var novo = NovoClienteFornecedor("OFICINA COM REBATE", cenario.Cnpj(13), false, true, FormasDeLancamentoDeRebates.Faturamento, 10M, 5M);
@@ -454,7 +418,7 @@ namespace SelleZa.Tests
 
             Assert.Equal(1, servico.RealizaLeituraDORNEVOImediata(host.SessionId));
 
-            var orcamento = NoBanco(() => WorkingUnit.GetDb().GetTable<OrcamentoDORNEVOEntity>().Single(o => o.CnpjDoCliente == cenario.Cliente.Cnpj && o.NumeroDaOS == os));
+            var orcamento = HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<OrcamentoDORNEVOEntity>().Single(o => o.CnpjDoCliente == cenario.Cliente.Cnpj && o.NumeroDaOS == os));
             var excecao = Assert.Single(servico.ListaExcecoesDORNEVO(host.SessionId), e => e.Objeto == "Orçamento" && e.IdObjeto == orcamento.Id);
             Assert.Contains("Cnpj do fornecedor", excecao.Descricao);
             // the order itself is billed all the same
