@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BusinessObjects.dataContext;
 using Domain.bo;
 using Domain.dto;
 using Domain.entity;
@@ -49,13 +48,6 @@ namespace SelleZa.Tests
             Assert.Equal(1.05m, planejamento.ConsultaPreferenciasDeLavoura(host.SessionId).Preferencia.CoeficienteDeAjuste);
         }
 
-        private static T Insere<T>(AppDataContext db, T entidade) where T : class
-        {
-            db.GetTable<T>().InsertOnSubmit(entidade);
-            db.SubmitChanges();
-            return entidade;
-        }
-
         /// <summary>A third-party order is posted to the services account (which demands a cost centre) with its planting's cost centre.</summary>
         [Fact]
         public void OrdemDeTerceiroEncerradaComOCentroDeCustoDaLavoura()
@@ -75,14 +67,14 @@ namespace SelleZa.Tests
             var contrato = controle.SalvaContratoDeServico(host.SessionId, new ContratoDeServicoAgricola { IdEmpresa = cenario.Empresa.Id, IdFornecedor = idFornecedor, NumeroContrato = nome, DataInicio = DateTime.Today, DataTermino = DateTime.Today.AddYears(1), Ativo = true, OperacoesDeServico = new System.ComponentModel.BindingList<OperacaoDeContratoDeServicoAgricola>() });
             var ordem = HostFixture.NoBancoComTransacao(db =>
             {
-                var fazenda = Insere(db, new Fazenda { Nome = "FAZENDA " + nome, Ativa = 1, IdEmpresa = cenario.Empresa.Id, IdUnidadeDeNegocio = idUnidade });
-                var talhao = Insere(db, new Talhao { IdAnoAgricola = cenario.IdAnoAgricola, IdFazenda = fazenda.Id, Codigo = "T1", Nome = "TALHAO " + nome, AreaUtil = 10m });
-                var cultura = Insere(db, new Cultura { Nome = "CULTURA " + nome, Ativo = true, IdUnidadeDeMedida = 1 });
-                var lavoura = Insere(db, new Lavoura { IdAnoAgricola = cenario.IdAnoAgricola, IdEmpresa = cenario.Empresa.Id, IdFazenda = fazenda.Id, IdTalhao = talhao.Id, IdCultura = cultura.Id, IdCentroDeCusto = idCentro, Area = 10m, Situacao = true });
+                var fazenda = HostFixture.Insere(db, new Fazenda { Nome = "FAZENDA " + nome, Ativa = 1, IdEmpresa = cenario.Empresa.Id, IdUnidadeDeNegocio = idUnidade });
+                var talhao = HostFixture.Insere(db, new Talhao { IdAnoAgricola = cenario.IdAnoAgricola, IdFazenda = fazenda.Id, Codigo = "T1", Nome = "TALHAO " + nome, AreaUtil = 10m });
+                var cultura = HostFixture.Insere(db, new Cultura { Nome = "CULTURA " + nome, Ativo = true, IdUnidadeDeMedida = 1 });
+                var lavoura = HostFixture.Insere(db, new Lavoura { IdAnoAgricola = cenario.IdAnoAgricola, IdEmpresa = cenario.Empresa.Id, IdFazenda = fazenda.Id, IdTalhao = talhao.Id, IdCultura = cultura.Id, IdCentroDeCusto = idCentro, Area = 10m, Situacao = true });
                 return new OrdemDeServicoBO
                 {
                     IdAnoAgricola = cenario.IdAnoAgricola, DataDeEmissao = DateTime.Today, DataExecucaoInicial = DateTime.Today, DataExecucaoFinal = DateTime.Today, IdFazenda = fazenda.Id, IdCultura = cultura.Id,
-                    IdOperador = Insere(db, new Operador { Nome = "OPERADOR " + nome, Ativo = true }).Id, IdOperacaoAgricola = Insere(db, new OperacaoAgricola { Nome = "OPERACAO " + nome, IdUnidadeDeMedida = 1, Ativa = true }).Id,
+                    IdOperador = HostFixture.Insere(db, new Operador { Nome = "OPERADOR " + nome, Ativo = true }).Id, IdOperacaoAgricola = HostFixture.Insere(db, new OperacaoAgricola { Nome = "OPERACAO " + nome, IdUnidadeDeMedida = 1, Ativa = true }).Id,
                     Situacao = "Em Aberto", QuantidadeDeLavouras = 1, AreaTotal = 10m, ValorPorHa = 25m, IdContratoDeServico = contrato.Id,
                     Lavouras = new List<OrdemDeServicoBO.Lavoura> { new OrdemDeServicoBO.Lavoura { IdLavoura = lavoura.Id, Sequencia = 1, Area = 10m } }, Insumos = new List<OrdemDeServicoBO.Insumo>()
                 };

@@ -37,13 +37,6 @@ namespace SelleZa.Tests
             return prefixo + " " + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
         }
 
-        private static T Insere<T>(AppDataContext db, T entidade) where T : class
-        {
-            db.GetTable<T>().InsertOnSubmit(entidade);
-            db.SubmitChanges();
-            return entidade;
-        }
-
         // ---- IFertilidadeDoSoloService
 
         [Fact]
@@ -51,11 +44,11 @@ namespace SelleZa.Tests
         {
             var talhoes = HostFixture.NoBancoComTransacao(db =>
             {
-                var fazenda = Insere(db, new Fazenda { Nome = Unico("FAZENDA"), Ativa = 1 });
+                var fazenda = HostFixture.Insere(db, new Fazenda { Nome = Unico("FAZENDA"), Ativa = 1 });
                 return new[]
                 {
-                    Insere(db, new Talhao { IdFazenda = fazenda.Id, Codigo = "T1", Nome = Unico("TALHAO"), AreaUtil = 10m }),
-                    Insere(db, new Talhao { IdFazenda = fazenda.Id, Codigo = "T2", Nome = Unico("TALHAO"), AreaUtil = 20m })
+                    HostFixture.Insere(db, new Talhao { IdFazenda = fazenda.Id, Codigo = "T1", Nome = Unico("TALHAO"), AreaUtil = 10m }),
+                    HostFixture.Insere(db, new Talhao { IdFazenda = fazenda.Id, Codigo = "T2", Nome = Unico("TALHAO"), AreaUtil = 20m })
                 };
             });
             int idFazenda = talhoes[0].IdFazenda;
@@ -102,16 +95,16 @@ namespace SelleZa.Tests
             return HostFixture.NoBancoComTransacao(db =>
             {
                 var f = new Frota();
-                f.Empresa = Insere(db, new Empresa { Nome = Unico("EMPRESA"), RazaoSocial = Unico("EMPRESA"), Ativa = true });
-                f.Combustivel = Insere(db, new ItemDeEstoque { Nome = Unico("DIESEL"), Ativo = true, IdGrupo = idGrupo, IdUnidade = 4, IdTipo = 1 });
-                f.Tanque = Insere(db, new LocalDeArmazenagem { Nome = Unico("TANQUE"), IdEmpresa = f.Empresa.Id, ArmazenaCombustivel = true });
-                Insere(db, new PermissaoDeLocalDeArmazenagem { IdLocalDeArmazenagem = f.Tanque.Id, IdUsuario = 1 });
-                var categoria = Insere(db, new CategoriaDeImobilizado { Nome = Unico("TRATORES") });
-                f.Trator = Insere(db, new ItemDeImobilizado { Descricao = Unico("TRATOR"), CodigoDeFrota = "TR-01", IdEmpresa = f.Empresa.Id, IdCategoria = categoria.Id, DataDeAquisicao = DateTime.Today, Ativo = true, ConsomeCombustivel = true, IdContaContabil = idConta, IdUnidadeDeMedida = 4, Quantidade = 1, UnidadeDeTrabalho = "HORAS" });
+                f.Empresa = HostFixture.Insere(db, new Empresa { Nome = Unico("EMPRESA"), RazaoSocial = Unico("EMPRESA"), Ativa = true });
+                f.Combustivel = HostFixture.Insere(db, new ItemDeEstoque { Nome = Unico("DIESEL"), Ativo = true, IdGrupo = idGrupo, IdUnidade = 4, IdTipo = 1 });
+                f.Tanque = HostFixture.Insere(db, new LocalDeArmazenagem { Nome = Unico("TANQUE"), IdEmpresa = f.Empresa.Id, ArmazenaCombustivel = true });
+                HostFixture.Insere(db, new PermissaoDeLocalDeArmazenagem { IdLocalDeArmazenagem = f.Tanque.Id, IdUsuario = 1 });
+                var categoria = HostFixture.Insere(db, new CategoriaDeImobilizado { Nome = Unico("TRATORES") });
+                f.Trator = HostFixture.Insere(db, new ItemDeImobilizado { Descricao = Unico("TRATOR"), CodigoDeFrota = "TR-01", IdEmpresa = f.Empresa.Id, IdCategoria = categoria.Id, DataDeAquisicao = DateTime.Today, Ativo = true, ConsomeCombustivel = true, IdContaContabil = idConta, IdUnidadeDeMedida = 4, Quantidade = 1, UnidadeDeTrabalho = "HORAS" });
                 f.Ano = db.GetTable<AnoAgricola>().Single(a => a.Id == idAno);
                 if (comEstoque)
                 {
-                    Insere(db, new MovimentoDeEstoque { IdItem = f.Combustivel.Id, IdLocal = f.Tanque.Id, IdUsuario = 1, IdEmpresa = f.Empresa.Id, DataEHora = DateTime.Today.AddDays(-5), DataReferencia = DateTime.Today.AddDays(-5), Natureza = "ENTRADA", Quantidade = 100, Valor = 500, CustoMedio = 5, Origem = "TESTE", IdUnidadeDeMedida = 4, Multiplo = 1, NumeroDeVolumes = 100, IdUnidadeDeVolume = 4 });
+                    HostFixture.Insere(db, new MovimentoDeEstoque { IdItem = f.Combustivel.Id, IdLocal = f.Tanque.Id, IdUsuario = 1, IdEmpresa = f.Empresa.Id, DataEHora = DateTime.Today.AddDays(-5), DataReferencia = DateTime.Today.AddDays(-5), Natureza = "ENTRADA", Quantidade = 100, Valor = 500, CustoMedio = 5, Origem = "TESTE", IdUnidadeDeMedida = 4, Multiplo = 1, NumeroDeVolumes = 100, IdUnidadeDeVolume = 4 });
                 }
                 return f;
             });

@@ -62,6 +62,14 @@ namespace SelleZa.Tests
             });
         }
 
+        /// <summary>Inserts a row no service creates, in the data context of NoBancoComTransacao.</summary>
+        public static T Insere<T>(AppDataContext db, T entidade) where T : class
+        {
+            db.GetTable<T>().InsertOnSubmit(entidade);
+            db.SubmitChanges();
+            return entidade;
+        }
+
         private static readonly Random Sorteio = new Random(Guid.NewGuid().GetHashCode());
         private static int sequenciaDeRaiz = Sorteio.Next(1, 9000);
 

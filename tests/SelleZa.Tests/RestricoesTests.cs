@@ -575,13 +575,6 @@ namespace SelleZa.Tests
             Assert.Single(graos.ListaCustosDeArmazenagem(Sid, idLocal, idItem, quinzena, seguinte));
         }
 
-        private static T Insere<T>(AppDataContext db, T entidade) where T : class
-        {
-            db.GetTable<T>().InsertOnSubmit(entidade);
-            db.SubmitChanges();
-            return entidade;
-        }
-
         /// <summary>Lavoura_FK02/FK03/FK05 and ContaCorrente_FK04: the farm, field and crop of a planting, and the bank of an account, stay.</summary>
         [Fact]
         public void FazendaTalhaoCulturaEBancoEmUsoNaoSaoExcluidos()
@@ -589,11 +582,11 @@ namespace SelleZa.Tests
             int idAno = CenarioDeEstoques.Do(host).IdAnoAgricola;
             var lavoura = HostFixture.NoBancoComTransacao(db =>
             {
-                var fazenda = Insere(db, new Fazenda { Nome = Unico("FAZENDA"), Ativa = 1 });
-                var talhao = Insere(db, new Talhao { IdAnoAgricola = idAno, IdFazenda = fazenda.Id, Codigo = "T1", Nome = Unico("TALHAO"), AreaUtil = 10m });
-                var cultura = Insere(db, new Cultura { Nome = Unico("CULTURA"), Ativo = true, IdUnidadeDeMedida = 1 });
-                var centro = Insere(db, new CentroDeCusto { Nome = Unico("CC"), Ativo = true, Tipo = "A" });
-                return Insere(db, new Lavoura { IdAnoAgricola = idAno, IdFazenda = fazenda.Id, IdTalhao = talhao.Id, IdCultura = cultura.Id, IdCentroDeCusto = centro.Id, Area = 10m, Situacao = true });
+                var fazenda = HostFixture.Insere(db, new Fazenda { Nome = Unico("FAZENDA"), Ativa = 1 });
+                var talhao = HostFixture.Insere(db, new Talhao { IdAnoAgricola = idAno, IdFazenda = fazenda.Id, Codigo = "T1", Nome = Unico("TALHAO"), AreaUtil = 10m });
+                var cultura = HostFixture.Insere(db, new Cultura { Nome = Unico("CULTURA"), Ativo = true, IdUnidadeDeMedida = 1 });
+                var centro = HostFixture.Insere(db, new CentroDeCusto { Nome = Unico("CC"), Ativo = true, Tipo = "A" });
+                return HostFixture.Insere(db, new Lavoura { IdAnoAgricola = idAno, IdFazenda = fazenda.Id, IdTalhao = talhao.Id, IdCultura = cultura.Id, IdCentroDeCusto = centro.Id, Area = 10m, Situacao = true });
             });
             var planejamento = host.Cliente<IPlanejamentoAgricolaService>("PlanejamentoAgricolaService");
 
