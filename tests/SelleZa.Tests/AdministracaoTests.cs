@@ -105,13 +105,7 @@ namespace SelleZa.Tests
         public void FeaturePermissionsOfAProfileAreSavedListedAndRemoved()
         {
             var perfil = administracao.SalvaPerfil(Sid, new Perfil { Nome = Unico("PERFIL") });
-            var elemento = HostFixture.NoBancoComTransacao(db =>
-            {
-                var e = new ElementoDeInterface { Nome = Unico("TELA"), Disponivel = true };
-                db.GetTable<ElementoDeInterface>().InsertOnSubmit(e);
-                db.SubmitChanges();
-                return e;
-            });
+            var elemento = HostFixture.NoBancoComTransacao(db => HostFixture.Insere(db, new ElementoDeInterface { Nome = Unico("TELA"), Disponivel = true }));
             administracao.AtualizaCache(Sid);
             Assert.Contains(administracao.ListaElementosDeInterface(Sid), e => e.Id == elemento.Id && e.Nome == elemento.Nome);
 
@@ -133,13 +127,7 @@ namespace SelleZa.Tests
         public void SessionBootstrapBringsPermissionsPreferencesAndElements()
         {
             var perfil = administracao.SalvaPerfil(Sid, new Perfil { Nome = Unico("PERFIL") });
-            var elemento = HostFixture.NoBancoComTransacao(db =>
-            {
-                var e = new ElementoDeInterface { Nome = Unico("TELA"), Disponivel = true };
-                db.GetTable<ElementoDeInterface>().InsertOnSubmit(e);
-                db.SubmitChanges();
-                return e;
-            });
+            var elemento = HostFixture.NoBancoComTransacao(db => HostFixture.Insere(db, new ElementoDeInterface { Nome = Unico("TELA"), Disponivel = true }));
             administracao.AtualizaCache(Sid);
             administracao.SalvaPermissoes(Sid, new List<PermissaoPorFuncionalidadeBO> { new PermissaoPorFuncionalidadeBO { IdPerfil = perfil.Id, IdElementoDeInterface = elemento.Id } });
             var usuario = HostFixture.NoBancoComTransacao(db => new UsuarioDAO().Salva(new Usuario { Nome = Unico("USUARIO"), Senha = "x", Ativo = false, IdPerfil = perfil.Id }));

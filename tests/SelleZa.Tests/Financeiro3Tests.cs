@@ -368,7 +368,7 @@ namespace SelleZa.Tests
             conta.ProximoNossoNumero = numero;
             conta.IdContaContabil = host.NovaContaContabil("DEVEDORA").Id;
             conta = financeiro.SalvaContaCorrente(host.SessionId, conta);
-            HostFixture.NoBancoComTransacao(db => { db.GetTable<LicencaCobranca>().InsertOnSubmit(new LicencaCobranca { IdContaCorrente = conta.Id, Licenca = "Banco=001" }); db.SubmitChanges(); return 0; });
+            HostFixture.NoBancoComTransacao(db => HostFixture.Insere(db, new LicencaCobranca { IdContaCorrente = conta.Id, Licenca = "Banco=001" }));
             // a receivable posted against the customer, as receiving requires
             var cliente = NovoFornecedor();
             int idAno = CenarioDeComprasEVendas.AnoAgricola(DateTime.Today);

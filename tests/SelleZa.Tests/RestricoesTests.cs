@@ -426,13 +426,7 @@ namespace SelleZa.Tests
         {
             var administracao = host.Cliente<IAdministracaoService>("AdministracaoService");
             var perfil = administracao.SalvaPerfil(Sid, new Perfil { Nome = Unico("PERFIL") });
-            var elemento = HostFixture.NoBancoComTransacao(db =>
-            {
-                var e = new ElementoDeInterface { Nome = Unico("TELA"), Disponivel = true };
-                db.GetTable<ElementoDeInterface>().InsertOnSubmit(e);
-                db.SubmitChanges();
-                return e;
-            });
+            var elemento = HostFixture.NoBancoComTransacao(db => HostFixture.Insere(db, new ElementoDeInterface { Nome = Unico("TELA"), Disponivel = true }));
             administracao.AtualizaCache(Sid);
 
             // a feature permission is given once per profile

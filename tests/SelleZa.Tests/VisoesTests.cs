@@ -273,18 +273,10 @@ namespace SelleZa.Tests
             string safra = Unico("SAFRA");
             var lavoura = HostFixture.NoBancoComTransacao(db =>
             {
-                var fazenda = new Fazenda { IdEmpresa = estoques.Empresa.Id, Nome = Unico("FAZENDA"), IdUnidadeDeNegocio = idUnidade, Ativa = 1 };
-                db.GetTable<Fazenda>().InsertOnSubmit(fazenda);
-                db.SubmitChanges();
-                var talhao = new Talhao { IdAnoAgricola = estoques.IdAnoAgricola, IdFazenda = fazenda.Id, Codigo = "T1", Nome = Unico("TALHAO"), AreaUtil = 10M };
-                var cultura = new Cultura { Nome = Unico("SOJA"), Ativo = true, IdUnidadeDeMedida = 1 };
-                db.GetTable<Talhao>().InsertOnSubmit(talhao);
-                db.GetTable<Cultura>().InsertOnSubmit(cultura);
-                db.SubmitChanges();
-                var nova = new Lavoura { IdAnoAgricola = estoques.IdAnoAgricola, Safra = safra, IdFazenda = fazenda.Id, IdTalhao = talhao.Id, IdCultura = cultura.Id, IdCentroDeCusto = estoques.IdCentroDeCusto, Area = 10M, IdEmpresa = estoques.Empresa.Id };
-                db.GetTable<Lavoura>().InsertOnSubmit(nova);
-                db.SubmitChanges();
-                return nova;
+                var fazenda = HostFixture.Insere(db, new Fazenda { IdEmpresa = estoques.Empresa.Id, Nome = Unico("FAZENDA"), IdUnidadeDeNegocio = idUnidade, Ativa = 1 });
+                var talhao = HostFixture.Insere(db, new Talhao { IdAnoAgricola = estoques.IdAnoAgricola, IdFazenda = fazenda.Id, Codigo = "T1", Nome = Unico("TALHAO"), AreaUtil = 10M });
+                var cultura = HostFixture.Insere(db, new Cultura { Nome = Unico("SOJA"), Ativo = true, IdUnidadeDeMedida = 1 });
+                return HostFixture.Insere(db, new Lavoura { IdAnoAgricola = estoques.IdAnoAgricola, Safra = safra, IdFazenda = fazenda.Id, IdTalhao = talhao.Id, IdCultura = cultura.Id, IdCentroDeCusto = estoques.IdCentroDeCusto, Area = 10M, IdEmpresa = estoques.Empresa.Id });
             });
             // 10 kg of adjuvant at 5.00 and 100 L of herbicide at 10.00 in stock, applied in that order: the herbicide's
             // application has an Id other than the sheet's
