@@ -448,10 +448,9 @@ namespace SelleZaDataServices.services
                 WorkingUnit.Init(sessionId);
                 WorkingUnit.StartTransaction();
 
-                // Here the split depends on IdItemDeContrato, not on IdCliente as in the save
-                // method. The faturáveis are deleted by the sheet as it arrived from the caller,
-                // before the sheet itself is re-read and deleted.
-                if (!folha.IdItemDeContrato.HasValue)
+                // The split depends on IdCliente, as in the save method. The faturáveis are deleted
+                // by the sheet as it arrived from the caller, before the sheet itself is re-read and deleted.
+                if (!folha.IdCliente.HasValue)
                 {
                     new FaturavelRepository().ExcluiFaturaveis(folha);
                 }

@@ -489,13 +489,14 @@ namespace SelleZa.Tests
             NovaMovimentacao(conta, DateTime.Today.AddDays(-10), "ENTRADA", 1000m, true);
             NovaMovimentacao(conta, DateTime.Today.AddDays(-5), "SAIDA", 300m);
             NovaMovimentacao(conta, DateTime.Today.AddDays(30), "SAIDA", 200m);
-            // payments authorised up to the projection date go out; one authorised after it does not count
+            // payments authorised after today up to the projection date go out; one dated before today is paid
+            // and in the current balance, one dated after the projection date does not count yet
             int idTitulo = NovaContaAPagar(conta.IdEmpresa, NovoFornecedor().Id, 2250m).Id;
-            foreach (var dias in new[] { 20, 90 })
+            foreach (var autorizado in new Dictionary<int, decimal> { { -2, 333m }, { 20, 2250m }, { 90, 1000m } })
                 servico.SalvaAutorizacaoDePagamento(host.SessionId, new AutorizacaoDePagamentoBO
                 {
-                    DataDeReferencia = DateTime.Today.AddDays(dias), IdContaCorrente = conta.Id, IdEmpresa = conta.IdEmpresa,
-                    Itens = new List<AutorizacaoDePagamentoBO.Item> { new AutorizacaoDePagamentoBO.Item { IdContaAPagar = idTitulo, ValorAutorizado = dias == 20 ? 2250m : 1000m } }
+                    DataDeReferencia = DateTime.Today.AddDays(autorizado.Key), IdContaCorrente = conta.Id, IdEmpresa = conta.IdEmpresa,
+                    Itens = new List<AutorizacaoDePagamentoBO.Item> { new AutorizacaoDePagamentoBO.Item { IdContaAPagar = idTitulo, ValorAutorizado = autorizado.Value } }
                 });
             var projecao = servico.ConsultaProjecaoDeSaldoEmContaCorrente(host.SessionId, DateTime.Today.AddDays(60), conta.Id, 0);
             Assert.Equal(700m, projecao.ValorDoSaldoAtual);

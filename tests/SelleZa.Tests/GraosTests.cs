@@ -300,17 +300,17 @@ namespace SelleZa.Tests
             final.AdicionaQuinzena(1);
 
             servico.CalculaCustosDeArmazenagem(Sid, new ParametrosCustosDeArmazenagemDTO { PercentagemDeQuebraTecnica = 0.3M, TaxaDeArmazenagem = 1M, QuinzenaInicial = inicial, QuinzenaFinal = final, IdItemDeEstoque = idItem, IdTabelaDeCustosDeRecepcao = idTabela, IdsLocaisDeArmazenagem = new List<int> { idLocal } });
-            var custos = servico.ListaCustosDeArmazenagem(Sid, idLocal, idItem, inicial, final);
-            var custo = Assert.Single(custos);
-            Assert.Equal(30000, custo.BaseDeCalculo);
-            Assert.Equal(90, custo.QuebraTecnica);
-            Assert.Equal(30M, custo.CustoArmazenagem);
+            // Both fortnights of the range: the second's base is less the first's shrinkage.
+            var custos = servico.ListaCustosDeArmazenagem(Sid, idLocal, idItem, inicial, final).OrderBy(c => c.Quinzena.ToInteger).ToList();
+            Assert.Equal(new[] { 30000, 29910 }, custos.Select(c => c.BaseDeCalculo));
+            Assert.Equal(new[] { 90, 90 }, custos.Select(c => c.QuebraTecnica));
+            Assert.Equal(new[] { 30M, 29M }, custos.Select(c => c.CustoArmazenagem));
 
             var ids = custos.Select(c => c.Id).ToList();
             servico.SalvaQuebrasTecnicas(Sid, ids, estoques.IdAnoAgricola, estoques.IdContaDeCustos, estoques.IdCentroDeCusto);
-            var quebra = Assert.Single(HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<MovimentoDeEstoque>().Where(m => m.Origem == "Custo quebra técnica" && m.IdLocal == idLocal).ToList()));
-            Assert.Equal("SAIDA", quebra.Natureza);
-            Assert.Equal(90M, quebra.Quantidade);
+            var quebras = HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<MovimentoDeEstoque>().Where(m => m.Origem == "Custo quebra técnica" && m.IdLocal == idLocal).ToList());
+            Assert.All(quebras, q => Assert.Equal("SAIDA", q.Natureza));
+            Assert.Equal(new[] { 90M, 90M }, quebras.Select(q => q.Quantidade));
             servico.ExcluiQuebrasTecnicas(Sid, ids);
             Assert.Empty(HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<MovimentoDeEstoque>().Where(m => m.Origem == "Custo quebra técnica" && m.IdLocal == idLocal).ToList()));
 

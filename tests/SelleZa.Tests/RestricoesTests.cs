@@ -566,7 +566,7 @@ namespace SelleZa.Tests
             graos.CalculaCustosDeArmazenagem(Sid, parametros);
             erro = Assert.ThrowsAny<FaultException>(() => graos.CalculaCustosDeArmazenagem(Sid, parametros));
             Assert.Equal("Custos já calculados anteriormente!", erro.Message);
-            Assert.Single(graos.ListaCustosDeArmazenagem(Sid, idLocal, idItem, quinzena, seguinte));
+            Assert.Equal(2, graos.ListaCustosDeArmazenagem(Sid, idLocal, idItem, quinzena, seguinte).Count);
         }
 
         /// <summary>Lavoura_FK02/FK03/FK05 and ContaCorrente_FK04: the farm, field and crop of a planting, and the bank of an account, stay.</summary>

@@ -54,7 +54,7 @@ namespace SelleZa.Tests
             return servicos.ConsultaContrato(Sid, contrato.Id).Itens.Single().Id;
         }
 
-        private FolhaDeServicos NovaFolha(string profissional, DateTime abertura, int? idCliente = null)
+        private FolhaDeServicos NovaFolha(string profissional, DateTime abertura, int? idCliente = null, bool comItemDeContrato = true)
         {
             int cliente = idCliente ?? cenario.Cliente.Id;
             var folha = new FolhaDeServicos
@@ -62,7 +62,7 @@ namespace SelleZa.Tests
                 DataDeAbertura = abertura,
                 IdEmpresa = cenario.Empresa.Id,
                 IdCliente = cliente,
-                IdItemDeContrato = NovoItemDeContrato(cliente),
+                IdItemDeContrato = comItemDeContrato ? NovoItemDeContrato(cliente) : (int?)null,
                 Profissional = profissional,
                 DescricaoDosServicos = "Horas de consultoria",
                 ValorUnitario = 150M,
@@ -115,7 +115,7 @@ namespace SelleZa.Tests
         {
             string profissional = Unico("PROFISSIONAL");
             var abertura = new DateTime(2024, 6, 3);
-            var folha = NovaFolha(profissional, abertura);
+            var folha = NovaFolha(profissional, abertura, comItemDeContrato: false);
             Assert.True(folha.Id > 0);
 
             var consultada = servico.ConsultaFolhaDeServicos(Sid, folha.Id);
@@ -128,7 +128,7 @@ namespace SelleZa.Tests
             Assert.Equal(450M, faturavel.ValorTotal);
             Assert.Equal("Aguardando autorização", faturavel.Situacao);
 
-            // The sheet's billable leaves the billing queue with it; only an authorized one may be deleted.
+            // The billable of a sheet with a client (and no contract item) leaves the billing queue with it; only an authorized one may be deleted.
             servico.AutorizaFaturamentoDeFolhaDeServicos(Sid, folha.Id);
             servico.ExcluiFolhaDeServicos(Sid, consultada);
             Assert.Null(servico.ConsultaFolhaDeServicos(Sid, folha.Id));

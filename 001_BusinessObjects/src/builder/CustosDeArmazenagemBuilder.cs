@@ -48,7 +48,7 @@ namespace BusinessObjects.builder
             foreach (int idLocal in parametros.IdsLocaisDeArmazenagem)
             {
                 Quinzena quinzena = quinzenaDoPrimeiroMovimento.Clona();
-                while (parametros.QuinzenaFinal.MaiorQue(quinzena))
+                while (parametros.QuinzenaFinal.MaiorOuIgualA(quinzena))
                 {
                     CustoDeArmazenagemBO c = new CustoDeArmazenagemBO();
                     c.IdLocalDeArmazenagem = idLocal;

@@ -58,14 +58,16 @@ namespace BusinessObjects.service
                 projecao.ValorDaMovimentacaoFutura = 0;
             }
             
-            // Every authorized item of each authorization up to the reference date is an outflow,
-            // so it is subtracted.
+            // Every authorized item of each authorization dated after today and up to the reference
+            // date is an outflow, so it is subtracted; those dated today or earlier are paid and in
+            // the current balance.
             var projecaoDaAutirizacao =
                 (from autorizacao in
                      Db.GetTable<AutorizacaoDePagamentoEntity>()
                      join item in Db.GetTable<ItemDeAutorizacaoDePagamentoEntity>()
                      on autorizacao.Id equals item.IdAutorizacao
                  where
+                     autorizacao.DataDeReferencia > DateTime.Today &&
                      autorizacao.DataDeReferencia <= dataDeReferencia &&
                      autorizacao.IdContaCorrente == idContaCorrente &&
                      autorizacao.Id != idAutorizacaoADesconsiderar 
