@@ -4801,7 +4801,8 @@ SELECT v."IdAnoAgricola", i."IdVersao", l."Safra", l."IdFazenda", fz."Nome" AS "
   LEFT JOIN "Cultura" cu ON cu."Id" = l."IdCultura"
  GROUP BY v."IdAnoAgricola", i."IdVersao", l."Safra", l."IdFazenda", fz."Nome", l."IdCultura", cu."Nome";
 
--- inputs applied on each plot: input application sheets and the inputs of work orders carried out (shared by plot area)
+-- inputs applied on each plot: input application sheets and the inputs of work orders carried out (shared by plot area), the
+-- latter priced from the withdrawals of the order's material requisitions
 CREATE VIEW "view_aplicacaoDeInsumos" AS
 SELECT 'AplicacaoDeInsumos'::text AS "Origem", f."Id" AS "IdOrigem", a."IdLavoura", f."DataDaAplicacao" AS "Data", a."IdItemDeEstoque",
        COALESCE(a."Area", 0) AS "Area", COALESCE(a."Dose", 0) AS "Dose", COALESCE(a."QuantidadeTotal", 0) AS "Quantidade",
@@ -4812,7 +4813,8 @@ UNION ALL
 SELECT 'OrdemDeServico', o."Id", lo."IdLavoura", COALESCE(o."DataRealizacao", o."DataExecucaoFinal", o."DataDeEmissao"), i."IdItemDeEstoque",
        COALESCE(lo."Area", 0), COALESCE(i."Dose", 0), COALESCE(i."Dose", 0) * COALESCE(lo."Area", 0),
        COALESCE((SELECT SUM(m."Valor") / NULLIF(SUM(m."Quantidade"), 0) FROM "MovimentoDeEstoque" m
-                  WHERE m."Origem" = 'OrdemDeServico' AND m."IdOrigem" = o."Id" AND m."IdItem" = i."IdItemDeEstoque"), 0) * COALESCE(i."Dose", 0) * COALESCE(lo."Area", 0)
+                  WHERE m."Origem" = 'RequisicaoDeMateriais' AND m."IdItem" = i."IdItemDeEstoque" AND m."IdOrigem" IN
+                        (SELECT r."IdRequisicaoDeMaterial" FROM "OrdemDeServicoDeRequisicaoDeMaterial" r WHERE r."IdOrdemDeServico" = o."Id")), 0) * COALESCE(i."Dose", 0) * COALESCE(lo."Area", 0)
   FROM "OrdemDeServico" o
   JOIN "InsumoDeOrdemDeServico" i ON i."IdOrdemDeServico" = o."Id"
   JOIN "LavouraDeOrdemDeServico" lo ON lo."IdOrdemDeServico" = o."Id"
@@ -5763,6 +5765,14 @@ ALTER TABLE "Lavoura" ADD CONSTRAINT "Lavoura_FK02" FOREIGN KEY ("IdFazenda") RE
 ALTER TABLE "Lavoura" ADD CONSTRAINT "Lavoura_FK03" FOREIGN KEY ("IdTalhao") REFERENCES "Talhao" ("Id");
 ALTER TABLE "Lavoura" ADD CONSTRAINT "Lavoura_FK05" FOREIGN KEY ("IdCultura") REFERENCES "Cultura" ("Id");
 ALTER TABLE "Lavoura" ADD CONSTRAINT "Lavoura_FK06" FOREIGN KEY ("IdVariedade") REFERENCES "Variedade" ("Id");
+-- The register's own children: a farm's or crop year's fields, a crop's varieties, a crop year's plantings and a field's soil
+-- analyses keep their parent from being deleted (FazendaDAO.Exclui and AnoAgricolaRepository.ExcluiAno on "_FK",
+-- CulturasManager.Delete on 547, TalhoesManager.Exclui).
+ALTER TABLE "Lavoura" ADD CONSTRAINT "Lavoura_FK01" FOREIGN KEY ("IdAnoAgricola") REFERENCES "AnoAgricola" ("Id");
+ALTER TABLE "Talhao" ADD CONSTRAINT "Talhao_FK01" FOREIGN KEY ("IdAnoAgricola") REFERENCES "AnoAgricola" ("Id");
+ALTER TABLE "Talhao" ADD CONSTRAINT "Talhao_FK02" FOREIGN KEY ("IdFazenda") REFERENCES "Fazenda" ("Id");
+ALTER TABLE "Variedade" ADD CONSTRAINT "Variedade_FK01" FOREIGN KEY ("IdCultura") REFERENCES "Cultura" ("Id");
+ALTER TABLE "AnaliseDeSoloMacro" ADD CONSTRAINT "AnaliseDeSoloMacro_FK01" FOREIGN KEY ("IdTalhao") REFERENCES "Talhao" ("Id");
 
 -- LocalDeArmazenagemRepository.SalvaLocal
 ALTER TABLE "LocalDeArmazenagem" ADD CONSTRAINT "LocalDeArmazenagem_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");

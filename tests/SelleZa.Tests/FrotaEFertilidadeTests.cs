@@ -42,13 +42,14 @@ namespace SelleZa.Tests
         [Fact]
         public void SoilMacroAnalysesAreSavedListedPerFarmAndFieldAndDeleted()
         {
+            int idAno = CenarioDeComprasEVendas.AnoAgricola(DateTime.Today);
             var talhoes = HostFixture.NoBancoComTransacao(db =>
             {
                 var fazenda = HostFixture.Insere(db, new Fazenda { Nome = Unico("FAZENDA"), Ativa = 1 });
                 return new[]
                 {
-                    HostFixture.Insere(db, new Talhao { IdFazenda = fazenda.Id, Codigo = "T1", Nome = Unico("TALHAO"), AreaUtil = 10m }),
-                    HostFixture.Insere(db, new Talhao { IdFazenda = fazenda.Id, Codigo = "T2", Nome = Unico("TALHAO"), AreaUtil = 20m })
+                    HostFixture.Insere(db, new Talhao { IdAnoAgricola = idAno, IdFazenda = fazenda.Id, Codigo = "T1", Nome = Unico("TALHAO"), AreaUtil = 10m }),
+                    HostFixture.Insere(db, new Talhao { IdAnoAgricola = idAno, IdFazenda = fazenda.Id, Codigo = "T2", Nome = Unico("TALHAO"), AreaUtil = 20m })
                 };
             });
             int idFazenda = talhoes[0].IdFazenda;

@@ -600,6 +600,36 @@ namespace SelleZa.Tests
             Assert.Contains(financeiro.ListaBancos(Sid), b => b.Id == conta.IdBanco);
         }
 
+        /// <summary>Talhao_FK01/FK02 and Variedade_FK01: a farm or crop year with fields and a crop with varieties stay; an unused farm goes.</summary>
+        [Fact]
+        public void FazendaEAnoComTalhoesECulturaComVariedadesNaoSaoExcluidos()
+        {
+            var contabilidade = host.Cliente<IContabilidadeGerencialService>("ContabilidadeGerencialService");
+            int inicial = Sorteio.Next(1100, 1900);
+            int idAno = contabilidade.SalvaAnoAgricola(Sid, new AnoAgricolaBO { AnoInicial = inicial, AnoFinal = inicial + 1, Ativo = true }).Id;
+            var talhao = HostFixture.NoBancoComTransacao(db =>
+            {
+                var fazenda = HostFixture.Insere(db, new Fazenda { Nome = Unico("FAZENDA"), Ativa = 1 });
+                return HostFixture.Insere(db, new Talhao { IdAnoAgricola = idAno, IdFazenda = fazenda.Id, Codigo = "T1", Nome = Unico("TALHAO"), AreaUtil = 10m });
+            });
+            var variedade = HostFixture.NoBancoComTransacao(db => HostFixture.Insere(db, new Variedade { Nome = Unico("VARIEDADE"), IdCultura = HostFixture.Insere(db, new Cultura { Nome = Unico("CULTURA"), Ativo = true, IdUnidadeDeMedida = 1 }).Id, Ativo = true, Ciclo = 120 }));
+            int idSemUso = HostFixture.NoBancoComTransacao(db => HostFixture.Insere(db, new Fazenda { Nome = Unico("FAZENDA"), Ativa = 1 })).Id;
+            var planejamento = host.Cliente<IPlanejamentoAgricolaService>("PlanejamentoAgricolaService");
+
+            var erro = Assert.ThrowsAny<FaultException>(() => planejamento.ExcluiFazenda(Sid, talhao.IdFazenda));
+            Assert.Equal("Fazenda possui lançamentos. Utilize a opção inativar!", erro.Message);
+            erro = Assert.ThrowsAny<FaultException>(() => contabilidade.ExcluiAnoAgricola(Sid, idAno));
+            Assert.Equal("O ano possui histórico. Exclusão não permitida!", erro.Message);
+            Assert.Contains(planejamento.ListaTalhoes(Sid), t => t.Id == talhao.Id);
+            string mensagem;
+            planejamento.ExcluiCulturaDTO(Sid, new EditaCulturaDTO { IdCultura = variedade.IdCultura }, out mensagem);
+            Assert.Equal("Esta cultura não pode ser excluída porque possui histórico no sistema.\nUtilize o botão Desativar.", mensagem);
+            Assert.Contains(planejamento.ListaCulturas(Sid), c => c.Id == variedade.IdCultura);
+
+            planejamento.ExcluiFazenda(Sid, idSemUso);
+            Assert.DoesNotContain(planejamento.ListaFazendas(Sid), f => f.Id == idSemUso);
+        }
+
         /// <summary>ContaAReceber_FK06, VencimentoDeContratoDeVendaDeGraos_FK01, EntregaDeContratoDeVendaDeGraos_FK01, FixacaoDePreco_FK01: the rows go with their invoice or contract.</summary>
         [Fact]
         public void FaturaEContratoDeVendaExcluidosComSuasParcelasVencimentosEntregasEFixacoes()

@@ -261,6 +261,18 @@ namespace SelleZa.Tests
             Assert.Equal(0M, conta.ValorFaturado);
         }
 
+        /// <summary>A 10 ha planting of the crop year of the stock scenario, on a farm, field and crop of its own.</summary>
+        private static Lavoura NovaLavoura(CenarioDeEstoques estoques, int idUnidade, string safra)
+        {
+            return HostFixture.NoBancoComTransacao(db =>
+            {
+                var fazenda = HostFixture.Insere(db, new Fazenda { IdEmpresa = estoques.Empresa.Id, Nome = Unico("FAZENDA"), IdUnidadeDeNegocio = idUnidade, Ativa = 1 });
+                var talhao = HostFixture.Insere(db, new Talhao { IdAnoAgricola = estoques.IdAnoAgricola, IdFazenda = fazenda.Id, Codigo = "T1", Nome = Unico("TALHAO"), AreaUtil = 10M });
+                var cultura = HostFixture.Insere(db, new Cultura { Nome = Unico("SOJA"), Ativo = true, IdUnidadeDeMedida = 1 });
+                return HostFixture.Insere(db, new Lavoura { IdAnoAgricola = estoques.IdAnoAgricola, Safra = safra, IdFazenda = fazenda.Id, IdTalhao = talhao.Id, IdCultura = cultura.Id, IdCentroDeCusto = estoques.IdCentroDeCusto, Area = 10M, IdEmpresa = estoques.Empresa.Id });
+            });
+        }
+
         /// <summary>
         /// Input usage per plot (job "Input usage reports", MontaRelatorioDeUtilizacaoDeInsumosPorTalhao): an input applied
         /// through an application sheet is valued at the stock withdrawal of its application (view_aplicacaoDeInsumos).
@@ -271,13 +283,7 @@ namespace SelleZa.Tests
             var estoques = CenarioDeEstoques.Do(host);
             int idUnidade = host.NovaUnidadeDeNegocio();
             string safra = Unico("SAFRA");
-            var lavoura = HostFixture.NoBancoComTransacao(db =>
-            {
-                var fazenda = HostFixture.Insere(db, new Fazenda { IdEmpresa = estoques.Empresa.Id, Nome = Unico("FAZENDA"), IdUnidadeDeNegocio = idUnidade, Ativa = 1 });
-                var talhao = HostFixture.Insere(db, new Talhao { IdAnoAgricola = estoques.IdAnoAgricola, IdFazenda = fazenda.Id, Codigo = "T1", Nome = Unico("TALHAO"), AreaUtil = 10M });
-                var cultura = HostFixture.Insere(db, new Cultura { Nome = Unico("SOJA"), Ativo = true, IdUnidadeDeMedida = 1 });
-                return HostFixture.Insere(db, new Lavoura { IdAnoAgricola = estoques.IdAnoAgricola, Safra = safra, IdFazenda = fazenda.Id, IdTalhao = talhao.Id, IdCultura = cultura.Id, IdCentroDeCusto = estoques.IdCentroDeCusto, Area = 10M, IdEmpresa = estoques.Empresa.Id });
-            });
+            var lavoura = NovaLavoura(estoques, idUnidade, safra);
             // 10 kg of adjuvant at 5.00 and 100 L of herbicide at 10.00 in stock, applied in that order: the herbicide's
             // application has an Id other than the sheet's
             var ficha = new FichaDeAplicacaoDeInsumos { IdAnoAgricola = estoques.IdAnoAgricola, IdFazenda = lavoura.IdFazenda, IdLocalDeArmazenagem = estoques.IdLocal, DataDaAplicacao = DateTime.Today };
@@ -302,6 +308,55 @@ namespace SelleZa.Tests
             var herbicida = Assert.Single(controle.MontaRelatorioDeUtilizacaoDeInsumosPorTalhao(Sid, estoques.IdAnoAgricola, safra), u => u.IdItemDeEstoque == ficha.Aplicacoes[1].IdItemDeEstoque);
             Assert.Equal(25M, herbicida.QuantidadeUtilizada);
             Assert.Equal(250M, herbicida.ValorUtilizado);
+        }
+
+        /// <summary>
+        /// Input usage per plot (MontaRelatorioDeUtilizacaoDeInsumosPorTalhao): an input of a work order carried out is valued at
+        /// what the order's material requisition withdrew it for (view_aplicacaoDeInsumos).
+        /// </summary>
+        [Fact]
+        public void InsumoDaOrdemDeServicoValeASuaRetiradaPelaRequisicao()
+        {
+            var estoques = CenarioDeEstoques.Do(host);
+            string safra = Unico("SAFRA");
+            var lavoura = NovaLavoura(estoques, host.NovaUnidadeDeNegocio(), safra);
+            int idItem = estoques.NovoItem("GLIFOSATO", Domain.vo.TipoDeEstoque.Insumo);
+            var estoquesService = host.Cliente<IEstoquesService>("EstoquesService");
+            estoquesService.SalvaImplantacaoDeEstoque(Sid, new ImplantacaoDeEstoqueDTO
+            {
+                IdItem = idItem, IdLocal = estoques.IdLocal, Idusuario = 1, DataReferencia = DateTime.Today.AddDays(-1), DataEHora = DateTime.Now, Natureza = "ENTRADA", Historico = "IMPLANTAÇÃO",
+                Quantidade = 100M, Valor = 2000M
+            });
+            var ordem = HostFixture.NoBancoComTransacao(db => new OrdemDeServicoBO
+            {
+                IdAnoAgricola = estoques.IdAnoAgricola, DataDeEmissao = DateTime.Today, DataExecucaoInicial = DateTime.Today, DataExecucaoFinal = DateTime.Today, IdFazenda = lavoura.IdFazenda, IdCultura = lavoura.IdCultura,
+                IdOperador = HostFixture.Insere(db, new Operador { Nome = Unico("OPERADOR"), Ativo = true }).Id, IdOperacaoAgricola = HostFixture.Insere(db, new OperacaoAgricola { Nome = Unico("PULVERIZACAO"), IdUnidadeDeMedida = 1, Ativa = true }).Id,
+                Situacao = "Em Aberto", QuantidadeDeLavouras = 1, AreaTotal = 10M,
+                Lavouras = new List<OrdemDeServicoBO.Lavoura> { new OrdemDeServicoBO.Lavoura { IdLavoura = lavoura.Id, Sequencia = 1, Area = 10M } },
+                Insumos = new List<OrdemDeServicoBO.Insumo> { new OrdemDeServicoBO.Insumo { IdItemDeEstoque = idItem, Dose = 2.5M, QuantidadeTotal = 25M } }
+            });
+            var controle = host.Cliente<IControleAgricolaService>("ControleAgricolaService");
+            int idOrdem = controle.SalvaOrdemDeServicoBO(Sid, ordem).Id;
+            int idRequisicao = estoquesService.SalvaRequisicaoDeMaterial(Sid, new RequisicaoDeMaterialBO
+            {
+                IdLocalDeArmazenagem = estoques.IdLocal, IdCentroDeCusto = estoques.IdCentroDeCusto, IdAnoAgricola = estoques.IdAnoAgricola, NomeRequisitante = Unico("OPERADOR"), DataDeEmissao = DateTime.Today,
+                Situacao = RequisicaoDeMaterialBO.AguardandoAprovacao, Origem = "Ordem de Serviço",
+                Itens = new List<RequisicaoDeMaterialBO.Item> { new RequisicaoDeMaterialBO.Item { IdItemDeEstoque = idItem, IdUnidadeDeMedida = 1, Quantidade = 25M, Destino = "Consumo" } },
+                Ordens = new List<RequisicaoDeMaterialBO.Ordem> { new RequisicaoDeMaterialBO.Ordem { IdOrdemDeServico = idOrdem } },
+                Movimentos = new List<RequisicaoDeMaterialBO.Movimento>(), Lavouras = new List<RequisicaoDeMaterialBO.Lavoura>()
+            }).Id;
+            estoquesService.AprovaRequisicaoDeMaterial(Sid, idRequisicao);
+            estoquesService.SalvaRetiradaDeEstoque(Sid, new RetiradaDeMaterialBO
+            {
+                Data = DateTime.Today, IdLocalDeArmazenagem = estoques.IdLocal, IdRequisicaoDeMaterial = idRequisicao,
+                Movimentos = new List<RetiradaDeMaterialBO.Movimento> { new RetiradaDeMaterialBO.Movimento { IdItem = idItem, Quantidade = 25M, IdContaDebito = estoques.IdContaDeCustos, DataEHora = DateTime.Now } }
+            });
+            controle.EncerraOrdemDeServico(Sid, new EncerramentoDeOrdemDeServicoDTO { IdOrdem = idOrdem, DataRealizacao = DateTime.Today, HorasTrabalhadas = 2M });
+
+            // 2.5 L/ha on 10 ha, withdrawn at 20.00 a litre
+            var glifosato = Assert.Single(controle.MontaRelatorioDeUtilizacaoDeInsumosPorTalhao(Sid, estoques.IdAnoAgricola, safra), u => u.IdItemDeEstoque == idItem);
+            Assert.Equal(25M, glifosato.QuantidadeUtilizada);
+            Assert.Equal(500M, glifosato.ValorUtilizado);
         }
 
         /// <summary>
