@@ -58,10 +58,7 @@ namespace SelleZa.Tests
         {
             var cenario = CenarioDeEstoques.Do(host);
             int idItem = cenario.NovoItem("ARAME", TipoDeEstoque.Peca);
-            var implantacao = new ImplantacaoDeEstoqueDTO { IdItem = idItem, IdLocal = cenario.IdLocal, Idusuario = 1, DataReferencia = DateTime.Today.AddDays(-2), DataEHora = DateTime.Now, Natureza = "ENTRADA", Historico = "IMPLANTAÇÃO" };
-            implantacao.Quantidade = 7M;
-            implantacao.Valor = 14M;
-            host.Cliente<IEstoquesService>("EstoquesService").SalvaImplantacaoDeEstoque(Sid, implantacao);
+            host.ImplantaEstoque(idItem, cenario.IdLocal, DateTime.Today.AddDays(-2), 7M, 14M);
 
             var saldo = Assert.Single(servico.ListaUltimosSaldosDeEstoque(Sid), s => s.IdItem == idItem && s.IdLocal == cenario.IdLocal);
             Assert.Equal(DateTime.Today.AddDays(-2), saldo.DataReferencia);

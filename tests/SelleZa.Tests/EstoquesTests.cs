@@ -125,6 +125,25 @@ namespace SelleZa.Tests
             });
         }
 
+        /// <summary>A direct material requisition of one item from the scenario's location, awaiting approval.</summary>
+        public RequisicaoDeMaterialBO NovaRequisicao(int idItem, decimal quantidade, string requisitante)
+        {
+            return new RequisicaoDeMaterialBO
+            {
+                IdLocalDeArmazenagem = IdLocal,
+                IdCentroDeCusto = IdCentroDeCusto,
+                IdAnoAgricola = IdAnoAgricola,
+                NomeRequisitante = requisitante,
+                DataDeEmissao = DateTime.Today,
+                Situacao = RequisicaoDeMaterialBO.AguardandoAprovacao,
+                Origem = "Direta",
+                Itens = new List<RequisicaoDeMaterialBO.Item> { new RequisicaoDeMaterialBO.Item { IdItemDeEstoque = idItem, IdUnidadeDeMedida = 1, Quantidade = quantidade, Destino = "Consumo" } },
+                Ordens = new List<RequisicaoDeMaterialBO.Ordem>(),
+                Movimentos = new List<RequisicaoDeMaterialBO.Movimento>(),
+                Lavouras = new List<RequisicaoDeMaterialBO.Lavoura>()
+            };
+        }
+
         /// <summary>A new stock item of the scenario's group, in the seeded unit.</summary>
         public int NovoItem(string nome, TipoDeEstoque tipo, bool porLote = false)
         {
@@ -241,14 +260,9 @@ namespace SelleZa.Tests
             Assert.Equal("Local de armazenagem não encontrado!", erro.Message);
         }
         /// <summary>Opening balance of a new item in the scenario's location, through the service.</summary>
-        private ImplantacaoDeEstoqueDTO Implanta(int idItem, DateTime data, decimal quantidade, decimal valor, int? idLocal = null)
+        private void Implanta(int idItem, DateTime data, decimal quantidade, decimal valor, int? idLocal = null)
         {
-            var cenario = CenarioDeEstoques.Do(host);
-            var implantacao = new ImplantacaoDeEstoqueDTO { IdItem = idItem, IdLocal = idLocal ?? cenario.IdLocal, Idusuario = 1, DataReferencia = data, DataEHora = DateTime.Now, Natureza = "ENTRADA", Historico = "IMPLANTAÇÃO", NumeroDoDocumento = "IMP" };
-            implantacao.Quantidade = quantidade;
-            implantacao.Valor = valor;
-            servico.SalvaImplantacaoDeEstoque(Sid, implantacao);
-            return implantacao;
+            host.ImplantaEstoque(idItem, idLocal ?? CenarioDeEstoques.Do(host).IdLocal, data, quantidade, valor);
         }
 
         [Fact]
@@ -277,24 +291,6 @@ namespace SelleZa.Tests
             var erro = Assert.ThrowsAny<FaultException>(() => Implanta(idItem, data, 1M, 1M));
             Assert.Equal("Saldo já implantado.", erro.Message);
         }
-        private RequisicaoDeMaterialBO NovaRequisicao(int idItem, decimal quantidade, string requisitante)
-        {
-            var cenario = CenarioDeEstoques.Do(host);
-            return new RequisicaoDeMaterialBO
-            {
-                IdLocalDeArmazenagem = cenario.IdLocal,
-                IdCentroDeCusto = cenario.IdCentroDeCusto,
-                IdAnoAgricola = cenario.IdAnoAgricola,
-                NomeRequisitante = requisitante,
-                DataDeEmissao = DateTime.Today,
-                Situacao = RequisicaoDeMaterialBO.AguardandoAprovacao,
-                Origem = "Direta",
-                Itens = new List<RequisicaoDeMaterialBO.Item> { new RequisicaoDeMaterialBO.Item { IdItemDeEstoque = idItem, IdUnidadeDeMedida = 1, Quantidade = quantidade, Destino = "Consumo" } },
-                Ordens = new List<RequisicaoDeMaterialBO.Ordem>(),
-                Movimentos = new List<RequisicaoDeMaterialBO.Movimento>(),
-                Lavouras = new List<RequisicaoDeMaterialBO.Lavoura>()
-            };
-        }
 
         [Fact]
         public void RequisicaoDeMaterialAprovadaEncerradaReabertaEExcluida()
@@ -302,7 +298,7 @@ namespace SelleZa.Tests
             var cenario = CenarioDeEstoques.Do(host);
             int idItem = cenario.NovoItem("FILTRO", TipoDeEstoque.Peca);
             string requisitante = Unico("REQUISITANTE");
-            int id = servico.SalvaRequisicaoDeMaterial(Sid, NovaRequisicao(idItem, 5M, requisitante)).Id;
+            int id = servico.SalvaRequisicaoDeMaterial(Sid, cenario.NovaRequisicao(idItem, 5M, requisitante)).Id;
             Assert.True(id > 0);
 
             var consultada = servico.ConsultaRequisicaoDeMaterial(Sid, id);
@@ -340,7 +336,7 @@ namespace SelleZa.Tests
             var cenario = CenarioDeEstoques.Do(host);
             int idItem = cenario.NovoItem("OLEO", TipoDeEstoque.Combustivel);
             Implanta(idItem, DateTime.Today.AddDays(-5), 20M, 100M);
-            var requisicao = NovaRequisicao(idItem, 8M, Unico("MECANICO"));
+            var requisicao = cenario.NovaRequisicao(idItem, 8M, Unico("MECANICO"));
             int id = servico.SalvaRequisicaoDeMaterial(Sid, requisicao).Id;
             servico.AprovaRequisicaoDeMaterial(Sid, id);
 

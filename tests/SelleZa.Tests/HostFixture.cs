@@ -132,6 +132,16 @@ namespace SelleZa.Tests
             });
         }
 
+        /// <summary>An opening stock balance of an item at a location, through the stock service.</summary>
+        public void ImplantaEstoque(int idItem, int idLocal, DateTime data, decimal quantidade, decimal valor)
+        {
+            Cliente<IEstoquesService>("EstoquesService").SalvaImplantacaoDeEstoque(SessionId, new ImplantacaoDeEstoqueDTO
+            {
+                IdItem = idItem, IdLocal = idLocal, Idusuario = 1, DataReferencia = data, DataEHora = DateTime.Now, Natureza = "ENTRADA", Historico = "IMPLANTAÇÃO", NumeroDoDocumento = "IMP",
+                Quantidade = quantidade, Valor = valor
+            });
+        }
+
         public void Dispose()
         {
             foreach (ServiceHost host in Hosts)

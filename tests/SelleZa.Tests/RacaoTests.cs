@@ -106,10 +106,7 @@ namespace SelleZa.Tests
         {
             int idMilho = cenario.NovoItem("MILHO", TipoDeEstoque.Insumo);
             int idRacao = NovaRacao("RACAO");
-            var implantacao = new ImplantacaoDeEstoqueDTO { IdItem = idMilho, IdLocal = cenario.IdLocal, Idusuario = 1, DataReferencia = DateTime.Today.AddDays(-3), DataEHora = DateTime.Now, Natureza = "ENTRADA", Historico = "IMPLANTAÇÃO" };
-            implantacao.Quantidade = 1000M;
-            implantacao.Valor = 3000M;
-            host.Cliente<IEstoquesService>("EstoquesService").SalvaImplantacaoDeEstoque(Sid, implantacao);
+            host.ImplantaEstoque(idMilho, cenario.IdLocal, DateTime.Today.AddDays(-3), 1000M, 3000M);
             var formula = new FormulaDeRacao { IdProduto = idRacao, DataDaImplantacao = DateTime.Today, IdUsuario = 1, Itens = new BindingList<ItemDeFormulaDeRacao> { new ItemDeFormulaDeRacao { IdProduto = idMilho, Quantidade = 500M } } };
             return servico.AtivaFormula(Sid, servico.SalvaFormula(Sid, formula));
         }
@@ -125,10 +122,7 @@ namespace SelleZa.Tests
             var cenario = Parametriza();
             int idMilho = cenario.NovoItem("MILHO", TipoDeEstoque.Insumo);
             int idRacao = cenario.NovoItem("RACAO CRESCIMENTO", TipoDeEstoque.Produto);
-            var implantacao = new ImplantacaoDeEstoqueDTO { IdItem = idMilho, IdLocal = cenario.IdLocal, Idusuario = 1, DataReferencia = DateTime.Today.AddDays(-3), DataEHora = DateTime.Now, Natureza = "ENTRADA", Historico = "IMPLANTAÇÃO" };
-            implantacao.Quantidade = 1000M;
-            implantacao.Valor = 3000M;
-            host.Cliente<IEstoquesService>("EstoquesService").SalvaImplantacaoDeEstoque(Sid, implantacao);
+            host.ImplantaEstoque(idMilho, cenario.IdLocal, DateTime.Today.AddDays(-3), 1000M, 3000M);
             Assert.Contains(servico.ListaIngredientesDeRacoes(Sid), i => i.Id == idMilho);
 
             var formula = new FormulaDeRacao { IdProduto = idRacao, DataDaImplantacao = DateTime.Today, IdUsuario = 1, Itens = new BindingList<ItemDeFormulaDeRacao> { new ItemDeFormulaDeRacao { IdProduto = idMilho, Quantidade = 500M } } };
@@ -298,11 +292,8 @@ namespace SelleZa.Tests
         {
             var cenario = Parametriza();
             int idRacao = NovaRacao("RACAO INICIAL");
+            host.ImplantaEstoque(idRacao, cenario.IdLocal, DateTime.Today.AddDays(-3), 500M, 1000M);
             var estoques = host.Cliente<IEstoquesService>("EstoquesService");
-            var implantacao = new ImplantacaoDeEstoqueDTO { IdItem = idRacao, IdLocal = cenario.IdLocal, Idusuario = 1, DataReferencia = DateTime.Today.AddDays(-3), DataEHora = DateTime.Now, Natureza = "ENTRADA", Historico = "IMPLANTAÇÃO" };
-            implantacao.Quantidade = 500M;
-            implantacao.Valor = 1000M;
-            estoques.SalvaImplantacaoDeEstoque(Sid, implantacao);
 
             var data = DateTime.Today.AddDays(-1);
             var consumo = new ConsumoDeRacaoBO { IdAnoAgricola = cenario.IdAnoAgricola, IdCentroDeCusto = cenario.IdCentroDeCusto, DataDeReferencia = data, IdItemDeEstoque = idRacao, IdLocalDeArmazenagem = cenario.IdLocal, NumeroDeAnimais = 100, Quantidade = 200 };

@@ -294,10 +294,7 @@ namespace SelleZa.Tests
             int idItem = cenario.NovoItem("CALCARIO", TipoDeEstoque.Insumo);
             int idLocal = servico.SalvaLocalDeArmazenagem(Sid, new LocalDeArmazenagemBO { Nome = Unico("GALPAO"), IdEmpresa = cenario.Empresa.Id, ArmazenaInsumos = true, IdsUsuariosAutorizados = new List<int> { 1 } }).Id;
 
-            var implantacao = new ImplantacaoDeEstoqueDTO { IdItem = idItem, IdLocal = idLocal, Idusuario = 1, DataReferencia = DateTime.Today.AddDays(-3), DataEHora = DateTime.Now, Natureza = "ENTRADA", Historico = "IMPLANTAÇÃO", NumeroDoDocumento = "IMP" };
-            implantacao.Quantidade = 8M;
-            implantacao.Valor = 40M;
-            servico.SalvaImplantacaoDeEstoque(Sid, implantacao);
+            host.ImplantaEstoque(idItem, idLocal, DateTime.Today.AddDays(-3), 8M, 40M);
 
             Assert.Equal("O local possui movimentação!", Assert.ThrowsAny<FaultException>(() => servico.ExcluiLocalDeArmazenagem(Sid, idLocal)).Message);
             Assert.Equal("Há outros cadastros que dependem desse item. Exclusão não permitida!", Assert.ThrowsAny<FaultException>(() => servico.ExcluiItemDeEstoque(Sid, idItem)).Message);

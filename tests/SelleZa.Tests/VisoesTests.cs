@@ -290,11 +290,7 @@ namespace SelleZa.Tests
             foreach (var insumo in new[] { new { Nome = "ADJUVANTE", Estoque = 10M, Valor = 50M, Dose = 0.4M }, new { Nome = "HERBICIDA", Estoque = 100M, Valor = 1000M, Dose = 2.5M } })
             {
                 int idItem = estoques.NovoItem(insumo.Nome, Domain.vo.TipoDeEstoque.Insumo);
-                host.Cliente<IEstoquesService>("EstoquesService").SalvaImplantacaoDeEstoque(Sid, new ImplantacaoDeEstoqueDTO
-                {
-                    IdItem = idItem, IdLocal = estoques.IdLocal, Idusuario = 1, DataReferencia = DateTime.Today.AddDays(-1), DataEHora = DateTime.Now, Natureza = "ENTRADA", Historico = "IMPLANTAÇÃO",
-                    Quantidade = insumo.Estoque, Valor = insumo.Valor
-                });
+                host.ImplantaEstoque(idItem, estoques.IdLocal, DateTime.Today.AddDays(-1), insumo.Estoque, insumo.Valor);
                 ficha.Aplicacoes.Add(new FichaDeAplicacaoDeInsumos.Aplicacao
                 {
                     IdItemDeEstoque = idItem, IdLavoura = lavoura.Id, Area = 10M, Dose = insumo.Dose, QuantidadeTotal = insumo.Dose * 10M, IdUnidadeDeMedida = 1, IdEmpresa = estoques.Empresa.Id,
@@ -321,12 +317,8 @@ namespace SelleZa.Tests
             string safra = Unico("SAFRA");
             var lavoura = NovaLavoura(estoques, host.NovaUnidadeDeNegocio(), safra);
             int idItem = estoques.NovoItem("GLIFOSATO", Domain.vo.TipoDeEstoque.Insumo);
+            host.ImplantaEstoque(idItem, estoques.IdLocal, DateTime.Today.AddDays(-1), 100M, 2000M);
             var estoquesService = host.Cliente<IEstoquesService>("EstoquesService");
-            estoquesService.SalvaImplantacaoDeEstoque(Sid, new ImplantacaoDeEstoqueDTO
-            {
-                IdItem = idItem, IdLocal = estoques.IdLocal, Idusuario = 1, DataReferencia = DateTime.Today.AddDays(-1), DataEHora = DateTime.Now, Natureza = "ENTRADA", Historico = "IMPLANTAÇÃO",
-                Quantidade = 100M, Valor = 2000M
-            });
             var ordem = HostFixture.NoBancoComTransacao(db => new OrdemDeServicoBO
             {
                 IdAnoAgricola = estoques.IdAnoAgricola, DataDeEmissao = DateTime.Today, DataExecucaoInicial = DateTime.Today, DataExecucaoFinal = DateTime.Today, IdFazenda = lavoura.IdFazenda, IdCultura = lavoura.IdCultura,
@@ -337,14 +329,10 @@ namespace SelleZa.Tests
             });
             var controle = host.Cliente<IControleAgricolaService>("ControleAgricolaService");
             int idOrdem = controle.SalvaOrdemDeServicoBO(Sid, ordem).Id;
-            int idRequisicao = estoquesService.SalvaRequisicaoDeMaterial(Sid, new RequisicaoDeMaterialBO
-            {
-                IdLocalDeArmazenagem = estoques.IdLocal, IdCentroDeCusto = estoques.IdCentroDeCusto, IdAnoAgricola = estoques.IdAnoAgricola, NomeRequisitante = Unico("OPERADOR"), DataDeEmissao = DateTime.Today,
-                Situacao = RequisicaoDeMaterialBO.AguardandoAprovacao, Origem = "Ordem de Serviço",
-                Itens = new List<RequisicaoDeMaterialBO.Item> { new RequisicaoDeMaterialBO.Item { IdItemDeEstoque = idItem, IdUnidadeDeMedida = 1, Quantidade = 25M, Destino = "Consumo" } },
-                Ordens = new List<RequisicaoDeMaterialBO.Ordem> { new RequisicaoDeMaterialBO.Ordem { IdOrdemDeServico = idOrdem } },
-                Movimentos = new List<RequisicaoDeMaterialBO.Movimento>(), Lavouras = new List<RequisicaoDeMaterialBO.Lavoura>()
-            }).Id;
+            var requisicao = estoques.NovaRequisicao(idItem, 25M, Unico("OPERADOR"));
+            requisicao.Origem = "Ordem de Serviço";
+            requisicao.Ordens.Add(new RequisicaoDeMaterialBO.Ordem { IdOrdemDeServico = idOrdem });
+            int idRequisicao = estoquesService.SalvaRequisicaoDeMaterial(Sid, requisicao).Id;
             estoquesService.AprovaRequisicaoDeMaterial(Sid, idRequisicao);
             estoquesService.SalvaRetiradaDeEstoque(Sid, new RetiradaDeMaterialBO
             {
