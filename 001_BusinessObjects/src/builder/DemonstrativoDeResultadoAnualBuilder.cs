@@ -149,10 +149,12 @@ namespace BusinessObjects.builder
             query = query.Where(p => p.IdAnoAgricola == filtro.IdAnoAgricola);
             query = query.Where(p => filtro.IdsEmpresas.Contains(p.IdEmpresa));
 
-            // When this flag is true, no business unit filter is applied at all. Entries from any
-            // unit, including those without one, are counted.
+            // When this flag is true, entries from the selected units and those without a unit
+            // are counted.
             if (filtro.IncluirLancamentosSemUnidadeDefinida == false)
                 query = query.Where(p => p.IdUnidadeDeNegocio != null && filtro.IdsUnidadesDeNegocio.Contains(p.IdUnidadeDeNegocio.Value));
+            else
+                query = query.Where(p => p.IdUnidadeDeNegocio == null || filtro.IdsUnidadesDeNegocio.Contains(p.IdUnidadeDeNegocio.Value));
 
             // Each criterion excludes the other cost group's postings. A sale is then not counted
             // both as production cost and as cost of goods sold.
