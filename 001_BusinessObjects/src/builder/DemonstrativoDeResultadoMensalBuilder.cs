@@ -278,11 +278,10 @@ namespace BusinessObjects.builder
             if (filtro.IdAnoAgricola != null)
                 consulta = consulta.Where(p => p.IdAnoAgricola == filtro.IdAnoAgricola.Value);
             
-            // The business-unit filter applies only when units are chosen and entries without a
-            // unit are not wanted. Otherwise no unit filter is applied at all, not even to the
-            // chosen units.
-            if (!filtro.IncluirLancamentosSemUnidadeDefinida && filtro.IdsUnidadesDeNegocio != null && filtro.IdsUnidadesDeNegocio.Any())
-                consulta = consulta.Where(p => p.IdUnidadeDeNegocio != null && filtro.IdsUnidadesDeNegocio.Contains(p.IdUnidadeDeNegocio.Value));
+            // The business-unit filter applies only when units are chosen. Entries without a
+            // unit are kept alongside the chosen units only when they are wanted.
+            if (filtro.IdsUnidadesDeNegocio != null && filtro.IdsUnidadesDeNegocio.Any())
+                consulta = consulta.Where(p => (p.IdUnidadeDeNegocio == null && filtro.IncluirLancamentosSemUnidadeDefinida) || (p.IdUnidadeDeNegocio != null && filtro.IdsUnidadesDeNegocio.Contains(p.IdUnidadeDeNegocio.Value)));
             
             // The two criteria are exclusive. Production-cost reporting drops CUSTOS DOS PRODUTOS
             // VENDIDOS rows, and cost-of-goods-sold reporting drops CUSTOS rows. Any other value
