@@ -70,11 +70,12 @@ namespace BusinessObjects.builder
 
         private List<ConciliacaoDeSaldo> recuperaConciliacoes()
         {
-            // Only the start date bounds this query, so reconciliations dated after the end date
-            // are still listed.
+            // The start date and the whole end day bound this query.
+            var fimDoPeriodo = extrato.Filtro.DataFinal.AddDays(1);
             return Db.GetTable<ConciliacaoDeSaldo>()
                      .Where(conciliacao => conciliacao.IdContaCorrente == extrato.Filtro.IdConta &&
-                                           conciliacao.Data >= extrato.Filtro.DataInicial)
+                                           conciliacao.Data >= extrato.Filtro.DataInicial &&
+                                           conciliacao.Data < fimDoPeriodo)
                      .OrderBy(conciliacao => conciliacao.Id)
                      .ToList();
         }
