@@ -97,8 +97,8 @@ namespace BusinessObjects.builder
                     item.ValorRetencoes =
                         itens.GroupBy(i => i.IdNota).Select(nota => nota.Min(i => i.ValorRetencoes)).Sum();
 
-                    // These counts use distinct invoice ids, while the totals they are compared
-                    // with use distinct invoice numbers.
+                    // These counts use distinct invoice ids, as do the totals they are compared
+                    // with.
                     var qntNotasPdfPecasCadastradaOuJustificada = itensPecas.
                         Where(i => (i.IdArquivoPdf != null) || (i.JustificativasPdf > 0)).
                         Select(i => i.IdNota).Distinct().Count();
@@ -116,11 +116,11 @@ namespace BusinessObjects.builder
                     // side must have a file or a justification. With no invoices on a side, both
                     // counts are 0 and the check passes.
                     item.PossuiNFPdf =
-                        ((item.ValorMateriais == 0 || qntNotasPdfPecasCadastradaOuJustificada == numerosDeNotasPecas.Count) &&
-                        (item.ValorServicos == 0 || qntNotasPdfServicosCadastradaOuJustificada == numerosDeNotasServicos.Count));
+                        ((item.ValorMateriais == 0 || qntNotasPdfPecasCadastradaOuJustificada == itensPecas.Select(i => i.IdNota).Distinct().Count()) &&
+                        (item.ValorServicos == 0 || qntNotasPdfServicosCadastradaOuJustificada == itensServicos.Select(i => i.IdNota).Distinct().Count()));
                     item.PossuiNFXml =
-                        ((item.ValorMateriais == 0 || qntNotasXmlPecasCadastradaOuJustificada == numerosDeNotasPecas.Count) &&
-                        (item.ValorServicos == 0 || qntNotasXmlServicosCadastradaOuJustificada == numerosDeNotasServicos.Count));
+                        ((item.ValorMateriais == 0 || qntNotasXmlPecasCadastradaOuJustificada == itensPecas.Select(i => i.IdNota).Distinct().Count()) &&
+                        (item.ValorServicos == 0 || qntNotasXmlServicosCadastradaOuJustificada == itensServicos.Select(i => i.IdNota).Distinct().Count()));
 
                     // Unlike PDF and XML, one invoice with an RSE or justification is enough for
                     // the whole item.
