@@ -415,9 +415,9 @@ namespace BusinessObjects.builder
             {
                 var itemContaMae = recuperaItem(fluxo, fluxo.Desembolsos.Itens, contaAPagar.IdContaMae);
                 var itemContaContabil = recuperaItem(fluxo, itemContaMae.Itens, contaAPagar.IdContaContabil);
-                // Totals come only from rows that passed the date and filter conditions, so the
-                // shares of the rows that remain always add up to the full open balance.
-                var valorTudo = subtotais[contaAPagar.IdContaAPagar].Valor;
+                // The share is taken against the whole entry, so parts left out by the filters
+                // keep their portion and the remaining rows only get their own share.
+                var valorTudo = contaAPagar.ValorDoLancamento;
                 var valor = decimal.Round((contaAPagar.SaldoAPagar * (contaAPagar.ValorDaPartida / valorTudo)), 2);
                 adicionaValor(fluxo, itemContaContabil, contaAPagar.DataFluxoDeCaixa, valor);
 
