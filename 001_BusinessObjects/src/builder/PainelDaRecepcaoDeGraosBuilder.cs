@@ -55,7 +55,7 @@ namespace BusinessObjects.builder
                                 // The label follows the current culture's short date format.
                                 Descricao = grupo.Key.ToShortDateString(),
                                 NumeroDeCargas = grupo.Count(),
-                                IntervaloEntreCargas = (int)((grupo.Max(r => r.DataDaEntrada) - grupo.Min(r => r.DataDaEntrada)).TotalMinutes / grupo.Count()),
+                                IntervaloEntreCargas = grupo.Count() > 1 ? (int)((grupo.Max(r => r.DataDaEntrada) - grupo.Min(r => r.DataDaEntrada)).TotalMinutes / (grupo.Count() - 1)) : 0,
                                 Peso = grupo.Sum(r => r.PesoLiquidoFinalDestino)
                             };
 
