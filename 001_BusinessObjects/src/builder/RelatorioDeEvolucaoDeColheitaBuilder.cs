@@ -123,12 +123,12 @@ namespace BusinessObjects.builder
             int distanciaEmDias = 0;
             for (int i = 0; i < datas.Count - 1; i++)
             {
-                DateTime? menorData = datas[i];
+                DateTime? menorData = datas[0];
                 DateTime? maiorData = datas[i+1];
                 distanciaEmDias += maiorData.Value.Subtract(menorData.Value).Days;
             }
-            // Integer division truncates. Example: dates on days 1, 5 and 11 give gaps summing to
-            // 10, divided by 3 is 3, so the result is day 4.
+            // Integer division truncates. Example: dates on days 1, 5 and 11 give distances from
+            // the first summing to 14, divided by 3 is 4, so the result is day 5.
             int mediaEmDias = distanciaEmDias / datas.Count;
             return datas.Min(data => data.Value).AddDays(mediaEmDias);
         }
