@@ -60,6 +60,8 @@ namespace BusinessObjects.cache
                     dictionary.Add(PermissoesPorFuncionalidade.GetType().Name, PermissoesPorFuncionalidade);
                 if (ContasContabeis != null)
                     dictionary.Add(ContasContabeis.GetType().Name, ContasContabeis);
+                if (ContasIRPF != null)
+                    dictionary.Add(ContasIRPF.GetType().Name, ContasIRPF);
                 if (ParametrosDeSistema != null)
                     dictionary.Add(ParametrosDeSistema.GetType().Name, ParametrosDeSistema);
                 if (AnosAgricolas != null)
