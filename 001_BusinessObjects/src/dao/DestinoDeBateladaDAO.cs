@@ -54,12 +54,13 @@ namespace BusinessObjects.dao
                     }
                     continue;
                 }
-                // Attach without original values does not mark the entity modified; the shown code
-                // does not prove that edits made before this call get written.
+                // Attach without original values does not mark the entity modified, so the stored
+                // values are reloaded as originals while the current values are kept.
                 if(destino.Id > 0){  //alterado, já foi salvo
                     if (db.GetTable<DestinoDeBatelada>().GetOriginalEntityState(destino) == null) 
                     {
                         db.GetTable<DestinoDeBatelada>().Attach(destino);
+                        db.Refresh(RefreshMode.KeepCurrentValues, destino);
                     }
                     continue;
                 }
