@@ -208,7 +208,9 @@ namespace BusinessObjects.dao {
 				try {
 					db.GetTable<T>().Attach(entity, true);
 				}
-				catch { }
+				catch {
+					if (db.GetTable<T>().GetOriginalEntityState(entity) == null) throw;
+				}
 				db.SubmitChanges();
 				entity.State = State.NotChanged;
 				entity.HasErrors = false;
