@@ -79,7 +79,7 @@ namespace BusinessObjects.htmlBuilder
                 trilha = trilha.Replace("{id}", pasta.Id.ToString());
                 trilha = trilha.Replace("{checkbox}", "&nbsp;");
                 trilha = trilha.Replace("{image}", String.Format("Imagem?nome={0}", "folder.png"));
-                trilha = trilha.Replace("{nome}", pasta.Nome);
+                trilha = trilha.Replace("{nome}", System.Net.WebUtility.HtmlEncode(pasta.Nome));
                 trilha = trilha.Replace("{extensao}", "");
                 trilha = trilha.Replace("{tipo}", "");
                 trilha = trilha.Replace("{tamanho}", "");
@@ -91,11 +91,11 @@ namespace BusinessObjects.htmlBuilder
                 var trilha = templateDeHtmlDeLinha;
                 trilha = trilha.Replace("{classe}", "Arquivo");
                 trilha = trilha.Replace("{id}", arquivo.Id.ToString());
-                trilha = trilha.Replace("{checkbox}", String.Format("<input style='margin-top: 7px; margin-left: 8px' type='checkbox' name='checkbox' value='{0}' data-extensao='{1}'>", arquivo.Id, arquivo.Extensao));
+                trilha = trilha.Replace("{checkbox}", String.Format("<input style='margin-top: 7px; margin-left: 8px' type='checkbox' name='checkbox' value='{0}' data-extensao='{1}'>", arquivo.Id, System.Net.WebUtility.HtmlEncode(arquivo.Extensao)));
                 trilha = trilha.Replace("{image}", String.Format("Imagem?nome={0}", "page_white_text.png"));
-                trilha = trilha.Replace("{nome}", arquivo.Nome);
-                trilha = trilha.Replace("{extensao}", arquivo.Extensao);
-                trilha = trilha.Replace("{tipo}", arquivo.NomeTipoDeDocumento);
+                trilha = trilha.Replace("{nome}", System.Net.WebUtility.HtmlEncode(arquivo.Nome));
+                trilha = trilha.Replace("{extensao}", System.Net.WebUtility.HtmlEncode(arquivo.Extensao));
+                trilha = trilha.Replace("{tipo}", System.Net.WebUtility.HtmlEncode(arquivo.NomeTipoDeDocumento));
                 trilha = trilha.Replace("{tamanho}", arquivo.Tamanho.ToString("#,##0 Kb"));
                 trilha = trilha.Replace("{data}", arquivo.ArquivadoEm.ToString("dd/MM/yyyy HH:mm"));
                 conteudoAInserirNoTemplateDeLinhas.AppendLine(trilha);
