@@ -10,13 +10,13 @@ namespace BusinessObjects.manager
     public class ConciliacaoDeSaldoManager
     {
         /// <summary>
-        /// Static field shared by all callers; GetDTO and GetDTOByData overwrite it on each call.
+        /// Static field shared by all callers; GetDTO and GetDTOByData use their own local instead.
         /// </summary>
         private static ConciliacaoDeSaldo conciliacaoDeSaldo;
 
         public static ConciliacaoDeSaldoDTO GetDTO(int idContaCorrente, int idUsuario)
         {
-            conciliacaoDeSaldo = GetConciliacao(idContaCorrente);
+            ConciliacaoDeSaldo conciliacaoDeSaldo = GetConciliacao(idContaCorrente);
 
             List<MovimentacaoFinanceira> entradas = GetMovimentacoes( idContaCorrente, false);
             List<MovimentacaoFinanceira> saidas = GetMovimentacoes(idContaCorrente, true);
@@ -50,7 +50,7 @@ namespace BusinessObjects.manager
 
         public static ConciliacaoDeSaldoDTO GetDTOByData(int idContaCorrente, DateTime data)
         {
-            conciliacaoDeSaldo = GetConciliacaoByData(idContaCorrente, data);
+            ConciliacaoDeSaldo conciliacaoDeSaldo = GetConciliacaoByData(idContaCorrente, data);
 
             ConciliacaoDeSaldoDTO retorno = new ConciliacaoDeSaldoDTO
             {
