@@ -300,8 +300,9 @@ namespace BusinessObjects.manager
                 conta.ValorDosDescontosAplicados -= recebimentoACancelar.ValorDosDescontos;
                 conta.ValorDaMultaRecebida -= recebimentoACancelar.ValorDaMulta;
                 conta.ValorDosJurosRecebidos -= recebimentoACancelar.ValorDosJuros;
-                // Exchange variation received is not reversed here.
+                // Exchange variation received is reversed as well.
                 conta.ValorDeOutrosAcrescimosRecebidos -= recebimentoACancelar.ValorDeOutrosAcrescimos;
+                conta.ValorDaVariacaoCambialRecebida -= recebimentoACancelar.ValorDaVariacaoCambial;
             }
 
             // Receipts are deleted and submitted before the movement because they reference it.
@@ -436,7 +437,7 @@ namespace BusinessObjects.manager
 
             // Receipts from the advance path carry only ValorRecebido, so the component fields
             // subtracted here hold whatever the receipt stored.
-            titulo.ValorPrincipalRecebido -= recebimento.ValorPrincipal;
+            titulo.ValorPrincipalRecebido -= recebimento.ValorRecebido;
             titulo.ValorDosDescontosAplicados -= recebimento.ValorDosDescontos;
             titulo.ValorDaMultaRecebida -= recebimento.ValorDaMulta;
             titulo.ValorDosJurosRecebidos -= recebimento.ValorDosJuros;
@@ -700,6 +701,7 @@ namespace BusinessObjects.manager
                 conta.ValorDaMultaRecebida -= recebimentoACancelar.ValorDaMulta;
                 conta.ValorDosJurosRecebidos -= recebimentoACancelar.ValorDosJuros;
                 conta.ValorDeOutrosAcrescimosRecebidos -= recebimentoACancelar.ValorDeOutrosAcrescimos;
+                conta.ValorDaVariacaoCambialRecebida -= recebimentoACancelar.ValorDaVariacaoCambial;
             }
             new RecebimentoDeTituloDAO().Exclui(recebimentosACancelar);
         }
