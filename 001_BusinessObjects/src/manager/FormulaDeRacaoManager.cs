@@ -114,17 +114,16 @@ namespace BusinessObjects.manager
                 formula.DataDaInativacao = DateTime.Today;
             }
 
-            // Retirements are saved before the branch, so ConsultaFormulaVigente below no longer
-            // sees the other formulas.
+            // Retirements are saved before the branch, so the other formulas are no longer current.
             dataContext.SubmitChanges();
+            FormulaDeRacao formulaAtivada = formulaDeRacao;
 
             // A formula that was already activated or inactivated is not changed in place; a new
             // version is created with a copy of its items.
             if (formulaDeRacao.DataDaInativacao != null || formulaDeRacao.DataDaAtivacao != null)
             {
-                // This throws when no current formula remains for the product, so the null check
-                // on the next version never applies.
-                FormulaDeRacao formulaDoFabricado = ConsultaFormulaVigente(formulaDeRacao.IdProduto);
+                // The new version follows the highest version among all formulas of the product.
+                int ultimaVersao = NumeroDaUltimaVersao(formulaDeRacao.IdProduto);
 
                 FormulaDeRacao n = new FormulaDeRacao();
                 n.DataDaAtivacao = DateTime.Today;
@@ -132,10 +131,11 @@ namespace BusinessObjects.manager
                 n.DataDaInativacao = null;
                 n.IdProduto = formulaDeRacao.IdProduto;
                 n.IdUsuario = formulaDeRacao.IdUsuario;
-                n.Versao = formulaDoFabricado == null ? 1 : formulaDoFabricado.Versao + 1;
+                n.Versao = ultimaVersao + 1;
                 dataContext.GetTable<FormulaDeRacao>().InsertOnSubmit(n);
                 // Saved here so the new formula gets its Id before the copied items reference it.
                 dataContext.SubmitChanges();
+                formulaAtivada = n;
 
                 // Clone items of formula
 
@@ -172,8 +172,8 @@ namespace BusinessObjects.manager
 
             dataContext.SubmitChanges();
 
-            // The formula passed in is reloaded, not the new version created in the first branch.
-            return Consulta(formulaDeRacao.Id);
+            // The active formula is reloaded: the new version created in the first branch, or the one passed in.
+            return Consulta(formulaAtivada.Id);
         }
 
         public FormulaDeRacao Desativa(FormulaDeRacao formulaDeRacao)
