@@ -340,7 +340,7 @@ namespace BusinessObjects.manager
             // The planting's own Id is excluded so that editing it does not count its stored area
             // twice. New plantings carry Id 0, so nothing is excluded for them.
             List<Lavoura> lavouras = new LavouraDAO().Lista(dataContext).Where(c => c.IdTalhao == lavouraDTO.IdTalhao &&
-                                                                        c.Safra == lavouraDTO.Safra && c.Id != lavouraDTO.IdLavoura).ToList();
+                                                                        c.Safra == lavouraDTO.Safra && c.IdAnoAgricola == lavouraDTO.IdAnoAgricola && c.Id != lavouraDTO.IdLavoura).ToList();
 
             // Example: the plot has a usable area of 100, and other plantings of the same season
             // already use 60. A new area of 40 gives exactly 100 and is valid, while 41 is not.
