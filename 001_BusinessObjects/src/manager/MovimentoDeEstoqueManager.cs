@@ -292,7 +292,7 @@ namespace BusinessObjects.manager
                 movimentosAExcluir.Add(movimentoAntigo);
                 ValidaDataDaMovimentacao(context, movimentosAExcluir);
                 new MovimentoDeEstoqueDAO().Exclui(movimentosAExcluir);
-                new SaldoDeEstoqueRepository().Valida(movimentosASalvar);
+                new SaldoDeEstoqueRepository().Valida(movimentosAExcluir);
 
                 new LancamentoContabilManager().Exclui(movimento);
             }
