@@ -25,6 +25,7 @@ namespace BusinessObjects.manager
 
             var clienteObrigacoes = new ClienteObrigacaoDAO().Lista(idObrigacao);
             obrigacao.ClienteObrigacoes = new BindingList<ClienteObrigacao>(clienteObrigacoes);
+            foreach (var vinculo in obrigacao.ClienteObrigacoes) { vinculo.Selecionado = true; }
 
             var clientesAtivos = new ClienteFornecedorRepository()
                                       .ListaClientes()
