@@ -243,7 +243,7 @@ namespace BusinessObjects.manager
                     if (itemDto.State != Domain.type.State.Removed)
                     {
                         ReceitaDeLavoura receita = receitas.FirstOrDefault(c => c.IdLavoura == lavoura.Id);
-                        decimal receitaBruta = receita == null ? 0 : receita.ReceitaBruta;
+                        decimal receitaBruta = receita == null ? 0 : receitas.Where(c => c.IdLavoura == lavoura.Id).Sum(c => c.ReceitaBruta);
                         ImpostoDeLavoura imposto = new ImpostoDeLavoura();
                         imposto.IdVersao = dto.IdVersao;
                         imposto.IdLavoura = lavoura.Id;
@@ -253,9 +253,9 @@ namespace BusinessObjects.manager
                         imposto.PercDasVendas = itemDto.PercDasDvendas ?? 0;
                         imposto.ReceitaBruta = receitaBruta;
                         // This mirrors the sheet formula but is not rounded, so the stored value
-                        // can differ from the displayed one in the cents. The gross revenue comes
-                        // from the first revenue of the field in the version, whatever its ledger
-                        // account, and is 0 when the field has none.
+                        // can differ from the displayed one in the cents. The gross revenue is the
+                        // sum of all revenues of the field in the version, across ledger accounts,
+                        // and is 0 when the field has none.
                         imposto.ValorDoImposto = receitaBruta * (imposto.Aliquota / 100) * (imposto.PercBaseDeCalculo / 100) * (imposto.PercDasVendas / 100);
 
                         // A tax is only persisted when at least one percentage is non-zero.
