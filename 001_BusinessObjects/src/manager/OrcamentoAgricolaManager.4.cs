@@ -65,6 +65,7 @@ namespace BusinessObjects.manager
                         && c.IdContaContabil == dto.IdContaContabil);
 					if (custoFixo == null)
 						custoFixo = new CustoFixoDeLavoura { IdVersao = dto.IdVersao, IdLavoura = lavoura.Id, IdContaContabil = dto.IdContaContabil, ReceitaBruta = itemDto.ReceitaBruta, PercRateioCorporativo = itemDto.PercRateioCorporativo, CustoFixoTotal = itemDto.Total };
+					custoFixo.CustoFixoTotal = itemDto.Total;
 					custoFixoSalvos.Add(custoFixo);
 					custoFixo.Area = lavoura.Area;
 					// Shares are proportional to plot area over the item's planted area. If the
