@@ -71,6 +71,9 @@ namespace BusinessObjects.manager
                 var debitosTotal = rateio.Partidas.Where(p => p.Natureza == "DEBITO").Select(p => p.Valor).Sum();
                 var diferenca = rateio.Valor - debitosTotal;
 
+                if (!rateio.Partidas.Any(p => p.Natureza == "DEBITO"))
+                    throw new Exception("Nenhum centro de custo de destino recebeu valor do rateio!");
+
                 if (diferenca != 0)
                 {
                     rateio.Partidas.Last().Valor += diferenca;
