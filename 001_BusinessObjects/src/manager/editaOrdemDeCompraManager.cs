@@ -92,6 +92,7 @@ namespace BusinessObjects.manager
             
             List<ItemDeOrdemDeCompra> itensSalvos = new ItemDeOrdemDeCompraDAO().Lista(ordemDto.IdOrdem).ToList();
             List<VersaoDeItemDeOrdemDeCompra> versoes = new List<VersaoDeItemDeOrdemDeCompra>();
+            List<Tuple<VersaoDeItemDeOrdemDeCompra, ItemDeOrdemDeCompra>> itensDasVersoes = new List<Tuple<VersaoDeItemDeOrdemDeCompra, ItemDeOrdemDeCompra>>();
 
             foreach (EditaOrdemDeCompraDTO.ItemDeOrdemDeCompraDTO itemDto in ordemDto.Itens.Where(c => !c.IsTotal))
             {
@@ -142,10 +143,16 @@ namespace BusinessObjects.manager
                 if (alterouVersao(versaoAtual, versaoAnterior))
                 {
                     versoes.Add(versaoAtual);
+                    itensDasVersoes.Add(Tuple.Create(versaoAtual, item));
                 }
             }
 
             new ItemDeOrdemDeCompraDAO().Salva(itensSalvos);
+
+            foreach (Tuple<VersaoDeItemDeOrdemDeCompra, ItemDeOrdemDeCompra> par in itensDasVersoes)
+            {
+                par.Item1.IdItemOrdem = par.Item2.Id;
+            }
             
             foreach(ItemDeOrdemDeCompra item in itensSalvos) 
             {
