@@ -27,7 +27,8 @@ namespace BusinessObjects.repository
             var autorizacoes = Db.GetTable<AutorizacaoDePagamentoEntity>()
                 .Select(autorizacao => new { Ano = autorizacao.DataDeReferencia.Year, Mes = autorizacao.DataDeReferencia.Month, Dia = autorizacao.DataDeReferencia.Day })
                 .GroupBy(grupo => new { Ano = grupo.Ano, Mes = grupo.Mes, Dia = grupo.Dia })
-                .Select(grupo => new { Ano = grupo.Key.Ano, Mes = grupo.Key.Mes, Dia = grupo.Key.Dia }).ToList();
+                .Select(grupo => new { Ano = grupo.Key.Ano, Mes = grupo.Key.Mes, Dia = grupo.Key.Dia })
+                .OrderBy(grupo => grupo.Ano).ThenBy(grupo => grupo.Mes).ThenBy(grupo => grupo.Dia).ToList();
 
             AutorizacoesDePagamentoTree.Node nodeAno = null;
             AutorizacoesDePagamentoTree.Node nodeMes = null;
@@ -35,8 +36,7 @@ namespace BusinessObjects.repository
             foreach (var autorizacao in autorizacoes)
             {
                 // Only the previous year and month nodes are compared, so the rows must arrive
-                // ordered by date. The query adds no OrderBy, so any other order makes the same
-                // year or month appear as more than one node.
+                // ordered by date. The query orders them by year, month and day for this reason.
                 if (nodeAno == null || autorizacao.Ano != nodeAno.Id)
                 {
                     nodeAno = new AutorizacoesDePagamentoTree.Node(autorizacao.Ano);
