@@ -309,9 +309,8 @@ namespace BusinessObjects.repository
 
         public void SalvaTags(Dictionary<int, string> tags1, Dictionary<int, string> tags2)
         {
-            // The payables to update are chosen by the keys of tags1 when it has any, otherwise by
-            // the keys of tags2.
-            var ids = tags1.Any() ? tags1.Keys : tags2.Keys;
+            // The payables to update are chosen by the keys of both tags1 and tags2.
+            var ids = tags1.Keys.Union(tags2.Keys).ToList();
             var contas = (from c in Db.ContasAPagar
                           where ids.Contains(c.Id)
                           select c).ToList();
