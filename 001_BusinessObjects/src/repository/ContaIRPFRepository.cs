@@ -370,11 +370,12 @@ namespace BusinessObjects.repository
             ImportaContasCommand.ExecuteNonQuery();
             VinculaContasCommand.ExecuteNonQuery();
 
-            // The lists are emptied rather than dropped, so the next read sees an empty chart, not
-            // the imported one, until the cache is rebuilt.
+            // The lists are emptied and the cache is then dropped, so the next read rebuilds it
+            // from the imported chart.
             cache.Contas.Clear();
             cache.ContasPorCodigo.Clear();
             cache.ContasPorId.Clear();
+            CacheProvider.RecuperaCache(Db.Connection.Database).ContasIRPF = null;
         }
     }
 }
