@@ -420,10 +420,12 @@ namespace BusinessObjects.repository
 
             var registros = query.ToDictionary(f => f.IdOrigem);
 
-            // This loop also runs over total rows, so a total row without a record gets a new
-            // faturável of its own.
+            // Total rows are not tied to their own faturável, so this loop skips them.
             foreach (var item in folha.Itens)
             {
+                if (item.IsTotal)
+                    continue;
+
                 FaturavelEntity faturavel;
 
                 if (registros.ContainsKey(item.Id))
