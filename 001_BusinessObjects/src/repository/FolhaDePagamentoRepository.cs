@@ -343,9 +343,8 @@ namespace BusinessObjects.repository
 
             foreach (var compromisso in folha.Compromissos)
             {
-                // Only commitments without a bill yet take the Id. One that already has an
-                // IdContaAPagar keeps it, even if it was matched to a different bill above.
-                if (!compromisso.IdContaAPagar.HasValue) compromisso.IdContaAPagar = compromisso.ContaAPagar.Id;
+                // Every commitment takes the Id of the bill it was matched to above.
+                compromisso.IdContaAPagar = compromisso.ContaAPagar.Id;
             }
 
             // A bill is removed only when edits left no principal and nothing has been paid on it.
@@ -397,14 +396,14 @@ namespace BusinessObjects.repository
 
             Db.SubmitChanges();
 
+            var indiceNovo = 0;
             foreach (var compromisso in folha.Compromissos)
             {
-                if (compromisso.Id <= 0)
+                if (compromisso.Id == 0)
                 {
-                    // Newly inserted entities are matched back to their commitments by
-                    // IdContaContabil. If two new commitments share an accounting account, both
-                    // get the Id of the first entity.
-                    var novoCompromissoEntity = novasContasAAdicionar.Where(c => c.IdContaContabil == compromisso.IdContaContabil).FirstOrDefault();
+                    // Newly inserted entities are matched back to their commitments by the order
+                    // in which they were inserted.
+                    var novoCompromissoEntity = novasContasAAdicionar.ElementAtOrDefault(indiceNovo++);
                     if (novoCompromissoEntity != null)
                     {
                         compromisso.Id = novoCompromissoEntity.Id;
