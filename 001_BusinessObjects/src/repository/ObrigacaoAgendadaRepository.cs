@@ -152,6 +152,9 @@ namespace BusinessObjects.repository
 
                     foreach (ClienteObrigacao atribuicao in atribuicoesDaObrigacao)
                     {
+                        if (idsClientes != null && !idsClientes.Contains(atribuicao.IdCliente))
+                            continue;
+
                         List<DateTime> vencimentos = calculaVencimentos(obrigacao, atribuicao, dataInicial, dataFinal);
 
                         if (vencimentos.Any())
