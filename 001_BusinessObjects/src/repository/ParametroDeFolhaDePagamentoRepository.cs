@@ -75,12 +75,12 @@ namespace BusinessObjects.repository
             catch (Exception e)
             {
                 // A message containing "_UK01" is read as the account already being used by
-                // another setting; any other error is caught here and not raised again, so the
-                // caller sees no failure.
+                // another setting; any other error is raised again to the caller.
                 if (e.Message.ToUpper().Contains("_UK01"))
                 {
                     throw new Exception("Conta já utilizada!");
                 }
+                throw;
             }
         }
 
