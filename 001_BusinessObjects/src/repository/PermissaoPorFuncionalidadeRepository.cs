@@ -91,17 +91,13 @@ namespace BusinessObjects.repository
                             permissao.PermissaoEntity = permissoesEntityPorId[permissao.Id];
                             this.Db.GetTable<PermissaoPorFuncionalidade>().DeleteOnSubmit(permissao.PermissaoEntity);
                         }
-
-                        this.cache.Exclui(permissao.IdPerfil, permissao.IdElementoDeInterface);
                     }
                     else if (permissao.Id == 0)
                     {
                         permissao.PermissaoEntity = new PermissaoPorFuncionalidade();
                         new PermissaoPorFuncionalidadeAdapter().Adapta(permissao, permissao.PermissaoEntity);
                         this.Db.GetTable<PermissaoPorFuncionalidade>().InsertOnSubmit(permissao.PermissaoEntity);
-                        // The cache is updated before SubmitChanges, so if the submit fails the
-                        // cache can hold changes that were never saved.
-                        this.cache.Atualiza(permissao);
+                        // The cache is updated only after SubmitChanges succeeds.
                     }
                 }
 
@@ -117,6 +113,16 @@ namespace BusinessObjects.repository
                         permissao.Id = permissao.PermissaoEntity.Id;
                         permissao.TimeStamp = permissao.PermissaoEntity.TimeStamp;
                         permissao.PermissaoEntity = null;
+
+                        if (permissao.State != State.Deleted)
+                        {
+                            this.cache.Atualiza(permissao);
+                        }
+                    }
+
+                    if (permissao.State == State.Deleted)
+                    {
+                        this.cache.Exclui(permissao.IdPerfil, permissao.IdElementoDeInterface);
                     }
                 }
             }
