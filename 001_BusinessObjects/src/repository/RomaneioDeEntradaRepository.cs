@@ -144,7 +144,7 @@ namespace BusinessObjects.repository {
             continue;
           }
 
-          romaneio.Id = lista.First().Id;
+          romaneio.Id = lista.First(r => r.PesoLiquido == romaneio.PesoBruto).Id;
         }
       }
     }
