@@ -8,12 +8,12 @@ namespace BusinessObjects.repository {
         public SaldoDeEstoqueBO ConsultaSaldoAnterior(int idLocal, int idItem, string numeroDoLote, System.DateTime dataReferencia)
         {
             // Only movements strictly before dataReferencia count. A null or empty lot number
-            // matches every lot, but rows are still grouped per lot.
+            // matches every lot, and all lots are summed into one balance.
             var saldo = (from m in Db.GetTable<Domain.entity.MovimentoDeEstoque>()
                         where (m.IdLocal == idLocal && m.IdItem == idItem
                                && ((numeroDoLote == null || numeroDoLote.Length == 0) || string.Equals(m.NumeroDoLote, numeroDoLote))
                                && m.DataReferencia < dataReferencia)
-                                group m by new {m.IdLocal, m.IdItem,m.NumeroDoLote}
+                                group m by new {m.IdLocal, m.IdItem, NumeroDoLote = (numeroDoLote == null || numeroDoLote.Length == 0) ? numeroDoLote : m.NumeroDoLote}
                                 into g
                                 select new SaldoDeEstoqueBO
                                            {
