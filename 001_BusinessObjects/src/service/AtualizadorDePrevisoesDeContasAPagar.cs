@@ -106,6 +106,7 @@ namespace BusinessObjects.service
 
         private void exclui(ContaAPagar previsao, LancamentoContabilBO lancamentoContabil)
         {
+            previsao.Valor = 0;
             db.GetTable<ContaAPagar>().DeleteOnSubmit(previsao);
 
             if (lancamentoContabil == null)
