@@ -35,7 +35,7 @@ namespace BusinessObjects.service
                 var urlDoArquivoDeVersao = Properties.Settings.Default.EnderecoDownload + "/.versao.txt";
                 
 				LoggerWriter.Write(String.Format("Recuperando o número da versão de: {0}", urlDoArquivoDeVersao));
-				var numeroLancamento = new WebClient().DownloadString(urlDoArquivoDeVersao);
+				var numeroLancamento = new WebClient().DownloadString(urlDoArquivoDeVersao).Trim();
 				var lancamento = new Version(numeroLancamento.Trim());
 				var versaoLocal = Assembly.GetExecutingAssembly().GetName().Version.ToString().Trim();
 				var versaoAtual = new Version(versaoLocal);
@@ -67,6 +67,11 @@ namespace BusinessObjects.service
 		}
 		private void webClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
 		{
+			if (e.Cancelled || e.Error != null)
+			{
+				LoggerWriter.Write(String.Format("Falha ao baixar {0}: {1}", msiPath, e.Error != null ? e.Error.Message : "cancelado"));
+				return;
+			}
 			var parameters = String.Format("{0} {1}", msiPath, logPath);
 			LoggerWriter.Write(String.Format("Iniciando script: {0}", parameters));
 			Process.Start(getBatFilePath(), parameters);
