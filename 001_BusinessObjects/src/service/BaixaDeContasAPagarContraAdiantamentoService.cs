@@ -98,9 +98,9 @@ namespace BusinessObjects.service
             new ContaAPagarDAO().AtualizaContasAPagar(formulario.TitulosABaixar);
 
             decimal vlVariacaoCambial = formulario.Baixas.Sum(c => c.ValorDaVariacaoCambial);
-            // Old exchange-variation entries are removed only when this settlement carries a
-            // variation; the remaining unrealised variation is then rebuilt below.
-            if (vlVariacaoCambial != 0)
+            // Old exchange-variation entries are removed when this settlement carries a variation
+            // or a title still has unpaid variation; the remaining unrealised variation is then rebuilt below.
+            if (vlVariacaoCambial != 0 || formulario.TitulosABaixar.Any(t => t.ValorDaVariacaoCambial - t.ValorDaVariacaoCambialPaga != 0))
             {
                 //Se houve variação cambial no pagamento, remove os lançamentos de variação cambial do adiantamento para recriá-los
                 new LancamentoContabilRepository().Exclui("Variação cambial de conta a pagar", idsTitulosABaixar);
@@ -126,7 +126,7 @@ namespace BusinessObjects.service
             new LancamentoContabilRepository().Salva(lancamentosDeVariacaoCambial);
 
             new TransacaoRealizadaService().Salva(sessionId, "CONTAS A PAGAR", "PAGAMENTO", idsTitulosABaixar.ToArray());
-            new TransacaoRealizadaService().Salva(sessionId, "ADIANTAMENTOS", "BAIXA", adiantamentos.Keys.ToArray());
+            new TransacaoRealizadaService().Salva(sessionId, "ADIANTAMENTOS", "BAIXA", adiantamentos.Values.Select(a => a.Id).ToArray());
         }
 
         /// <summary>
