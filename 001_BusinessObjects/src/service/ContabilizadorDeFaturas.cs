@@ -165,9 +165,15 @@ namespace BusinessObjects.service
                     throw new Exception(String.Format("Recibo {0} não localizado!", item.IdOrigem));
                 }
                 var recibo = recibos[item.IdOrigem];
-                // Unlike the other kinds, an existing receipt entry is not period-validated and
-                // its lines are not cleared before being rebuilt.
+                // As with the other kinds, an existing receipt entry is period-validated and
+                // its lines are cleared before being rebuilt.
                 var lancamento = new LancamentoContabilRepository().Consulta("Recibo de Serviços", item.IdOrigem) ?? new LancamentoContabilBO();
+                if (lancamento.Id > 0)
+                {
+                    new LancamentoContabilValidator().Valida(lancamento.DataReferencia.Value);
+                    lancamento.Partidas.Clear();
+                }
+                new LancamentoContabilValidator().Valida(faturaBO.DataDeEmissao);
                 new LancamentoContabilFactory().Monta(lancamento, faturaBO, item, recibo, idAnoAgricola, idContaContabilClienteCredito, idContaContabilDebitoDescontos);
                 lancamentos.Add(lancamento);
             }
