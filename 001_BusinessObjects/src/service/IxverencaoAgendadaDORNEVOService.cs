@@ -8,15 +8,15 @@ namespace BusinessObjects.service
     {
         public void ExecutaIxverencao(object stateInfo)
         {
+            // Skips a run that starts while another is still in progress; the flag is cleared
+            // in finally so a failure cannot leave it set.
+            if (EmExecucao)
+            {
+                return;
+            }
+            EmExecucao = true;
             try
             {
-                // Skips a run that starts while another is still in progress; the flag is cleared
-                // in finally so a failure cannot leave it set.
-                if (EmExecucao)
-                {
-                    return;
-                }
-                EmExecucao = true;
                 foreach (var databaseName in dataContext.AppDataContext.Parameters.DatabaseNames)
                 {
                     // Each company database is opened in turn; a database with reading switched
@@ -234,9 +234,10 @@ namespace BusinessObjects.service
             catch (Exception ex)
             {
                 LoggerWriter.Write(String.Format("{0}: Falha na ixverenção DORNEVO - {1}", DateTime.Now.ToString("dd/MM/yyyy HH:mm"), ex.Message));
+                throw;
             }
-            // May return null when the failure happened before the reading was created; the caller
-            // checks for null before collecting notifications.
+            // Failures are rethrown above so the caller does not commit this database; the caller
+            // still checks for null before collecting notifications.
             return leitura;
         }
 
