@@ -227,9 +227,11 @@ namespace BusinessObjects.service
 					WorkingUnit.FinalizeWork();					
 				}
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
 				BusinessObjects.dataContext.WorkingUnit.RollbackTransaction();
+
+				LoggerWriter.Write(string.Format("Notificação de clientes falhou: {0}", e.Message));
 			}
 			finally
 			{
