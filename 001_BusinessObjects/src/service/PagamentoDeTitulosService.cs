@@ -173,12 +173,11 @@ namespace BusinessObjects.service {
 
             List <Recibo> recibos = lote.AnexarRecibo ? new ReciboService().GeraRecibos(lote, movimentacoes) : null;
 
-            // When no notifications were generated, the method returns here, and receipts are
-            // still generated beforehand if requested. Transaction logs are written only after
-            // notifications are sent, so a batch without notifications is not logged.
-            if (notificacoes == null || !notificacoes.Any()) return;
-
-            notificacaoService.EnviaNotificacoes(notificacoes, recibos);
+            // When no notifications were generated, none are sent, and receipts are
+            // still generated beforehand if requested. Transaction logs are written for every
+            // batch, after any notifications are sent.
+            if (notificacoes != null && notificacoes.Any())
+                notificacaoService.EnviaNotificacoes(notificacoes, recibos);
 
             geraLogs();
         }
