@@ -24,14 +24,16 @@ namespace BusinessObjects.service
                 return;
             }
 
-            // The try wraps the whole loop, so an error in one database stops the databases after
-            // it for this run.
+            // Each database has its own try, so an error in one database does not stop the
+            // databases after it.
             try
             {
                 EmExecucao = true;
 
                 foreach (string nomeDoBancoDeDados in AppDataContext.Parameters.DatabaseNames)
                 {    
+                    try
+                    {
                     WorkingUnit.InitWithoutSession(nomeDoBancoDeDados);
 
                     bool leituraAtiva = new ParametroDeSistemaRepository().ValorDeParametroAsBool("DORNEVO_RETORNO_FORNECEDORES_ATIVO");
@@ -54,6 +56,20 @@ namespace BusinessObjects.service
 
                     WorkingUnit.CommitTransaction();
                     WorkingUnit.FinalizeWork();
+                    }
+                    catch (Exception exceptionDoBanco)
+                    {
+                        LoggerWriter.Write(String.Format("Falha no feedback DORNEVO - {0}", exceptionDoBanco.Message));
+
+                        AppDataContext dbComFalha = WorkingUnit.GetDb();
+
+                        if (dbComFalha != null
+                            && dbComFalha.Transaction != null
+                            && dbComFalha.Transaction.Connection != null)
+                        {
+                            dbComFalha.Transaction.Rollback();
+                        }
+                    }
                 }
 
                 EmExecucao = false;
@@ -73,8 +89,7 @@ namespace BusinessObjects.service
                     && db.Transaction != null
                     && db.Transaction.Connection != null)
                 {
-                    // A transaction left open by a failed database is rolled back after the loop
-                    // has already been abandoned.
+                    // A transaction left open by a failure is rolled back here.
                     db.Transaction.Rollback();
                 }
             }
