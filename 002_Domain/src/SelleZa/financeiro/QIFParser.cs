@@ -53,9 +53,9 @@ namespace SelleZa.financeiro
                         else if (linha.StartsWith("T"))
                         {
                             string valor = (linha.Substring(1, linha.Length - 1));
-                            // A dot selects en-US parsing, and otherwise pt-BR reads a comma as
-                            // the decimal mark.
-                            transacao.Valor = valor.Contains(".") ? decimal.Parse(valor, new System.Globalization.CultureInfo("en-US")) : decimal.Parse(valor, new System.Globalization.CultureInfo("pt-BR"));
+                            // A dot after the last comma selects en-US parsing, and otherwise
+                            // pt-BR reads a comma as the decimal mark.
+                            transacao.Valor = valor.LastIndexOf('.') > valor.LastIndexOf(',') ? decimal.Parse(valor, new System.Globalization.CultureInfo("en-US")) : decimal.Parse(valor, new System.Globalization.CultureInfo("pt-BR"));
 
                         }
                         else if (linha.StartsWith("N"))
