@@ -28,9 +28,9 @@ namespace Domain.adapter
             // When the foreign-currency document is loaded its exchange status wins over the
             // stored id.
             dto.IdSituacaoDoCambio = entity.DocumentoEmMoedaEstrangeira == null ? entity.IdSituacaoDoCambio : entity.DocumentoEmMoedaEstrangeira.SituacaoDoCambio.Id;
-            // The name is taken from the stored id, not from the value chosen above, so id and
-            // name can differ when the document's status differs. Zero means not applicable.
-            dto.NomeDaSituacaoDoCambio = entity.IdSituacaoDoCambio == 0 ? SituacaoDeCambio.NaoSeAplica.Nome : SituacaoDeCambio.Situacao(entity.IdSituacaoDoCambio).Nome;
+            // The name is taken from the value chosen above, so id and name always match.
+            // Zero means not applicable.
+            dto.NomeDaSituacaoDoCambio = dto.IdSituacaoDoCambio == 0 ? SituacaoDeCambio.NaoSeAplica.Nome : SituacaoDeCambio.Situacao(dto.IdSituacaoDoCambio).Nome;
             dto.NomeDaEmpresa = entity.NomeDaEmpresa;
             dto.NomeDaMoeda = entity.NomeDaMoeda;
             dto.NomeECodigoDoFornecedor = entity.NomeECodigoDoFornecedor;
