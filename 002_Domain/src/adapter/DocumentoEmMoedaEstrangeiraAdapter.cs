@@ -37,7 +37,7 @@ namespace Domain.adapter
             entity.ValorPrincipalAoCambioInicial = bo.ValorPrincipalAoCambioInicial;
             entity.ValorTotal = bo.ValorTotal;
             entity.ValorTotalAoCambioFinal = bo.ValorTotalAoCambioFinal;
-            entity.ValorTotalAoCambioInicial = bo.ValorPrincipalAoCambioInicial;
+            entity.ValorTotalAoCambioInicial = bo.ValorTotalAoCambioInicial;
             // Reads SituacaoDoCambio, so it must be set or this line throws a
             // NullReferenceException.
             entity.IdSituacaoDoCambio = bo.SituacaoDoCambio.Id;
