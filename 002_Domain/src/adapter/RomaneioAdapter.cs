@@ -12,6 +12,7 @@ namespace Domain.adapter
         {
             // The contract caption goes into DescricaoDoContrato. The member names differ here.
             dto.DescricaoDoContrato = entity.CaptionDoContrato;
+            dto.TipoDeOrigem = entity.TipoDeOrigem;
             dto.NomeDoLocalDeOrigem = entity.NomeDoLocalDeOrigem;
             dto.CodigoDoTalhao = entity.CodigoDoTalhao;
             dto.NomeDoTalhao = entity.NomeDoTalhao;
