@@ -255,9 +255,9 @@ namespace Domain.bo
                 problemas.AppendLine( "Tipo de documento não informado!" );
             }
 
-            // File content is required only once the record has an Id above zero. A new record
-            // with Id 0 passes without Dados.
-            if ( Id > 0 )
+            // File content is required only for a new record (Id 0 or below). An existing record
+            // passes without Dados, since its content may not have been loaded.
+            if ( Id <= 0 )
                 if ( Dados == null )
                 {
                     problemas.AppendLine( "Selecione um arquivo!" );
