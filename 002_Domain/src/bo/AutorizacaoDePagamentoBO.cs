@@ -179,9 +179,9 @@ namespace Domain.bo
             if (contasAPagar.Any(c => c.Tipo != "Titulo"))
                 buffer.AppendLine("Há contas que são apenas previsão!");
 
-            // A bill counts as already authorized only when its authorized amount exceeds its
-            // value; equal amounts pass this check.
-            if (contasAPagar.Any(c => c.ValorAutorizado > c.Valor))
+            // A bill counts as already authorized once its authorized amount reaches its
+            // value.
+            if (contasAPagar.Any(c => c.ValorAutorizado >= c.Valor))
                 buffer.AppendLine("Há contas com pagamento já autorizado!");
 
             // Compared against the bill ids held by existing items, so adding the same bill twice
