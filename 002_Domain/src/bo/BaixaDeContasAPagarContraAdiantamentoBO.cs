@@ -339,7 +339,7 @@ namespace Domain.bo
                 // messages.
                 var titulo = TitulosABaixar.Where(t => t.Id == pagamento.IdContaAPagar).Single();
 
-                if (pagamento.ValorPrincipal > titulo.ValorPrincipal)
+                if (pagamento.ValorPrincipal > titulo.ValorPrincipal - titulo.ValorPrincipalPago)
                 {
                     msgEx.AppendLine("Valor principal superior ao saldo a baixar!");
                     // Stops at the first excess, so the message appears once no matter how many
