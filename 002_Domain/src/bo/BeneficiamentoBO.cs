@@ -297,6 +297,7 @@ namespace Domain.bo
             destino.ControlaEstoqueDeMateriaPrimaPorLote = origem.ControlaEstoqueDeMateriaPrimaPorLote;
             destino.Data = origem.data;
             destino.Id = origem.Id;
+            destino.TimeStamp = origem.TimeStamp;
             destino.IdLocalDeArmazenagemDaMateriaPrima = origem.IdLocalDeArmazenagemDaMateriaPrima;
             destino.IdMateriaPrima = origem.IdMateriaPrima;
             destino.IdUnidadeDeMedidaDaMateriaPrima = origem.IdUnidadeDeMedidaDaMateriaPrima;
@@ -537,6 +538,7 @@ namespace Domain.bo
                 destino.LocalDeArmazenagem = origem.LocalDeArmazenagem;
                 destino.NumeroDoLote = origem.NumeroDoLote;
                 destino.Quantidade = origem.Quantidade;
+                destino.QuantidadeEmUnidadesBasicas = origem.QuantidadeEmUnidadesBasicas;
                 destino.Rendimento = origem.Rendimento;
                 destino.TimeStamp = origem.TimeStamp;
             }
