@@ -59,7 +59,7 @@ namespace Domain.bo
       // The destination gets a new list of cloned items, so later edits to either side are not
       // shared.
       destino.Itens = new List<Item>();
-      foreach (var itemOrigem in origem.Itens)
+      foreach (var itemOrigem in origem.Itens ?? Enumerable.Empty<Item>())
       {
         destino.Itens.Add(itemOrigem.Clona());
       }
