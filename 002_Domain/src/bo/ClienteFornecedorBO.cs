@@ -714,7 +714,7 @@ namespace Domain.bo
             {
                 string s = string.Format("{0} - {1}", Nome, Id.ToString("#000"));
                 
-                if (!Nome.Contains(NomeFantasia))
+                if (!string.IsNullOrEmpty(NomeFantasia) && (Nome == null || !Nome.Contains(NomeFantasia)))
                     s += string.Format(" ({0})", NomeFantasia);
 
                 return s;
@@ -812,13 +812,13 @@ namespace Domain.bo
             // A new list is created instead of sharing origem's list. Later edits to destino's
             // categories must not show up in origem.
             destino.IdsCategorias = new List<int>();
-            foreach (int i in origem.IdsCategorias)
+            foreach (int i in origem.IdsCategorias ?? new List<int>())
                 destino.IdsCategorias.Add(i);
 
             destino.ContasCorrentes = new List<ContaCorrente>();
             // Each bank account is copied through its own Clona, so the two records never share
             // ContaCorrente instances.
-            foreach (ContaCorrente cc in origem.ContasCorrentes)
+            foreach (ContaCorrente cc in origem.ContasCorrentes ?? new List<ContaCorrente>())
                 destino.ContasCorrentes.Add(cc.Clona());
         }
 
@@ -905,7 +905,7 @@ namespace Domain.bo
 
             // Each message is added at most once, however many accounts break the rule. Three
             // accounts without an agency code give a single line.
-            if (ContasCorrentes.Any())
+            if (ContasCorrentes != null && ContasCorrentes.Any())
             {
                 if (ContasCorrentes.Count(c => c.CodigoDaAgencia == null) > 0)
                     problemas.AppendLine("Código da agência não informado!");
