@@ -680,12 +680,19 @@ namespace Domain.bo
             set
             {
                 if (itens == value) return;
+                if (itens != null) itens.ListChanged -= itens_ListChanged;
                 itens = value;
+                if (itens != null) itens.ListChanged += itens_ListChanged;
                 // ValorTotalEntrada is computed from this list, so replacing the list also tells
                 // bindings to re-read the total.
                 OnPropertyChanged("ValorTotalEntrada");
                 OnPropertyChanged("Itens");
             }
+        }
+
+        private void itens_ListChanged(object sender, ListChangedEventArgs e)
+        {
+            OnPropertyChanged("ValorTotalEntrada");
         }
 
         private BindingList<Volume> volumes;
