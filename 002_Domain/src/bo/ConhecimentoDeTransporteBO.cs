@@ -542,15 +542,16 @@ namespace Domain.bo
             }
 
             // Accounting is checked only when requested and there is a positive net value.
-            // ClassificacaoContabil must then be non-null, since its items are read without a
-            // check.
+            // A missing classification counts as an unaccounted freight.
             if (
                 validarContabilizacao
                 && this.ValorTotalLiquido > 0
             )
             {
                 if (
-                    this.ClassificacaoContabil.Itens
+                    this.ClassificacaoContabil != null
+                    && this.ClassificacaoContabil.Itens != null
+                    && this.ClassificacaoContabil.Itens
                     .Any(i => !i.IdContaContabil.HasValue)
                 )
                 {
