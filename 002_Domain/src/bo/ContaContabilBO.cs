@@ -183,11 +183,11 @@ namespace Domain.bo
             {
                 if (idContaIrpf == value) return;
                 idContaIrpf = value;
-                OnPropertyChanged("ContaIrpf");
-                OnPropertyChanged("IdContaIRPF");
-                // Clearing the cache after raising change events means the next read of ContaIrpf
+                // Clearing the cache before raising change events means the next read of ContaIrpf
                 // loads the new account.
                 contaIRPF = null;
+                OnPropertyChanged("ContaIrpf");
+                OnPropertyChanged("IdContaIRPF");
             }
         }
 
