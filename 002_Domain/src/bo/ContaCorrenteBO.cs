@@ -506,6 +506,10 @@ namespace Domain.bo
         {
             var c = new ContaCorrenteBO();
             CopyTo(c);
+            c.CobrancaRegistrada = CobrancaRegistrada;
+            c.AceitarRepeticaoDeSequenciaDeRetorno = AceitarRepeticaoDeSequenciaDeRetorno;
+            c.AceitarRepeticaoDeNomeDeRetorno = AceitarRepeticaoDeNomeDeRetorno;
+            c.IdsUsuariosAutorizados = IdsUsuariosAutorizados == null ? null : new List<int>(IdsUsuariosAutorizados);
             return c;
         }
 
@@ -581,9 +585,11 @@ namespace Domain.bo
             var sugestao = new DateTime(dataBase.Year, dataBase.Month, d);
             if (sugestao < dataBase)
             {
-                // AddMonths keeps the capped day: a day capped to 28 stays 28 in the next month,
-                // even if DiaDeVencimento is 31.
-                sugestao = sugestao.AddMonths(1);
+                // The due day is capped again against the next month, so a day capped to 28 goes
+                // back to 31 when the next month has 31 days.
+                var pm = sugestao.AddMonths(1);
+                var dp = pm.Month.UltimoDiaDoMes(pm.Year).Day;
+                sugestao = new DateTime(pm.Year, pm.Month, DiaDeVencimento > dp ? dp : DiaDeVencimento.Value);
             }
 
             // Example: base on the 8th, due day 10, grace 5. The suggestion is the 10th, 2 days
