@@ -414,9 +414,11 @@ namespace Domain.bo
             {
                 if (_DataDeReferencia != value)
                 {
-                    // Idade is computed from this date, but this setter does not raise a change
-                    // notice for Idade.
+                    // Idade is computed from this date, so Idade and the period value are notified
+                    // along with it.
                     _DataDeReferencia = DateTime.SpecifyKind(value, DateTimeKind.Utc);
+                    OnPropertyChanged("Idade");
+                    OnPropertyChanged("ValorDaDepreciacaoDoPeriodo");
                     OnPropertyChanged("DataDeReferencia");
                 }
             }
