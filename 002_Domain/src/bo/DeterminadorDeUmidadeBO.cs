@@ -182,6 +182,10 @@ namespace Domain.bo
             {
                 s.AppendLine("Controle de fluxo inválido!");
             }
+            if (s.Length > 0)
+            {
+                throw new Exception(s.ToString());
+            }
         }
 
         /// <summary>
