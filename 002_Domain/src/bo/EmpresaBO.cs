@@ -866,11 +866,11 @@ namespace Domain.bo
             empresa2.Enderecos.ClearAll();
             foreach (var endereco in empresa1.Enderecos)
             {
-                // An address whose Id is not in the target is added as the source's own instance.
-                // From then on both companies hold that same object.
+                // An address whose Id is not in the target is added as a copy of the source's
+                // instance, so the two companies never hold the same object.
                 if (!enderecosAntigos.ContainsKey(endereco.Id))
                 {
-                    empresa2.Enderecos.Add(endereco);
+                    empresa2.Enderecos.Add(endereco.Clone());
                 }
                 else
                 {
