@@ -1210,9 +1210,9 @@ namespace Domain.bo
             destino.NomeDaEmpresa = origem.NomeDaEmpresa;
             destino.NomeDaFazenda = origem.NomeDaFazenda;
             destino.NomeDaUnidadeDeNegocio = origem.NomeDaUnidadeDeNegocio;
-            // The backing field is assigned directly. No DataDaReforma notification is raised, and
-            // the value is copied with whatever Kind origem holds.
-            destino.dataDaReforma = origem.dataDaReforma;
+            // The value goes through the setter, so DataDaReforma is raised when it differs, and
+            // the value is stored with the setter's UTC relabel.
+            destino.DataDaReforma = origem.DataDaReforma;
             // The array reference is shared with origem, so both objects point to the same
             // timestamp bytes.
             destino.TimeStamp = origem.TimeStamp;
