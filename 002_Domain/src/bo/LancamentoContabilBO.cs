@@ -1187,7 +1187,8 @@ namespace Domain.bo
                     TipoDeVinculo = this.TipoDeVinculo,
                     ValorCredito = this.ValorCredito,
                     ValorDebito = this.ValorDebito,
-                    NumeroDoContratoDeServicos = this.NumeroDoContratoDeServicos
+                    NumeroDoContratoDeServicos = this.NumeroDoContratoDeServicos,
+                    Historico = this.Historico
                 };
             }
             #endregion
