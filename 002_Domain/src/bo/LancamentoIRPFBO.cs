@@ -206,8 +206,7 @@ namespace Domain.bo
         }
 
         /// <summary>
-        /// Mirror of AjustaCreditos for debits. The difference goes onto the last line of Partidas,
-        /// which should therefore be a debit line.
+        /// Mirror of AjustaCreditos for debits. The difference goes onto the last debit line.
         /// </summary>
         public void AjustaDebitos(decimal valorDeReferencia)
         {
@@ -217,12 +216,12 @@ namespace Domain.bo
             if (diferenca == 0)
                 return;
 
-            var conta = Partidas.Last();
+            var conta = Debitos.Last();
             conta.ValorDebito += diferenca;
         }
 
         /// <summary>
-        /// Sums only the given subset but still adjusts the last line of the whole Partidas list.
+        /// Sums only the given subset and adjusts the last line of that subset.
         /// Every item must have ValorCredito set, or .Value throws.
         /// </summary>
         public void AjustaCreditos(IEnumerable<Partida> creditos, decimal valorDeReferencia)
@@ -233,13 +232,13 @@ namespace Domain.bo
             if (diferenca == 0)
                 return;
 
-            var conta = Partidas.Last();
+            var conta = creditos.Last();
             conta.ValorCredito += diferenca;
         }
 
         /// <summary>
-        /// Subset form for debits. Every item must have ValorDebito set, and the adjustment still
-        /// lands on Partidas.Last().
+        /// Subset form for debits. Every item must have ValorDebito set, and the adjustment
+        /// lands on the last line of the subset.
         /// </summary>
         public void AjustaDebitos(IEnumerable<Partida> debitos, decimal valorDeReferencia)
         {
@@ -249,7 +248,7 @@ namespace Domain.bo
             if (diferenca == 0)
                 return;
 
-            var conta = Partidas.Last();
+            var conta = debitos.Last();
             conta.ValorDebito += diferenca;
         }
 
