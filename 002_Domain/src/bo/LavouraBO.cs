@@ -71,7 +71,7 @@ namespace Domain.bo
 
         /// <summary>
         /// Also notifies Talhao and Descricao, because both depend on this id. The cached talhao
-        /// field is not cleared, so Talhao keeps returning the previously loaded object.
+        /// field is cleared, so Talhao loads the new plot on the next read.
         /// </summary>
         private Int32 idTalhao;
         public Int32 IdTalhao
@@ -88,6 +88,7 @@ namespace Domain.bo
                 }
 
                 idTalhao = value;
+                talhao = null;
                 OnPropertyChanged("Talhao");
                 OnPropertyChanged("Descricao");
                 OnPropertyChanged("IdTalhao");
@@ -176,8 +177,8 @@ namespace Domain.bo
         }
 
         /// <summary>
-        /// Notifies Cultura and Descricao. The cached cultura is kept as it is, so a loaded Cultura
-        /// does not follow the new id.
+        /// Notifies Cultura and Descricao. The cached cultura is cleared, so Cultura follows the
+        /// new id.
         /// </summary>
         private Int32 idCultura;
         public Int32 IdCultura
@@ -194,6 +195,7 @@ namespace Domain.bo
                 }
 
                 idCultura = value;
+                cultura = null;
                 OnPropertyChanged("Cultura");
                 OnPropertyChanged("Descricao");
                 OnPropertyChanged("IdCultura");
@@ -218,6 +220,7 @@ namespace Domain.bo
                 }
 
                 idVariedade = value;
+                variedade = null;
                 OnPropertyChanged("Variedade");
                 OnPropertyChanged("Descricao");
                 OnPropertyChanged("IdVariedade");
@@ -571,9 +574,10 @@ namespace Domain.bo
                 if (!string.IsNullOrEmpty(nome))
                 {
                     // Removes the plot code repeated inside the name, so code "T01" and name "T01
-                    // - Soja" give "SOJA". An empty code would make Replace throw, so the code
-                    // must be non-empty whenever the name is.
-                    nome = nome.Replace(codigo, string.Empty);
+                    // - Soja" give "SOJA". An empty code is skipped, since Replace would throw
+                    // on it.
+                    if (!string.IsNullOrEmpty(codigo))
+                        nome = nome.Replace(codigo, string.Empty);
                     nome = nome.Replace("-", string.Empty);
                     nome = nome.Trim();
                 }
