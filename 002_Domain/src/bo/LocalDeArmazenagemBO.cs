@@ -247,6 +247,7 @@ namespace Domain.bo
             destino.InscricaoEstadual = origem.InscricaoEstadual;
             destino.Nome = origem.Nome;
             destino.TimeStamp = origem.TimeStamp;
+            destino.VersaoDasPermissoes = origem.VersaoDasPermissoes;
             destino.Empresa = origem.Empresa;
             destino.UnidadeDeNegocio = origem.UnidadeDeNegocio;
         }
