@@ -68,8 +68,9 @@ namespace Domain.bo
                 if (idContaCorrente == value)
                     return;
                 idContaCorrente = value;
+                contaCorrente = null;
                 // ContaCorrente is announced together with the id so bound views read the account
-                // again; the cached object in contaCorrente is not cleared here.
+                // again; the cached object in contaCorrente is cleared here.
                 OnPropertyChanged("ContaCorrente");
                 OnPropertyChanged("IdContaCorrente");
             }
@@ -83,8 +84,9 @@ namespace Domain.bo
                 if (idEmpresa == value)
                     return;
                 idEmpresa = value;
-                // Empresa is announced along with the id, but the cached company is kept and is
-                // not reloaded by this setter.
+                empresa = null;
+                // Empresa is announced along with the id, and the cached company is cleared so it
+                // is reloaded on the next read.
                 OnPropertyChanged("Empresa");
                 OnPropertyChanged("IdEmpresa");
             }
