@@ -211,9 +211,9 @@ namespace Domain.bo
             // single exception instead of stopping at the first.
             if (Data == DateTime.MinValue)
                 erros.AppendLine("Data não informada!");
-            // The compare is against DateTime.Today, the local date at midnight. Any time later on
-            // today's date counts as future, for example today at 08:00.
-            if (Data > DateTime.Today)
+            // The compare is against DateTime.Today, the local date at midnight.
+            // Only the date part of Data is compared, so any time on today's date is accepted.
+            if (Data.Date > DateTime.Today)
                 erros.AppendLine("A data está no futuro!");
             if (IdTipoDeMovimento == 0)
                 erros.AppendLine("Tipo de movimento não informado!");
