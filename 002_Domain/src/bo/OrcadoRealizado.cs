@@ -233,6 +233,7 @@ namespace Domain.bo
                 // KeyNotFoundException. Only the actual months are rolled up, so the CUSTOS budget
                 // total is summed from the budgeted months the row already holds.
                 var grupo = descricoesDosGrupos["CUSTOS"];
+                calculaTotalOrcadoDaVerba(grupo);
                 calculaTotalRealizadoDoGrupo(grupo, contasPorGrupo[grupo.DescricaoDaConta]);
                 calculaTotalRealizadoDaVerba(grupo);
             }
