@@ -78,7 +78,7 @@ namespace Domain.bo
             // an empty list.
             Parcelas.Clear();
 
-            // This return also keeps CalculaValorDasParcelas from dividing by zero.
+            // This return also keeps CalculaValorDasParcelas from running on an empty list.
             if (NumeroDeParcelas == 0)
                 return;
 
@@ -97,14 +97,14 @@ namespace Domain.bo
         }
 
         /// <summary>
-        /// Requires NumeroDeParcelas other than zero. If a remainder is left, Parcelas must not be
+        /// Divides the total by the number of items in Parcelas. If a remainder is left, Parcelas must not be
         /// empty, because First() throws on an empty list.
         /// </summary>
         public void CalculaValorDasParcelas()
         {
             //divide o valor total igualmente entre todas as parcelas
             foreach (var parcela in this.Parcelas)
-                parcela.Valor = decimal.Round((ValorTotal / NumeroDeParcelas), 2);
+                parcela.Valor = decimal.Round((ValorTotal / Parcelas.Count), 2);
 
             //calcula a diferença entre o total das parcelas e o valor total, e acrescenta essa diferença
             //na prmeira parcela. Ex: 100/3 = 33.33, que vezes 3 resulta 99.99.
