@@ -445,18 +445,18 @@ namespace Domain.bo
         {
             get
             {
-                // Both DataEHoraDaEmissaoDoTicket and PesoLiquido are read with .Value, so this
-                // getter throws InvalidOperationException while either is null, for example before
-                // the second weighing or before CalculaPesoLiquido has run. The ticket number is
+                // While DataEHoraDaEmissaoDoTicket or PesoLiquido is null, for example before
+                // the second weighing or before CalculaPesoLiquido has run, its part is left
+                // blank. The ticket number is
                 // padded to three digits, so ticket 7 shows as "007", and a net weight of 20000
                 // prints as "20,000" or "20.000" depending on the current culture's group
                 // separator.
                 return string.Format("{0}/{1} - {2} - {3} - {4} Kg",
                                      PrefixoDaBalanca,
                                      NumeroDoTicket.ToString("000"),
-                                     DataEHoraDaEmissaoDoTicket.Value.ToString("dd/MM/yyyy HH:mm"),
+                                     DataEHoraDaEmissaoDoTicket.HasValue ? DataEHoraDaEmissaoDoTicket.Value.ToString("dd/MM/yyyy HH:mm") : string.Empty,
                                      PrimeiraPlaca,
-                                     PesoLiquido.Value.ToString("#,##0"));
+                                     PesoLiquido.HasValue ? PesoLiquido.Value.ToString("#,##0") : string.Empty);
             }
         }
 
