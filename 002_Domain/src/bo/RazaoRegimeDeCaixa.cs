@@ -153,11 +153,11 @@ namespace Domain.bo
             public string Natureza => ValorCredito == null || ValorCredito == 0  ? "DEBITO" : "CREDITO";
 
             /// <summary>
-            /// Credit is used whenever it is non-null, zero included; the debit shows only when
-            /// ValorCredito is null. Example: credit null and debit 120 gives 120; both null gives
+            /// Credit is used whenever it is non-null and non-zero; otherwise the debit shows, as in
+            /// Natureza. Example: credit null and debit 120 gives 120; both null gives
             /// 0.
             /// </summary>
-            public decimal Valor => ValorCredito ?? ValorDebito ?? 0;
+            public decimal Valor => ValorCredito == null || ValorCredito == 0 ? (ValorDebito ?? 0) : ValorCredito.Value;
 
 
             public event PropertyChangedEventHandler PropertyChanged;
