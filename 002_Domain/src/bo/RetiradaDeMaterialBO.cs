@@ -79,7 +79,7 @@ namespace Domain.bo {
             if (this.Data <= DateTime.MinValue)
                 log.AppendLine("Data inválida!");
 
-            if (this.Data > DateTime.Today)
+            if (this.Data.Date > DateTime.Today)
                 log.AppendLine("Data está no futuro!");
 
             // Movimentos must not be null here; this throws when it was never assigned.
