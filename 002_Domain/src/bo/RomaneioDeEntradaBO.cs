@@ -68,6 +68,7 @@ namespace Domain.bo
                 if (idLocalDeArmazenagem == value) return;
 
                 idLocalDeArmazenagem = value;
+                localDeArmazenagem = null;
                 // The derived property is notified as well, so bindings on LocalDeArmazenagem
                 // refresh whenever the id changes.
                 OnPropertyChanged("LocalDeArmazenagem");
@@ -81,9 +82,8 @@ namespace Domain.bo
         {
             get
             {
-                // The value is cached after the first successful lookup and is never reset
-                // afterwards. A later change to IdLocalDeArmazenagem raises the change
-                // notification, but this getter keeps returning the first location it loaded.
+                // The value is cached after the first successful lookup and is reset whenever
+                // IdLocalDeArmazenagem changes.
                 if (localDeArmazenagem != null)
                     return localDeArmazenagem;
 
@@ -181,6 +181,7 @@ namespace Domain.bo
                 if (idItemDeEstoque == value) return;
 
                 idItemDeEstoque = value;
+                itemDeEstoque = null;
                 // Bindings on the derived ItemDeEstoque are notified whenever the id changes.
                 OnPropertyChanged("ItemDeEstoque");
                 OnPropertyChanged("IdItemDeEstoque");
@@ -193,7 +194,7 @@ namespace Domain.bo
         {
             get
             {
-                // Like the other lazy lookups, this cache is never cleared when IdItemDeEstoque
+                // Like the other lazy lookups, this cache is cleared when IdItemDeEstoque
                 // changes.
                 if (itemDeEstoque != null)
                     return itemDeEstoque;
@@ -319,6 +320,7 @@ namespace Domain.bo
                 if (System.Nullable.Equals(idLavoura, value)) return;
 
                 idLavoura = value;
+                lavoura = null;
                 // Bindings on the derived Lavoura are notified together with the id.
                 OnPropertyChanged("Lavoura");
                 OnPropertyChanged("IdLavoura");
@@ -533,6 +535,7 @@ namespace Domain.bo
                 if (System.Nullable.Equals(idTransportadora, value)) return;
 
                 idTransportadora = value;
+                transportadora = null;
                 // Bindings on the derived Transportadora are notified together with the id.
                 OnPropertyChanged("Transportadora");
                 OnPropertyChanged("IdTransportadora");
@@ -742,6 +745,7 @@ namespace Domain.bo
                 if (System.Nullable.Equals(idCentroDeCustoFrete, value)) return;
 
                 idCentroDeCustoFrete = value;
+                centroDeCustoDoFrete = null;
                 // Bindings on the derived CentroDeCustoDoFrete are notified together with the id.
                 OnPropertyChanged("CentroDeCustoDoFrete");
                 OnPropertyChanged("IdCentroDeCustoFrete");
