@@ -77,6 +77,7 @@ namespace Domain.bo
                 if ((this.IdFazendaField.Equals(value) != true))
                 {
                     this.IdFazendaField = value;
+                    this.fazenda = null;
                     // Fazenda is raised as well, so bindings on the related farm read it again
                     // after the key changes.
                     this.OnPropertyChanged("Fazenda");
