@@ -33,7 +33,7 @@ namespace Domain.collection
       for (var i = 0; i < Count; i++)
       {
         var o = Items[i];
-        if (p.GetValue(o, null).Equals(key))
+        if (Equals(p.GetValue(o, null), key))
         {
           return i;
         }
@@ -46,7 +46,7 @@ namespace Domain.collection
 
     /// <summary>
     /// Sorts by collecting the property values, sorting them ascending, and then swapping into slot
-    /// i the first item whose value equals the i-th sorted value.
+    /// i the first item at or after slot i whose value equals the i-th sorted value.
     /// </summary>
     protected override void ApplySortCore(PropertyDescriptor prop,
       ListSortDirection direction)
@@ -73,7 +73,7 @@ namespace Domain.collection
 
         for (var i = 0; i < Count; i++)
         {
-          var position = Find(prop.Name, list[i]);
+          var position = IndexOfValue(prop, list[i], i);
           if (position != i)
           {
             var temp = this[i];
@@ -92,6 +92,13 @@ namespace Domain.collection
           prop.PropertyType.ToString() +
           " does not implement IComparable");
       }
+    }
+
+    private int IndexOfValue(PropertyDescriptor prop, object value, int start)
+    {
+      for (var j = start; j < Count; j++)
+        if (Equals(prop.GetValue(Items[j]), value)) return j;
+      return -1;
     }
 
     /// <summary>
