@@ -106,6 +106,7 @@ namespace Domain.dto
             // differs. IdsEmpresas always notifies because ToList makes a new list; a null origem
             // list throws ArgumentNullException after the dates are set.
             destino.IdsEmpresas = origem.IdsEmpresas.ToList();
+            destino.IncluirTermosDeAberturaEEncerramento = origem.IncluirTermosDeAberturaEEncerramento;
         }
 
         #endregion
