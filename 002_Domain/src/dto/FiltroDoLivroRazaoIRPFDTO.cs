@@ -79,6 +79,7 @@ namespace Domain.dto {
             // origin. It throws if the origin's list is null.
             destino.IdsEmpresas = origem.IdsEmpresas.ToList();
             destino.IdsContas = origem.IdsContas.ToList();
+            destino.IncluirTermosDeAberturaEEncerramento = origem.IncluirTermosDeAberturaEEncerramento;
         }
 
         public FiltroDoLivroRazaoIRPFDTO Clona() {
