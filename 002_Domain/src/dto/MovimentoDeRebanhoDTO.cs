@@ -321,8 +321,8 @@ namespace Domain.dto
         #region Métodos
 
         /// <summary>
-        /// Neither Itens nor NumeroDocumento or NomeDoLocal is copied, so the destination keeps its
-        /// own values for them. destino must be non-null. Each assignment goes through its setter
+        /// Itens is not copied, so the destination keeps its own list. destino must be non-null.
+        /// Each assignment goes through its setter
         /// and raises a notification wherever the value differs.
         /// </summary>
         public static void Copia(MovimentoDeRebanhoDTO origem, MovimentoDeRebanhoDTO destino)
@@ -331,6 +331,8 @@ namespace Domain.dto
             destino.Id = origem.Id;
             destino.IdLocal = origem.IdLocal;
             destino.IdTipoDeMovimento = origem.IdTipoDeMovimento;
+            destino.NumeroDocumento = origem.NumeroDocumento;
+            destino.NomeDoLocal = origem.NomeDoLocal;
             destino.PrecoUnitario = origem.PrecoUnitario;
             destino.UnidadeDoPreco = origem.UnidadeDoPreco;
             destino.NumeroDaGTA = origem.NumeroDaGTA;
@@ -347,8 +349,7 @@ namespace Domain.dto
         }
 
         /// <summary>
-        /// A clone made this way has Itens null, NumeroDocumento null and NomeDoLocal null, since
-        /// Copia leaves them out.
+        /// A clone made this way has Itens null, since Copia leaves it out.
         /// </summary>
         public MovimentoDeRebanhoDTO Clona()
         {
