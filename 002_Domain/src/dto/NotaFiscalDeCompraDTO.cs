@@ -1877,6 +1877,8 @@ namespace Domain.dto
                 destino.NomeDoItemDeEstoque = origem.NomeDoItemDeEstoque;
                 destino.NomeDoLocalDeArmazenagem = origem.NomeDoLocalDeArmazenagem;
                 destino.NumeroESerieDaNotaFiscal = origem.NumeroESerieDaNotaFiscal;
+                destino.NumeroDoPedido = origem.NumeroDoPedido;
+                destino.IdUnidadeDeMedidaDaOrdemDeCompra = origem.IdUnidadeDeMedidaDaOrdemDeCompra;
                 destino.Quantidade = origem.Quantidade;
                 destino.TimeStamp = origem.TimeStamp;
                 destino.Valor = origem.Valor;
@@ -1989,6 +1991,7 @@ namespace Domain.dto
             {
                 destino.Id = origem.Id;
                 destino.TimeStamp = origem.TimeStamp;
+                destino.IdNota = origem.IdNota;
                 destino.NomeDoImposto = origem.NomeDoImposto;
                 destino.Percentagem = origem.Percentagem;
                 destino.Valor = origem.Valor;
