@@ -3,7 +3,7 @@ using System.Data.Linq.Mapping;
 
 namespace Domain.entity {
     /// <summary>
-    /// Macro soil analysis; setting Hal, K, Ca or Mg recalculates Ctc and, apart from Hal, V;
+    /// Macro soil analysis; setting Hal, K, Ca or Mg recalculates Ctc and V;
     /// setting C recalculates Mo.
     /// </summary>
     [Table(Name="AnaliseDeSoloMacro")]
@@ -168,14 +168,14 @@ namespace Domain.entity {
       get { 
                 return hal; 
             }
-      // Recalculates Ctc but not V, so V keeps the value from the last K, Ca or Mg change until
-      // one of those is set again.
+      // Recalculates Ctc and then V from the new Ctc.
       set {
                 if(hal != value) {
                     hal = value;
                     OnPropertyChanged("Hal");
                     // Ctc is the sum Hal + K + Ca + Mg, for example 3 + 0.2 + 4 + 1.5 = 8.7.
                     this.Ctc = hal + k + ca + mg;
+                    this.V = (Ctc != 0) ? ((k + ca + mg) / Ctc) * 100 : 0;
                 }
             }
     }
