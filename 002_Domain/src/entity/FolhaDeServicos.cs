@@ -350,6 +350,7 @@ namespace Domain.entity
             o.CaptionDoContrato = this.CaptionDoContrato;
             o.NomeDaUnidade = this.NomeDaUnidade;
             o.DescricaoParaNF = this.DescricaoParaNF;
+            o.DataDeVencimento = this.DataDeVencimento;
             o.Itens = new BindingList<ItemDeFolhaDeServicos>();
             foreach (var i in this.Itens)
                 o.Itens.Add(i.Clone());
