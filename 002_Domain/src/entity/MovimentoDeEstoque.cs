@@ -618,6 +618,7 @@ namespace Domain.entity
                 NomeDoUsuario = this.NomeDoUsuario,
                 NumeroDeVolumes = this.NumeroDeVolumes,
                 NumeroDocumento = this.NumeroDocumento,
+                NumeroDoLote = this.NumeroDoLote,
                 Origem = this.Origem,
                 Quantidade = this.Quantidade,
                 ReferenciaDoItem = this.ReferenciaDoItem,
