@@ -849,13 +849,12 @@ namespace Domain.entity
         }
 
         /// <summary>
-        /// Throws NullReferenceException while Fornecedor is null. A new order, or one loaded
-        /// without its supplier object, must have Fornecedor assigned before anything reads this
-        /// property.
+        /// Returns an empty string while Fornecedor is null, as for a new order or one loaded
+        /// without its supplier object.
         /// </summary>
         public string NomeDoFornecedor
         {
-            get { return Fornecedor.Nome; }
+            get { return Fornecedor == null ? string.Empty : Fornecedor.Nome; }
         }
 
         public string NomeDaCultura
