@@ -43,8 +43,8 @@ namespace Domain.factory
             {
                 faturaBO.IdFaturaPadrao = faturaPadrao.Id;
                 faturaBO.NomeDaFaturaPadrao = faturaPadrao.Nome;
-                // This sum is taken before CarregaVendasaFaturar adds the items.
-                Decimal valorTotal = faturaBO.Itens.Select(item => item.ValorLiquido).Sum();
+                // This sum is taken from the sales themselves, since CarregaVendasaFaturar adds the items later.
+                Decimal valorTotal = vendasAFaturar.Select(venda => venda.ValorTotal).Sum();
 
                 FaturaBO.Desconto desconto;
 
@@ -240,7 +240,7 @@ namespace Domain.factory
             // gives "NF 1,234" under an invariant culture.
             duplicata.NumeroDocumento = "NF " + nota.NumeroDaNota.ToString("###,##0");
             duplicata.NumeroParcela = "";
-            duplicata.Valor = nota.ValorTotalLiquido + nota.ValorDescontoIncondicionado;
+            duplicata.Valor = nota.ValorTotalLiquido;
             faturaBO.Duplicatas.Add(duplicata);
 
             return faturaBO;
