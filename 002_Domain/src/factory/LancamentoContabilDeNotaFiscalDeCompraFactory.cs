@@ -136,12 +136,12 @@ namespace Domain.factory
             // the item's debit through IdVinculo, so a debit added later would never be found.
             if (nota.ItensComICMSARecuperar.Any())
             {
-                lancamento.AdicionaPartidas(criaCreditosDeICMSARecuperar(nota, lancamento));
+                criaCreditosDeICMSARecuperar(nota, lancamento);
             }
 
             if (nota.ItensComIPIARecuperar.Any())
             {
-                lancamento.AdicionaPartidas(criaCreditosDeIPIARecuperar(nota, lancamento));
+                criaCreditosDeIPIARecuperar(nota, lancamento);
             }
 
             // This condition and the next one are mutually exclusive on TipoDeEntrada. For fleet
@@ -510,7 +510,7 @@ namespace Domain.factory
 
                 // Rounding each share separately can leave the per-item total off by cents. The
                 // item's partidas are handed to AjustaCreditos together with the tax value.
-                lancamento.AjustaCreditos(partidasDoItem, itemDeNota.ValorIcms);
+                lancamento.AjustaCreditos(partidasDoItem, itemDeNota.ValorIcms + itemDeNota.ValorIcmsSt);
                 retorno.AddRange(partidasDoItem);
             }
             return retorno;
