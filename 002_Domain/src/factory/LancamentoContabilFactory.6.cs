@@ -335,7 +335,7 @@ namespace Domain.factory
                 IdOrigem = nota.Id,
                 NumeroDocumento = string.Format("NF {0}", nota.NumeroDaNota),
                 Origem = "NotaFiscalDeServicosImpostos",
-                Valor = nota.Impostos.Select(imposto => imposto.ValorDevido).Sum(),
+                Valor = nota.Impostos.Where(imposto => imposto.State != State.DELETED).Select(imposto => imposto.ValorDevido).Sum(),
             };
 
             foreach (var imposto in nota.Impostos)
@@ -376,7 +376,7 @@ namespace Domain.factory
                     {
                         IdContaContabil = cadastroImposto.IdContaContabilDebito.Value,
                         IdUnidadeDeNegocios = contaContabil.ExigeCentroDeCustos || contaContabil.ExigeUnidadeDeNegocios ? receita.IdUnidadeDeNegocio : (int?)null,
-                        TipoDeVinculo = !(contaContabil.ExigeCentroDeCustos && contaContabil.ExigeUnidadeDeNegocios) && receita.IdContrato != null ? "Contrato de serviços" : null,
+                        TipoDeVinculo = (contaContabil.ExigeCentroDeCustos || contaContabil.ExigeUnidadeDeNegocios) && receita.IdContrato != null ? "Contrato de serviços" : null,
                         IdVinculo = contaContabil.ExigeCentroDeCustos || contaContabil.ExigeUnidadeDeNegocios ? receita.IdContrato : (int?)null,
 
                         ValorDebito = valor
@@ -388,7 +388,7 @@ namespace Domain.factory
 
             // Runs only after every tax debit is in place, and before any tax credit is added, so
             // it sees just the debit partidas. It is handed the entry's total, which is the sum of
-            // ValorDevido over every tax, including ones marked DELETED.
+            // ValorDevido over every tax not marked DELETED.
             new LancamentoContabilFacilities().AjustaDebitos(lancamento.Partidas.ToList(), lancamento.Valor.Value);
 
             // The credits are one per tax at the full amount owed, with no split by revenue. This
