@@ -154,13 +154,23 @@ namespace Domain.factory
                     partida.IdContaContabil = desconto.IdContaContabil;
                     partida.IdUnidadeDeNegocios = partidaARateiear.IdUnidadeDeNegocios;
                     partida.ValorDebito = Decimal.Round(desconto.Valor * (partidaARateiear.ValorCredito.Value / lancamento.Valor.Value), 2);
-                    // Zero shares are skipped, so a discount can end up with no debit at all. That
-                    // empty list still goes to AjustaDebitos.
+                    // Zero shares are skipped. If every share is zero, one debit on the largest
+                    // credit is kept so that AjustaDebitos has a line to settle.
                     if (partida.ValorDebito != 0)
                     {
                         lancamento.Partidas.Add(partida);
                         partidasDesteRateio.Add(partida);
                     }
+                }
+
+                if (partidasDesteRateio.Count == 0 && partidasParaRateio.Count > 0 && desconto.Valor != 0)
+                {
+                    partida = new LancamentoContabilBO.Partida();
+                    partida.IdContaContabil = desconto.IdContaContabil;
+                    partida.IdUnidadeDeNegocios = partidasParaRateio.OrderByDescending(p => p.ValorCredito.Value).First().IdUnidadeDeNegocios;
+                    partida.ValorDebito = 0;
+                    lancamento.Partidas.Add(partida);
+                    partidasDesteRateio.Add(partida);
                 }
 
                 new LancamentoContabilFacilities().AjustaDebitos(partidasDesteRateio, desconto.Valor);
