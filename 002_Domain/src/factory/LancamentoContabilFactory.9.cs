@@ -307,17 +307,26 @@ namespace Domain.factory
             {
                 if (itemDeNota.ValorIcms != 0 && itemDeNota.GeraCreditoIcms)
                 {
+                    if (itemDeNota.ClassificacaoContabil == null || itemDeNota.ClassificacaoContabil.Itens == null)
+                    {
+                        // Without a classification, the whole value reverses the item's own debit.
+                        CreditaDebitoDoItem(lancamento, itemDeNota, itemDeNota.ValorIcms, "ICMS a recuperar");
+                        continue;
+                    }
+
                     var itensCredito = new List<LancamentoContabilBO.Partida>();
 
                     foreach (var itemClassificacao in itemDeNota.ClassificacaoContabil.Itens)
                     {
                         // This copies the account, cost centre, business unit and client/supplier
-                        // from the first debit already posted with this note item's Id as link.
-                        // That can be a classification debit or a stock debit. It depends on the
-                        // debit loops above having run first. If the item has no such debit, no
-                        // reversal line is created for it.
+                        // from the first debit already posted with this note item's Id as link and
+                        // with this classification line's account and cost centre, or else from the
+                        // first debit with that link. It depends on the debit loops above having run
+                        // first. If the item has no linked debit, no reversal line is created for it.
                         var itemOriginal = lancamento.Partidas.FirstOrDefault(p => 
-                            p.ValorDebito != null && p.IdVinculo == itemDeNota.Id);
+                            p.ValorDebito != null && p.IdVinculo == itemDeNota.Id &&
+                            p.IdContaContabil == itemClassificacao.IdContaContabil && p.IdCentroDeCustos == itemClassificacao.IdCentroDeCustos)
+                            ?? lancamento.Partidas.FirstOrDefault(p => p.ValorDebito != null && p.IdVinculo == itemDeNota.Id);
                         if (itemOriginal != null)
                         {
                             var novoItem = new LancamentoContabilBO.Partida();
@@ -346,12 +355,20 @@ namespace Domain.factory
             {
                 if (itemDeNota.ValorIcmsSt != 0 && itemDeNota.GeraCreditoIcmsSt)
                 {
+                    if (itemDeNota.ClassificacaoContabil == null || itemDeNota.ClassificacaoContabil.Itens == null)
+                    {
+                        CreditaDebitoDoItem(lancamento, itemDeNota, itemDeNota.ValorIcmsSt, "ICMS ST a recuperar");
+                        continue;
+                    }
+
                     var itensCredito = new List<LancamentoContabilBO.Partida>();
 
                     foreach (var itemClassificacao in itemDeNota.ClassificacaoContabil.Itens)
                     {
                         var itemOriginal = lancamento.Partidas.FirstOrDefault(p =>
-                            p.ValorDebito != null && p.IdVinculo == itemDeNota.Id);
+                            p.ValorDebito != null && p.IdVinculo == itemDeNota.Id &&
+                            p.IdContaContabil == itemClassificacao.IdContaContabil && p.IdCentroDeCustos == itemClassificacao.IdCentroDeCustos)
+                            ?? lancamento.Partidas.FirstOrDefault(p => p.ValorDebito != null && p.IdVinculo == itemDeNota.Id);
                         if (itemOriginal != null)
                         {
                             var novoItem = new LancamentoContabilBO.Partida();
@@ -377,12 +394,20 @@ namespace Domain.factory
             {
                 if (itemDeNota.ValorIpi != 0 && itemDeNota.GeraCreditoIpi)
                 {
+                    if (itemDeNota.ClassificacaoContabil == null || itemDeNota.ClassificacaoContabil.Itens == null)
+                    {
+                        CreditaDebitoDoItem(lancamento, itemDeNota, itemDeNota.ValorIpi, "IPI a recuperar");
+                        continue;
+                    }
+
                     var itensCredito = new List<LancamentoContabilBO.Partida>();
 
                     foreach (var itemClassificacao in itemDeNota.ClassificacaoContabil.Itens)
                     {
                         var itemOriginal = lancamento.Partidas.FirstOrDefault(p =>
-                            p.ValorDebito != null && p.IdVinculo == itemDeNota.Id);
+                            p.ValorDebito != null && p.IdVinculo == itemDeNota.Id &&
+                            p.IdContaContabil == itemClassificacao.IdContaContabil && p.IdCentroDeCustos == itemClassificacao.IdCentroDeCustos)
+                            ?? lancamento.Partidas.FirstOrDefault(p => p.ValorDebito != null && p.IdVinculo == itemDeNota.Id);
                         if (itemOriginal != null)
                         {
                             var novoItem = new LancamentoContabilBO.Partida();
@@ -456,6 +481,23 @@ namespace Domain.factory
             // The entry total counts debits only. Credit lines never change it, so every debit
             // added above is reflected here and no credit is.
             lancamento.Valor = lancamento.Partidas.Where(l => l.ValorDebito.HasValue).Select(l => l.ValorDebito.Value).Sum();
+        }
+
+        private static void CreditaDebitoDoItem(LancamentoContabilBO lancamento, NotaFiscalDeFornecedorBO.Item itemDeNota, decimal valor, string historico)
+        {
+            var itemOriginal = lancamento.Partidas.FirstOrDefault(p =>
+                p.ValorDebito != null && p.IdVinculo == itemDeNota.Id);
+            if (itemOriginal == null)
+                return;
+
+            var novoItem = new LancamentoContabilBO.Partida();
+            novoItem.IdContaContabil = itemOriginal.IdContaContabil;
+            novoItem.IdCentroDeCustos = itemOriginal.IdCentroDeCustos;
+            novoItem.IdUnidadeDeNegocios = itemOriginal.IdUnidadeDeNegocios;
+            novoItem.IdClienteFornecedor = itemOriginal.IdClienteFornecedor;
+            novoItem.ValorCredito = valor;
+            novoItem.Historico = historico.Truncate(100);
+            lancamento.Partidas.Add(novoItem);
         }
     }
 }
