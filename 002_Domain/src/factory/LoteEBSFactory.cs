@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Domain.factory
 {
@@ -21,7 +22,7 @@ namespace Domain.factory
 
         /// <summary>
         /// Running sum of entry values, written into the header. It is kept on the instance and
-        /// never reset by Cria.
+        /// reset at the start of each Cria.
         /// </summary>
         private Decimal valorTotal = 0;
 
@@ -31,6 +32,7 @@ namespace Domain.factory
         public List<String> Cria(Domain.dto.LivroCaixa livroCaixa, DateTime dataLote)
         {
             List<String> lancamentos = new List<String>();
+            valorTotal = 0;
 
             // Starts at 2 because sequence 00001 belongs to the header line.
             int sequencia = 2;
@@ -81,16 +83,16 @@ namespace Domain.factory
 
             String vciSegundoHistorico = String.Empty.PadRight(25);
 
-            String jvValor = detalhe.ValorEntrada.HasValue ? detalhe.ValorEntrada.Value.ToString("0000000000000.00") : detalhe.ValorSaida.Value.ToString("0000000000000.00");
+            String jvValor = detalhe.ValorEntrada.HasValue ? detalhe.ValorEntrada.Value.ToString("0000000000000.00", CultureInfo.InvariantCulture) : detalhe.ValorSaida.Value.ToString("0000000000000.00", CultureInfo.InvariantCulture);
 
             String jvcClassificacaoContabilDebito = jvNaturezaLancamento == "DEBITO" ? detalhe.ClassificacaoContabil : detalhe.ClassificacaoDaContraPartida;
             String jvcClassificacaoContabilCredito = jvNaturezaLancamento == "CREDITO" ? detalhe.ClassificacaoContabil : detalhe.ClassificacaoDaContraPartida;
             
             String numeroSequencia = sequencia.ToString("00000");
 
-            // Under a comma-decimal culture this removes the separator, leaving 15 implied-cent
-            // digits. For example, 1234,5 gives "000000000123450".
-            jvValor = jvValor.Replace(",", "");
+            // This removes the decimal separator, leaving 15 implied-cent
+            // digits. For example, 1234.5 gives "000000000123450".
+            jvValor = jvValor.Replace(".", "");
             // Dots are removed from the classification, and it is padded to a fixed 14 characters.
             jvcClassificacaoContabilDebito = jvcClassificacaoContabilDebito.Replace(".", "").Trim().PadRight(14);
             jvcClassificacaoContabilCredito = jvcClassificacaoContabilCredito.Replace(".", "").Trim().PadRight(14);
@@ -130,14 +132,14 @@ namespace Domain.factory
         private String montaCapaDeLote(DateTime dataLote)
         {
             String jvDataLote = dataLote.ToString("ddMMyyyy");
-            String jvTotalDeLancamento = valorTotal.ToString("0000000000000.00");
+            String jvTotalDeLancamento = valorTotal.ToString("0000000000000.00", CultureInfo.InvariantCulture);
             String vcTipoDeRetorno = "".PadRight(20);
             String vcProgramaOrigemLote = "".PadRight(10);
             String vcRestoDoRegistro = "".PadRight(37);
 
             // The same separator removal as in the entry value, so the header total has the same
             // width.
-            jvTotalDeLancamento = jvTotalDeLancamento.Replace(",", "");
+            jvTotalDeLancamento = jvTotalDeLancamento.Replace(".", "");
 
             return registroTipoC + 
                                    loteTipoMensal +
