@@ -525,7 +525,7 @@ namespace Domain.factory
 
                         movimentacao.IdContaCorrente = idContaCorrente;
                         movimentacao.IdEmpresa = movimentacao.ContaCorrente.IdEmpresa;
-                        movimentacao.IdAnoAgricola = lote.Pagamentos.First().IdAnoAgricola;
+                        movimentacao.IdAnoAgricola = pagamento.IdAnoAgricola;
 
                         movimentacao.Data = lote.DataDePagamento;
                         movimentacao.DataVencimento = lote.Parcelamento.Parcelas[i].Vencimento;
@@ -651,7 +651,7 @@ namespace Domain.factory
             // The name is replaced in the whole template after the per-payment copies are built,
             // so [NomeDoFornecedor] is not repeated per payment.
             novaDesc = novaDesc.Replace("[NomeDoFornecedor]", nomeDoFornecedor);
-            novaDesc = novaDesc.Replace(subText, MyString.FromList(descricaoDosPagamentos, ", "));
+            if (subText.Length > 0) { novaDesc = novaDesc.Replace(subText, MyString.FromList(descricaoDosPagamentos, ", ")); }
 
             novaDesc = novaDesc.Replace("{", "").Replace("}", "");
             novaDesc = novaDesc.Replace("  ", " ");
@@ -734,7 +734,7 @@ namespace Domain.factory
             // The client name is filled once outside the repeated block. It may be "CLIENTES
             // DIVERSOS" when the receipts have more than one client.
             novaDesc = novaDesc.Replace("[NomeDoCliente]", nomeDoCliente);
-            novaDesc = novaDesc.Replace(subText, MyString.FromList(descricaoDosPagamentos, ", "));
+            if (subText.Length > 0) { novaDesc = novaDesc.Replace(subText, MyString.FromList(descricaoDosPagamentos, ", ")); }
 
             novaDesc = novaDesc.Replace("{", "").Replace("}", "");
             novaDesc = novaDesc.Replace("  ", " ");
