@@ -601,10 +601,10 @@ namespace Domain.factory
 
                 var quantidade = movimentosSelecionados.Sum(m => m.Natureza == "SAIDA" ? m.Quantidade : -m.Quantidade);
                 var valor = movimentosSelecionados.Sum(m => m.Natureza == "SAIDA" ? m.Valor : -m.Valor);
-                // The check runs on the net amount already taken out, not on the amount now being
+                // The check runs on the net amount already taken out and on the amount now being
                 // returned. It throws when nothing is left out, and it also prevents a division by
                 // zero.
-                if (quantidade <= 0) throw new Exception(string.Format("Devolução do material {0} excede a quantidade retirada", item.Nome));
+                if (quantidade <= 0 || movimentoDeDevolucao.Quantidade > quantidade) throw new Exception(string.Format("Devolução do material {0} excede a quantidade retirada", item.Nome));
 
                 var custoMedio = valor / quantidade;
 
