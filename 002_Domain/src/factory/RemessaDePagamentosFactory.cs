@@ -58,7 +58,7 @@ namespace Domain.factory
 
             List<Item> titulosDeOutroBanco = autorizacao.Itens.Where(i => i.CodigoDoBancoRecebedor != contaCorrente.CodigoDoBanco).ToList();
             if (titulosDeOutroBanco.Any())
-                bo.LotesDeTitulos.Add(criaLoteDeTitulos(1, 31, autorizacao.DataDeReferencia, empresa, contaCorrente, titulosDeOutroBanco));
+                bo.LotesDeTitulos.Add(criaLoteDeTitulos(bo.LotesDeTitulos.Count + 1, 31, autorizacao.DataDeReferencia, empresa, contaCorrente, titulosDeOutroBanco));
 
             bo.Rodape = new RemessaDePagamentosBO.RodapeType();
             bo.Rodape.CodigoDoBanco = contaCorrente.CodigoDoBanco.ToInt();
