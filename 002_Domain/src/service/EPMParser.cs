@@ -26,7 +26,7 @@ namespace Domain.service
 
             var index = conteudo.IndexOf(target);
 
-            if (index == -1 || index > 11)
+            if (index == -1 || index > 11 || index + 11 > conteudo.Length)
             {
                 return string.Empty;
             }
@@ -66,7 +66,7 @@ namespace Domain.service
 
             var index = indexOf(conteudo, target);
 
-            if (index == -1)
+            if (index == -1 || index + 23 > conteudo.Length)
             {
                 return string.Empty;
             }
