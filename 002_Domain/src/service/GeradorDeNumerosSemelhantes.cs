@@ -28,7 +28,10 @@ namespace Domain.service
                 {
                     var possibilidade = new StringBuilder(banco);
                     possibilidade[i] = j.ToString()[0];
-                    var novoBanco = System.Convert.ToInt32(possibilidade.ToString());
+                    if (!int.TryParse(possibilidade.ToString(), out var novoBanco))
+                    {
+                        continue;
+                    }
 
                     retorno.Add(novoBanco);
                 }
