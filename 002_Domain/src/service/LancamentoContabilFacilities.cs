@@ -91,6 +91,8 @@ namespace Domain.service
                 else
                 {
                     partidaConsolidada.Valor += partida.Valor;
+                    partidaConsolidada.ValorDebito = partidaConsolidada.ValorDebito == null ? null : (decimal?)partidaConsolidada.Valor;
+                    partidaConsolidada.ValorCredito = partidaConsolidada.ValorCredito == null ? null : (decimal?)partidaConsolidada.Valor;
                 }
             }
 
