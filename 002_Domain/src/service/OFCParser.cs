@@ -72,7 +72,7 @@ namespace Domain.service
                     tempLine += "</FITID>";
 
                 if (tempLine.StartsWith("<MEMO>") && !tempLine.Contains("</MEMO>"))
-                    tempLine += "</MEMO>";
+                    tempLine = "<MEMO>" + System.Security.SecurityElement.Escape(tempLine.Substring("<MEMO>".Length)) + "</MEMO>";
 
                 sb.AppendLine(tempLine);
             }
@@ -127,7 +127,7 @@ namespace Domain.service
                     // Without a LEDGER, Saldo keeps its previous value.
                     var saldoXml = saldosXml[0];
 
-                    Saldo = decimal.Parse(saldoXml.ChildNodes[0].InnerText, new CultureInfo("en-US"));
+                    Saldo = saldoXml.ChildNodes[0].InnerText.Contains(".") ? decimal.Parse(saldoXml.ChildNodes[0].InnerText, new CultureInfo("en-US")) : decimal.Parse(saldoXml.ChildNodes[0].InnerText, new CultureInfo("pt-BR"));
                 }
             }
 
