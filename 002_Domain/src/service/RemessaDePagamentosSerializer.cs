@@ -115,11 +115,11 @@ namespace Domain.service
                     linha += detalheAtual.DataDeVencimento.ToString("ddMMyyyy");
                     // Amounts are written in cents with implied decimals: 1234.56 becomes 123456,
                     // then "000000000123456".
-                    linha += decimalParaInteiro(detalheAtual.ValorNominalDoTitulo).ToString("000000000000000");
-                    linha += decimalParaInteiro(detalheAtual.ValorDosDescontos).ToString("000000000000000");
-                    linha += decimalParaInteiro(detalheAtual.ValorDosAcrescimos).ToString("000000000000000");
+                    linha += decimalParaCentavos(detalheAtual.ValorNominalDoTitulo).ToString("000000000000000");
+                    linha += decimalParaCentavos(detalheAtual.ValorDosDescontos).ToString("000000000000000");
+                    linha += decimalParaCentavos(detalheAtual.ValorDosAcrescimos).ToString("000000000000000");
                     linha += detalheAtual.DataDePagamento.ToString("ddMMyyyy");
-                    linha += decimalParaInteiro(detalheAtual.ValorDoPagamento).ToString("000000000000000");
+                    linha += decimalParaCentavos(detalheAtual.ValorDoPagamento).ToString("000000000000000");
                     linha += new String('0', 15);
                     linha += detalheAtual.SeuNumero.PadRight(20);
                     linha += new String(' ', 13);
@@ -135,9 +135,8 @@ namespace Domain.service
                 linha += loteAtual.Rodape.TipoDeRegistro.ToString("0");
                 linha += new string(' ', 9);
                 linha += loteAtual.Rodape.QuantidadeDeRegistros.ToString("000000");
-                // The batch total is written to 18 digits, but decimalParaInteiro returns an int,
-                // so it can never exceed int.MaxValue cents.
-                linha += decimalParaInteiro(loteAtual.Rodape.ValorDosPagamentos).ToString("000000000000000000");
+                // The batch total is written to 18 digits, in cents kept as a decimal.
+                linha += decimalParaCentavos(loteAtual.Rodape.ValorDosPagamentos).ToString("000000000000000000");
                 linha += new String('0', 18);
                 linha += new String(' ', 171);
                 linha += new String(' ', 10);
@@ -171,6 +170,11 @@ namespace Domain.service
         {
             var valorArredondado = decimal.Round(valor*100, 0);
             return (int) valorArredondado;
+        }
+
+        private static decimal decimalParaCentavos(decimal valor)
+        {
+            return decimal.Round(valor*100, 0);
         }
     }
 }
