@@ -174,14 +174,14 @@ namespace Domain.type
                 source = originalSource.Take(originalSource.Count - ignorable).ToList();
                 // The trailing ignorable items are taken from originalSource, so they come back
                 // even if an earlier search removed them.
-                ignorableReversed = ignorable > 0 ? originalSource.GetRange(originalSource.Count - ignorable, ignorable) : new List<T>();
+                ignorableReversed = ignorable > 0 ? Enumerable.Reverse(originalSource.GetRange(originalSource.Count - ignorable, ignorable)).ToList() : new List<T>();
             }
             else
             {
                 source = this.Take(Count - ignorable).ToList();
                 // GetRange throws if ignorable is greater than the number of items currently
                 // visible.
-                ignorableReversed = ignorable > 0 ? this.ToList().GetRange(Count - ignorable, ignorable) : new List<T>();
+                ignorableReversed = ignorable > 0 ? Enumerable.Reverse(this.ToList().GetRange(Count - ignorable, ignorable)).ToList() : new List<T>();
             }
 
             currentTextToSearch = textToSearch;
