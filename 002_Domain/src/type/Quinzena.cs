@@ -276,16 +276,18 @@ namespace Domain.type
             // gives Numero 1, Mes 1 of the next Ano.
             for (int i = 1; i <= numeroDeQuinzenas; i++)
             {
-                this.Numero = Numero + 1;
-                if (this.Numero > 2)
+                if (this.Numero < 2)
+                    this.Numero = Numero + 1;
+                else if (this.Mes < 12)
                 {
                     this.Numero = 1;
                     this.Mes = Mes + 1;
-                    if (this.Mes > 12)
-                    {
-                        this.Mes = 1;
-                        this.Ano = Ano + 1;
-                    }
+                }
+                else
+                {
+                    this.Numero = 1;
+                    this.Mes = 1;
+                    this.Ano = Ano + 1;
                 }
             }
         }
