@@ -1228,9 +1228,9 @@ namespace SelleZaDataServices.services
                 // entry in the audit log.
                 var partida = new PartidaContabilManager().AlteraVinculo(idPartida, tipoDeVinculo, idVinculo);
 
-                // The audit text depends only on the idVinculo argument: null gives "VINCULAÇÃO",
-                // and any value gives "DESVINCULAÇÃO".
-                string descricaoTransacao = !idVinculo.HasValue ? "VINCULAÇÃO" : "DESVINCULAÇÃO";
+                // The audit text depends only on the idVinculo argument: null gives "DESVINCULAÇÃO",
+                // and any value gives "VINCULAÇÃO".
+                string descricaoTransacao = idVinculo.HasValue ? "VINCULAÇÃO" : "DESVINCULAÇÃO";
 
                 new TransacaoRealizadaService().Salva(sessionId, "LANÇAMENTOS CONTÁBEIS", descricaoTransacao, partida.IdLancamento);
 
