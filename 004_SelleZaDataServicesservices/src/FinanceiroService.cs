@@ -1055,7 +1055,7 @@ namespace SelleZaDataServices.services
                 // Any reimbursable expense this existing account produced from a debit note is
                 // removed first. It is posted again further down from the state being saved, so
                 // saving twice leaves one expense, not two.
-                if (contaAPagar.Id > 0 && contaAPagar.IdNotaDeDebito > 0 && contaAPagar.IdNotaDeDebito != null)
+                if (contaAPagar.Id > 0)
                 {
                     // The origin label "Conta a Pagar" must match the one used when the expense
                     // was posted, or the lookup will miss it.
