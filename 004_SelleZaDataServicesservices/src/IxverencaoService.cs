@@ -521,12 +521,14 @@ namespace SelleZaDataServices.services
         public int RealizaLeituraDORNEVOImediata(string sessionId)
         {
             SessionController.ValidateSession(sessionId);
+            var iniciouLeitura = false;
             try
             {
                 if (BaseIxverencaoDORNEVOService.EmExecucao)
                     throw new Exception("Há uma leitura em execução no momento!");
 
                 BaseIxverencaoDORNEVOService.EmExecucao = true;
+                iniciouLeitura = true;
                 WorkingUnit.Init(sessionId);
                 WorkingUnit.StartTransaction();
                 var result = new IxverencaoSobDemandaDORNEVOService().ExecutaIxverencao();
@@ -540,7 +542,8 @@ namespace SelleZaDataServices.services
             }
             finally
             {
-                BaseIxverencaoDORNEVOService.EmExecucao = false;
+                if (iniciouLeitura)
+                    BaseIxverencaoDORNEVOService.EmExecucao = false;
                 WorkingUnit.FinalizeWork();
             }
         }
