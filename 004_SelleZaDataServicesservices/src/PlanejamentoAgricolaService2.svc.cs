@@ -526,9 +526,14 @@ namespace SelleZaDataServices.services
                     // have IdOperacao 0 and would be logged as "ALTERAÇÃO" instead of "INCLUSÃO".
                     var typenameTransacao = operacaoDto.IdOperacao == 0 ? "INCLUSÃO" : "ALTERAÇÃO";
                     // Save reports its outcome through isSuccess and errorMessage rather than by
-                    // throwing. Only an exception reaches the rollback below. Whatever Save
-                    // reports, the log entry is still written and the transaction committed.
+                    // throwing. When Save reports failure, the transaction is rolled back and
+                    // nothing is logged.
                     operacaoDto = BusinessObjects.manager.EditaOperacaoAgricolaManager.Save(operacaoDto, out isSuccess, out errorMessage);
+                    if (!isSuccess)
+                    {
+                        BusinessObjects.dataContext.WorkingUnit.RollbackTransaction();
+                        return operacaoDto;
+                    }
                     var transacaorealizada = new BusinessObjects.service.TransacaoRealizadaService();
                     // The log entry takes the id from the DTO that Save returned. For an
                     // inclusion, that is the id the operation now has, not the 0 the caller sent.
