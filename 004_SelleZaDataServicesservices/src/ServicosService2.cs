@@ -2212,7 +2212,7 @@ namespace SelleZaDataServices.services
                 // The anonymous-type key compares IdCliente and DataDeVencimento by value. Two
                 // faturáveis match only if both the nullable client id and the due date are equal,
                 // including the time part of the date.
-                var lookup = faturaveisIdentificados.ToLookup(f => new { f.IdCliente, f.DataDeVencimento });
+                var lookup = faturaveisIdentificados.ToLookup(f => new { f.IdCliente, f.DataDeVencimento, f.IdSacado, f.IdEmpresa });
 
                 // Accounts are indexed by id for the factory. Each account id must be unique, or
                 // ToDictionary throws.
@@ -2228,7 +2228,7 @@ namespace SelleZaDataServices.services
                 // so one client with due dates on the 10th and the 20th gets two receipts. Client,
                 // company and accounts for the receipt are taken from the first faturável in the
                 // group. That is only consistent if every member shares the same IdSacado and
-                // IdEmpresa, which the grouping key does not itself enforce.
+                // IdEmpresa, which the grouping key also enforces.
                 foreach (var grupo in lookup)
                 {
                     var faturaveis = grupo.Select(f => f).ToList();
