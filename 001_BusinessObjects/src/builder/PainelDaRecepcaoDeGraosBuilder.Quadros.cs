@@ -26,7 +26,7 @@ namespace BusinessObjects.builder
                             {
                                 Descricao = grupo.Key,
                                 NumeroDeCargas = grupo.Count(),
-                                IntervaloEntreCargas = (int)((grupo.Max(r => r.DataDaEntrada) - grupo.Min(r => r.DataDaEntrada)).TotalMinutes / grupo.Count()),
+                                IntervaloEntreCargas = grupo.Count() > 1 ? (int)((grupo.Max(r => r.DataDaEntrada) - grupo.Min(r => r.DataDaEntrada)).TotalMinutes / (grupo.Count() - 1)) : 0,
                                 Peso = grupo.Sum(r => r.PesoLiquidoFinalDestino)
                             };
 
@@ -58,7 +58,7 @@ namespace BusinessObjects.builder
                             {
                                 Descricao = grupo.Key.NomeDaFazenda + " - " + grupo.Key.Codigo,
                                 NumeroDeCargas = grupo.Count(),
-                                IntervaloEntreCargas = (int)((grupo.Max(r => r.DataDaEntrada) - grupo.Min(r => r.DataDaEntrada)).TotalMinutes / grupo.Count()),
+                                IntervaloEntreCargas = grupo.Count() > 1 ? (int)((grupo.Max(r => r.DataDaEntrada) - grupo.Min(r => r.DataDaEntrada)).TotalMinutes / (grupo.Count() - 1)) : 0,
                                 Peso = grupo.Sum(r => r.PesoLiquidoFinalDestino)
                             };
 

@@ -87,7 +87,7 @@ namespace BusinessObjects.builder
                                 // Producers sharing the same RazaoSocial merge into one row.
                                 Descricao = grupo.Key,
                                 NumeroDeCargas = grupo.Count(),
-                                IntervaloEntreCargas = (int)((grupo.Max(r => r.DataDaEntrada) - grupo.Min(r => r.DataDaEntrada)).TotalMinutes / grupo.Count()),
+                                IntervaloEntreCargas = grupo.Count() > 1 ? (int)((grupo.Max(r => r.DataDaEntrada) - grupo.Min(r => r.DataDaEntrada)).TotalMinutes / (grupo.Count() - 1)) : 0,
                                 Peso = grupo.Sum(r => r.PesoLiquidoFinalDestino)
                             };
 
@@ -117,7 +117,7 @@ namespace BusinessObjects.builder
                                 // whichever producer sent them.
                                 Descricao = grupo.Key,
                                 NumeroDeCargas = grupo.Count(),
-                                IntervaloEntreCargas = (int)((grupo.Max(r => r.DataDaEntrada) - grupo.Min(r => r.DataDaEntrada)).TotalMinutes / grupo.Count()),
+                                IntervaloEntreCargas = grupo.Count() > 1 ? (int)((grupo.Max(r => r.DataDaEntrada) - grupo.Min(r => r.DataDaEntrada)).TotalMinutes / (grupo.Count() - 1)) : 0,
                                 Peso = grupo.Sum(r => r.PesoLiquidoFinalDestino)
                             };
 
