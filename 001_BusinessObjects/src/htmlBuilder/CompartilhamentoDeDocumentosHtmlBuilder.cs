@@ -45,7 +45,7 @@ namespace BusinessObjects.htmlBuilder
             foreach (var extensaoENomeDaExtensao in extensoesESeusNomes)
             {
                 var trilhaInstance = templateDeHtmlDeExtensoes;
-                trilhaInstance = trilhaInstance.Replace("{extensao}", extensaoENomeDaExtensao);
+                trilhaInstance = trilhaInstance.Replace("{extensao}", System.Net.WebUtility.HtmlEncode(extensaoENomeDaExtensao));
                 conteudoDoDropDown.AppendLine(trilhaInstance);
             }
             html = html.Replace(templateDeFiltroDeExtensoes, conteudoDoDropDown.ToString());
@@ -63,7 +63,7 @@ namespace BusinessObjects.htmlBuilder
             {
                 var trilhaInstance = templateDeHtmlDeTipos;
                 trilhaInstance = trilhaInstance.Replace("{idTipo}", tipo.Id.ToString());
-                trilhaInstance = trilhaInstance.Replace("{nomeDoTipo}", tipo.Nome);
+                trilhaInstance = trilhaInstance.Replace("{nomeDoTipo}", System.Net.WebUtility.HtmlEncode(tipo.Nome));
                 conteudoDoDropDown.AppendLine(trilhaInstance);
             }
             html = html.Replace(templateDeFiltroDeTipos, conteudoDoDropDown.ToString());
