@@ -192,17 +192,16 @@ namespace BusinessObjects.service {
         }
 
         /// <summary>
-        /// Existing exchange-variation postings for these bills are deleted only when the batch's
-        /// total variation is non-zero. For example, +10 on one payment and -10 on another sum to
-        /// zero, so nothing is deleted. After that, a new posting is created for every bill whose
-        /// variation is not yet fully paid.
+        /// Existing exchange-variation postings for these bills are deleted when the batch's total
+        /// variation is non-zero or a bill still has unpaid variation. After that, a new posting is
+        /// created for every bill whose variation is not yet fully paid.
         /// </summary>
         private void atualizaContabilizacaoDaVariacaoCambial(PagamentoDeTitulosBO lote) {
             var idTitulo = lote.TitulosPagos.Select(t => t.Id).ToList();
 
             var variacao = lote.Pagamentos.Sum(c => c.ValorDaVariacaoCambial);
 
-            if (variacao != 0M) 
+            if (variacao != 0M || lote.TitulosPagos.Any(t => t.ValorDaVariacaoCambial - t.ValorDaVariacaoCambialPaga != 0))
                 new LancamentoContabilRepository().Exclui("Variação cambial de conta a pagar", idTitulo);
 
             var lancamentos = new List<LancamentoContabilBO>();
