@@ -83,11 +83,6 @@ namespace BusinessObjects.service
                 }
                 finally
                 {
-                    // This runs after every database, so the flag is cleared before the loop
-                    // finishes and a new tick can start while later databases are still being
-                    // processed.
-                    EmExecucao = false;
-                    
                     AppDataContext db = WorkingUnit.GetDb();
 
                     if (db != null
