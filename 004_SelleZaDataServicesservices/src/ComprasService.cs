@@ -997,9 +997,8 @@ namespace SelleZaDataServices.services
 
                 // When an existing invoice with a debit note is edited, the reimbursable expense
                 // it posted before is removed first. The expense is posted again further down, so
-                // an edit does not leave two postings. With a null IdNotaDeDebito the lifted
-                // comparison is false and nothing is removed.
-                if (nota.Id > 0 && nota.IdNotaDeDebito > 0)
+                // an edit does not leave two postings, also when the debit note was cleared.
+                if (nota.Id > 0)
                 {
                     new NotaDeDebitoManager().ExcluiDespesaAReembolsar("Nota Fiscal", nota.Id);
                 }

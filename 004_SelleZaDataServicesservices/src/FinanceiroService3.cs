@@ -739,10 +739,7 @@ namespace SelleZaDataServices.services
                 // Se está sendo alterada... Exclui despesas a reembolsar!
                 if (movimentacao.Id > 0)
                 {
-                    if ((movimentacao.IdNotaDeDebito ?? 0) > 0)
-                    {
-                        new NotaDeDebitoManager().ExcluiDespesaAReembolsar("Movimentação Financeira", movimentacao.Id);
-                    }
+                    new NotaDeDebitoManager().ExcluiDespesaAReembolsar("Movimentação Financeira", movimentacao.Id);
                 }
                 // A null Parcelamento means the movement is saved as one record, with one
                 // accounting entry.
