@@ -901,7 +901,7 @@ namespace Domain.bo
 				// Single throws if the bill is missing or appears twice in TitulosPagos.
 				var titulo = TitulosPagos.Where(t => t.Id == pagamento.IdContaAPagar).Single();
 
-				if (pagamento.ValorPrincipal > titulo.ValorPrincipal)
+				if (pagamento.ValorPrincipal > titulo.ValorPrincipal - titulo.ValorPrincipalPago)
 				{
 					erros.AppendLine("Valor principal superior ao saldo a pagar!");
 					// Reports the over-payment once, however many payments exceed their bill.
