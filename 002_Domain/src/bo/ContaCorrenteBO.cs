@@ -597,7 +597,9 @@ namespace Domain.bo
             var dias = dataBase.DiferencaEmDias(sugestao);
             if (dias < diasDeCarencia)
             {
-                return sugestao.AddMonths(1);
+                var pm = sugestao.AddMonths(1);
+                var dp = pm.Month.UltimoDiaDoMes(pm.Year).Day;
+                return new DateTime(pm.Year, pm.Month, DiaDeVencimento > dp ? dp : DiaDeVencimento.Value);
             }
 
             return sugestao;
