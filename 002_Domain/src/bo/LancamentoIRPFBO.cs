@@ -187,9 +187,7 @@ namespace Domain.bo
         /// <summary>
         /// Forces the credit total to equal the reference by putting the whole difference on the
         /// last line. Example: credits 33.33 + 33.33 + 33.33 = 99.99 and a reference of 100.00 add
-        /// 0.01 to the last line. The last line is taken from Partidas, not from Creditos, so it
-        /// should be a credit line. If it has no ValorCredito, the nullable addition leaves it
-        /// null. An empty list makes Last throw.
+        /// 0.01 to the last credit line. An empty list makes Last throw.
         /// </summary>
         public void AjustaCreditos(decimal valorDeReferencia)
         {
@@ -201,7 +199,7 @@ namespace Domain.bo
             if (diferenca == 0)
                 return;
 
-            var conta = Partidas.Last();
+            var conta = Creditos.Last();
             conta.ValorCredito += diferenca;
         }
 
