@@ -15,7 +15,7 @@ namespace Domain.bo {
             if (this.Data <= DateTime.MinValue)
                 log.AppendLine("Data inválida!");
 
-            if (this.Data > DateTime.Today)
+            if (this.Data.Date > DateTime.Today)
                 log.AppendLine("Data está no futuro!");
 
             if (!this.Movimentos.Any())

@@ -1183,13 +1183,13 @@ namespace Domain.bo
             if (DataDeEntrada.Year < anoMinimo || DataDeEntrada.Year > anoMaximo)
                 msg.AppendLine("Data de entrada inválida!");
 
-            if (DataDeEntrada > DateTime.Today)
+            if (DataDeEntrada.Date > DateTime.Today)
                 msg.AppendLine("A data de entrada não pode estar no futuro!");
 
             if (DataDeEmissao.Year < anoMinimo || DataDeEmissao.Year > anoMaximo)
                 msg.AppendLine("Data de emissão inválida!");
 
-            if (DataDeEmissao > DateTime.Today)
+            if (DataDeEmissao.Date > DateTime.Today)
                 msg.AppendLine("A data de emissão não pode estar no futuro!");
 
             if (DataDeVencimento != null && (DataDeVencimento.Value.Year < anoMinimo || DataDeVencimento.Value.Year > anoMaximo))

@@ -337,9 +337,8 @@ namespace Domain.bo
       if(NaturezaDaOperacao == null || NaturezaDaOperacao.Trim().Length == 0)
         sb.AppendLine("Natureza da operação não informada");
 
-      // DataDeEmissao is compared with today's midnight, so a time of day later than 00:00 today
-      // also counts as future. Kind plays no part in the comparison.
-      if(DataDeEmissao > DateTime.Today)
+      // Only the date of DataDeEmissao is compared with today. Kind plays no part in the comparison.
+      if(DataDeEmissao.Date > DateTime.Today)
         sb.AppendLine("Data de emissão está no futuro!");
 
       if(IdEmpresa == 0)
