@@ -70,7 +70,7 @@ namespace Domain.service
                     tempLine += "</FITID>";
 
                 if (tempLine.StartsWith("<MEMO>") && !tempLine.Contains("</MEMO>"))
-                    tempLine += "</MEMO>";
+                    tempLine = "<MEMO>" + System.Security.SecurityElement.Escape(tempLine.Substring("<MEMO>".Length)) + "</MEMO>";
 
                 if (tempLine.StartsWith("<BALAMT>") && !tempLine.Contains("</BALAMT>"))
                     tempLine += "</BALAMT>";
@@ -126,14 +126,14 @@ namespace Domain.service
                 if (saldosXml.Count > 0)
                 {
                     // Every LEDGERBAL is visited, so the last BALAMT in the file sets Saldo.
-                    // BALAMT is always parsed with en-US.
+                    // BALAMT is parsed with en-US when it holds a dot, else with pt-BR.
                     foreach (XmlNode saldoXml in saldosXml)
                     {
                         foreach (XmlNode child in saldoXml.ChildNodes)
                         {
                             if (child.Name == "BALAMT")
                             {
-                                Saldo = decimal.Parse(child.InnerText, new CultureInfo("en-US"));
+                                Saldo = child.InnerText.Contains(".") ? decimal.Parse(child.InnerText, new CultureInfo("en-US")) : decimal.Parse(child.InnerText, new CultureInfo("pt-BR"));
                             }
                         }
                     }
