@@ -465,8 +465,12 @@ namespace SelleZaDataServices.services
                 BusinessObjects.dataContext.WorkingUnit.StartTransaction();
 
                     // The deletion and its log entry share one transaction. If either throws, both
-                    // are rolled back, so the log never records an exclusion that did not happen.
-                    BusinessObjects.manager.OperacoesAgricolasManager.Delete(operacaoDto, out errorMessage);
+                    // are rolled back, and a deletion that reports failure is rolled back unlogged.
+                    if (!BusinessObjects.manager.OperacoesAgricolasManager.Delete(operacaoDto, out errorMessage))
+                    {
+                        BusinessObjects.dataContext.WorkingUnit.RollbackTransaction();
+                        return false;
+                    }
                     var transacaorealizada = new BusinessObjects.service.TransacaoRealizadaService();
                     // Unlike the sheet saves, this entry records which operation was removed. It
                     // takes the id from the DTO the caller sent, because the operation itself no
