@@ -357,6 +357,15 @@ namespace SelleZa.Tests
             var m = NovoMovimento();
             var empresas = new List<int> { m.Empresa.Id };
             var unidades = new List<int> { idUnidade };
+            int outraUnidade = servico.SalvaUnidadeDeNegocio(host.SessionId, new UnidadeDeNegocioBO { Nome = Unico("UN") }).Id;
+            var fora = new LancamentoContabilBO
+            {
+                IdEmpresa = m.Empresa.Id, IdAnoAgricola = m.Venda.IdAnoAgricola, DataReferencia = new DateTime(2023, 2, 7), Historico = "OUTRA UNIDADE",
+                NumeroDocumento = Unico("DOC").Substring(4), Valor = 70m, Origem = "Manual", Partidas = new System.ComponentModel.BindingList<LancamentoContabilBO.Partida>()
+            };
+            fora.Partidas.Add(new LancamentoContabilBO.Partida { IdContaContabil = m.Caixa.Id, CodigoReduzidoDaContaContabil = m.Caixa.CodigoReduzido, IdUnidadeDeNegocios = outraUnidade, ValorDebito = 70m });
+            fora.Partidas.Add(new LancamentoContabilBO.Partida { IdContaContabil = m.Receita.Id, CodigoReduzidoDaContaContabil = m.Receita.CodigoReduzido, IdUnidadeDeNegocios = outraUnidade, ValorCredito = 70m });
+            servico.SalvaLancamentoContabilBO(host.SessionId, fora);
             var mensal = servico2.GeraDemonstrativoDeResultadoMensal(host.SessionId, new FiltroDoDemonstrativoDeResultadoMensalDTO
             {
                 Regime = "Competência", MesInicial = "02/2023", MesFinal = "02/2023", Grau = FiltroDoDemonstrativoDeResultadoMensalDTO.GrauAnalitico,

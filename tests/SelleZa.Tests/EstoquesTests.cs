@@ -368,6 +368,9 @@ namespace SelleZa.Tests
             retirada.Movimentos[0].Quantidade = 50M;
             Assert.ThrowsAny<FaultException>(() => servico.SalvaRetiradaDeEstoque(Sid, retirada));
             Assert.Equal(17M, servico.ConsultaSaldoAtual(Sid, cenario.IdLocal, idItem, null).Quantidade);
+            devolucao.Movimentos[0].Quantidade = 4M;
+            Assert.ThrowsAny<FaultException>(() => servico.SalvaDevolucaoDeEstoque(Sid, devolucao));
+            Assert.Equal(17M, servico.ConsultaSaldoAtual(Sid, cenario.IdLocal, idItem, null).Quantidade);
         }
         [Fact]
         public void MovimentoDeEstoqueSalvoConsultadoEListadoNoPeriodo()
@@ -471,6 +474,21 @@ namespace SelleZa.Tests
             var recalculada = servico.RecalculaFichaDeEstoque(Sid, DateTime.Today.AddDays(-20), DateTime.Today, cenario.IdLocal, idItem, null);
             Assert.Equal(10M, recalculada.Detalhes.Last().QuantidadeSaldo);
             Assert.Equal(50M, recalculada.Detalhes.Last().ValorSaldo);
+
+            HostFixture.NoBancoComTransacao(db =>
+            {
+                var implantado = db.GetTable<MovimentoDeEstoque>().Single(m => m.IdItem == idItem);
+                implantado.NumeroDoLote = "L1";
+                db.SubmitChanges();
+                return HostFixture.Insere(db, new MovimentoDeEstoque
+                {
+                    IdItem = idItem, IdLocal = cenario.IdLocal, IdUsuario = implantado.IdUsuario, DataReferencia = implantado.DataReferencia, DataEHora = implantado.DataEHora,
+                    Natureza = "ENTRADA", Historico = "LOTE 2", NumeroDocumento = "L2", Quantidade = 5M, Valor = 25M, CustoMedio = 5M, Origem = "Teste", IdOrigem = 0,
+                    IdUnidadeDeMedida = implantado.IdUnidadeDeMedida, Multiplo = implantado.Multiplo, NumeroDeVolumes = 0M, IdUnidadeDeVolume = implantado.IdUnidadeDeVolume, NumeroDoLote = "L2"
+                });
+            });
+            var todosOsLotes = servico.ConsultaFichaDeEstoque(Sid, DateTime.Today.AddDays(-5), DateTime.Today, cenario.IdLocal, idItem, null);
+            Assert.Equal(15M, todosOsLotes.Detalhes.Single(d => d.IsSaldoInicial).QuantidadeSaldo);
         }
 
         [Fact]

@@ -136,6 +136,10 @@ namespace SelleZa.Tests
             Assert.Equal(0, servico.ConsultaNumeroDeAnimaisNoLocal(Sid, local.Id, DateTime.Today));
             var erro = Assert.ThrowsAny<FaultException>(() => servico.ExcluiMovimentosDeRebanho(Sid, new[] { compra.Id }));
             Assert.Equal("1 movimento(s) não encontrado(s)!", erro.Message);
+
+            var deHoje = NovaCompra(local, DateTime.Today.AddHours(1), Unico("BRINCO"));
+            Assert.True(deHoje.Id > 0);
+            servico.ExcluiMovimentosDeRebanho(Sid, new[] { deHoje.Id });
         }
 
         [Fact]

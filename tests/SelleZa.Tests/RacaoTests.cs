@@ -147,6 +147,10 @@ namespace SelleZa.Tests
             servico.DesativaFormula(Sid, ativa);
             Assert.Contains(servico.ListaFormulas(Sid, false, true), f => f.Id == salva.Id);
             Assert.DoesNotContain(servico.ListaFormulas(Sid, true, false), f => f.Id == salva.Id);
+            var reativada = servico.AtivaFormula(Sid, servico.ConsultaFormula(Sid, salva.Id));
+            Assert.NotEqual(salva.Id, reativada.Id);
+            Assert.Equal(2, reativada.Versao);
+            Assert.Equal(reativada.Id, servico.ConsultaFormulaVigente(Sid, idRacao).Id);
 
             servico.ExcluiFormula(Sid, servico.ConsultaFormula(Sid, salva.Id));
             var erro = Assert.ThrowsAny<FaultException>(() => servico.ConsultaFormula(Sid, salva.Id));
@@ -375,6 +379,11 @@ namespace SelleZa.Tests
             Assert.Equal(0, estornada.QuantidadeProduzida);
             Assert.Equal(0M, estoques.ConsultaSaldoAtual(Sid, cenario.IdLocal, formula.IdProduto, null).Quantidade);
             Assert.Equal(1000M, estoques.ConsultaSaldoAtual(Sid, cenario.IdLocal, idMilho, null).Quantidade);
+
+            var lida = servico.ListaBateladasDaData(Sid, data).Single(b => b.Id == batelada.Id);
+            lida.Destinos.Single().Quantidade = 900;
+            servico.SalvaBateladas(Sid, new List<BateladaDeRacao> { lida });
+            Assert.Equal(900, servico.ListaBateladasDaData(Sid, data).Single(b => b.Id == batelada.Id).Destinos.Single().Quantidade);
         }
     }
 }
