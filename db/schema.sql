@@ -5747,7 +5747,7 @@ ALTER TABLE "ItemDeRequisicaoDeMaterial" ADD CONSTRAINT "ItemDeRequisicaoDeMater
 -- LancamentoContabilRepository.Salva
 ALTER TABLE "LancamentoContabil" ADD CONSTRAINT "LancamentoContabil_FK01" FOREIGN KEY ("IdEmpresa") REFERENCES "Empresa" ("Id");
 -- "Ano não cadastrado!": an entry takes the crop year of its payable, receivable or advance
--- (LancamentoContabilFactory.2.cs:372, .3.cs:56, LancamentoContabilDeAdiantamentoFactory.cs:40)
+-- (LancamentoContabilFactory.NotaFiscalDeSaidaERateio.cs:372, LancamentoContabilFactory.TransferenciaERomaneio.cs:56, LancamentoContabilDeAdiantamentoFactory.cs:40)
 ALTER TABLE "LancamentoContabil" ADD CONSTRAINT "LancamentoContabil_FK02" FOREIGN KEY ("IdAnoAgricola") REFERENCES "AnoAgricola" ("Id");
 
 -- ExcecaoVO; the IRPF record of an accounting entry (LancamentoIRPF*Factory: IdOrigem = LancamentoContabil.Id);
