@@ -129,7 +129,7 @@ namespace BusinessObjects.repository
 			 return faturas;
 		}
 		//--------------------------------------------------------------------------------------
-		public void CarregaPoolDeRetencoePorMovimentacaoFinanceira()
+		public void CarregaPoolDeRetencoesPorMovimentacaoFinanceira()
 		{
 			PoolDeRetencoePorMovimentacaoFinanceira = 
 				QueryRetencoesEmRecebimentoDeTitulos

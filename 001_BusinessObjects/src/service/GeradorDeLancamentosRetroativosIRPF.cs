@@ -30,7 +30,7 @@ namespace BusinessObjects.service
             repositorio.PagamentosDeTitulos.CarregaPoolPorAdiantamentoCompensado(dataInicial);
             repositorio.DebitosDeContasAPagar.CarregaPool();
             repositorio.CreditosDeContasAReceber.CarregaPool();
-            repositorio.Faturas.CarregaPoolDeRetencoePorMovimentacaoFinanceira();
+            repositorio.Faturas.CarregaPoolDeRetencoesPorMovimentacaoFinanceira();
             var factory = new LancamentoIRPFFactory();
             var lancamentosIRPF = new List<LancamentoIRPFBO>();
             LancamentoIRPFBO lancamentoIRPF;

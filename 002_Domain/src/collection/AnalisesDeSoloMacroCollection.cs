@@ -10,8 +10,8 @@ namespace Domain.collection
 
     public AnalisesDeSoloMacroCollection(AnaliseDeSoloMacro[] analises)
     {
-      foreach (AnaliseDeSoloMacro ds in analises)
-        Add(ds);
+      foreach (AnaliseDeSoloMacro analise in analises)
+        Add(analise);
     }
 
 
@@ -21,12 +21,12 @@ namespace Domain.collection
     /// </summary>
     public AnalisesDeSoloMacroCollection(AnaliseDeSoloMacro[] analises, TalhoesCollection talhoes)
     {
-      foreach (AnaliseDeSoloMacro ds in analises)
+      foreach (AnaliseDeSoloMacro analise in analises)
       {
-        Add(ds);
+        Add(analise);
 
         if (talhoes != null)
-          ds.Talhao = talhoes.Find(ds.IdTalhao);
+          analise.Talhao = talhoes.Find(analise.IdTalhao);
       }
     }
 
@@ -36,9 +36,9 @@ namespace Domain.collection
     /// </summary>
     public void Inject(TalhoesCollection talhoes)
     {
-      foreach (AnaliseDeSoloMacro ds in this)
+      foreach (AnaliseDeSoloMacro analise in this)
       {
-        ds.Talhao = talhoes.Find(ds.IdTalhao);
+        analise.Talhao = talhoes.Find(analise.IdTalhao);
       }
     }
 

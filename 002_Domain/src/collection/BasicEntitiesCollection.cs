@@ -55,16 +55,15 @@ namespace Domain.collection
 
       // Only property types that implement IComparable can be sorted. Any other type throws
       // NotSupportedException.
-      var iListType = prop.PropertyType.GetInterface("IComparable");
-      if (iListType != null)
+      var comparableInterface = prop.PropertyType.GetInterface("IComparable");
+      if (comparableInterface != null)
       {
         sortPropertyValue = prop;
         sortDirectionValue = direction;
 
         foreach (var item in Items)
         {
-          var o = item;
-          list.Add(prop.GetValue(o));
+          list.Add(prop.GetValue(item));
         }
         list.Sort();
 

@@ -496,9 +496,9 @@ namespace Domain.dto
         /// </summary>
         public FiltroContasAPagarDTO Clona()
         {
-            FiltroContasAPagarDTO copa = new FiltroContasAPagarDTO();
-            FiltroContasAPagarDTO.Copia(this, copa);
-            return copa;
+            FiltroContasAPagarDTO copia = new FiltroContasAPagarDTO();
+            FiltroContasAPagarDTO.Copia(this, copia);
+            return copia;
         }
 
         /// <summary>

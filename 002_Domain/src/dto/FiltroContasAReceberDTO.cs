@@ -218,9 +218,9 @@ namespace Domain.dto
         /// </summary>
         public FiltroContasAReceberDTO Clona()
         {
-            var clon = new FiltroContasAReceberDTO();
-            Copia(this, clon);
-            return clon;
+            var clone = new FiltroContasAReceberDTO();
+            Copia(this, clone);
+            return clone;
         }
     }
 }

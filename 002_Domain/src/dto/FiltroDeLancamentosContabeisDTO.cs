@@ -15,9 +15,9 @@ namespace Domain.dto
     {
         private DateTime dataInicial;
         private DateTime dataFinal;
-        private Boolean de;
-        private Boolean ate;
-        private SelectableList emp;
+        private Boolean hasDataInicial;
+        private Boolean hasDataFinal;
+        private SelectableList empresas;
 
         [DataMember]
         public DateTime DataInicial
@@ -63,12 +63,12 @@ namespace Domain.dto
         [DataMember]
         public Boolean HasDataInicial
         {
-            get { return this.de; }
+            get { return this.hasDataInicial; }
             set
             {
-                if (de == value)
+                if (hasDataInicial == value)
                     return;
-                this.de = value;
+                this.hasDataInicial = value;
                 this.OnPropertyChanged("HasDataInicial");
             }
         }
@@ -76,12 +76,12 @@ namespace Domain.dto
         [DataMember]
         public Boolean HasDataFinal
         {
-            get { return this.ate; }
+            get { return this.hasDataFinal; }
             set
             {
-                if (ate == value)
+                if (hasDataFinal == value)
                     return;
-                this.ate = value;
+                this.hasDataFinal = value;
                 this.OnPropertyChanged("HasDataFinal");
             }
         }
@@ -89,12 +89,12 @@ namespace Domain.dto
         [DataMember]
         public SelectableList Empresas
         {
-            get { return this.emp; }
+            get { return this.empresas; }
             set
             {
-                if (emp == value)
+                if (empresas == value)
                     return;
-                this.emp = value;
+                this.empresas = value;
                 this.OnPropertyChanged("Empresas");
             }
         }
@@ -105,17 +105,17 @@ namespace Domain.dto
         /// </summary>
         public FiltroDeLancamentosContabeisDTO Clone()
         {
-            FiltroDeLancamentosContabeisDTO mask = new FiltroDeLancamentosContabeisDTO();
-            mask.DataFinal = this.DataFinal;
-            mask.DataInicial = this.DataInicial;
-            mask.HasDataFinal = this.HasDataFinal;
-            mask.HasDataInicial = this.HasDataInicial;
-            mask.Empresas = new SelectableList();
+            FiltroDeLancamentosContabeisDTO clone = new FiltroDeLancamentosContabeisDTO();
+            clone.DataFinal = this.DataFinal;
+            clone.DataInicial = this.DataInicial;
+            clone.HasDataFinal = this.HasDataFinal;
+            clone.HasDataInicial = this.HasDataInicial;
+            clone.Empresas = new SelectableList();
             foreach (var item in this.Empresas)
             {
-                mask.Empresas.Add(new SelectableItem(item.Selected, item.Id, item.Caption, item.Tag));
+                clone.Empresas.Add(new SelectableItem(item.Selected, item.Id, item.Caption, item.Tag));
             }
-            return mask;
+            return clone;
         }
 
         /// <summary>

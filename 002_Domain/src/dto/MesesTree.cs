@@ -23,11 +23,11 @@ namespace Domain.dto {
     /// year that is already present throws ArgumentException.
     /// </summary>
     public TAno AddAno(int ano) {
-      TAno departamentoAAdicionar = new TAno();
-      departamentoAAdicionar.Ano = ano;
-      departamentoAAdicionar.Meses = new Dictionary<int,int>();
-      Anos.Add(ano, departamentoAAdicionar);
-      return departamentoAAdicionar;
+      TAno anoAAdicionar = new TAno();
+      anoAAdicionar.Ano = ano;
+      anoAAdicionar.Meses = new Dictionary<int,int>();
+      Anos.Add(ano, anoAAdicionar);
+      return anoAAdicionar;
     }
 
     [DataContract(Name = "DC131")]

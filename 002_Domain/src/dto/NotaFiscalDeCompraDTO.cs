@@ -855,15 +855,14 @@ namespace Domain.dto
                 // The destination texts must match the literal strings exactly, including accents
                 // and case, and they must stay in step with AtribuiDestino. An item is included
                 // only if it also has a fixed asset item id. The getter throws when Itens is null.
-                var c = this.Itens.Where(
+                return this.Itens.Where(
                                           i => (
                                                     i.Destino == "Manutenção corretiva de ativo fixo" 
                                                     || 
                                                     i.Destino == "Manutenção preventiva de ativo fixo"
                                                 ) 
                                                 && i.IdItemDeImobilizado.HasValue
-                                        );                 
-                return c.ToList<Item>();
+                                        ).ToList<Item>();
             }
         }
 

@@ -18,7 +18,7 @@ namespace Domain.dto
         private Quinzena _quinzenaFinal;
         private int _idItemDeEstoque;
         private int _idTabelaDeCustosDeRecepcao;
-        private List<int> _idsLocaisDeArrmazenagem;
+        private List<int> _idsLocaisDeArmazenagem;
 
         public decimal PercentagemDeQuebraTecnica
         {
@@ -92,11 +92,11 @@ namespace Domain.dto
         /// </summary>
         public List<int> IdsLocaisDeArmazenagem
         {
-            get { return _idsLocaisDeArrmazenagem; }
+            get { return _idsLocaisDeArmazenagem; }
             set
             {
-                if (_idsLocaisDeArrmazenagem == value) return;
-                _idsLocaisDeArrmazenagem = value;
+                if (_idsLocaisDeArmazenagem == value) return;
+                _idsLocaisDeArmazenagem = value;
                 OnPropertyChanged("IdsLocaisDeArmazenagem");
             }
         }
@@ -108,7 +108,7 @@ namespace Domain.dto
         /// </summary>
         public void Valida()
         {
-            var b = new StringBuilder();
+            var mensagens = new StringBuilder();
 
             // Any exception thrown by these two calls escapes before the collected checks below
             // run.
@@ -117,26 +117,26 @@ namespace Domain.dto
             QuinzenaFinal.Valida();
 
             if (this.QuinzenaInicial.MaiorQue(this.QuinzenaFinal))
-                b.AppendLine("Quinzena inicial maior que quinzena final!");
+                mensagens.AppendLine("Quinzena inicial maior que quinzena final!");
 
             // Zero means no product was chosen.
             if (this.IdItemDeEstoque == 0)
-                b.AppendLine( "Produto não informado!");
+                mensagens.AppendLine( "Produto não informado!");
 
             if (this.IdTabelaDeCustosDeRecepcao == 0)
-                b.AppendLine( "Tabela de custos de recepção não informada!");
+                mensagens.AppendLine( "Tabela de custos de recepção não informada!");
 
             // Only the upper bound is checked. 100 passes, 100.01 fails, and negative values are
             // not rejected here.
             if (this.PercentagemDeQuebraTecnica > 100)
-                b.AppendLine( "Percentagem de quebra técnica acima do limite!");
+                mensagens.AppendLine( "Percentagem de quebra técnica acima do limite!");
 
             // An empty list adds a message. A null list throws instead.
             if (!this.IdsLocaisDeArmazenagem.Any())
-                b.AppendLine( "Nenhum local de armazenagem selecionado!");
+                mensagens.AppendLine( "Nenhum local de armazenagem selecionado!");
 
-            if (b.Length > 0)
-                throw new Exception(b.ToString());
+            if (mensagens.Length > 0)
+                throw new Exception(mensagens.ToString());
         }
     }
 }

@@ -35,14 +35,14 @@ namespace Domain.dto
                 get
                 {
                     if (string.IsNullOrEmpty(this.Documento)) return this.Documento;
-                    string tmp = this.Documento;
-                    tmp = tmp.Replace(".", "");
-                    tmp = tmp.Replace(",", "");
-                    tmp = tmp.Replace("-", "");
-                    tmp = tmp.Replace("/", "");
-                    tmp = tmp.Replace("_", "");
-                    tmp = tmp.Replace(" ", "");
-                    return tmp;
+                    string documento = this.Documento;
+                    documento = documento.Replace(".", "");
+                    documento = documento.Replace(",", "");
+                    documento = documento.Replace("-", "");
+                    documento = documento.Replace("/", "");
+                    documento = documento.Replace("_", "");
+                    documento = documento.Replace(" ", "");
+                    return documento;
                 }
             }
 

@@ -165,13 +165,13 @@ namespace Domain.dto
                 // twice.
                 if (!result.ContainsKey(d.IdVariavelDeducao))
                 {
-                    var dependente = Variaveis.FirstOrDefault(v => v.Id == d.IdVariavelDeducao);
-                    if (dependente != null)
+                    var precedente = Variaveis.FirstOrDefault(v => v.Id == d.IdVariavelDeducao);
+                    if (precedente != null)
                     {
-                        incluiPrecedentes(dependente, result);
+                        incluiPrecedentes(precedente, result);
                         // The check is repeated because the recursive call may already have added
                         // this variable.
-                        if (!result.ContainsKey(dependente.Id)) result.Add(dependente.Id, dependente);
+                        if (!result.ContainsKey(precedente.Id)) result.Add(precedente.Id, precedente);
                     }
                 }
             }

@@ -609,11 +609,9 @@ namespace Domain.entity
                 // consumers must handle the empty result.
                 if (this.Tipo == TipoDeContratoDeVendaDeGraos.PrecoAFixar)
                     return new decimal?();
-                var temp = this.VolumeNegociadoSacas;
-                var temp2 =  this.PrecoDeVenda;
                 // Bags times price per bag, rounded to two places only after multiplying. Example:
                 // 1,000 kg at 85.50 is 16.666... bags times 85.50, which is 1,425.00.
-                return new decimal?(Math.Round(temp * temp2, 2));
+                return new decimal?(Math.Round(this.VolumeNegociadoSacas * this.PrecoDeVenda, 2));
             }
         }
 
@@ -623,11 +621,9 @@ namespace Domain.entity
             {
                 if (this.Tipo == TipoDeContratoDeVendaDeGraos.PrecoAFixar)
                     return new decimal?();
-                var temp = this.VolumeEntregueSacas;
-                var temp2 = this.PrecoDeVenda;
                 // Same rule as the negotiated value: the unrounded bag count is multiplied first,
                 // and the result is rounded to two places.
-                return new decimal?(Math.Round(temp * temp2, 2));
+                return new decimal?(Math.Round(this.VolumeEntregueSacas * this.PrecoDeVenda, 2));
             }
         }
 
@@ -637,10 +633,8 @@ namespace Domain.entity
             {
                 if (this.Tipo == TipoDeContratoDeVendaDeGraos.PrecoAFixar)
                     return new decimal?();
-                var temp = this.VolumeEmTransitoSacas;
-                var temp2 = this.PrecoDeVenda;
                 // Same rule as the negotiated value, applied to the in-transit kilograms.
-                return new decimal?(Math.Round(temp * temp2, 2));
+                return new decimal?(Math.Round(this.VolumeEmTransitoSacas * this.PrecoDeVenda, 2));
             }
         }
 
@@ -981,7 +975,7 @@ namespace Domain.entity
                     str += " ";
                 // Volumes appear in kilograms with thousands grouping; the exact separator depends
                 // on the current culture.
-                return string.Format("Contrato {0} - Safra {1} - Total: {2} Kg, Saldo a entregar: {3} Kg", (object)str, (object)this.NomeDoAnoAgricola, (object)this.VolumeNegociado.ToString("#,##0"), (object)this.SaldoAEntregar.ToString("#,##0"));
+                return string.Format("Contrato {0} - Safra {1} - Total: {2} Kg, Saldo a entregar: {3} Kg", str, this.NomeDoAnoAgricola, this.VolumeNegociado.ToString("#,##0"), this.SaldoAEntregar.ToString("#,##0"));
             }
         }
 

@@ -331,8 +331,7 @@ namespace Domain.entity
                 // Only the first dot counts, so "1.05" gives 1 here and "1.05.3" also gives 1
                 // here.
                 var ponto = Codigo.IndexOf('.');
-                var str = Codigo.Substring(0, ponto);
-                return Convert.ToInt32(str);
+                return Convert.ToInt32(Codigo.Substring(0, ponto));
             }
         }
 
@@ -351,8 +350,7 @@ namespace Domain.entity
                 // also gives 2. Fewer than two characters after the dot (for example "7." or
                 // "7.5") makes Substring throw ArgumentOutOfRangeException, and non-digits make
                 // Convert.ToInt32 throw FormatException.
-                var str = Codigo.Substring(ponto + 1, 2);
-                return Convert.ToInt32(str);
+                return Convert.ToInt32(Codigo.Substring(ponto + 1, 2));
             }
         }
     }

@@ -296,7 +296,7 @@ namespace Domain.entity
         /// </summary>
         public ItemDeFolhaDeServicos Clone()
         {
-            var o = new ItemDeFolhaDeServicos()
+            return new ItemDeFolhaDeServicos()
             {
                 Id= this.Id,
                 TimeStamp = this.TimeStamp,
@@ -318,7 +318,6 @@ namespace Domain.entity
                 NumeroDaNotaOuRPS = this.NumeroDaNotaOuRPS,
 
             };
-            return o;
         }
         /// <summary>
         /// Follows the same rule as the sheet, but the reference fields are passed in, because the

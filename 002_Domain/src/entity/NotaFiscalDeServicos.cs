@@ -425,7 +425,7 @@ namespace Domain.entity {
 				// A null, empty or whitespace-only registration gives null, so blank input never
 				// yields "". This differs from the company version, which returns "" for an empty
 				// string. Spaces are stripped along with dots, slashes and hyphens.
-				return (this.InscricaoMunicipalDoCliente == null || this.InscricaoMunicipalDoCliente.Trim().Length == 0) ? (string)null : this.InscricaoMunicipalDoCliente.Replace(".", "").Replace("/", "").Replace("-", "").Replace(" ", "");
+				return (this.InscricaoMunicipalDoCliente == null || this.InscricaoMunicipalDoCliente.Trim().Length == 0) ? null : this.InscricaoMunicipalDoCliente.Replace(".", "").Replace("/", "").Replace("-", "").Replace(" ", "");
 			}
 		}
 		public string EmailParaEnvioDaNota {

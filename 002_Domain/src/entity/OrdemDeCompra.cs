@@ -992,8 +992,7 @@ namespace Domain.entity
             {
                 const string formatoEmpresa = "0000";
                 const string formatoFornecedor = "000000";
-                var concatenacao = IdEmpresa.ToString(formatoEmpresa) + IdFornecedor.ToString(formatoFornecedor);
-                return concatenacao;
+                return IdEmpresa.ToString(formatoEmpresa) + IdFornecedor.ToString(formatoFornecedor);
             }
         }
 

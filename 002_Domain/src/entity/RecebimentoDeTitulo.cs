@@ -51,11 +51,11 @@ namespace Domain.entity
         public int IdContaAReceber
         {
             get
-            { return this.itentificadorDaContaAReceber; }
+            { return this.identificadorDaContaAReceber; }
             set
             {
-                if (this.itentificadorDaContaAReceber == value) return;
-                this.itentificadorDaContaAReceber = value;
+                if (this.identificadorDaContaAReceber == value) return;
+                this.identificadorDaContaAReceber = value;
                 OnPropertyChanged("IdContaAReceber");
             }
         }
@@ -325,7 +325,7 @@ namespace Domain.entity
         private DateTime dataRecebimento;
         private int id;
         private byte[] timeStamp;
-        private int itentificadorDaContaAReceber;
+        private int identificadorDaContaAReceber;
         private int? identificadorDaContaCorrente;
         private int? idMovimentacaoFinanceira;
         private decimal valorDoPrincipal;

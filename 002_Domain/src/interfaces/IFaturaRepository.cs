@@ -9,7 +9,7 @@ namespace Domain.interfaces
 {
 	public interface IFaturaRepository
 	{
-		void CarregaPoolDeRetencoePorMovimentacaoFinanceira();
+		void CarregaPoolDeRetencoesPorMovimentacaoFinanceira();
 		List<RetencaoEmRecebimentoDeTituloDTO> ListaRetencoesDeMovimentacaoFinanceira(int idMovimentacaoFinanceira);
 	}
 }

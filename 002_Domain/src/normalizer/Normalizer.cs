@@ -78,8 +78,7 @@ namespace Domain.normalizer
                 {
                     if (dictionary.ContainsKey(key.Value))
                     {
-                        var genericoVOToNormalize = dictionary[key.Value];
-                        dataProperty.SetValue(item, genericoVOToNormalize.Nome, null);
+                        dataProperty.SetValue(item, dictionary[key.Value].Nome, null);
                     }
                 }
             }

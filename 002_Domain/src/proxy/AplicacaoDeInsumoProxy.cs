@@ -362,14 +362,14 @@ namespace Domain.proxy
             {
                 // Both parts are required. If either is null the text is empty rather than a
                 // half-filled label.
-                if (this.Origem == null || ((System.Nullable<int>)this.IdOrigem).HasValue == false)
+                if (this.Origem == null || this.IdOrigem.HasValue == false)
                 {
                     return string.Empty;
                 }
                 // The number uses the current culture's group separator. Origem "NF" with IdOrigem
                 // 12345 gives "NF 12,345" under English and "NF 12.345" under Brazilian
                 // Portuguese. 0 gives "NF 0", and -1500 gives "NF -1,500" under English.
-                return string.Format("{0} {1}", this.Origem, ((System.Nullable<int>)this.IdOrigem).Value.ToString("#,##0"));
+                return string.Format("{0} {1}", this.Origem, this.IdOrigem.Value.ToString("#,##0"));
             }
         }
 

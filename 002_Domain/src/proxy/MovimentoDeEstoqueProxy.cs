@@ -25,7 +25,7 @@ namespace Domain.proxy
             {
                 // SpecifyKind only relabels the value as Utc and does not shift the clock, so
                 // 14:00 Local is stored as 14:00 Utc. Null stays null.
-                this.dataReferencia = ((System.Nullable<System.DateTime>)(value.HasValue ? new System.Nullable<System.DateTime>(System.DateTime.SpecifyKind(value.Value, System.DateTimeKind.Utc)) : default(System.Nullable<System.DateTime>)));
+                this.dataReferencia = value.HasValue ? new System.Nullable<System.DateTime>(System.DateTime.SpecifyKind(value.Value, System.DateTimeKind.Utc)) : default(System.Nullable<System.DateTime>);
             }
         }
 

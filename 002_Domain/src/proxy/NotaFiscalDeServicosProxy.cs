@@ -114,7 +114,7 @@ namespace Domain.proxy
                 {
                     return;
                 }
-                this.dataDeReferencia = ((System.Nullable<System.DateTime>)(value.HasValue ? new System.Nullable<System.DateTime>(System.DateTime.SpecifyKind(value.Value, System.DateTimeKind.Utc)) : default(System.Nullable<System.DateTime>)));
+                this.dataDeReferencia = value.HasValue ? new System.Nullable<System.DateTime>(System.DateTime.SpecifyKind(value.Value, System.DateTimeKind.Utc)) : default(System.Nullable<System.DateTime>);
                 this.OnPropertyChanged("DataDeReferencia");
             }
         }
@@ -302,7 +302,7 @@ namespace Domain.proxy
                 {
                     return;
                 }
-                this.dataDoCancelamento = ((System.Nullable<System.DateTime>)(value.HasValue ? new System.Nullable<System.DateTime>(System.DateTime.SpecifyKind(value.Value, System.DateTimeKind.Utc)) : default(System.Nullable<System.DateTime>)));
+                this.dataDoCancelamento = value.HasValue ? new System.Nullable<System.DateTime>(System.DateTime.SpecifyKind(value.Value, System.DateTimeKind.Utc)) : default(System.Nullable<System.DateTime>);
                 this.OnPropertyChanged("DataDoCancelamento");
             }
         }

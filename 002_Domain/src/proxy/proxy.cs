@@ -255,38 +255,38 @@ namespace Domain.proxy
              		}
      	}
         /// <summary>
-        /// Copies every field from clifor1 onto clifor2 through the setters, so clifor2's listeners
+        /// Copies every field from origem onto destino through the setters, so destino's listeners
         /// get one notification per changed value. A null argument throws NullReferenceException
         /// before any field is copied.
         /// </summary>
-        public static void Copy(ClienteFornecedorProxy clifor1, ClienteFornecedorProxy clifor2)
+        public static void Copy(ClienteFornecedorProxy origem, ClienteFornecedorProxy destino)
         {
-            clifor2.CpfCnpj = clifor1.CpfCnpj;
+            destino.CpfCnpj = origem.CpfCnpj;
             // Runs after CpfCnpj, whose setter has already reformatted the number. This overwrites
-            // that result with clifor1's formatted text, so both objects end up with the same
+            // that result with origem's formatted text, so both objects end up with the same
             // text.
-            clifor2.CpfCnpjFormatado = clifor1.CpfCnpjFormatado;
-            clifor2.Email = clifor1.Email;
-            clifor2.Id = clifor1.Id;
-            clifor2.IdContaContabilCliente = clifor1.IdContaContabilCliente;
-            clifor2.IdContaContabilFornecedor = clifor1.IdContaContabilFornecedor;
-            clifor2.Nome = clifor1.Nome;
-            clifor2.NomeContaContabilCliente = clifor1.NomeContaContabilCliente;
-            clifor2.NomeContaContabilFornecedor = clifor1.NomeContaContabilFornecedor;
-            clifor2.NomeDoMunicipio = clifor1.NomeDoMunicipio;
-            clifor2.NomeFantasia = clifor1.NomeFantasia;
-            clifor2.SiglaDaUnidadeDaFederacao = clifor1.SiglaDaUnidadeDaFederacao;
-            clifor2.Situacao = clifor1.Situacao;
-            clifor2.Telefone= clifor1.Telefone;
+            destino.CpfCnpjFormatado = origem.CpfCnpjFormatado;
+            destino.Email = origem.Email;
+            destino.Id = origem.Id;
+            destino.IdContaContabilCliente = origem.IdContaContabilCliente;
+            destino.IdContaContabilFornecedor = origem.IdContaContabilFornecedor;
+            destino.Nome = origem.Nome;
+            destino.NomeContaContabilCliente = origem.NomeContaContabilCliente;
+            destino.NomeContaContabilFornecedor = origem.NomeContaContabilFornecedor;
+            destino.NomeDoMunicipio = origem.NomeDoMunicipio;
+            destino.NomeFantasia = origem.NomeFantasia;
+            destino.SiglaDaUnidadeDaFederacao = origem.SiglaDaUnidadeDaFederacao;
+            destino.Situacao = origem.Situacao;
+            destino.Telefone= origem.Telefone;
             // Shares the same byte array rather than copying it, so both proxies hold one version
             // instance.
-            clifor2.TimeStamp = clifor1.TimeStamp;
-            clifor2.CodigoDoBanco = clifor1.CodigoDoBanco;
-            clifor2.NomeDoBanco = clifor1.NomeDoBanco;
-            clifor2.CodigoDaAgencia = clifor1.CodigoDaAgencia;
-            clifor2.NomeDaAgencia = clifor1.NomeDaAgencia;
-            clifor2.NumeroDaConta = clifor1.NumeroDaConta;
-            clifor2.TipoDeConta = clifor1.TipoDeConta;
+            destino.TimeStamp = origem.TimeStamp;
+            destino.CodigoDoBanco = origem.CodigoDoBanco;
+            destino.NomeDoBanco = origem.NomeDoBanco;
+            destino.CodigoDaAgencia = origem.CodigoDaAgencia;
+            destino.NomeDaAgencia = origem.NomeDaAgencia;
+            destino.NumeroDaConta = origem.NumeroDaConta;
+            destino.TipoDeConta = origem.TipoDeConta;
         }
         #region notification
         public event PropertyChangedEventHandler PropertyChanged;

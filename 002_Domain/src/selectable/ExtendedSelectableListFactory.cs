@@ -117,17 +117,16 @@ namespace Domain.selectable
         }
 
         /// <summary>
-        /// Cost-centre DTOs. The loop variable name is reused from the business-unit overload, but
-        /// these are the cost centres.
+        /// Cost-centre DTOs.
         /// </summary>
         public ExtendedSelectableList Create(IEnumerable<CentroDeCustoDTO> centrosDeCustos, List<int> selectedIds)
         {
             var factory = new SelectableItemFactory();
             var list = new ExtendedSelectableList();
 
-            foreach (var unidadeDeNegocio in centrosDeCustos)
+            foreach (var centroDeCusto in centrosDeCustos)
             {
-                list.Add(factory.Cria(unidadeDeNegocio));
+                list.Add(factory.Cria(centroDeCusto));
             }
 
             if (selectedIds != null)
@@ -385,9 +384,9 @@ namespace Domain.selectable
             var factory = new SelectableItemFactory();
             var list = new ExtendedSelectableList();
 
-            foreach (var determinacao in categorias)
+            foreach (var categoria in categorias)
             {
-                list.Add(factory.Cria(determinacao));
+                list.Add(factory.Cria(categoria));
             }
 
             if (selectedIds != null)
@@ -442,9 +441,9 @@ namespace Domain.selectable
             var factory = new SelectableItemFactory();
             var list = new ExtendedSelectableList();
 
-            foreach (var unidadeDeNegocio in opcoes)
+            foreach (var opcao in opcoes)
             {
-                list.Add(factory.Cria(unidadeDeNegocio));
+                list.Add(factory.Cria(opcao));
             }
 
             if (selectedIds != null)

@@ -41,9 +41,9 @@ namespace Domain.selectable
             return new SelectableItem { Caption = ano.AnoFormatado, Id = ano.Id, Selected = true};
         }
 
-        public SelectableItem Cria(CentroDeCustoDTO centrosDeCustos)
+        public SelectableItem Cria(CentroDeCustoDTO centroDeCusto)
         {
-            return new SelectableItem { Caption = string.Format("{0} - {1}", centrosDeCustos.NomeDaUnidade, centrosDeCustos.Nome), Id = centrosDeCustos.Id};
+            return new SelectableItem { Caption = string.Format("{0} - {1}", centroDeCusto.NomeDaUnidade, centroDeCusto.Nome), Id = centroDeCusto.Id};
         }
 
         /// <summary>
@@ -52,14 +52,12 @@ namespace Domain.selectable
         /// </summary>
         public SelectableItem Cria(OrcamentoProxy orcamento)
         {
-            var item = new SelectableItem
+            return new SelectableItem
             {
                 Caption = string.Format("{0}/{1} - {2} - {3}", orcamento.Numero.ToString("000"), orcamento.Versao, orcamento.DescricaoDoPeriodo, orcamento.Titulo),
                 Id = orcamento.Id,
                 Objeto = orcamento,
             };
-
-            return item;
         }
 
         public SelectableItem Cria(Usuario usuario)

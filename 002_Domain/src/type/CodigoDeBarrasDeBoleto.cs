@@ -138,17 +138,16 @@ namespace Domain.type
             var dvGeral = representacao.Representacao.Substring(32, 1);
             var parte4 = representacao.Representacao.Substring(33, 14);
 
-            var bancoOuValor = parte1.Substring(0, 3);
+            var codigoDoBanco = parte1.Substring(0, 3);
             var moeda = parte1.Substring(3, 1);
-            var pedacoDoCampoLivre1 = parte1.Substring(4, 5) + parte2 + parte3;
+            var campoLivre = parte1.Substring(4, 5) + parte2 + parte3;
 
             var fatorVencimento = parte4.Substring(0, 4);
             var valor = parte4.Substring(4, 10);
-            var dvGeral_2 = dvGeral;
 
             // The parts are put back in barcode order: bank, currency, check digit, factor,
             // amount, free field.
-            this.Codigo = bancoOuValor + moeda + dvGeral_2 + fatorVencimento + valor + pedacoDoCampoLivre1;
+            this.Codigo = codigoDoBanco + moeda + dvGeral + fatorVencimento + valor + campoLivre;
         }
 
         

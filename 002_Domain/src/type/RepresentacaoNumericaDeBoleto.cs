@@ -133,10 +133,10 @@ namespace Domain.type
 
             // Each of the three free-field parts gets its own modulo 10 check digit, placed right
             // after it.
-            var _calcDV = new service.CalculadorDeDigitoVerificador();
-            string dVParte1 = _calcDV.CalculaDVModulo10(parte1).ToString("0");
-            string dVParte2 = _calcDV.CalculaDVModulo10(parte2).ToString("0");
-            string dVParte3 = _calcDV.CalculaDVModulo10(parte3).ToString("0");
+            var calculador = new service.CalculadorDeDigitoVerificador();
+            string dVParte1 = calculador.CalculaDVModulo10(parte1).ToString("0");
+            string dVParte2 = calculador.CalculaDVModulo10(parte2).ToString("0");
+            string dVParte3 = calculador.CalculaDVModulo10(parte3).ToString("0");
 
             // Layout: part1 (9) plus DV, part2 (10) plus DV, part3 (10) plus DV, the general DV,
             // then factor and amount (14), for 47 digits in all.
