@@ -59,12 +59,12 @@ namespace Domain.adapter
             centroDeCusto.Tipo = "Produtivo";
             // The variety is optional and the culture is not: a null variety gives only the
             // culture name.
-            var varied = variedade == null ? cultura.Nome : string.Format ("{0} {1}", cultura.Nome, variedade.Nome);
+            var culturaEVariedade = variedade == null ? cultura.Nome : string.Format ("{0} {1}", cultura.Nome, variedade.Nome);
             var area = string.Format ("{0} {1}", lavoura.Area.ToString ("#,##0.##"), unidadeDeArea);
             // The name reads year - plot - crop - area, for example an area of 1234.5 formatted as
             // "1,234.5" followed by the area unit.
             centroDeCusto.Nome = string.Format ("{0} - {1} - {2} - {3}", anoAgricola.AnoFormatado,
-                talhao.CodigoENome, varied, area);
+                talhao.CodigoENome, culturaEVariedade, area);
         }
     }
 }

@@ -12,18 +12,17 @@ namespace Domain.adapter
     public class FaturaAdapter : AdapterBase
     {
         /// <summary>
-        /// Fills a list row; the casts throw if the business object holds null in Id,
-        /// DataDeEmissao, IdEmpresa or either total.
+        /// Fills a list row.
         /// </summary>
         public void Adapta(FaturaBO bo, FaturaProxy proxy)
         {
-            proxy.Id = (int)bo.Id;
-            proxy.DataDeEmissao = (DateTime)bo.DataDeEmissao;
-            proxy.IdEmpresa = (int)bo.IdEmpresa;
+            proxy.Id = bo.Id;
+            proxy.DataDeEmissao = bo.DataDeEmissao;
+            proxy.IdEmpresa = bo.IdEmpresa;
             proxy.NomeDaEmpresa = bo.NomeDaEmpresa;
             proxy.NomeDoCliente = bo.NomeDoCliente;
-            proxy.ValorTotalBruto = (decimal)bo.ValorTotalBruto;
-            proxy.ValorTotalLiquido = (decimal)bo.ValorTotalLiquido;
+            proxy.ValorTotalBruto = bo.ValorTotalBruto;
+            proxy.ValorTotalLiquido = bo.ValorTotalLiquido;
         }
 
         /// <summary>
@@ -33,7 +32,7 @@ namespace Domain.adapter
         public void Adapta(FaturaBO bo, FaturaEntity entity)
         {
             entity.DataDeEmissao = bo.DataDeEmissao;
-            entity.Id =(int) bo.Id;
+            entity.Id = bo.Id;
             entity.IdAnoAgricola = bo.IdAnoAgricola;
             entity.IdCliente = bo.IdCliente;
             entity.IdEmpresa = bo.IdEmpresa;

@@ -5,10 +5,6 @@ namespace Domain.adapter
 {
     public class ItemDeEstoqueAdapter : AdapterBase
     {
-        /// <summary>
-        /// The cast on Id throws when the business object has no value for it, so it must be set
-        /// before saving.
-        /// </summary>
         public void Adapta(ItemDeEstoqueBO bo, ItemDeEstoque entity)
         {
             entity.Aplicacao = bo.Aplicacao;
@@ -17,7 +13,7 @@ namespace Domain.adapter
             entity.DeduzirDescontos = bo.DeduzirDescontos;
             entity.ExigeRequisicao = bo.ExigeRequisicao;
             entity.GTIN = bo.GTIN;
-            entity.Id = (int)bo.Id;
+            entity.Id = bo.Id;
             entity.IdCultura = bo.IdCultura;
             entity.IdGrupo = bo.IdGrupo;
             entity.IdUnidade = bo.IdUnidade;

@@ -7,34 +7,34 @@ namespace Domain.adapter
     public class MovimentoDeEstoqueAdapter : AdapterBase
     {
         /// <summary>
-        /// Writes a stock movement; the casts throw if a required id, the reference date, quantity,
-        /// multiple or volume count is null. IdPesagem may be null.
+        /// Writes a stock movement; the cast throws if the reference date is null, and the volume
+        /// count is cut to a whole number. IdPesagem may be null.
         /// </summary>
         public void Adapta(MovimentoDeEstoqueBO bo, MovimentoDeEstoque entity)
         {
             Copia(bo.TimeStamp, entity.TimeStamp);
-            entity.Id = (int)bo.Id;
-            entity.IdItem = (int)bo.IdItem;
-            entity.IdLocal = (int)bo.IdLocal;
+            entity.Id = bo.Id;
+            entity.IdItem = bo.IdItem;
+            entity.IdLocal = bo.IdLocal;
             entity.NumeroDoLote = bo.NumeroDoLote;
-            entity.IdUsuario = (int)bo.IdUsuario;
+            entity.IdUsuario = bo.IdUsuario;
             entity.DataReferencia = (DateTime)bo.DataReferencia;
             entity.DataEHora = bo.DataEHora;
             entity.Historico = bo.Historico;
             entity.Natureza = bo.Natureza;
             entity.NumeroDocumento = bo.NumeroDocumento;
-            entity.Quantidade = (decimal)bo.Quantidade;
+            entity.Quantidade = bo.Quantidade;
             // Valor and CustoMedio are copied exactly as they are; this adapter computes neither
             // one.
             entity.Valor = bo.Valor;
             entity.CustoMedio = bo.CustoMedio;
             entity.Origem = bo.Origem;
             entity.IdOrigem = bo.IdOrigem;
-            entity.IdUnidadeDeMedida =(int) bo.IdUnidadeDeMedida;
-            entity.Multiplo = (decimal)bo.Multiplo;
+            entity.IdUnidadeDeMedida = bo.IdUnidadeDeMedida;
+            entity.Multiplo = bo.Multiplo;
             entity.NumeroDeVolumes =(int) bo.NumeroDeVolumes;
-            entity.IdUnidadeDeVolume = (int)bo.IdUnidadeDeVolume;
-            entity.IdPesagem = (int?)bo.IdPesagem;
+            entity.IdUnidadeDeVolume = bo.IdUnidadeDeVolume;
+            entity.IdPesagem = bo.IdPesagem;
         }
 
         /// <summary>

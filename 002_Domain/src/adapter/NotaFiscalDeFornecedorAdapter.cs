@@ -8,30 +8,30 @@ namespace Domain.adapter
     public class NotaFiscalDeFornecedorAdapter : AdapterBase
     {
         /// <summary>
-        /// Builds the list row; every cast to a non-nullable type throws if that value is null, so
-        /// the dates, Id, number and totals must all be filled.
+        /// Builds the list row; the cast throws if DataDeVencimento is null, so the due date must
+        /// be filled.
         /// </summary>
         public void Adapta(NotaFiscalDeFornecedorBO bo, NotaFiscalDeFornecedorProxy proxy)
         {
             proxy.Contabilizada = bo.Contabilizada;
-            proxy.DataDeEmissao = (DateTime)bo.DataDeEmissao;
-            proxy.DataDeEntrada = (DateTime)bo.DataDeEntrada;
+            proxy.DataDeEmissao = bo.DataDeEmissao;
+            proxy.DataDeEntrada = bo.DataDeEntrada;
             proxy.DataDeVencimento = (DateTime)bo.DataDeVencimento;
-            proxy.Id = (int)bo.Id;
+            proxy.Id = bo.Id;
             // Empresa must be loaded, or this line throws a NullReferenceException.
             proxy.NomeDaEmpresa = bo.Empresa.RazaoSocial;
             proxy.NomeDoFornecedor = bo.NomeDoFornecedor;
             proxy.NomeFantasiaDoFornecedor = bo.NomeFantasiaDoFornecedor;
             proxy.NomeDoLocalDeArmazenagem = bo.NomeDoLocalDeArmazenagem;
             proxy.NomeDaUnidadeDeNegocio = bo.NomeDaUnidadeDeNegocio;
-            proxy.NumeroNotaFiscal = (int)bo.NumeroNotaFiscal;
+            proxy.NumeroNotaFiscal = bo.NumeroNotaFiscal;
             proxy.NumerosDasOrdensDeCompra = bo.NumerosDasOrdensDeCompra;
             proxy.NumerosDosPedidos = bo.NumerosDosPedidos;
             proxy.SaldoAIxverenrComFinanceiro = bo.SaldoAIxverenrComFinanceiro;
             proxy.SerieNotaFiscal = bo.SerieNotaFiscal;
             // The list's gross value is the products total, not a separate gross field.
-            proxy.ValorBruto = (decimal)bo.ValorTotalDosProdutos;
-            proxy.ValorIxverendo = (decimal)bo.ValorIxverendo;
+            proxy.ValorBruto = bo.ValorTotalDosProdutos;
+            proxy.ValorIxverendo = bo.ValorIxverendo;
             proxy.ValorLiquido = bo.ValorLiquido;
             proxy.Tag1 = bo.Tag1;
             proxy.IdTipoDeEntrada = bo.IdTipoDeEntrada;
@@ -151,29 +151,29 @@ namespace Domain.adapter
         /// </summary>
         public void Adapta(NotaFiscalDeFornecedorBO nota, NotaFiscalDeFornecedorBO.Item item, ItemDeNotaFiscalDeFornecedorProxy proxy)
         {
-            proxy.IdNota = (int)nota.Id;
-            // A missing company id becomes 0 here, while the other header ids are cast and throw
+            proxy.IdNota = nota.Id;
+            // A missing company id becomes 0 here, while the business unit id is cast and throws
             // on null.
             proxy.IdEmpresa = nota.IdEmpresa ?? 0;
-            proxy.IdFornecedor = (int)nota.IdFornecedor;
+            proxy.IdFornecedor = nota.IdFornecedor;
             proxy.IdItemDeEstoque = (int)item.IdItem;
             proxy.IdUnidadeDeMedida = (int)item.IdUnidade;
             proxy.IdLocalDeArmazenagem = (int)item.IdLocalDeArmazenagem;
             proxy.IdUnidadeDeNegocio = (int)nota.IdUnidadeDeNegocio;
             // A null asset item stays null; the other item ids must have values.
-            proxy.IdItemDeImobilizado = (int?)item.IdItemDeImobilizado;
-            proxy.DataDeEmissao = (DateTime)nota.DataDeEmissao;
-            proxy.DataDeEntrada = (DateTime)nota.DataDeEntrada;
-            proxy.NumeroNotaFiscal = (int)nota.NumeroNotaFiscal;
+            proxy.IdItemDeImobilizado = item.IdItemDeImobilizado;
+            proxy.DataDeEmissao = nota.DataDeEmissao;
+            proxy.DataDeEntrada = nota.DataDeEntrada;
+            proxy.NumeroNotaFiscal = nota.NumeroNotaFiscal;
             proxy.Destino = item.Destino;
             proxy.Especificacoes = item.Especificacoes;
-            proxy.Quantidade = (decimal)item.Quantidade;
-            proxy.ValorUnitario = (decimal)item.ValorUnitario;
+            proxy.Quantidade = item.Quantidade;
+            proxy.ValorUnitario = item.ValorUnitario;
             // The gross value is the item's Valor itself, not quantity times unit price.
             proxy.ValorBruto = item.Valor;
-            proxy.ValorAcrescimosEDescontos = (decimal)item.ValorAcrescimosEDescontos;
-            proxy.ValorRateioFrete = (decimal)item.ValorRateioFrete;
-            proxy.ValorFinalLiquido = (decimal)item.ValorFinalLiquido;
+            proxy.ValorAcrescimosEDescontos = item.ValorAcrescimosEDescontos;
+            proxy.ValorRateioFrete = item.ValorRateioFrete;
+            proxy.ValorFinalLiquido = item.ValorFinalLiquido;
             proxy.NomeDaEmpresa = nota.Empresa.RazaoSocial;
             proxy.NomeDoFornecedor = nota.NomeDoFornecedor;
             // Missing unit or stock item navigations show as empty text rather than throwing.

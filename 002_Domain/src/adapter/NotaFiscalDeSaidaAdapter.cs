@@ -14,10 +14,10 @@ namespace Domain.adapter
         /// </summary>
         public void Adapta(NotaFiscalDeSaida nota, NotaFiscalDeSaidaProxy proxy)
         {
-            proxy.DataDeEmissao = (DateTime)nota.DataDeEmissao;
+            proxy.DataDeEmissao = nota.DataDeEmissao;
             proxy.DataDeSaida = nota.DataDeSaida;
-            proxy.Id = (int)nota.Id;
-            proxy.IdEmpresa = (int)nota.IdEmpresa;
+            proxy.Id = nota.Id;
+            proxy.IdEmpresa = nota.IdEmpresa;
             proxy.NaturezaDaOperacao = nota.NaturezaDaOperacao;
             // When the state registration text is present the list shows it in the company column;
             // otherwise it falls back to the company name.
@@ -26,40 +26,39 @@ namespace Domain.adapter
             proxy.CnpjCpfDoCliente = nota.CnpjCpfDoCliente;
             proxy.NumeroNotaFiscal = nota.NumeroNotaFiscal;
             proxy.SerieNotaFiscal = nota.SerieNotaFiscal;
-            proxy.ValorAcrescimosEDescontos = (decimal)nota.ValorAcrescimosEDescontos;
-            proxy.ValorLiquido = (decimal)nota.ValorLiquido;
-            proxy.ValorRecebido = (decimal)nota.ValorRecebido;
-            proxy.ValorTotalDasDuplicatas = (decimal)nota.ValorTotalDasDuplicatas;
-            proxy.ValorTotalDosProdutos = (decimal)nota.ValorTotalDosProdutos;
-            proxy.IdFatura = (int?)nota.IdFatura;
-            proxy.ValorLiquidoConfirmado = (decimal)nota.ValorLiquidoConfirmado;
+            proxy.ValorAcrescimosEDescontos = nota.ValorAcrescimosEDescontos;
+            proxy.ValorLiquido = nota.ValorLiquido;
+            proxy.ValorRecebido = nota.ValorRecebido;
+            proxy.ValorTotalDasDuplicatas = nota.ValorTotalDasDuplicatas;
+            proxy.ValorTotalDosProdutos = nota.ValorTotalDosProdutos;
+            proxy.IdFatura = nota.IdFatura;
+            proxy.ValorLiquidoConfirmado = nota.ValorLiquidoConfirmado;
             proxy.NomeDoTipo = nota.Tipo.Nome;
         }
 
         /// <summary>
-        /// The row version is copied first; the casts below throw if IdEmpresa, DataDeEmissao or
-        /// the totals are null.
+        /// The row version is copied first.
         /// </summary>
         public void Adapta(NotaFiscalDeSaida nota, NotaFiscalDeSaidaEntity entity)
         {
             Copia(nota.TimeStamp, entity.TimeStamp);
             entity.IdCliente = nota.IdCliente;
-            entity.IdEmpresa = (int)nota.IdEmpresa;
+            entity.IdEmpresa = nota.IdEmpresa;
             entity.ChaveDeAcesso = nota.ChaveDeAcesso;
-            entity.DataDeEmissao = (DateTime)nota.DataDeEmissao;
+            entity.DataDeEmissao = nota.DataDeEmissao;
             entity.DataDeSaida = nota.DataDeSaida;
             entity.NaturezaDaOperacao = nota.NaturezaDaOperacao;
             entity.NumeroNotaFiscal = nota.NumeroNotaFiscal;
             entity.Observacoes = nota.Observacoes;
             entity.SerieNotaFiscal = nota.SerieNotaFiscal;
-            entity.ValorAcrescimosEDescontos = (decimal)nota.ValorAcrescimosEDescontos;
-            entity.ValorLiquido = (decimal)nota.ValorLiquido;
-            entity.ValorTotalDosProdutos = (decimal)nota.ValorTotalDosProdutos;
-            entity.IdAnoAgricola = (int?)nota.IdAnoAgricola;
+            entity.ValorAcrescimosEDescontos = nota.ValorAcrescimosEDescontos;
+            entity.ValorLiquido = nota.ValorLiquido;
+            entity.ValorTotalDosProdutos = nota.ValorTotalDosProdutos;
+            entity.IdAnoAgricola = nota.IdAnoAgricola;
             entity.IdInscricaoEstadual = nota.IdInscricaoEstadual;
-            entity.IdPesagem = (int?)nota.IdPesagem;
+            entity.IdPesagem = nota.IdPesagem;
             // The type is stored by the id of the loaded Tipo object, so Tipo must not be null.
-            entity.IdTipo = (int)nota.Tipo.Id;
+            entity.IdTipo = nota.Tipo.Id;
         }
 
         /// <summary>
@@ -71,31 +70,31 @@ namespace Domain.adapter
             Copia(item.TimeStamp, entity.TimeStamp);
             // A CFOP of 0 is stored as null, so 0 and "not set" mean the same. For example, 0
             // becomes null and 5102 stays 5102.
-            entity.CfopSaida = (int?)((item.CfopSaida.GetValueOrDefault() == 0 && item.CfopSaida.HasValue) ? (int?)null : item.CfopSaida);
+            entity.CfopSaida = (item.CfopSaida.GetValueOrDefault() == 0 && item.CfopSaida.HasValue) ? (int?)null : item.CfopSaida;
             entity.Especificacoes = item.Especificacoes;
             entity.IdContaDeReceita = (int)item.IdContaDeReceita;
             entity.IdItem = item.IdItem;
             entity.NumeroDoLote = item.NumeroDoLote;
-            entity.IdLocalDeArmazenagem = (int?)item.IdLocalDeArmazenagem;
+            entity.IdLocalDeArmazenagem = item.IdLocalDeArmazenagem;
             entity.IdUnidadeDeMedida = (int)item.IdUnidadeDeMedida;
             entity.IdUnidadeDeNegocio = (int)item.IdUnidadeDeNegocio;
             entity.IdContratoDeVendaDeGraos = item.IdContratoDeVendaDeGraos;
-            entity.Quantidade = (decimal)item.Quantidade;
-            entity.ValorAcrescimosEDescontos = (decimal)item.ValorAcrescimosEDescontos;
-            entity.ValorCofins = (decimal)item.ValorCofins;
-            entity.ValorCofinsSt = (decimal)item.ValorCofinsSt;
-            entity.ValorDesconto = (decimal)item.ValorDesconto;
-            entity.ValorFrete = (decimal)item.ValorFrete;
-            entity.ValorIcms = (decimal)item.ValorIcms;
-            entity.ValorIcmsSt = (decimal)item.ValorIcmsSt;
-            entity.ValorIpi = (decimal)item.ValorIpi;
-            entity.ValorLiquido = (decimal)item.ValorLiquido;
-            entity.ValorOutrasDespesas = (decimal)item.ValorOutrasDespesas;
-            entity.ValorPis = (decimal)item.ValorPis;
-            entity.ValorPisSt = (decimal)item.ValorPisSt;
-            entity.ValorSeguro = (decimal)item.ValorSeguro;
-            entity.ValorTotal = (decimal)item.ValorTotal;
-            entity.ValorUnitario = (decimal)item.ValorUnitario;
+            entity.Quantidade = item.Quantidade;
+            entity.ValorAcrescimosEDescontos = item.ValorAcrescimosEDescontos;
+            entity.ValorCofins = item.ValorCofins;
+            entity.ValorCofinsSt = item.ValorCofinsSt;
+            entity.ValorDesconto = item.ValorDesconto;
+            entity.ValorFrete = item.ValorFrete;
+            entity.ValorIcms = item.ValorIcms;
+            entity.ValorIcmsSt = item.ValorIcmsSt;
+            entity.ValorIpi = item.ValorIpi;
+            entity.ValorLiquido = item.ValorLiquido;
+            entity.ValorOutrasDespesas = item.ValorOutrasDespesas;
+            entity.ValorPis = item.ValorPis;
+            entity.ValorPisSt = item.ValorPisSt;
+            entity.ValorSeguro = item.ValorSeguro;
+            entity.ValorTotal = item.ValorTotal;
+            entity.ValorUnitario = item.ValorUnitario;
         }
 
         /// <summary>

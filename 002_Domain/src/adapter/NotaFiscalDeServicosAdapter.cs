@@ -29,8 +29,7 @@ namespace Domain.adapter
         }
 
         /// <summary>
-        /// The note id comes from the caller, and the cast throws if the revenue line has no
-        /// business unit.
+        /// The note id comes from the caller.
         /// </summary>
         public void Adapta(int idNota, NotaFiscalDeServicos.Receita receita, ReceitaDeNotaFiscalDeServicosEntity entity)
         {
@@ -38,7 +37,7 @@ namespace Domain.adapter
             entity.IdContaContabil = receita.IdContaContabil;
             entity.IdContrato = receita.IdContrato;
             entity.IdNota = idNota;
-            entity.IdUnidadeDeNegocio =(int) receita.IdUnidadeDeNegocio;
+            entity.IdUnidadeDeNegocio = receita.IdUnidadeDeNegocio;
             entity.Valor = receita.Valor;
         }
     }

@@ -828,11 +828,11 @@ namespace Domain.bo
         /// </summary>
         public ClienteFornecedorBO Clona()
         {
-            ClienteFornecedorBO achou = new ClienteFornecedorBO();
+            ClienteFornecedorBO clone = new ClienteFornecedorBO();
 
-            Copia(this, achou);
+            Copia(this, clone);
 
-            return achou;
+            return clone;
         }
 
         /// <summary>
@@ -1128,11 +1128,11 @@ namespace Domain.bo
             /// </summary>
             public ContaCorrente Clona()
             {
-                ContaCorrente achou = new ContaCorrente();
+                ContaCorrente clone = new ContaCorrente();
 
-                Copia(this, achou);
+                Copia(this, clone);
 
-                return achou;
+                return clone;
             }
 
             #endregion

@@ -554,8 +554,7 @@ namespace Domain.bo
                 {
                     // Accepts only a run of digits, with no sign, spaces or separators. A null or
                     // empty value was already reported above.
-                    bool r = Regex.IsMatch(ProximoNossoNumero, @"^\d+$");
-                    if (!r)
+                    if (!Regex.IsMatch(ProximoNossoNumero, @"^\d+$"))
                         sb.AppendLine("Proximo nosso número inválido!");
                 }
             }
@@ -578,18 +577,18 @@ namespace Domain.bo
 
             // Caps the due day at the day UltimoDiaDoMes gives for the base month, so a due day of
             // 31 can fall on a shorter month's last day.
-            var dm = dataBase.Month.UltimoDiaDoMes(dataBase.Year).Day;
-            var d = DiaDeVencimento > dm ? dm : DiaDeVencimento.Value;
+            var ultimoDiaDoMes = dataBase.Month.UltimoDiaDoMes(dataBase.Year).Day;
+            var diaDoVencimento = DiaDeVencimento > ultimoDiaDoMes ? ultimoDiaDoMes : DiaDeVencimento.Value;
             // The new date is at midnight. A dataBase with a time of day on the due day itself
             // therefore counts as later and rolls to the next month.
-            var sugestao = new DateTime(dataBase.Year, dataBase.Month, d);
+            var sugestao = new DateTime(dataBase.Year, dataBase.Month, diaDoVencimento);
             if (sugestao < dataBase)
             {
                 // The due day is capped again against the next month, so a day capped to 28 goes
                 // back to 31 when the next month has 31 days.
-                var pm = sugestao.AddMonths(1);
-                var dp = pm.Month.UltimoDiaDoMes(pm.Year).Day;
-                sugestao = new DateTime(pm.Year, pm.Month, DiaDeVencimento > dp ? dp : DiaDeVencimento.Value);
+                var proximoMes = sugestao.AddMonths(1);
+                var ultimoDiaDoProximoMes = proximoMes.Month.UltimoDiaDoMes(proximoMes.Year).Day;
+                sugestao = new DateTime(proximoMes.Year, proximoMes.Month, DiaDeVencimento > ultimoDiaDoProximoMes ? ultimoDiaDoProximoMes : DiaDeVencimento.Value);
             }
 
             // Example: base on the 8th, due day 10, grace 5. The suggestion is the 10th, 2 days
@@ -597,9 +596,9 @@ namespace Domain.bo
             var dias = dataBase.DiferencaEmDias(sugestao);
             if (dias < diasDeCarencia)
             {
-                var pm = sugestao.AddMonths(1);
-                var dp = pm.Month.UltimoDiaDoMes(pm.Year).Day;
-                return new DateTime(pm.Year, pm.Month, DiaDeVencimento > dp ? dp : DiaDeVencimento.Value);
+                var proximoMes = sugestao.AddMonths(1);
+                var ultimoDiaDoProximoMes = proximoMes.Month.UltimoDiaDoMes(proximoMes.Year).Day;
+                return new DateTime(proximoMes.Year, proximoMes.Month, DiaDeVencimento > ultimoDiaDoProximoMes ? ultimoDiaDoProximoMes : DiaDeVencimento.Value);
             }
 
             return sugestao;

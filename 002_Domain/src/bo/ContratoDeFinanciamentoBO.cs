@@ -77,24 +77,24 @@ namespace Domain.bo
             this.repositorio.ContasAPagar.VinculaContratoDeFinanciamento(idsContasAPagar,
                 this.Id, false);
 
-            var lcas = this.repositorio.LancamentosContabeis.Lista("ContasAPagar", idsContasAPagar);
+            var lancamentos = this.repositorio.LancamentosContabeis.Lista("ContasAPagar", idsContasAPagar);
             // Exactly one accounting entry is expected per payable. On a mismatch the method
             // throws before this method calls SubmitChanges.
-            if (lcas.Count != idsContasAPagar.Count)
+            if (lancamentos.Count != idsContasAPagar.Count)
                 throw new Exception("Um ou mais lançamentos contábeis não foram encontrados!");
 
-            this.repositorio.LancamentosContabeis.Salva(lcas);
+            this.repositorio.LancamentosContabeis.Salva(lancamentos);
 
-            var pts = this.repositorio.PagamentosDeTitulos.ListaPagamentosDosTitulos(idsContasAPagar);
+            var pagamentos = this.repositorio.PagamentosDeTitulos.ListaPagamentosDosTitulos(idsContasAPagar);
 
             // Only payments tied to a financial movement are kept. Distinct drops movements shared
             // by several payments.
-            var idsMovimentacao = pts.Where(p => p.IdMovimentacaoFinanceira.HasValue)
+            var idsMovimentacao = pagamentos.Where(p => p.IdMovimentacaoFinanceira.HasValue)
                 .Select(p => p.IdMovimentacaoFinanceira.Value).Distinct().ToList();
 
-            lcas = this.repositorio.LancamentosContabeis.Lista("MovimentacaoFinanceira", idsMovimentacao);
+            lancamentos = this.repositorio.LancamentosContabeis.Lista("MovimentacaoFinanceira", idsMovimentacao);
 
-            this.repositorio.LancamentosContabeis.Salva(lcas);
+            this.repositorio.LancamentosContabeis.Salva(lancamentos);
 
             // The single commit for the link, the payable entries and the movement entries.
             this.repositorio.SubmitChanges();

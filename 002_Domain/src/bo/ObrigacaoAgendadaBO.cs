@@ -367,8 +367,7 @@ namespace Domain.bo
             {
                 // DateTime.Today is local time while DataAgendada is labelled Utc. Subtract
                 // ignores Kind, so the result is a plain difference of ticks.
-                var diasFaltantes = this.DataAgendada.Subtract(DateTime.Today).Days;
-                return diasFaltantes;
+                return this.DataAgendada.Subtract(DateTime.Today).Days;
             }
         }
 
@@ -376,8 +375,7 @@ namespace Domain.bo
         {
             get
             {
-                var chave = this.MontaChave(this.IdObrigacao, this.IdCliente, this.DataAgendada);
-                return chave;
+                return this.MontaChave(this.IdObrigacao, this.IdCliente, this.DataAgendada);
             }
         }
 

@@ -826,9 +826,9 @@ namespace Domain.bo
                 builder.AppendLine("A ordem não pode conter lavouras de empresas diferentes!");
 
             // Only an exact zero quantity is reported; a negative quantity passes this check.
-            var qtdeDeInsumosSemAPropriedadeQTY = Insumos.Where(i => i.QuantidadeTotal == 0).Count();
+            var qtdeDeInsumosSemQuantidade = Insumos.Where(i => i.QuantidadeTotal == 0).Count();
 
-            if (qtdeDeInsumosSemAPropriedadeQTY > 0)
+            if (qtdeDeInsumosSemQuantidade > 0)
                 builder.AppendLine("Há insumos sem informação de quantidade!");
 
             // A null humidity is skipped, because lifted comparisons on a null decimal? are false.

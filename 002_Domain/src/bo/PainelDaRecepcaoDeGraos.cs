@@ -124,15 +124,14 @@ namespace Domain.bo {
             /// 10, 2 loads) and (20, 1 load) give (20 + 20) / 3 = 13.
             /// </summary>
             public int calculaMediaPonderadaDoIntervaloEntreCargas() {
-                var n = Itens.Sum(i => i.NumeroDeCargas);
+                var totalDeCargas = Itens.Sum(i => i.NumeroDeCargas);
                 // Returning 0 when there are no loads keeps the division from throwing on an empty
                 // table or one where every count is zero.
-                if (n == 0)
+                if (totalDeCargas == 0)
                     return 0;
 
-                var m = Itens.Sum(i => i.IntervaloEntreCargas * i.NumeroDeCargas);
-                var q = m / n;
-                return q;
+                var somaPonderadaDosIntervalos = Itens.Sum(i => i.IntervaloEntreCargas * i.NumeroDeCargas);
+                return somaPonderadaDosIntervalos / totalDeCargas;
             }
         }
 

@@ -375,10 +375,9 @@ namespace Domain.bo {
 
             // Items are grouped by stock item name, not id, to find the same material listed
             // twice.
-            var query1 =
-                Itens.GroupBy(i => i.NomeDoItemDeEstoque).Select(g => new { NomeDoItemDeEstoque = g.Key, NumeroDeOcorrencias = g.Count() });
-            var ocorrencias1 = query1.ToList();
-            foreach (var ocorrencia in ocorrencias1) {
+            var ocorrencias =
+                Itens.GroupBy(i => i.NomeDoItemDeEstoque).Select(g => new { NomeDoItemDeEstoque = g.Key, NumeroDeOcorrencias = g.Count() }).ToList();
+            foreach (var ocorrencia in ocorrencias) {
                 if (ocorrencia.NumeroDeOcorrencias != 1) {
                     erros.AppendLine(string.Format("Material {0} repetido!", ocorrencia.NomeDoItemDeEstoque));
                     // Only the first repeated material is reported, even when several are
@@ -400,17 +399,17 @@ namespace Domain.bo {
         public void RecalculaSaldos() {
             // The lookup is built once so each item reads only its own movements. Items sharing a
             // stock id would each get the full total for that id.
-            ILookup<int, Movimento> query3 = Movimentos.ToLookup(m => m.IdItem);
+            ILookup<int, Movimento> movimentosPorItem = Movimentos.ToLookup(m => m.IdItem);
             foreach (Item item in Itens) {
-                IEnumerable<Movimento> query4 = query3[item.IdItemDeEstoque];
+                IEnumerable<Movimento> movimentosDoItem = movimentosPorItem[item.IdItemDeEstoque];
                 // Each movement with Natureza "SAIDA" adds to the withdrawn quantity and any other
                 // Natureza subtracts it. For example, SAIDA 10, SAIDA 5 and a return of 3 give 12.
                 // An item with no movements gets 0, because the lookup returns an empty sequence
                 // for a missing key.
-                item.QuantidadeRetirada = query4.Sum(m => m.Natureza == "SAIDA" ? m.Quantidade : -m.Quantidade);
+                item.QuantidadeRetirada = movimentosDoItem.Sum(m => m.Natureza == "SAIDA" ? m.Quantidade : -m.Quantidade);
                 // Value follows the same sign rule as quantity. For example, SAIDA 100 and a
                 // return of 30 give 70.
-                item.ValorTotal = query4.Sum(m=> m.Natureza == "SAIDA" ? m.Valor : - m.Valor);
+                item.ValorTotal = movimentosDoItem.Sum(m=> m.Natureza == "SAIDA" ? m.Valor : - m.Valor);
             }
         }
 

@@ -86,8 +86,7 @@ namespace Domain.factory
         }
 
         /// <summary>
-        /// Same mapping as for the entries above, but the value comes straight from Valor, whose
-        /// cast throws when it is null.
+        /// Same mapping as for the entries above, but the value comes straight from Valor.
         /// </summary>
         public ClassificacaoContabilBO Cria(IEnumerable<PartidaContabil> partidas)
         {
@@ -100,7 +99,7 @@ namespace Domain.factory
                 item.IdClienteFornecedor = partida.IdClienteFornecedor;
                 item.IdContaContabil = partida.IdContaContabil;
                 item.IdUnidadeDeNegocio = partida.IdCentroDeCusto == null ? partida.IdUnidadeDeNegocio : null;
-                item.Valor = (decimal)partida.Valor;
+                item.Valor = partida.Valor;
                 classificacao.Itens.Add(item);
             }
             return classificacao;

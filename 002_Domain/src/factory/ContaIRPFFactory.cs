@@ -64,7 +64,7 @@ namespace Domain.factory
             // A level with no digits produces an empty code.
             if (conta.DigitosDoGrau == 0)
                 return string.Empty;
-            var mascara = new String('0', (int)conta.DigitosDoGrau);
+            var mascara = new String('0', conta.DigitosDoGrau);
             var classificacaoDaConta = conta.SequenciaClassificacao.ToString(mascara);
             if (!string.IsNullOrEmpty(contaMae.Classificacao))
                 return String.Format("{0}.{1}", contaMae.Classificacao, classificacaoDaConta);

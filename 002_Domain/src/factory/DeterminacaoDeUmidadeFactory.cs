@@ -29,23 +29,23 @@ namespace Domain.factory
         }
         private DeterminacaoDeUmidadeBO criaDeterminacao(List<string> pagina)
         {
-            var determinuacao = new DeterminacaoDeUmidadeBO();
+            var determinacao = new DeterminacaoDeUmidadeBO();
             // Each page gets its own analyzer instance, so no parsing state carries over between
             // pages.
             var analisador = new AnalisadorMotomco();
 
-            determinuacao.DataEHora = analisador.ExtraiDataEHora(pagina);
-            determinuacao.PlacaDoVeiculo = analisador.ExtraiPlacaDoVeiculo(pagina);
-            determinuacao.NumeroDoLote = analisador.ExtraiNumeroDoLote(pagina);
-            determinuacao.NumeroDaAmostra = analisador.ExtraiNumeroDaAmostra(pagina);
-            determinuacao.NomeDoProduto = analisador.ExtraiNomeDoProduto(pagina);
-            determinuacao.Umidade = analisador.ExtraiUmidade(pagina);
-            determinuacao.Temperatura = analisador.ExtraiTemperatura(pagina);
-            determinuacao.PesoHectolitrico = analisador.ExtraiPesoHectolitrico(pagina);
-            determinuacao.Impurezas = analisador.ExtraiImpurezas(pagina);
-            determinuacao.Avariados = analisador.ExtraiAvariados(pagina);
+            determinacao.DataEHora = analisador.ExtraiDataEHora(pagina);
+            determinacao.PlacaDoVeiculo = analisador.ExtraiPlacaDoVeiculo(pagina);
+            determinacao.NumeroDoLote = analisador.ExtraiNumeroDoLote(pagina);
+            determinacao.NumeroDaAmostra = analisador.ExtraiNumeroDaAmostra(pagina);
+            determinacao.NomeDoProduto = analisador.ExtraiNomeDoProduto(pagina);
+            determinacao.Umidade = analisador.ExtraiUmidade(pagina);
+            determinacao.Temperatura = analisador.ExtraiTemperatura(pagina);
+            determinacao.PesoHectolitrico = analisador.ExtraiPesoHectolitrico(pagina);
+            determinacao.Impurezas = analisador.ExtraiImpurezas(pagina);
+            determinacao.Avariados = analisador.ExtraiAvariados(pagina);
 
-            return determinuacao;
+            return determinacao;
         }
     }
 }

@@ -109,8 +109,8 @@ namespace Domain.factory
 
             // Every note needs complete delivery confirmation, because the item value below is the
             // confirmed net value.
-            IEnumerable<NotaFiscalDeSaida> notasSemConfimacaoEmitida = notas.Where(n => n.NumeroDeItensSemConfirmacao > 0);
-            if (notasSemConfimacaoEmitida.Any())
+            IEnumerable<NotaFiscalDeSaida> notasComItensSemConfirmacao = notas.Where(n => n.NumeroDeItensSemConfirmacao > 0);
+            if (notasComItensSemConfirmacao.Any())
             {
                 throw new Exception("Operação não permitida para notas sem confirmação de entrega ou com confirmação de entrega incompleta!");
             }

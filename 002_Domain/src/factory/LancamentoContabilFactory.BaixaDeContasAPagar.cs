@@ -96,15 +96,15 @@ namespace Domain.factory
                         partida.ValorCredito = Decimal.Round(movimentoDeEstoque.Valor * percentual, 2);
                     }
                     // The list is copied before the stock-group debit is added, so the cent
-                    // adjustment only touches the per-field splits. Moving partida2 above this
+                    // adjustment only touches the per-field splits. Moving debitoDoEstoque above this
                     // call would pull it into the adjustment.
                     new LancamentoContabilFacilities().AjustaCreditos(lancamento.Partidas.ToList(),(Decimal) lancamento.Valor);
                 }
 
-                var partida2 = new LancamentoContabilBO.Partida();
-                lancamento.Partidas.Add(partida2);
-                partida2.IdContaContabil = grupoDeEstoque.IdContaContabil;
-                partida2.ValorDebito = movimentoDeEstoque.Valor;
+                var debitoDoEstoque = new LancamentoContabilBO.Partida();
+                lancamento.Partidas.Add(debitoDoEstoque);
+                debitoDoEstoque.IdContaContabil = grupoDeEstoque.IdContaContabil;
+                debitoDoEstoque.ValorDebito = movimentoDeEstoque.Valor;
             }
             return lancamentos;
         }

@@ -45,7 +45,7 @@ namespace Domain.factory
             {
                 // A missing unit only drops the abbreviation from the history. It does not stop
                 // the posting.
-                var unidade = itemNF.IdUnidade != null ? (UnidadeDeMedidaBO)repositorio.UnidadesDeMedida.ConsultaUnidade(itemNF.IdUnidade.Value) : null;
+                var unidade = itemNF.IdUnidade != null ? repositorio.UnidadesDeMedida.ConsultaUnidade(itemNF.IdUnidade.Value) : null;
 
                 // A zero quantity prints nothing, and then no unit is shown either. The format
                 // groups thousands and keeps up to four decimals.
@@ -100,7 +100,7 @@ namespace Domain.factory
 
                 var grupo = repositorio.GruposDeEstoque.ConsultaGrupo(itemCorrespondente.IdGrupo);
 
-                var unidade = item.IdUnidade != null ? (UnidadeDeMedidaBO)repositorio.UnidadesDeMedida.ConsultaUnidade(item.IdUnidade.Value) : null;
+                var unidade = item.IdUnidade != null ? repositorio.UnidadesDeMedida.ConsultaUnidade(item.IdUnidade.Value) : null;
 
                 string quantidade = item.Quantidade != 0 ? item.Quantidade.ToString("#,###.####") : string.Empty;
                 string unidadeDesc = item.Quantidade == 0 || unidade == null ? string.Empty : unidade.Abreviatura;
@@ -257,16 +257,16 @@ namespace Domain.factory
                 }
             }
 
-            var partida2 = new LancamentoContabilBO.Partida();
+            var creditoDoFornecedor = new LancamentoContabilBO.Partida();
             // When a fleet rule supplies its own supplier account, it takes precedence over the
             // supplier's registered account. Otherwise the supplier must have an account, or Value
             // throws.
-            partida2.IdContaContabil = regra != null && regra.IdContaCreditoFornecedores != null ? regra.IdContaCreditoFornecedores.Value : fornecedor.IdContaFornecedor.Value;
-            partida2.IdClienteFornecedor = nota.IdFornecedor;
+            creditoDoFornecedor.IdContaContabil = regra != null && regra.IdContaCreditoFornecedores != null ? regra.IdContaCreditoFornecedores.Value : fornecedor.IdContaFornecedor.Value;
+            creditoDoFornecedor.IdClienteFornecedor = nota.IdFornecedor;
             // The supplier is credited with the note's net value, whatever the debits above add up
             // to.
-            partida2.ValorCredito = nota.ValorLiquido;
-            lancamento.Partidas.Add(partida2);
+            creditoDoFornecedor.ValorCredito = nota.ValorLiquido;
+            lancamento.Partidas.Add(creditoDoFornecedor);
 
             // A positive discount requires its own classification. Each classification line
             // becomes a separate credit.
@@ -277,13 +277,13 @@ namespace Domain.factory
 
                 foreach (var item in nota.ClassificacaoContabilDoDesconto.Itens)
                 {
-                    var partidaDedicao = new LancamentoContabilBO.Partida();
+                    var partidaDoDesconto = new LancamentoContabilBO.Partida();
                     // Every discount classification line must carry an account, or Value throws.
-                    partidaDedicao.IdContaContabil = item.IdContaContabil.Value;
-                    partidaDedicao.IdUnidadeDeNegocios = item.IdUnidadeDeNegocio;
-                    partidaDedicao.IdCentroDeCustos = item.IdCentroDeCustos;
-                    partidaDedicao.ValorCredito = item.Valor;
-                    lancamento.Partidas.Add(partidaDedicao);
+                    partidaDoDesconto.IdContaContabil = item.IdContaContabil.Value;
+                    partidaDoDesconto.IdUnidadeDeNegocios = item.IdUnidadeDeNegocio;
+                    partidaDoDesconto.IdCentroDeCustos = item.IdCentroDeCustos;
+                    partidaDoDesconto.ValorCredito = item.Valor;
+                    lancamento.Partidas.Add(partidaDoDesconto);
                 }
             }
 

@@ -108,7 +108,7 @@ namespace Domain.factory
                 // not 14 May. AddMonths clamps to the month's last day, so 30 days from 31 January
                 // gives 28 or 29 February. Other terms, such as 45, are added as plain days.
                 var diaIgualDia = prazo.DiasDePrazo % 30 == 0;
-                novaParcela.DataVencimento = diaIgualDia ? parcela.DataEmissao.AddMonths((int)(prazo.DiasDePrazo / 30)) : parcela.DataEmissao.AddDays((double)prazo.DiasDePrazo);
+                novaParcela.DataVencimento = diaIgualDia ? parcela.DataEmissao.AddMonths(prazo.DiasDePrazo / 30) : parcela.DataEmissao.AddDays((double)prazo.DiasDePrazo);
                 novaParcela.Numero = parcelaNum++;
                 // Each slice is rounded to cents separately. decimal.Round defaults to banker's
                 // rounding, so an exact half cent goes to the even digit.
@@ -214,7 +214,7 @@ namespace Domain.factory
                 LancamentoDeContasAPagarDTO.Parcela novaParcela = new LancamentoDeContasAPagarDTO.Parcela();
                 parcela.Parcelas.Add(novaParcela);
                 var diaIgualDia = prazo.DiasDePrazo % 30 == 0;
-                novaParcela.DataVencimento = diaIgualDia ? parcela.DataEmissao.AddMonths((int)(prazo.DiasDePrazo / 30)) : parcela.DataEmissao.AddDays((double)prazo.DiasDePrazo);
+                novaParcela.DataVencimento = diaIgualDia ? parcela.DataEmissao.AddMonths(prazo.DiasDePrazo / 30) : parcela.DataEmissao.AddDays((double)prazo.DiasDePrazo);
                 novaParcela.Numero = parcelaNum++;
                 novaParcela.ValorPrincipal = decimal.Round(parcela.ValorTotal * (prazo.Percentagem / 100), 2);
             }

@@ -162,15 +162,15 @@ namespace Domain.factory
             // The credit is matched only by amount against the advance value, so the first credit
             // with that value is taken. If none matches, the null dereference is caught and the
             // whole entry comes back as null.
-            LancamentoContabilBO.Partida partida580 = lancamentoContabil.Creditos.FirstOrDefault(c => c.ValorCredito != null && c.ValorCredito.Value == adiantamento.Valor);
+            LancamentoContabilBO.Partida creditoDoAdiantamento = lancamentoContabil.Creditos.FirstOrDefault(c => c.ValorCredito != null && c.ValorCredito.Value == adiantamento.Valor);
   
-            conta = repositorio.ContasContabeis.ConsultaConta(partida580.IdContaContabil);
+            conta = repositorio.ContasContabeis.ConsultaConta(creditoDoAdiantamento.IdContaContabil);
             partida = new LancamentoIRPFBO.Partida();
 
             partida.IdContaIRPF = conta.IdContaIRPF.Value;
             partida.IdLancamentoProvisao = lancamentoContabil.Id;
-            partida.IdPartidaProvisao = partida580.Id;
-            partida.ValorCredito = partida580.ValorCredito;
+            partida.IdPartidaProvisao = creditoDoAdiantamento.Id;
+            partida.ValorCredito = creditoDoAdiantamento.ValorCredito;
 
             lancamentoIRPF.Partidas.Add(partida);
         }

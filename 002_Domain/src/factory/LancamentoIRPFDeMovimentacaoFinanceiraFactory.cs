@@ -72,16 +72,16 @@ namespace Domain.factory
         /// </summary>
         void criaPartidasDeMovimentacaoAvulsa(IRepositorio repositorio, LancamentoContabilBO lancamentoContabil)
         {            
-            foreach (var cred in lancamentoContabil.Partidas)
+            foreach (var partidaContabil in lancamentoContabil.Partidas)
             {
                 LancamentoIRPFBO.Partida p = new LancamentoIRPFBO.Partida();
-                ContaContabilBO conta = repositorio.ContasContabeis.ConsultaConta(cred.IdContaContabil);
-                p.Historico = cred.Historico;
+                ContaContabilBO conta = repositorio.ContasContabeis.ConsultaConta(partidaContabil.IdContaContabil);
+                p.Historico = partidaContabil.Historico;
                 p.IdContaIRPF = conta.IdContaIRPF.Value;
                 p.IdLancamentoProvisao = lancamentoContabil.Id;
-                p.IdPartidaProvisao = cred.Id;
-                p.ValorDebito = cred.ValorDebito;
-                p.ValorCredito = cred.ValorCredito;
+                p.IdPartidaProvisao = partidaContabil.Id;
+                p.ValorDebito = partidaContabil.ValorDebito;
+                p.ValorCredito = partidaContabil.ValorCredito;
                 lancamentoIRPF.Partidas.Add(p);
             }
         }
@@ -129,18 +129,18 @@ namespace Domain.factory
                 else //É pagamento de contrato de financiamento
                 {
                     //Recupera os créditos da conta a pagar
-                    List<ViewCreditoDeContaAPagar> deb = creditos[pagamento.IdContaAPagar].ToList();
-                    decimal totalDeb = deb.Sum(p => p.Valor);
+                    List<ViewCreditoDeContaAPagar> creditosDoTitulo = creditos[pagamento.IdContaAPagar].ToList();
+                    decimal totalDosCreditos = creditosDoTitulo.Sum(p => p.Valor);
 
-                    foreach (ViewCreditoDeContaAPagar d in deb)
+                    foreach (ViewCreditoDeContaAPagar credito in creditosDoTitulo)
                     {
-                        var conta = repositorio.ContasContabeis.ConsultaConta(d.IdContaContabil);
+                        var conta = repositorio.ContasContabeis.ConsultaConta(credito.IdContaContabil);
                         var partida = new LancamentoIRPFBO.Partida();
-                        partida.Historico = d.Historico;
+                        partida.Historico = credito.Historico;
                         partida.IdContaIRPF = conta.IdContaIRPF.Value;
-                        partida.IdLancamentoProvisao = d.IdLancamento;
-                        partida.IdPartidaProvisao = d.IdPartida;
-                        partida.ValorDebito = decimal.Round((d.Valor / totalDeb) * pagamento.ValorPrincipal, 2);
+                        partida.IdLancamentoProvisao = credito.IdLancamento;
+                        partida.IdPartidaProvisao = credito.IdPartida;
+                        partida.ValorDebito = decimal.Round((credito.Valor / totalDosCreditos) * pagamento.ValorPrincipal, 2);
                         lancamentoIRPF.Partidas.Add(partida);
                     }
                 }               
@@ -171,12 +171,12 @@ namespace Domain.factory
             // the whole entry becomes null.
             var partidaCaixaOuBanco = lancamentoContabil.Creditos.FirstOrDefault(c => { return c.ValorCredito != null && c.ValorCredito.Value == movimentacaoFinanceira.Valor; });
             ContaContabilBO contaCaixaOuBanco = repositorio.ContasContabeis.ConsultaConta(partidaCaixaOuBanco.IdContaContabil);
-            LancamentoIRPFBO.Partida p2 = new LancamentoIRPFBO.Partida();
-            p2.IdContaIRPF = contaCaixaOuBanco.IdContaIRPF.Value;
-            p2.IdLancamentoProvisao = lancamentoContabil.Id;
-            p2.IdPartidaProvisao = partidaCaixaOuBanco.Id;
-            p2.ValorCredito = partidaCaixaOuBanco.ValorCredito;
-            lancamentoIRPF.Partidas.Add(p2);
+            LancamentoIRPFBO.Partida creditoCaixaOuBanco = new LancamentoIRPFBO.Partida();
+            creditoCaixaOuBanco.IdContaIRPF = contaCaixaOuBanco.IdContaIRPF.Value;
+            creditoCaixaOuBanco.IdLancamentoProvisao = lancamentoContabil.Id;
+            creditoCaixaOuBanco.IdPartidaProvisao = partidaCaixaOuBanco.Id;
+            creditoCaixaOuBanco.ValorCredito = partidaCaixaOuBanco.ValorCredito;
+            lancamentoIRPF.Partidas.Add(creditoCaixaOuBanco);
         }        
 
         /// <summary>
@@ -241,32 +241,32 @@ namespace Domain.factory
             {
                 //Adiciona o débito na partida de débito da caixa ou do banco
                 var conta = repositorio.ContasContabeis.ConsultaConta(partidaCaixaOuBanco.IdContaContabil);
-                LancamentoIRPFBO.Partida p2 = new LancamentoIRPFBO.Partida();
-                p2.IdContaIRPF = conta.IdContaIRPF.Value;
-                p2.IdLancamentoProvisao = lancamentoContabil.Id;
-                p2.IdPartidaProvisao = partidaCaixaOuBanco.Id;
-                p2.ValorDebito = partidaCaixaOuBanco.ValorDebito;
-                lancamentoIRPF.Partidas.Add(p2);
+                LancamentoIRPFBO.Partida debitoCaixaOuBanco = new LancamentoIRPFBO.Partida();
+                debitoCaixaOuBanco.IdContaIRPF = conta.IdContaIRPF.Value;
+                debitoCaixaOuBanco.IdLancamentoProvisao = lancamentoContabil.Id;
+                debitoCaixaOuBanco.IdPartidaProvisao = partidaCaixaOuBanco.Id;
+                debitoCaixaOuBanco.ValorDebito = partidaCaixaOuBanco.ValorDebito;
+                lancamentoIRPF.Partidas.Add(debitoCaixaOuBanco);
 
                 //Adiciona as retenções
                 foreach (RetencaoEmRecebimentoDeTituloDTO ret in retencoesDosRecebimentos)
                 {                    
                     conta = repositorio.ContasContabeis.ConsultaConta(ret.IdContaContabil);
-                    LancamentoIRPFBO.Partida p3 = new LancamentoIRPFBO.Partida();
-                    p3.Historico = ret.NomeDoDesconto;
-                    p3.IdContaIRPF = conta.IdContaIRPF.Value;
+                    LancamentoIRPFBO.Partida debitoDaRetencao = new LancamentoIRPFBO.Partida();
+                    debitoDaRetencao.Historico = ret.NomeDoDesconto;
+                    debitoDaRetencao.IdContaIRPF = conta.IdContaIRPF.Value;
                     // Withholdings have no source provision line, so both ids are 0.
-                    p3.IdLancamentoProvisao = 0;
-                    p3.IdPartidaProvisao = 0;
+                    debitoDaRetencao.IdLancamentoProvisao = 0;
+                    debitoDaRetencao.IdPartidaProvisao = 0;
                     // Shares out the invoice withholding by the part of the title that was
                     // received and the title's share of the invoice. For example, a receipt of 500
                     // on a title of 1000, which is 1000 of a 2000 invoice with 200 withheld, gives
                     // 0.5 × 0.5 × 200 = 50.00.
-                    p3.ValorDebito = decimal.Round((ret.ValorDoRecebimento / ret.ValorDoTitulo) * (ret.ValorDoTitulo / ret.ValorDaFatura) * ret.ValorDaRetencao, 2);
-                    lancamentoIRPF.Partidas.Add(p3);
+                    debitoDaRetencao.ValorDebito = decimal.Round((ret.ValorDoRecebimento / ret.ValorDoTitulo) * (ret.ValorDoTitulo / ret.ValorDaFatura) * ret.ValorDaRetencao, 2);
+                    lancamentoIRPF.Partidas.Add(debitoDaRetencao);
                     // Withholdings raise the entry total, so the balance check against the total
                     // still holds with the extra debits.
-                    lancamentoIRPF.Valor += p3.ValorDebito.Value;
+                    lancamentoIRPF.Valor += debitoDaRetencao.ValorDebito.Value;
                 }
             }            
         }        

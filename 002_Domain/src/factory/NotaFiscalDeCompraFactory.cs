@@ -47,64 +47,64 @@ namespace Domain.factory
 
             // The header is read only from the first row. Header columns on the other rows are
             // ignored.
-            var item = rows.First();
+            var cabecalho = rows.First();
 
             //cabecalho
-            bo.Id = item.NotaId;
+            bo.Id = cabecalho.NotaId;
             // A null agricultural year is stored as 0, not left as null.
-            bo.IdAnoAgricola = !item.NotaIdAnoAgricola.HasValue ? 0 : item.NotaIdAnoAgricola.Value;
-            bo.TimeStamp = item.NotaTimeStamp;
-            bo.DataDeEntrada = item.NotaDataDeEntrada;
-            bo.DataDeEmissao = item.NotaDataDeEmissao;
-            bo.DataDeVencimento = item.NotaDataDeVencimento;
-            bo.NumeroNotaFiscal = item.NotaNumeroNotaFiscal;
-            bo.SerieNotaFiscal = item.NotaSerieNotaFiscal;
-            bo.IdFornecedor = item.NotaIdFornecedor;
-            bo.IdUnidadeDeNegocio = item.NotaIdUnidadeDeNegocio;
-            bo.ValorLiquido = item.NotaValorLiquido;
-            bo.Observacao = item.NotaObservacao;
-            bo.IdEmpresa = item.NotaIdEmpresa;
-            bo.VerificarOrdemDeCompra = item.NotaVerificarOrdemDeCompra;
-            bo.ValorTotalDosProdutos = item.NotaValorTotalDosProdutos;
-            bo.ChaveDeAcesso = item.NotaChaveDeAcesso;
-            bo.NaturezaDaOperacao = item.NotaNaturezaDaOperacao;
-            bo.SiglaDoEstadoDeOrigem = item.NotaSiglaDoEstadoDeOrigem;
-            bo.SiglaDoEstadoDeDestino = item.NotaSiglaDoEstadoDeDestino;
-            bo.TipoDeOperacao = item.NotaTipoDeOperacao;
-            bo.ValorTotalDasRetencoesPersistidas = item.NotaValorTotalDasRetencoes;
-            bo.ValorIxverendo = item.NotaValorIxverendo;
+            bo.IdAnoAgricola = !cabecalho.NotaIdAnoAgricola.HasValue ? 0 : cabecalho.NotaIdAnoAgricola.Value;
+            bo.TimeStamp = cabecalho.NotaTimeStamp;
+            bo.DataDeEntrada = cabecalho.NotaDataDeEntrada;
+            bo.DataDeEmissao = cabecalho.NotaDataDeEmissao;
+            bo.DataDeVencimento = cabecalho.NotaDataDeVencimento;
+            bo.NumeroNotaFiscal = cabecalho.NotaNumeroNotaFiscal;
+            bo.SerieNotaFiscal = cabecalho.NotaSerieNotaFiscal;
+            bo.IdFornecedor = cabecalho.NotaIdFornecedor;
+            bo.IdUnidadeDeNegocio = cabecalho.NotaIdUnidadeDeNegocio;
+            bo.ValorLiquido = cabecalho.NotaValorLiquido;
+            bo.Observacao = cabecalho.NotaObservacao;
+            bo.IdEmpresa = cabecalho.NotaIdEmpresa;
+            bo.VerificarOrdemDeCompra = cabecalho.NotaVerificarOrdemDeCompra;
+            bo.ValorTotalDosProdutos = cabecalho.NotaValorTotalDosProdutos;
+            bo.ChaveDeAcesso = cabecalho.NotaChaveDeAcesso;
+            bo.NaturezaDaOperacao = cabecalho.NotaNaturezaDaOperacao;
+            bo.SiglaDoEstadoDeOrigem = cabecalho.NotaSiglaDoEstadoDeOrigem;
+            bo.SiglaDoEstadoDeDestino = cabecalho.NotaSiglaDoEstadoDeDestino;
+            bo.TipoDeOperacao = cabecalho.NotaTipoDeOperacao;
+            bo.ValorTotalDasRetencoesPersistidas = cabecalho.NotaValorTotalDasRetencoes;
+            bo.ValorIxverendo = cabecalho.NotaValorIxverendo;
             // A null debit-note id becomes 0, so 0 means "none" here.
-            bo.IdNotaDeDebito = (item.NotaIdNotaDeDebito.HasValue ? item.NotaIdNotaDeDebito.Value : 0);
-            bo.IdPesagem = item.NotaIdPesagem;
-            bo.ValorDoDesconto = item.NotaValorDoDesconto;
-            bo.Tag1 = item.NotaTag1;
-            bo.IdTipoDeEntrada = item.IdTipoDeEntrada;
+            bo.IdNotaDeDebito = (cabecalho.NotaIdNotaDeDebito.HasValue ? cabecalho.NotaIdNotaDeDebito.Value : 0);
+            bo.IdPesagem = cabecalho.NotaIdPesagem;
+            bo.ValorDoDesconto = cabecalho.NotaValorDoDesconto;
+            bo.Tag1 = cabecalho.NotaTag1;
+            bo.IdTipoDeEntrada = cabecalho.IdTipoDeEntrada;
 
             // The transport document is built only when the row has a carrier id. Otherwise
             // ConhecimentoDeTransporte is left unset.
-            if(item.FreteIdTransportadora != null)
+            if(cabecalho.FreteIdTransportadora != null)
             {
                 bo.ConhecimentoDeTransporte = new ConhecimentoDeTransporteBO();
 
-                bo.ConhecimentoDeTransporte.NomeDaTransportadora = item.FreteNomeDaTransportadora;
-                bo.ConhecimentoDeTransporte.NomeDoMotorista = item.FreteNomeDoMotorista;
-                bo.ConhecimentoDeTransporte.PlacaDoVeiculo1 = item.FretePlacaDoVeiculo1;
-                bo.ConhecimentoDeTransporte.PlacaDoVeiculo2 = item.FretePlacaDoVeiculo2;
-                bo.ConhecimentoDeTransporte.PesoBruto = item.FretePesoBruto;
-                bo.ConhecimentoDeTransporte.Tara = item.FreteTara;
-                bo.ConhecimentoDeTransporte.PesoLiquido = item.FretePesoLiquido;
-                bo.ConhecimentoDeTransporte.IdTransportadora = item.FreteIdTransportadora;
-                bo.ConhecimentoDeTransporte.ValorPorTonelada = item.FretePorTonelada;
-                bo.ConhecimentoDeTransporte.ValorTotalBruto = item.FreteValorTotal;
-                bo.ConhecimentoDeTransporte.PesoBaseDesconto = item.FretePesoBaseDesconto;
-                bo.ConhecimentoDeTransporte.PrecoDesconto = item.FretePrecoDesconto;
-                bo.ConhecimentoDeTransporte.ValorDesconto = item.FreteValorDesconto;
-                bo.ConhecimentoDeTransporte.ValorTotalLiquido = item.FreteValorTotalLiquido;
-                bo.ConhecimentoDeTransporte.DataFechamentoFrete = item.FreteDataFechamento;
-                bo.ConhecimentoDeTransporte.NumeroDocumento = item.FreteNumeroConhecimento;
-                bo.ConhecimentoDeTransporte.SerieDocumento = item.FreteSerieConhecimento;
-                bo.ConhecimentoDeTransporte.IdAutorizacaoDePagamento = item.FreteIdAutorizacaoDePagamento;
-                bo.ConhecimentoDeTransporte.Observacoes = item.FreteObservacoes;
+                bo.ConhecimentoDeTransporte.NomeDaTransportadora = cabecalho.FreteNomeDaTransportadora;
+                bo.ConhecimentoDeTransporte.NomeDoMotorista = cabecalho.FreteNomeDoMotorista;
+                bo.ConhecimentoDeTransporte.PlacaDoVeiculo1 = cabecalho.FretePlacaDoVeiculo1;
+                bo.ConhecimentoDeTransporte.PlacaDoVeiculo2 = cabecalho.FretePlacaDoVeiculo2;
+                bo.ConhecimentoDeTransporte.PesoBruto = cabecalho.FretePesoBruto;
+                bo.ConhecimentoDeTransporte.Tara = cabecalho.FreteTara;
+                bo.ConhecimentoDeTransporte.PesoLiquido = cabecalho.FretePesoLiquido;
+                bo.ConhecimentoDeTransporte.IdTransportadora = cabecalho.FreteIdTransportadora;
+                bo.ConhecimentoDeTransporte.ValorPorTonelada = cabecalho.FretePorTonelada;
+                bo.ConhecimentoDeTransporte.ValorTotalBruto = cabecalho.FreteValorTotal;
+                bo.ConhecimentoDeTransporte.PesoBaseDesconto = cabecalho.FretePesoBaseDesconto;
+                bo.ConhecimentoDeTransporte.PrecoDesconto = cabecalho.FretePrecoDesconto;
+                bo.ConhecimentoDeTransporte.ValorDesconto = cabecalho.FreteValorDesconto;
+                bo.ConhecimentoDeTransporte.ValorTotalLiquido = cabecalho.FreteValorTotalLiquido;
+                bo.ConhecimentoDeTransporte.DataFechamentoFrete = cabecalho.FreteDataFechamento;
+                bo.ConhecimentoDeTransporte.NumeroDocumento = cabecalho.FreteNumeroConhecimento;
+                bo.ConhecimentoDeTransporte.SerieDocumento = cabecalho.FreteSerieConhecimento;
+                bo.ConhecimentoDeTransporte.IdAutorizacaoDePagamento = cabecalho.FreteIdAutorizacaoDePagamento;
+                bo.ConhecimentoDeTransporte.Observacoes = cabecalho.FreteObservacoes;
             }
 
             //item
@@ -121,7 +121,7 @@ namespace Domain.factory
                 boItem.TimeStamp = boItemView.ItemTimeStamp;
                 // IdNota comes from the header row, not the item row, so every item points at the
                 // same invoice.
-                boItem.IdNota = item.NotaId;
+                boItem.IdNota = cabecalho.NotaId;
                 boItem.IdItem = boItemView.ItemIdItem;
                 boItem.IdUnidade = boItemView.ItemIdUnidade;
                 boItem.Quantidade = boItemView.ItemQuantidade;
@@ -154,9 +154,9 @@ namespace Domain.factory
                 boItem.GeraCreditoIpi = boItemView.ItemGeraCreditoIpi;
 
                 // The date on each item is the header's entry date, not its issue date.
-                boItem.DataDaNotaFiscal = item.NotaDataDeEntrada;
+                boItem.DataDaNotaFiscal = cabecalho.NotaDataDeEntrada;
                 // Example: number 1234 and series "1" give "1234-1".
-                boItem.NumeroESerieDaNotaFiscal = item.NotaNumeroNotaFiscal + "-" + item.NotaSerieNotaFiscal;
+                boItem.NumeroESerieDaNotaFiscal = cabecalho.NotaNumeroNotaFiscal + "-" + cabecalho.NotaSerieNotaFiscal;
                 boItem.NomeDoLocalDeArmazenagem = boItemView.ItemNomeDoLocalDeArmazenagem;
                 boItem.IdOrdemDeCompra = boItemView.ItemIdOrdem;
                 boItem.IdUnidadeDeMedidaDaOrdemDeCompra = boItemView.ItemIdUnidadeDeMedidaDaOrdem;
@@ -176,9 +176,9 @@ namespace Domain.factory
             bo.Retencoes = new NotaFiscalDeCompraBO.RetencoesDeImpostos();
             // These totals come from the header columns. They are not recomputed from the
             // withholding items.
-            bo.Retencoes.ValorDaBaseDeCalculo = item.NotaValorDaBaseDeCalculoDasRetencoes;
-            bo.Retencoes.PercentagemTotal = item.NotaPercentagemTotalDasRetencoes;
-            bo.Retencoes.ValorTotal = item.NotaValorTotalDasRetencoes;
+            bo.Retencoes.ValorDaBaseDeCalculo = cabecalho.NotaValorDaBaseDeCalculoDasRetencoes;
+            bo.Retencoes.PercentagemTotal = cabecalho.NotaPercentagemTotalDasRetencoes;
+            bo.Retencoes.ValorTotal = cabecalho.NotaValorTotalDasRetencoes;
             bo.Retencoes.Itens = retencoes;
             // The merge reorders the loaded withholdings to match the list of tax names and adds
             // an empty entry for each name that is missing. Later code can therefore expect one

@@ -46,14 +46,14 @@ namespace Domain.factory {
             // Each relation and amount query is run once into a lookup keyed by budget id, and a
             // budget with no rows gets an empty sequence from its lookup.
             var orcamentos                 = queryOrcamentos.ToList();
-            var emprasRelacionadas         = queryEmpresasRelacionadas.ToLookup(e => e.IdOrcamento);
+            var empresasRelacionadas       = queryEmpresasRelacionadas.ToLookup(e => e.IdOrcamento);
             var unidadesRelacionadas       = queryUnidadesRelacionadas.ToLookup(e => e.IdOrcamento);
             var centrosRelacionados        = queryCentrosRelacionados.ToLookup(e => e.IdOrcamento);
             var verbasRelacionadas           = queryVerbas.ToLookup(v => v.IdOrcamento);
             var unidades                   = queryUnidades.ToList();
             var centros                    = queryCentros.ToList();
             foreach (var orcamento in orcamentos) {
-                carregaEmpresasRelacionadas(orcamento, emprasRelacionadas[orcamento.Id], empresas);
+                carregaEmpresasRelacionadas(orcamento, empresasRelacionadas[orcamento.Id], empresas);
                 carregaUnidadesRelacionadas(orcamento, unidadesRelacionadas[orcamento.Id], unidades);
                 carregaCentrosRelacionados(orcamento, centrosRelacionados[orcamento.Id], centros);
                 // Lines are rebuilt from the account list and only then overlaid with saved

@@ -14,12 +14,11 @@ namespace Domain.factory
         /// </summary>
         public LancamentoDeQuebrasTecnicasDTO CriaLancamento(AnoAgricolaBO anoAgricola)
         {
-            LancamentoDeQuebrasTecnicasDTO lancamentodto = new LancamentoDeQuebrasTecnicasDTO() {
+            return new LancamentoDeQuebrasTecnicasDTO() {
                 Itens = new System.Collections.Generic.List<LancamentoDeQuebrasTecnicasDTO.Item>(),
                 Data = DateTime.Today,
                 IdAnoAgricola = (anoAgricola == null) ? 0 : anoAgricola.Id
             }; 
-            return lancamentodto;
         }
     }
 }

@@ -62,12 +62,12 @@ namespace Domain.factory
         /// </summary>
         private List<SaldosIniciaisIRPFContainerDTO.Saldo> carregaSaldosSubordinados(ContaIRPFBO conta, IDictionary<int, SaldoIRPFDTO> saldosDic)
         {
-            var contasSabordinadas = conta.ContasSubordinadas.OrderBy(c => c.Classificacao).ToList();
-            if (!contasSabordinadas.Any())
+            var contasSubordinadas = conta.ContasSubordinadas.OrderBy(c => c.Classificacao).ToList();
+            if (!contasSubordinadas.Any())
                 return null;
 
             var listaDeSaldos = new List<SaldosIniciaisIRPFContainerDTO.Saldo>();
-            foreach (var c in contasSabordinadas)
+            foreach (var c in contasSubordinadas)
             {
                 var saldo = this.criaSaldo(c, saldosDic.ContainsKey(c.Id) ? saldosDic[c.Id] : null);
                 saldo.Saldos = this.carregaSaldosSubordinados(c, saldosDic);

@@ -20,20 +20,20 @@ namespace Domain.service
                 return retorno;
             }
 
-            var banco = numero.ToString();
+            var digitos = numero.ToString();
 
-            for (int i = 0; i < banco.Length; i++)
+            for (int i = 0; i < digitos.Length; i++)
             {
                 for (int j = 0; j < 10; j++)
                 {
-                    var possibilidade = new StringBuilder(banco);
+                    var possibilidade = new StringBuilder(digitos);
                     possibilidade[i] = j.ToString()[0];
-                    if (!int.TryParse(possibilidade.ToString(), out var novoBanco))
+                    if (!int.TryParse(possibilidade.ToString(), out var numeroSemelhante))
                     {
                         continue;
                     }
 
-                    retorno.Add(novoBanco);
+                    retorno.Add(numeroSemelhante);
                 }
             }
 

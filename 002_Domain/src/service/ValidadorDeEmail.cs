@@ -36,30 +36,30 @@ namespace Domain.service
                 return false;
             }
 
-            var destinatarioSepadoPorArroba = destinatario.Trim().Split('@');
+            var destinatarioSeparadoPorArroba = destinatario.Trim().Split('@');
 
             // Exactly one "@" is allowed.
-            if (destinatarioSepadoPorArroba.Length != 2)
+            if (destinatarioSeparadoPorArroba.Length != 2)
             {
                 return false;
             }
 
-            if (destinatarioSepadoPorArroba[0].Trim().Equals("") || destinatarioSepadoPorArroba[1].Trim().Equals(""))
+            if (destinatarioSeparadoPorArroba[0].Trim().Equals("") || destinatarioSeparadoPorArroba[1].Trim().Equals(""))
             {
                 return false;
             }
 
-            var dominio = destinatarioSepadoPorArroba[1].Trim();
-            var dominioSeparadoPorArroba = dominio.Split('.');
+            var dominio = destinatarioSeparadoPorArroba[1].Trim();
+            var dominioSeparadoPorPonto = dominio.Split('.');
 
             // The domain needs at least one dot, and no part of it may be blank, so "a@b" and
             // "a@b..com" fail.
-            if (dominioSeparadoPorArroba.Length < 2)
+            if (dominioSeparadoPorPonto.Length < 2)
             {
                 return false;
             }
 
-            foreach (var parteDoDominio in dominioSeparadoPorArroba)
+            foreach (var parteDoDominio in dominioSeparadoPorPonto)
             {
                 if (parteDoDominio.Trim().Length == 0)
                 {
