@@ -15,13 +15,12 @@ namespace BusinessObjects.builder {
             // Union runs in memory on the two origin lists, so an Origem listed by both sources
             // stays twice unless its type defines equality. The lookup is keyed by receivable Id;
             // several origins per receivable are kept.
-            var originsQueries = recuperaOrigens(queryContasAReceber).Union(recuperaOrigensAntigas(queryContasAReceber)).ToLookup(o => o.IdContaAReceber);
+            var origens = recuperaOrigens(queryContasAReceber).Union(recuperaOrigensAntigas(queryContasAReceber)).ToLookup(o => o.IdContaAReceber);
 				// The receivables are loaded into memory first and montaDTOs then works on that
 				// copy together with the receipts query.
 				var dtos = montaDTOs(queryContasAReceber.ToList().AsQueryable(), queryRecebimentos).ToList();
 
-            List<ContaAReceberComOrigensDTO> res = anexaOrigens(dtos, originsQueries);
-            return res;
+            return anexaOrigens(dtos, origens);
 		}
 
         /// <summary>

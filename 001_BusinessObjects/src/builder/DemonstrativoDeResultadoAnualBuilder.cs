@@ -353,14 +353,14 @@ namespace BusinessObjects.builder
             lucroBruto.ValorTotal = receitaLiquida.ValorTotal - custo.ValorTotal - cpv.ValorTotal;
 
             DemonstrativoDeResultadoAnualDTO.Detalhe despesa = demonstrativo.Detalhes.Where(detalhe => detalhe.NomeDaConta == "DESPESAS" && detalhe.GrupoDoDRE == null).First();
-            DemonstrativoDeResultadoAnualDTO.Detalhe ro = demonstrativo.Detalhes.Where(detalhe => detalhe.NomeDaConta == "RESULTADO OPERACIONAL" && detalhe.GrupoDoDRE == null).First();
-            ro.ValorTotal = lucroBruto.ValorTotal - despesa.ValorTotal;
+            DemonstrativoDeResultadoAnualDTO.Detalhe resultadoOperacional = demonstrativo.Detalhes.Where(detalhe => detalhe.NomeDaConta == "RESULTADO OPERACIONAL" && detalhe.GrupoDoDRE == null).First();
+            resultadoOperacional.ValorTotal = lucroBruto.ValorTotal - despesa.ValorTotal;
             DemonstrativoDeResultadoAnualDTO.Detalhe receitaNaoOperacional = demonstrativo.Detalhes.Where(detalhe => detalhe.NomeDaConta == "RECEITAS NÃO OPERACIONAIS" && detalhe.GrupoDoDRE == null).First();
             DemonstrativoDeResultadoAnualDTO.Detalhe despesaNaoOperacional = demonstrativo.Detalhes.Where(detalhe => detalhe.NomeDaConta == "DESPESAS NÃO OPERACIONAIS" && detalhe.GrupoDoDRE == null).First();
             DemonstrativoDeResultadoAnualDTO.Detalhe resultado = demonstrativo.Detalhes.Where(detalhe => detalhe.NomeDaConta == "RESULTADO" && detalhe.GrupoDoDRE == null).First();
             // Example: operating result 400, non-operating income 50 and non-operating expenses 30
             // give 420.
-            resultado.ValorTotal = ro.ValorTotal + receitaNaoOperacional.ValorTotal - despesaNaoOperacional.ValorTotal;
+            resultado.ValorTotal = resultadoOperacional.ValorTotal + receitaNaoOperacional.ValorTotal - despesaNaoOperacional.ValorTotal;
         }
 
         private void aplicaRecuo(DemonstrativoDeResultadoAnualDTO demonstrativo)

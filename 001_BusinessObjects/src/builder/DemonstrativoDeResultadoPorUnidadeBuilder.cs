@@ -165,10 +165,10 @@ namespace BusinessObjects.builder
         private void carregaValores(Movimento hierarquia, FiltroDoDemonstrativoDeResultadoPorUnidadeDTO filtro, List<DemonstrativoDeResultadoPorUnidadeBO.Unidade> unidades, IQueryable<Partida> partidas)
         {
             // Maps a unit id to its column index. Repeated ids in the filter make Add throw.
-            var covertor = new Dictionary<int, int>();
+            var indicePorUnidade = new Dictionary<int, int>();
             foreach (var unidade in unidades)
             {
-                covertor.Add(unidade.Id, unidades.IndexOf(unidade));
+                indicePorUnidade.Add(unidade.Id, unidades.IndexOf(unidade));
             }
 
             partidas = partidas.Where(p => filtro.IdsEmpresas.Contains(p.IdEmpresa));
@@ -230,9 +230,9 @@ namespace BusinessObjects.builder
                         // nodes are filled only by calculaTotaisDaHierarquia.
                         foreach (var v in valoresAgrupados[c.IdConta])
                         {
-                            if (covertor.ContainsKey(v.IdUnidadeDeNegocio))
+                            if (indicePorUnidade.ContainsKey(v.IdUnidadeDeNegocio))
                             {
-                                var indice = covertor[v.IdUnidadeDeNegocio];
+                                var indice = indicePorUnidade[v.IdUnidadeDeNegocio];
                                 c.Valores[indice] += v.Valor;
                                 c.ValorTotal += v.Valor;
                             }
@@ -387,8 +387,8 @@ namespace BusinessObjects.builder
                 {
                     detalhes.Add(montaDetalhe(p));
 
-                    var moviemtosOrdenados = ordena(p.Movimentos, filtro.Ordem);
-                    foreach (var m in moviemtosOrdenados)
+                    var movimentosOrdenados = ordena(p.Movimentos, filtro.Ordem);
+                    foreach (var m in movimentosOrdenados)
                     {
                         if (m.Movimentos.Any())
                         {

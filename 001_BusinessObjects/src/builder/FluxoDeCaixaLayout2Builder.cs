@@ -217,8 +217,8 @@ namespace BusinessObjects.builder
 
             // Services not yet billed only count when interface element 230 is present and
             // available.
-            ElementoDeInterfaceBO eDI = new ElementoDeInterfaceRepository().ConsultaElemento(230);
-            if (eDI != null && eDI.Disponivel)
+            ElementoDeInterfaceBO elementoServicosAFaturar = new ElementoDeInterfaceRepository().ConsultaElemento(230);
+            if (elementoServicosAFaturar != null && elementoServicosAFaturar.Disponivel)
             {
                 carregaServicosAFaturar(fluxo, filtro);
             }

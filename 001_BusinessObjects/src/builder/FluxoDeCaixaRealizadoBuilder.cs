@@ -25,7 +25,7 @@ namespace BusinessObjects.builder
 
         private const string GeracaoDeCaixa = "GERAÇÃO DE CAIXA";
 
-        private const string SaldoFnal = "SALDO FINAL";
+        private const string SaldoFinal = "SALDO FINAL";
 
         #endregion
 
@@ -350,7 +350,7 @@ namespace BusinessObjects.builder
         {
             Movimento saldoInicial = hierarquia.Movimentos.Where(m => m.Nome == SaldoInicial).First();
             Movimento geracaoDeCaixa = hierarquia.Movimentos.Where(m => m.Nome == GeracaoDeCaixa).First();
-            Movimento saldoFinal = new Movimento(0, SaldoFnal, 0, geracaoDeCaixa.Valores.Length);
+            Movimento saldoFinal = new Movimento(0, SaldoFinal, 0, geracaoDeCaixa.Valores.Length);
 
             saldoFinal.Valores[0] = saldoInicial.Valores[0] + geracaoDeCaixa.Valores[0];
             for (int i = 1; i < saldoFinal.Valores.Length; i++)

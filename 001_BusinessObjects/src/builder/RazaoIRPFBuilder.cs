@@ -106,16 +106,16 @@ namespace BusinessObjects.builder
             try
             {
                 var lancamentos = Db.GetTable<LancamentoIRPFEntity>();
-                var partibas = Db.GetTable<PartidaIRPFEntity>();
+                var partidas = Db.GetTable<PartidaIRPFEntity>();
 
                 // Only entries strictly after the balance reference date and strictly before the
                 // start date count. Entries dated exactly on the reference date are taken to be in
                 // the opening balance already. Debits add and credits subtract.
-                var xxx = lancamentos.Join(partibas, lancamento => lancamento.Id, partida => partida.IdLancamento, (lancamento, partida) => new { lancamento = lancamento, partida = partida })
+                var valoresDasPartidas = lancamentos.Join(partidas, lancamento => lancamento.Id, partida => partida.IdLancamento, (lancamento, partida) => new { lancamento = lancamento, partida = partida })
                     .Where(h => h.partida.IdContaIRPF == filtro.IdContaContabil && filtro.IdsEmpresas.Contains(h.lancamento.IdEmpresa) && h.lancamento.DataReferencia < filtro.DataInicial && h.lancamento.DataReferencia > dataDoSaldoInicial)
                         .Select(h => h.partida.Natureza == "DEBITO" ? h.partida.Valor : -h.partida.Valor);
 
-                return xxx.Sum();
+                return valoresDasPartidas.Sum();
             }
             catch (Exception)
             {
@@ -126,9 +126,9 @@ namespace BusinessObjects.builder
         private IQueryable<Domain.bo.RazaoIRPFBO.Partida> recuperaPartidas(FiltroDoRazaoIRPFDTO filtro)
         {
             var lancamentos = Db.GetTable<LancamentoIRPFEntity>();
-            var partibas = Db.GetTable<PartidaIRPFEntity>();
+            var partidas = Db.GetTable<PartidaIRPFEntity>();
 
-            var join = lancamentos.Join(partibas, lancamento => lancamento.Id, partida => partida.IdLancamento, (lancamento, partida) => new { lancamento = lancamento, partida = partida });
+            var join = lancamentos.Join(partidas, lancamento => lancamento.Id, partida => partida.IdLancamento, (lancamento, partida) => new { lancamento = lancamento, partida = partida });
 
             var linqPartidas = join
                 .Where(h => h.partida.IdContaIRPF == filtro.IdContaContabil && filtro.IdsEmpresas.Contains(h.lancamento.IdEmpresa) && h.lancamento.DataReferencia >= filtro.DataInicial && h.lancamento.DataReferencia <= filtro.DataFinal)

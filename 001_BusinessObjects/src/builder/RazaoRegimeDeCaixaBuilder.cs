@@ -63,18 +63,18 @@ namespace BusinessObjects.builder
             // With no business units or cost centres selected, their header fields are never set.
             if(filtro.IdsUnidadesDeNegocios.Any())
             {
-                var ludnegs = new UnidadeDeNegocioRepository().ListaUnidades();
+                var unidades = new UnidadeDeNegocioRepository().ListaUnidades();
 
                 // This branch counts the requested ids, while the company branch counts the rows
                 // the repository returned.
                 if (filtro.IdsUnidadesDeNegocios.Count <= 3)
                 {
-                    var nomesUnidades = ludnegs.Where(e => filtro.IdsUnidadesDeNegocios.Contains(e.Id)).Select(e => e.Nome).ToList();
+                    var nomesUnidades = unidades.Where(e => filtro.IdsUnidadesDeNegocios.Contains(e.Id)).Select(e => e.Nome).ToList();
                     razao.NomesDasUnidadesDeNegocios = nomesUnidades.FromList(", ");
                 }
                 else
                 {
-                    var nomeUnidade = ludnegs.Where(e => e.Id == filtro.IdsUnidadesDeNegocios.First()).Select(e => e.Nome).FirstOrDefault();
+                    var nomeUnidade = unidades.Where(e => e.Id == filtro.IdsUnidadesDeNegocios.First()).Select(e => e.Nome).FirstOrDefault();
                     razao.NomesDasUnidadesDeNegocios = string.Format("{0} e outras", nomeUnidade);
                 }
             }

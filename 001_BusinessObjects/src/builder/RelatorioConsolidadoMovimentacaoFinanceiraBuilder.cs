@@ -17,20 +17,20 @@ namespace BusinessObjects.builder
 
         public FiltroRelatorioConsolidadoMovimentacaoFinanceiraDTO MontaFiltroDefault()
         {
-            RelatorioConsolidadoMovimentacaoFinanceiraBuilder self = new RelatorioConsolidadoMovimentacaoFinanceiraBuilder();
-            self.filtro = new FiltroRelatorioConsolidadoMovimentacaoFinanceiraDTO();
+            RelatorioConsolidadoMovimentacaoFinanceiraBuilder builder = new RelatorioConsolidadoMovimentacaoFinanceiraBuilder();
+            builder.filtro = new FiltroRelatorioConsolidadoMovimentacaoFinanceiraDTO();
             // The default period runs from yesterday through today.
-            self.filtro.DataInicial = DateTime.Today.AddDays(-1);
-            self.filtro.DataFinal = DateTime.Today;
+            builder.filtro.DataInicial = DateTime.Today.AddDays(-1);
+            builder.filtro.DataFinal = DateTime.Today;
             List<Domain.bo.ContaCorrenteBO> contas = new ContaCorrenteRepository().ListaContas();
-            self.filtro.Contas = new SelectableList();
+            builder.filtro.Contas = new SelectableList();
             foreach (Domain.bo.ContaCorrenteBO conta in contas)
             {
                 // Every account starts selected. The company id is passed as text.
-                self.filtro.Contas.Add(new SelectableItem(true, conta.Id, conta.Descricao, conta.IdEmpresa.ToString()));
+                builder.filtro.Contas.Add(new SelectableItem(true, conta.Id, conta.Descricao, conta.IdEmpresa.ToString()));
             }
 
-            return self.filtro;
+            return builder.filtro;
         }
 
         public RelatorioConsolidadoMovimentacaoFinanceiraDTO MontaRelatorio(FiltroRelatorioConsolidadoMovimentacaoFinanceiraDTO pFiltro)

@@ -42,9 +42,9 @@ namespace BusinessObjects.dao {
 
 		public void Salva(IEnumerable<BateladaDeRacao> bateladas) {
 			foreach(var batelada in bateladas) {
-				// Batches in state E are deleted; one with Id 0 was never stored, so it is skipped
+				// Batches in state DELETED are deleted; one with Id 0 was never stored, so it is skipped
 				// and nothing is sent for it.
-				if(batelada.State == Domain.type.State.E) {
+				if(batelada.State == Domain.type.State.DELETED) {
 					if(batelada.Id != 0) {
 						// Attach only when the context is not already tracking this instance,
 						// because LINQ to SQL rejects attaching an entity it already tracks.

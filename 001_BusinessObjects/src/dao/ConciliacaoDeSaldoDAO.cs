@@ -14,11 +14,11 @@ namespace BusinessObjects.dao
             var contas = db.ContasCorrentes;
 
             // The inner join drops reconciliations whose account id matches no current account.
-            var conts = from conciliacao in consList
+            var conciliacoes = from conciliacao in consList
                         join c in contas on conciliacao.IdContaCorrente equals c.Id
                         select conciliacao;
 
-            return conts.ToList();
+            return conciliacoes.ToList();
         }
 
         public ConciliacaoDeSaldo ConsultaUltimaConciliacao(int idContaCorrente)

@@ -46,7 +46,7 @@ namespace BusinessObjects.dao {
                 select new { lavouraDeOrdemDeServico, lavoura };
             var lavouraDeOrdemDeServicosFiltro = lavouraDeOrdemDeServicos.Where(h => h.lavouraDeOrdemDeServico.IdOrdemDeServico == idOrdemDeServico);
 
-            var quer = from h in lavouraDeOrdemDeServicosFiltro
+            var consulta = from h in lavouraDeOrdemDeServicosFiltro
                        select new
                        {
                            h.lavouraDeOrdemDeServico,
@@ -58,7 +58,7 @@ namespace BusinessObjects.dao {
                 new List<LavouraDeOrdemDeServico>();
             // Each row pairs the service-order entry with its field so the constructor can copy
             // the field's details into the returned object.
-            foreach (var d in quer)
+            foreach (var d in consulta)
             {
                 var lavouraDeOrdemDeServico = new LavouraDeOrdemDeServico(d.lavouraDeOrdemDeServico, d.lavoura);
                 lavouraDeOrdemDeServicosBuscadas.Add(lavouraDeOrdemDeServico);

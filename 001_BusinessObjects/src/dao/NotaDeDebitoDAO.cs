@@ -69,12 +69,11 @@ public class NotaDeDebitoDAO:DAO<NotaDeDebito>
     {
         foreach(var nota in notas)
         {
-            // A transient note with Id 0 was never stored, so there is nothing to insert or delete
-            // and it is skipped.
-            if (nota.State==State.Transient && nota.Id==0) continue;
-            // A transient note that has an Id is treated as removed and deleted; Id 0 means a new
-            // note to insert.
-            if (nota.State == State.Transient) db.GetTable<NotaDeDebito>().DeleteOnSubmit(nota);
+            // A note marked DELETED with Id 0 was never stored, so there is nothing to insert or
+            // delete and it is skipped.
+            if (nota.State==State.DELETED && nota.Id==0) continue;
+            // A note marked DELETED that has an Id is deleted; Id 0 means a new note to insert.
+            if (nota.State == State.DELETED) db.GetTable<NotaDeDebito>().DeleteOnSubmit(nota);
             else if (nota.Id==0) db.GetTable<NotaDeDebito>().InsertOnSubmit(nota);
             else if (!IsAttached(nota)) db.GetTable<NotaDeDebito>().Attach(nota,true); 
             

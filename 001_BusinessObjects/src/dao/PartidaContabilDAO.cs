@@ -24,11 +24,11 @@ namespace BusinessObjects.dao
         {
             AppDataContext db = WorkingUnit.GetDb();
 
-            var tmp = from partida in db.GetTable<PartidaContabil>()
+            var partidas = from partida in db.GetTable<PartidaContabil>()
                       where idsLancamentos.Contains(partida.IdLancamento)
                       select partida;
 
-            return join(tmp);
+            return join(partidas);
 
 
         }
@@ -49,7 +49,7 @@ namespace BusinessObjects.dao
         /// </summary>
         public List<PartidaContabil> Lista(AppDataContext db, String origem, int idOrigem, String natureza) {
 
-            var tmp = from lancamento in db.LancamentosContabeis
+            var partidas = from lancamento in db.LancamentosContabeis
                       join partida in db.GetTable<PartidaContabil>()
                           on lancamento.Id equals partida.IdLancamento
                       where lancamento.Origem == origem
@@ -58,7 +58,7 @@ namespace BusinessObjects.dao
                       select partida;
 
 
-            return join(tmp);
+            return join(partidas);
         
         }
 
@@ -70,7 +70,7 @@ namespace BusinessObjects.dao
               String origem, int idConta, int idContaContabil, String natureza)
         {
             AppDataContext db = WorkingUnit.GetDb();
-            var tmp = from partida in db.GetTable<PartidaContabil>()
+            var partidas = from partida in db.GetTable<PartidaContabil>()
                       join lancamento in db.LancamentosContabeis
                           on partida.IdLancamento equals lancamento.Id
                       where lancamento.Origem.Equals(origem)
@@ -80,24 +80,24 @@ namespace BusinessObjects.dao
                       select partida;
 
 
-            return join(tmp);
+            return join(partidas);
         }
 
 
         public IEnumerable<PartidaContabil> Lista(AppDataContext db, int idLancamento)
         {
-            IEnumerable<PartidaContabil> tmp;
+            IEnumerable<PartidaContabil> partidas;
             // When the context holds a cache of lines, filtering runs in memory on that cache and
             // the database is not queried.
             if (db.PartidasContabeisCache == null)
             {
-                tmp = from partida in db.GetTable<PartidaContabil>()
+                partidas = from partida in db.GetTable<PartidaContabil>()
                       where partida.IdLancamento == idLancamento
                       select partida;
             }
             else
             {
-                tmp =
+                partidas =
                     (from partida in db.PartidasContabeisCache
                      where partida.IdLancamento == idLancamento
                      select partida);
@@ -105,7 +105,7 @@ namespace BusinessObjects.dao
             }
             // AsQueryable lets the in-memory cache and the table query share the same join
             // overload.
-            return join(tmp.AsQueryable());
+            return join(partidas.AsQueryable());
         }
 
 
@@ -117,7 +117,7 @@ namespace BusinessObjects.dao
         {
             AppDataContext db = WorkingUnit.GetDb();
 
-            var tmp = from partida in db.GetTable<PartidaContabil>()
+            var partidas = from partida in db.GetTable<PartidaContabil>()
                       join lancamento in db.LancamentosContabeis
                           on partida.IdLancamento equals lancamento.Id
                       where lancamento.IdEmpresa == idEmpresa
@@ -126,7 +126,7 @@ namespace BusinessObjects.dao
                       select partida;
 
 
-            return join(tmp);
+            return join(partidas);
           }
        
         /// <summary>
@@ -221,10 +221,10 @@ namespace BusinessObjects.dao
             
             try
             {
-                var tmp = from partida in db.GetTable<PartidaContabil>()
+                var partidas = from partida in db.GetTable<PartidaContabil>()
                           where partida.IdLancamento == lancamento.Id
                           select partida;
-                db.GetTable<PartidaContabil>().DeleteAllOnSubmit(tmp);
+                db.GetTable<PartidaContabil>().DeleteAllOnSubmit(partidas);
                 db.SubmitChanges();
                 return true;
             }
@@ -240,11 +240,11 @@ namespace BusinessObjects.dao
             
             AppDataContext db = WorkingUnit.GetDb();
             // Yields null when no line has this id.
-            var tmp = from partida in db.GetTable<PartidaContabil>().Cast<PartidaContabil>()
+            var partidas = from partida in db.GetTable<PartidaContabil>().Cast<PartidaContabil>()
                       where partida.Id == idPartida
                       select partida;
 
-            return join(tmp).FirstOrDefault();
+            return join(partidas).FirstOrDefault();
         
         }
 

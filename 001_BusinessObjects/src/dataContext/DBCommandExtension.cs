@@ -12,17 +12,17 @@ namespace BusinessObjects.dataContext
         /// </summary>
         public static void AddParameter(this DbCommand command, string name)
         {
-            DbParameter paramName = command.CreateParameter();
-            paramName.ParameterName = name;
-            command.Parameters.Add(paramName);
+            DbParameter parametro = command.CreateParameter();
+            parametro.ParameterName = name;
+            command.Parameters.Add(parametro);
         }
 
         public static void AddParameter(this DbCommand command, string name, object value)
         {
-            DbParameter paramName = command.CreateParameter();
-            paramName.ParameterName = name;
-            paramName.Value = value;
-            command.Parameters.Add(paramName);
+            DbParameter parametro = command.CreateParameter();
+            parametro.ParameterName = name;
+            parametro.Value = value;
+            command.Parameters.Add(parametro);
         }
 
         /// <summary>

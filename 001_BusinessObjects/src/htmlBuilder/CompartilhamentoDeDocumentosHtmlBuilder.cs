@@ -33,24 +33,24 @@ namespace BusinessObjects.htmlBuilder
             html = html.Replace("header0Display", arquivos.Any() ? "inline" : "none");
             html = html.Replace("{downArrow}", String.Format("Imagem?nome={0}", "down_arrow.png"));
 
-            var templateDeFiltroDeExtensoes = extraiTemplante(html, "<!-- template filtro de extensões");
+            var templateDeFiltroDeExtensoes = extraiTemplate(html, "<!-- template filtro de extensões");
             var templateDeHtmlDeExtensoes = templateDeFiltroDeExtensoes.Replace("<!-- template filtro de extensões", "")
                                                                        .Replace("-->", "");
-            var extensoesESeusNomes = (from a in arquivos
+            var extensoesDosArquivos = (from a in arquivos
                                        select a.Extensao)
                                          .Distinct()
                                          .OrderBy(e => e)
                                          .ToList();
             var conteudoDoDropDown = new StringBuilder();
-            foreach (var extensaoENomeDaExtensao in extensoesESeusNomes)
+            foreach (var extensao in extensoesDosArquivos)
             {
                 var trilhaInstance = templateDeHtmlDeExtensoes;
-                trilhaInstance = trilhaInstance.Replace("{extensao}", System.Net.WebUtility.HtmlEncode(extensaoENomeDaExtensao));
+                trilhaInstance = trilhaInstance.Replace("{extensao}", System.Net.WebUtility.HtmlEncode(extensao));
                 conteudoDoDropDown.AppendLine(trilhaInstance);
             }
             html = html.Replace(templateDeFiltroDeExtensoes, conteudoDoDropDown.ToString());
 
-            var templateDeFiltroDeTipos = extraiTemplante(html, "<!-- template filtro de tipos");
+            var templateDeFiltroDeTipos = extraiTemplate(html, "<!-- template filtro de tipos");
             var templateDeHtmlDeTipos = templateDeFiltroDeTipos.Replace("<!-- template filtro de tipos", "")
                                                                .Replace("-->", "");
             var tipos = (from a in arquivos
@@ -68,7 +68,7 @@ namespace BusinessObjects.htmlBuilder
             }
             html = html.Replace(templateDeFiltroDeTipos, conteudoDoDropDown.ToString());
 
-            var templateDeLinha = extraiTemplante(html, "<!-- template linha");
+            var templateDeLinha = extraiTemplate(html, "<!-- template linha");
             var templateDeHtmlDeLinha = templateDeLinha.Replace("<!-- template linha", "")
                                                        .Replace("-->", "");
             var conteudoAInserirNoTemplateDeLinhas = new StringBuilder();
@@ -105,7 +105,7 @@ namespace BusinessObjects.htmlBuilder
             return html;
         }
 
-        private string extraiTemplante(string documento, string chave)
+        private string extraiTemplate(string documento, string chave)
         {
             var inicio = documento.IndexOf(chave);
             var fim = documento.IndexOf("-->");

@@ -15,8 +15,7 @@ namespace BusinessObjects.manager
         public static AnaliseDeSoloMacro GetAnaliseDeSoloMacroById(int id)
         {
             AppDataContext db = WorkingUnit.GetDb();
-            AnaliseDeSoloMacro Entity = GenericService<AppDataContext, AnaliseDeSoloMacro>.GetEntityById(db, id);
-            return Entity;
+            return GenericService<AppDataContext, AnaliseDeSoloMacro>.GetEntityById(db, id);
         }
 
         public static IEnumerable<AnaliseDeSoloMacro> GetAnalisesDeSoloMacro()

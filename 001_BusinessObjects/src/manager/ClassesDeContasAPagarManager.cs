@@ -44,8 +44,7 @@ namespace BusinessObjects.manager
         public static Boolean DeleteClasseDeContaAPagar(ClassesDeContasAPagarDTO.ClasseDTO classeDTO)
         {
             ClasseDeContaAPagar classeDeContaAPagar = ClasseDeContaAPagarDAO.Get(classeDTO.IdClasse);
-            Boolean exclui = ClasseDeContaAPagarDAO.Delete(classeDeContaAPagar);
-            return exclui;
+            return ClasseDeContaAPagarDAO.Delete(classeDeContaAPagar);
         }
 
         /// <summary>

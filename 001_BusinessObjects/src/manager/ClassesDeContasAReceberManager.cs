@@ -46,8 +46,7 @@ namespace BusinessObjects.manager
         public static Boolean DeleteClasseDeContaAReceber(ClassesDeContasAReceberDTO.ClasseDTO classeDTO)
         {
             ClasseDeContaAReceber classeDeContaAReceber = ClasseDeContaAReceberDAO.Get(classeDTO.IdClasse);
-            Boolean exclui = ClasseDeContaAReceberDAO.Delete(classeDeContaAReceber);
-            return exclui;
+            return ClasseDeContaAReceberDAO.Delete(classeDeContaAReceber);
         }
 
         /// <summary>

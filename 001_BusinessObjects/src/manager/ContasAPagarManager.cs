@@ -600,7 +600,7 @@ namespace BusinessObjects.manager
             lancamentoContabil.IdEmpresa = contaAPagar.IdEmpresa;
             lancamentoContabil.IsPrevisao = contaAPagar.Tipo == "Previsao";
             lancamentoContabil.NumeroDocumento = contaAPagar.NumeroDocumento;
-            lancamentoContabil.Valor = (decimal)contaAPagar.ValorDosJurosProvisionados;
+            lancamentoContabil.Valor = contaAPagar.ValorDosJurosProvisionados;
             var debito = lancamentoContabil.Partidas.Where(p => p.ValorDebito.HasValue).FirstOrDefault();
             debito.ValorDebito = contaAPagar.ValorDosJurosProvisionados;
             debito.IdContaContabil = contaAPagar.IdContaDeDebitoDaProvisaoDeJuros;

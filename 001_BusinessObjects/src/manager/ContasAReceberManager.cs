@@ -398,7 +398,7 @@ namespace BusinessObjects.manager
                 partida1.Natureza = "CREDITO";
                 // Credit is the received value scaled by that debit's share of the entry. Example:
                 // debit 800.00 in an entry of 1,000.00, received 250.00: 800/1000 × 250 = 200.00.
-                partida1.Valor = Math.Round((((decimal)partidaMaiorDebito.ValorDebito.Value / (decimal)titulo.LancamentoContabil.Valor.Value) * recebimento.ValorRecebido), 2);
+                partida1.Valor = Math.Round(((partidaMaiorDebito.ValorDebito.Value / titulo.LancamentoContabil.Valor.Value) * recebimento.ValorRecebido), 2);
                 lancamento.Partidas.Add(partida1);
 
 
@@ -564,8 +564,8 @@ namespace BusinessObjects.manager
                                 ? Math.Round(((partida.ValorCredito.Value / valorTotalDasParcelas) * conta.ValorPrincipal), 2)
                                 : new decimal?();
                     }
-                    var paridasDebito = conta.LancamentoContabil.Partidas.Where(p => p.ValorDebito.HasValue).ToList();
-                    decimal totalDebito = paridasDebito.Sum(p => p.ValorDebito.Value);
+                    var partidasDebito = conta.LancamentoContabil.Partidas.Where(p => p.ValorDebito.HasValue).ToList();
+                    decimal totalDebito = partidasDebito.Sum(p => p.ValorDebito.Value);
                     // Rounding can leave debits short of or over the entry value; the difference
                     // goes to the last debit. Example: 100.00 in three equal installments gives
                     // 33.33 per line and 99.99 in total, so the last debit becomes 33.34.
@@ -573,16 +573,16 @@ namespace BusinessObjects.manager
                     {
                         decimal diferenca = conta.LancamentoContabil.Valor.Value - totalDebito;
                         // Last throws if the entry has no debit lines.
-                        var ultimoDebito = paridasDebito.Last();
+                        var ultimoDebito = partidasDebito.Last();
                         ultimoDebito.ValorDebito = ultimoDebito.ValorDebito + diferenca;
                     }
-                    var paridasCredito = conta.LancamentoContabil.Partidas.Where(p => p.ValorCredito.HasValue).ToList();
-                    decimal totalCredito = paridasCredito.Sum(p => p.ValorCredito.Value);
+                    var partidasCredito = conta.LancamentoContabil.Partidas.Where(p => p.ValorCredito.HasValue).ToList();
+                    decimal totalCredito = partidasCredito.Sum(p => p.ValorCredito.Value);
                     // Same adjustment for credits.
                     if (totalCredito != conta.LancamentoContabil.Valor)
                     {
                         decimal diferenca = conta.LancamentoContabil.Valor.Value - totalCredito;
-                        var ultimoCredito = paridasCredito.Last();
+                        var ultimoCredito = partidasCredito.Last();
                         ultimoCredito.ValorCredito = ultimoCredito.ValorCredito + diferenca;
                     }
                     lancamentos.Add(conta.LancamentoContabil);

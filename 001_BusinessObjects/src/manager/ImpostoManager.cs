@@ -18,16 +18,16 @@ namespace BusinessObjects.manager
 
 			foreach (var nomeDeImposto in NomeDeImposto.Nomes)
 			{
-				Imposto iss = impostos.Where(i => i.Nome == nomeDeImposto).FirstOrDefault();
-				if (iss == null)
+				Imposto imposto = impostos.Where(i => i.Nome == nomeDeImposto).FirstOrDefault();
+				if (imposto == null)
 				{
-					iss = new Imposto();
-					iss.IdEmpresa = idEmpresa;
-					iss.Nome = nomeDeImposto;
+					imposto = new Imposto();
+					imposto.IdEmpresa = idEmpresa;
+					imposto.Nome = nomeDeImposto;
 					// Created standard taxes are marked Protegido.
-					iss.Protegido = true;
-					new ImpostoDAO().Salva(iss);
-					impostos.Add(iss);
+					imposto.Protegido = true;
+					new ImpostoDAO().Salva(imposto);
+					impostos.Add(imposto);
 				}
 			}
 

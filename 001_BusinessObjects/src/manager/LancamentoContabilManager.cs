@@ -268,7 +268,7 @@ namespace BusinessObjects.manager
             var validator = new LancamentoContabilValidator();
             foreach (var lancamento in lancamentos)
             {
-                validator.Valida((DateTime)lancamento.DataReferencia);
+                validator.Valida(lancamento.DataReferencia);
             }
 
             new LancamentoContabilDAO().Salva(lancamentos);
@@ -285,7 +285,7 @@ namespace BusinessObjects.manager
                 {
                     // Each line's own date is validated before it is overwritten with the entry
                     // date, so a line carrying a rejected date still blocks the save.
-                    validator.Valida((DateTime)partida.DataReferencia);
+                    validator.Valida(partida.DataReferencia);
                     // The line's Id comes from the entry, so the entry has to be saved first to
                     // get its Id.
                     partida.IdLancamento = lancamento.Id;
@@ -303,12 +303,12 @@ namespace BusinessObjects.manager
         {
             var db = WorkingUnit.GetDb();
             var validator = new LancamentoContabilValidator();
-            validator.Valida((DateTime)lancamento.DataReferencia);
+            validator.Valida(lancamento.DataReferencia);
             lancamento = new LancamentoContabilDAO().Salva(lancamento);
 
             foreach (var partida in lancamento.Partidas)
             {
-                validator.Valida((DateTime)partida.DataReferencia);
+                validator.Valida(partida.DataReferencia);
                 partida.IdLancamento = lancamento.Id;
                 partida.IdEmpresa = lancamento.IdEmpresa;
                 partida.DataReferencia = lancamento.DataReferencia;

@@ -169,9 +169,9 @@ namespace BusinessObjects.manager
 
             // If the planting's plot is not in this year's list, the code falls back to the first
             // plot so that the code and name still display.
-            Talhao _t = talhoes.Where(t => t.Id == lavoura.IdTalhao).FirstOrDefault();
-            if (_t == null)
-                _t = talhoes.FirstOrDefault();
+            Talhao talhaoDaLavoura = talhoes.Where(t => t.Id == lavoura.IdTalhao).FirstOrDefault();
+            if (talhaoDaLavoura == null)
+                talhaoDaLavoura = talhoes.FirstOrDefault();
 
             // Id of zero or less means a new planting. It gets empty dates, zero amounts, the
             // requested season and the first plot, crop type, crop and variety. Existing plantings
@@ -188,8 +188,8 @@ namespace BusinessObjects.manager
                 IdFazenda = lavoura.IdFazenda,
                 NomeFazenda = fazenda.Nome,
                 IdTalhao = lavoura.Id > 0 ? lavoura.IdTalhao : talhoes.Count > 0 ? talhoes.FirstOrDefault().Id : 0,
-                CodigoTalhao = _t == null ? string.Empty : _t.Codigo,
-                CodigoENomeTalhao = _t == null ? string.Empty : _t.CodigoENome,
+                CodigoTalhao = talhaoDaLavoura == null ? string.Empty : talhaoDaLavoura.Codigo,
+                CodigoENomeTalhao = talhaoDaLavoura == null ? string.Empty : talhaoDaLavoura.CodigoENome,
                 Area = lavoura.Id > 0 ? lavoura.Area : 0,
                 Ordem = lavoura.Id > 0 ? lavoura.OrdemDePlantio : 0,
                 TipoDeCultura = lavoura.Id > 0 ? lavoura.TipoDeCultura : editaLavouraDTO.TiposDeCultura.FirstOrDefault(),
@@ -200,10 +200,10 @@ namespace BusinessObjects.manager
                 Germinacao = lavoura.Germinacao,
             };
 
-            var co = new ParametroDeSistemaRepository().ValorDeParametroAsDecimal("COEFICIENTE_DE_AJUSTE");
+            var coeficienteDeAjuste = new ParametroDeSistemaRepository().ValorDeParametroAsDecimal("COEFICIENTE_DE_AJUSTE");
             // Only new plantings take the system coefficient, truncated to two decimals, so 1.2379
             // becomes 1.23. Existing plantings keep their own coefficient.
-            editaLavouraDTO.Lavoura.Coeficiente = lavoura.Id > 0 ? lavoura.CoeficienteDeAjuste : co.Truncate(2);
+            editaLavouraDTO.Lavoura.Coeficiente = lavoura.Id > 0 ? lavoura.CoeficienteDeAjuste : coeficienteDeAjuste.Truncate(2);
             editaLavouraDTO.Lavoura.Produtividade = lavoura.Id > 0 ? lavoura.Produtividade : 0;
 
             editaLavouraDTO.Lavoura.IdEmpresa = lavoura.IdEmpresa;

@@ -31,47 +31,47 @@ namespace BusinessObjects.manager {
             #region RECEITAS
             // The group blocks are nested and run in this order because the derived groups
             // subtract totals computed in the outer blocks, and every percentage divides by the
-            // gross revenue total in item.
+            // gross revenue total in receitaBruta.
             string grupo = "RECEITA BRUTA";
             {
-                PlanilhaDeOrcamentoAgricolaDTO.ItemDTO item = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
+                PlanilhaDeOrcamentoAgricolaDTO.ItemDTO receitaBruta = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
 
-                item.Valor = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.Valor);
-                item.ValorPorUnidade = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorPorUnidade);
-                item.ValorProduzido = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorProduzido);
+                receitaBruta.Valor = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.Valor);
+                receitaBruta.ValorPorUnidade = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorPorUnidade);
+                receitaBruta.ValorProduzido = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorProduzido);
                 // Gross revenue is the base of every percentage, so its own share is always 100.
-                item.PercSobreReceita = 100;
+                receitaBruta.PercSobreReceita = 100;
 
                 grupo = "IMPOSTOS";
                 {
-                    PlanilhaDeOrcamentoAgricolaDTO.ItemDTO item1 = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
-                    item1.Valor = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.Valor);
-                    item1.ValorPorUnidade = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorPorUnidade);
-                    item1.ValorProduzido = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorProduzido);
+                    PlanilhaDeOrcamentoAgricolaDTO.ItemDTO impostos = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
+                    impostos.Valor = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.Valor);
+                    impostos.ValorPorUnidade = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorPorUnidade);
+                    impostos.ValorProduzido = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorProduzido);
                     // When gross revenue is zero or negative, every share is reported as 0 rather
                     // than dividing by it.
-                    item1.PercSobreReceita = (item.Valor > 0) ? (item1.Valor / item.Valor) * 100 : 0;
+                    impostos.PercSobreReceita = (receitaBruta.Valor > 0) ? (impostos.Valor / receitaBruta.Valor) * 100 : 0;
 
                     grupo = "RECEITA LIQUIDA";
                     {
-                        PlanilhaDeOrcamentoAgricolaDTO.ItemDTO item2 = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
+                        PlanilhaDeOrcamentoAgricolaDTO.ItemDTO receitaLiquida = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
                         // Net revenue is not summed from detail lines; it is gross revenue minus
                         // taxes. For example, 200000 - 18000 = 182000.
-                        item2.Valor = item.Valor - item1.Valor;
-                        item2.ValorPorUnidade = item.ValorPorUnidade - item1.ValorPorUnidade;
-                        item2.ValorProduzido = item.ValorProduzido - item1.ValorProduzido;
-                        item2.PercSobreReceita = (item.Valor > 0) ? (item2.Valor / item.Valor) * 100 : 0;
+                        receitaLiquida.Valor = receitaBruta.Valor - impostos.Valor;
+                        receitaLiquida.ValorPorUnidade = receitaBruta.ValorPorUnidade - impostos.ValorPorUnidade;
+                        receitaLiquida.ValorProduzido = receitaBruta.ValorProduzido - impostos.ValorProduzido;
+                        receitaLiquida.PercSobreReceita = (receitaBruta.Valor > 0) ? (receitaLiquida.Valor / receitaBruta.Valor) * 100 : 0;
 
                         #endregion
 
                         #region CUSTOS VARIAVEIS
                         grupo = "CUSTOS VARIAVEIS";
                         {
-                            PlanilhaDeOrcamentoAgricolaDTO.ItemDTO item3 = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
-                            item3.Valor = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.Valor);
-                            item3.ValorPorUnidade = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorPorUnidade);
-                            item3.ValorProduzido = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorProduzido);
-                            item3.PercSobreReceita = (item.Valor > 0) ? (item3.Valor / item.Valor) * 100 : 0;
+                            PlanilhaDeOrcamentoAgricolaDTO.ItemDTO custosVariaveis = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
+                            custosVariaveis.Valor = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.Valor);
+                            custosVariaveis.ValorPorUnidade = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorPorUnidade);
+                            custosVariaveis.ValorProduzido = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorProduzido);
+                            custosVariaveis.PercSobreReceita = (receitaBruta.Valor > 0) ? (custosVariaveis.Valor / receitaBruta.Valor) * 100 : 0;
 
                             #endregion
 
@@ -79,12 +79,12 @@ namespace BusinessObjects.manager {
 
                             grupo = "MARGEM DE CONTRIBUICAO";
                             {
-                                PlanilhaDeOrcamentoAgricolaDTO.ItemDTO item4 = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
+                                PlanilhaDeOrcamentoAgricolaDTO.ItemDTO margemDeContribuicao = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
                                 // Contribution margin is net revenue minus variable costs.
-                                item4.Valor = item2.Valor - item3.Valor;
-                                item4.ValorPorUnidade = item2.ValorPorUnidade - item3.ValorPorUnidade;
-                                item4.ValorProduzido = item2.ValorProduzido - item3.ValorProduzido;
-                                item4.PercSobreReceita = (item.Valor > 0) ? (item4.Valor / item.Valor) * 100 : 0;
+                                margemDeContribuicao.Valor = receitaLiquida.Valor - custosVariaveis.Valor;
+                                margemDeContribuicao.ValorPorUnidade = receitaLiquida.ValorPorUnidade - custosVariaveis.ValorPorUnidade;
+                                margemDeContribuicao.ValorProduzido = receitaLiquida.ValorProduzido - custosVariaveis.ValorProduzido;
+                                margemDeContribuicao.PercSobreReceita = (receitaBruta.Valor > 0) ? (margemDeContribuicao.Valor / receitaBruta.Valor) * 100 : 0;
 
                                 #endregion
 
@@ -92,11 +92,11 @@ namespace BusinessObjects.manager {
 
                                 grupo = "CUSTOS FIXOS";
                                 {
-                                    PlanilhaDeOrcamentoAgricolaDTO.ItemDTO item5 = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
-                                    item5.Valor = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.Valor);
-                                    item5.ValorPorUnidade = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorPorUnidade);
-                                    item5.ValorProduzido = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorProduzido);
-                                    item5.PercSobreReceita = (item.Valor > 0) ? (item5.Valor / item.Valor) * 100 : 0;
+                                    PlanilhaDeOrcamentoAgricolaDTO.ItemDTO custosFixos = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
+                                    custosFixos.Valor = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.Valor);
+                                    custosFixos.ValorPorUnidade = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorPorUnidade);
+                                    custosFixos.ValorProduzido = dto.Itens.Where(c => !c.IsGrupo && c.Grupo == grupo).Sum(c => c.ValorProduzido);
+                                    custosFixos.PercSobreReceita = (receitaBruta.Valor > 0) ? (custosFixos.Valor / receitaBruta.Valor) * 100 : 0;
 
                                     #endregion
 
@@ -104,13 +104,13 @@ namespace BusinessObjects.manager {
 
                                     grupo = "RESULTADO OPERACIONAL";
                                     {
-                                        PlanilhaDeOrcamentoAgricolaDTO.ItemDTO item6 = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
+                                        PlanilhaDeOrcamentoAgricolaDTO.ItemDTO resultadoOperacional = dto.Itens.FirstOrDefault(c => c.IsGrupo && c.Grupo == grupo);
                                         // Operating result is contribution margin minus fixed
                                         // costs, and it may be negative.
-                                        item6.Valor = item4.Valor - item5.Valor;
-                                        item6.ValorPorUnidade = item4.ValorPorUnidade - item5.ValorPorUnidade;
-                                        item6.ValorProduzido = item4.ValorProduzido - item5.ValorProduzido;
-                                        item6.PercSobreReceita = (item.Valor > 0) ? (item6.Valor / item.Valor) * 100 : 0;
+                                        resultadoOperacional.Valor = margemDeContribuicao.Valor - custosFixos.Valor;
+                                        resultadoOperacional.ValorPorUnidade = margemDeContribuicao.ValorPorUnidade - custosFixos.ValorPorUnidade;
+                                        resultadoOperacional.ValorProduzido = margemDeContribuicao.ValorProduzido - custosFixos.ValorProduzido;
+                                        resultadoOperacional.PercSobreReceita = (receitaBruta.Valor > 0) ? (resultadoOperacional.Valor / receitaBruta.Valor) * 100 : 0;
 
                                         #endregion
 
@@ -119,7 +119,7 @@ namespace BusinessObjects.manager {
                                         // only be computed once that total is known. For example,
                                         // a line of 12000 against 200000 gives 6.
                                         foreach (PlanilhaDeOrcamentoAgricolaDTO.ItemDTO itemDTO in dto.Itens.Where(c => !c.IsGrupo)) {
-                                            itemDTO.PercSobreReceita = (item.Valor > 0) ? (itemDTO.Valor / item.Valor) * 100 : 0;
+                                            itemDTO.PercSobreReceita = (receitaBruta.Valor > 0) ? (itemDTO.Valor / receitaBruta.Valor) * 100 : 0;
                                         }
 
                                     }

@@ -114,22 +114,22 @@ namespace BusinessObjects.manager
 				if (lastCustoFixo != null)
 				{
 					//Ajuste das dizimas
-					var result2 = Math.Round(itemDto.PercRateioCorporativo, 6) - 
+					var diferencaDoPercRateioCorporativo = Math.Round(itemDto.PercRateioCorporativo, 6) - 
 						Math.Round(custoFixoSalvos.Sum(c => c.PercRateioCorporativo), 6);
                     
-					lastCustoFixo.PercRateioCorporativo += result2;
+					lastCustoFixo.PercRateioCorporativo += diferencaDoPercRateioCorporativo;
                     
 					// When no plot holds a farm percentage the sum is 0 and the gap is 100. The
 					// gap is added only when it is not 100, so a farm with no fixed cost does not
 					// get 100% on one plot.
-					var result3 = (100 - custoFixoSalvos.Sum(c => c.PercRateioFazenda));
-					lastCustoFixo.PercRateioFazenda += result3 != 100 ? result3 : 0;
+					var diferencaDoPercRateioFazenda = (100 - custoFixoSalvos.Sum(c => c.PercRateioFazenda));
+					lastCustoFixo.PercRateioFazenda += diferencaDoPercRateioFazenda != 100 ? diferencaDoPercRateioFazenda : 0;
  
-					var result4 = itemDto.RateioCorporativo - custoFixoSalvos.Sum(c => c.ValorRateioCorporativo);
-					lastCustoFixo.ValorRateioCorporativo += result4;
+					var diferencaDoRateioCorporativo = itemDto.RateioCorporativo - custoFixoSalvos.Sum(c => c.ValorRateioCorporativo);
+					lastCustoFixo.ValorRateioCorporativo += diferencaDoRateioCorporativo;
  
-					var result5 = itemDto.CustoFixo - custoFixoSalvos.Sum(c => c.ValorRateioFazenda);
-					lastCustoFixo.ValorRateioFazenda += result5;
+					var diferencaDoRateioFazenda = itemDto.CustoFixo - custoFixoSalvos.Sum(c => c.ValorRateioFazenda);
+					lastCustoFixo.ValorRateioFazenda += diferencaDoRateioFazenda;
  
 					if (dao.GenericDAO<CustoFixoDeLavoura>.Save(lastCustoFixo).HasErrors)
 					{

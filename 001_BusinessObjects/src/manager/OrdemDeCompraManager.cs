@@ -80,7 +80,7 @@ namespace BusinessObjects.manager
         {
             var ordemRep = new OrdemDeCompraDAO();
             var ordem = ordemRep.Consulta(idOrdem);
-            ordem.Situacao = 1;
+            ordem.Situacao = (int)Domain.enumeration.SituacaoDeOrdemDeCompra.APROVADA;
             var resultado = GenericDAO<OrdemDeCompra>.Save(WorkingUnit.GetDb(), ordem);
             var hasErrors = resultado.HasErrors;
             return !hasErrors;

@@ -56,7 +56,7 @@ namespace BusinessObjects.manager
             ordem.EstadoDeCobranca = ordemDto.EstadoCobranca;
             ordem.CepDeCobranca = string.IsNullOrEmpty(ordemDto.CepCobranca) ? String.Empty : ordemDto.CepCobranca.Replace("-","");
             ordem.InscricaoEstadual = ordemDto.InscricaoEstadual;
-            ordem.Situacao = ordem.Id == 0 ? 0 : ordem.Situacao;
+            ordem.Situacao = ordem.Id == 0 ? (int)Domain.enumeration.SituacaoDeOrdemDeCompra.AGUARDANDO_APROVACAO : ordem.Situacao;
             ordem.QuantidadeDeItens = ordemDto.Itens.Count(c => !c.IsTotal && c.State != State.Deleted);
             ordem.IdEmpresa = ordemDto.IdEmpresa;
             ordem.PrazoDeEntrega = ordemDto.PrazoDeEntrega;
@@ -81,7 +81,7 @@ namespace BusinessObjects.manager
 
             if(ordemDto.Aprovar)
             {
-                ordem.Situacao = 1;
+                ordem.Situacao = (int)Domain.enumeration.SituacaoDeOrdemDeCompra.APROVADA;
             }
 
             if (GenericDAO<OrdemDeCompra>.Save(db, ordem).HasErrors)

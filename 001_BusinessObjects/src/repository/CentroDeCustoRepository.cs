@@ -124,8 +124,7 @@ namespace BusinessObjects.repository
                 return pool[idCentro];
             }
             
-            var query = QueryCentrosBO.Where(l => l.Id == idCentro).FirstOrDefault();
-            return query;
+            return QueryCentrosBO.Where(l => l.Id == idCentro).FirstOrDefault();
         }
 
         public void SalvaCentro(CentroDeCustoBO centro)

@@ -53,7 +53,7 @@ namespace BusinessObjects.repository
         {
             var fornecedores = from clifor in Db.GetTable<ClienteFornecedorEntity>()
                               join ordem in Db.OrdensDeCompra on clifor.Id equals ordem.IdFornecedor
-                              where ordem.Situacao == 1
+                              where ordem.Situacao == (int)Domain.enumeration.SituacaoDeOrdemDeCompra.APROVADA
                               where (dataInicial == null) || (ordem.DataDeElaboracao >= dataInicial.Value)
                               where (dataFinal == null) || (ordem.DataDeElaboracao <= dataFinal.Value)
                               select clifor.Id;

@@ -28,9 +28,7 @@ namespace BusinessObjects.repository
                         group h.entrega by new { h.item.Id, h.item.Quantidade } into grupo
                         select new { IdItemDeOrdem = grupo.Key.Id, QuantidadePedida = grupo.Key.Quantidade, QuantidadeEntregue = grupo.Sum(e => e.Quantidade) };
 
-            var r = grupos.Select( _ => new TotalEntreguePorItemDeOrdemDeCompraDTO { IdItemDeOrdem = _.IdItemDeOrdem, QuantidadePedida = _.QuantidadePedida, QuantidadeEntregue = _.QuantidadeEntregue });
-
-            return r.ToList();
+            return grupos.Select(total => new TotalEntreguePorItemDeOrdemDeCompraDTO { IdItemDeOrdem = total.IdItemDeOrdem, QuantidadePedida = total.QuantidadePedida, QuantidadeEntregue = total.QuantidadeEntregue }).ToList();
         }
 
         /// <summary>

@@ -232,11 +232,11 @@ namespace BusinessObjects.repository
             }
 
             var idsMantidos = folha.Itens.Where(c => c.Id > 0).Select(c => c.Id).ToList();
-            var comsisaopexcluir = itensExistentes.Values.Where(e => !idsMantidos.Contains(e.Id)).ToList();
+            var paraExcluir = itensExistentes.Values.Where(e => !idsMantidos.Contains(e.Id)).ToList();
 
-            if (comsisaopexcluir.Any())
+            if (paraExcluir.Any())
             {
-                Db.GetTable<ItemDeFolhaDePagamentoEntity>().DeleteAllOnSubmit(comsisaopexcluir);
+                Db.GetTable<ItemDeFolhaDePagamentoEntity>().DeleteAllOnSubmit(paraExcluir);
             }
 
             Db.SubmitChanges();

@@ -339,12 +339,12 @@ namespace BusinessObjects.repository
             if (!entities.Any()) return;
             if (origem != "EncerramentoDeExercicio")
             {
-                var pasts = entities.Where(l => !l.IsPrevisao).ToList();
-                if (pasts.Any())
+                var naoPrevisoes = entities.Where(l => !l.IsPrevisao).ToList();
+                if (naoPrevisoes.Any())
                 {
                     // Validating the earliest non-forecast date covers the whole batch, assuming a
                     // later date is open whenever an earlier one is.
-                    var menor = pasts.Min(e => e.DataReferencia);
+                    var menor = naoPrevisoes.Min(e => e.DataReferencia);
                     new service.LancamentoContabilValidator().Valida(menor);
                 }
             }

@@ -44,12 +44,12 @@ namespace BusinessObjects.repository {
         public List<int> Exclui(int idCliente) {
             // Only rows of type "Previsao" for this client are removed; other receivables of the
             // same client stay.
-            var intens = Db.GetTable<ContaAReceber>().Where(c => c.Tipo == "Previsao" && c.IdCliente == idCliente);
-            var ids = intens.Select(c => c.Id).ToList();
+            var previsoes = Db.GetTable<ContaAReceber>().Where(c => c.Tipo == "Previsao" && c.IdCliente == idCliente);
+            var ids = previsoes.Select(c => c.Id).ToList();
 
             // The delete is only queued, so nothing is removed until the caller submits the
             // context; the Ids are listed first so they can be returned.
-            Db.GetTable<ContaAReceber>().DeleteAllOnSubmit(intens);
+            Db.GetTable<ContaAReceber>().DeleteAllOnSubmit(previsoes);
 
             return ids;
         }

@@ -15,7 +15,7 @@ namespace BusinessObjects.repository
         {
             // Inner joins drop any setting whose ledger account or supplier row is missing, so the
             // list can hold fewer items than the table.
-            var contas = Db.GetTable<ParametroDeFolhaDePagamentoEntity>()
+            var parametros = Db.GetTable<ParametroDeFolhaDePagamentoEntity>()
                 .Join(Db.GetTable<ContaContabil>(), parametro => parametro.IdContaContabil, conta => conta.Id,
                     (parametro, conta) => new { parametro, conta })
                 .Join(Db.GetTable<ClienteFornecedorEntity>(), h => h.parametro.IdFornecedor, fornecedor => fornecedor.Id,
@@ -26,7 +26,7 @@ namespace BusinessObjects.repository
                         TimeStamp = h.parametro.TimeStamp
                     });
 
-            return contas.ToList<ParametroDeFolhaDePagamento>();
+            return parametros.ToList<ParametroDeFolhaDePagamento>();
         }
 
         public void Exclui(int id)

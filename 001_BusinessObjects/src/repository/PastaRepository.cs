@@ -42,11 +42,10 @@ namespace BusinessObjects.repository
         {
             // There is no permission filter here, so any folder can be read by Id. The result is
             // null when the Id is not found.
-            IQueryable<PastaEntity> execArquivos = from c in Db.GetTable<PastaEntity>()
+            IQueryable<PastaEntity> pastas = from c in Db.GetTable<PastaEntity>()
                                                    where c.Id == id
                                                    select c;
-            Pasta Pasta = join(execArquivos).FirstOrDefault();
-            return Pasta == null ? null : Pasta;
+            return join(pastas).FirstOrDefault();
         }
 
         public void Salva(Pasta estrutura)
@@ -104,10 +103,10 @@ namespace BusinessObjects.repository
         {
             try
             {
-                IQueryable<PastaEntity> execArquivos = from c in Db.GetTable<PastaEntity>().Cast<PastaEntity>()
+                IQueryable<PastaEntity> pastas = from c in Db.GetTable<PastaEntity>().Cast<PastaEntity>()
                                                        where c.Id == estrutura.Id
                                                        select c;
-                PastaEntity entity = execArquivos.FirstOrDefault();
+                PastaEntity entity = pastas.FirstOrDefault();
                 if (entity == null) { throw new Exception("Pasta não encontrada!"); }
                 Db.GetTable<PastaEntity>().DeleteOnSubmit(entity);
                 Db.SubmitChanges();
@@ -141,7 +140,7 @@ namespace BusinessObjects.repository
         /// </summary>
         private List<Pasta> join(IQueryable<PastaEntity> estruturaArquivos)
         {
-            var execArquivos = from estrutura in estruturaArquivos
+            var pastas = from estrutura in estruturaArquivos
                 select new Pasta()
                 { 
                     Id = estrutura.Id,
@@ -149,7 +148,7 @@ namespace BusinessObjects.repository
                     Nome = estrutura.Nome,
                     TimeStamp = estrutura.TimeStamp
                 };
-            return execArquivos.ToList();
+            return pastas.ToList();
         }
     }
 }

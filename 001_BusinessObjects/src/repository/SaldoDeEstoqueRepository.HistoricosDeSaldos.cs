@@ -35,7 +35,7 @@ namespace BusinessObjects.repository
 
             // Items are loaded once and indexed by id so the loop does no per-row item lookup; an
             // item missing here gets an empty BO, leaving its name unset.
-            Dictionary<int, ItemDeEstoqueBO> _itens = new ItemDeEstoqueRepository().ListaItens(idsItens).ToDictionary(i => i.Id);
+            Dictionary<int, ItemDeEstoqueBO> itensPorId = new ItemDeEstoqueRepository().ListaItens(idsItens).ToDictionary(i => i.Id);
 
             // retorno
             var retorno = new Dictionary<SaldoDeEstoqueBO.ChaveLocalItem, HistoricoDeSaldosDeEstoque>(new SaldoDeEstoqueBO.ChaveLocalItem.EqualityComparer());
@@ -44,33 +44,33 @@ namespace BusinessObjects.repository
             foreach (var s in queryAgrupada.ToList())
             {
                 // monta saldo de cada local e item
-                SaldoDeEstoqueBO.ChaveLocalItem clei = new SaldoDeEstoqueBO.ChaveLocalItem(s.IdLocal, s.IdItem, s.NumeroDoLote);
+                SaldoDeEstoqueBO.ChaveLocalItem chave = new SaldoDeEstoqueBO.ChaveLocalItem(s.IdLocal, s.IdItem, s.NumeroDoLote);
 
                 // cria retorno caso não exista
-                if (!retorno.ContainsKey(clei))
+                if (!retorno.ContainsKey(chave))
                 {
                     // localizacao do item
-                    LocalDeArmazenagemBO lda = new LocalDeArmazenagemRepository().ConsultaLocal(s.IdLocal) ?? new LocalDeArmazenagemBO();
+                    LocalDeArmazenagemBO local = new LocalDeArmazenagemRepository().ConsultaLocal(s.IdLocal) ?? new LocalDeArmazenagemBO();
 
                     // nome do item
-                    ItemDeEstoqueBO ide = _itens.ContainsKey(s.IdItem) ? _itens[s.IdItem] : new ItemDeEstoqueBO();
+                    ItemDeEstoqueBO item = itensPorId.ContainsKey(s.IdItem) ? itensPorId[s.IdItem] : new ItemDeEstoqueBO();
 
                     // monta historico do item
-                    HistoricoDeSaldosDeEstoque hst = new HistoricoDeSaldosDeEstoque();
+                    HistoricoDeSaldosDeEstoque historico = new HistoricoDeSaldosDeEstoque();
                     // A location that is not found is replaced by an empty BO, so the history is
                     // still created with whatever name that default carries.
-                    hst.NomeDoLocal = lda.Nome;
-                    hst.NomeDoItem = ide.Nome;
+                    historico.NomeDoLocal = local.Nome;
+                    historico.NomeDoItem = item.Nome;
 
                     // adiciona item de retorno
-                    retorno.Add(clei, hst);
+                    retorno.Add(chave, historico);
                 }
 
                 // criar o saldo
-                HistoricoDeSaldosDeEstoque.Saldo slddup = new HistoricoDeSaldosDeEstoque.Saldo(s.DataReferencia, s.Quantidade, s.Valor);
+                HistoricoDeSaldosDeEstoque.Saldo saldo = new HistoricoDeSaldosDeEstoque.Saldo(s.DataReferencia, s.Quantidade, s.Valor);
 
                 // atualiza saldo para cada item
-                retorno[clei].Saldos.Add(s.DataReferencia, slddup);
+                retorno[chave].Saldos.Add(s.DataReferencia, saldo);
             }
 
             // Calcula runs only after every dated balance has been added, since each key's rows

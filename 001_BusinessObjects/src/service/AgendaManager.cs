@@ -96,11 +96,11 @@ namespace BusinessObjects.service
 
                     // The first run waits one full interval, then repeats every interval. For
                     // example, 15 gives the first run at 15 minutes, then every 15 minutes.
-                    TimeSpan time = new TimeSpan(0, intervalo, 0);
-                    TimeSpan noPeriod = new TimeSpan(0, intervalo, 0);
+                    TimeSpan period = new TimeSpan(0, intervalo, 0);
+                    TimeSpan dueTime = new TimeSpan(0, intervalo, 0);
                     ixverencaoDornevoService = new IxverencaoAgendadaDORNEVOService();
                     callBackIxverencaoDornevoService = new TimerCallback(ixverencaoDornevoService.ExecutaIxverencao);
-                    timerIxverencaoDornevoService = new Timer(callBackIxverencaoDornevoService, null, noPeriod, time);
+                    timerIxverencaoDornevoService = new Timer(callBackIxverencaoDornevoService, null, dueTime, period);
 
                     WorkingUnit.FinalizeWork();
                     return;
@@ -144,11 +144,11 @@ namespace BusinessObjects.service
                     }
                     #endregion
 
-                    TimeSpan time = new TimeSpan(0, intervalo, 0);
-                    TimeSpan noPeriod = new TimeSpan(0, intervalo, 0);
+                    TimeSpan period = new TimeSpan(0, intervalo, 0);
+                    TimeSpan dueTime = new TimeSpan(0, intervalo, 0);
                     retornoFornecedoresDornevoService = new RetornoFornecedoresDORNEVOService();
                     callBackRetornoFornecedoresDornevoService = new TimerCallback(retornoFornecedoresDornevoService.ExecutaRetorno);
-                    timerRetornoFornecedoresDornevoService = new Timer(callBackRetornoFornecedoresDornevoService, null, noPeriod, time);
+                    timerRetornoFornecedoresDornevoService = new Timer(callBackRetornoFornecedoresDornevoService, null, dueTime, period);
 
                     WorkingUnit.FinalizeWork();
                     return;
@@ -192,11 +192,11 @@ namespace BusinessObjects.service
                     }
                     #endregion
 
-                    TimeSpan time = new TimeSpan(0, intervalo, 0);
-                    TimeSpan noPeriod = new TimeSpan(0, 0, 1);
+                    TimeSpan period = new TimeSpan(0, intervalo, 0);
+                    TimeSpan dueTime = new TimeSpan(0, 0, 1);
                     retornoClientesDornevoService = new RetornoClientesDORNEVOService();
                     callBackRetornoClientesDornevoService = new TimerCallback(retornoClientesDornevoService.ExecutaRetorno);
-                    timerRetornoClientesDornevoService = new Timer(callBackRetornoClientesDornevoService, null, noPeriod, time);
+                    timerRetornoClientesDornevoService = new Timer(callBackRetornoClientesDornevoService, null, dueTime, period);
 
                     WorkingUnit.FinalizeWork();
                     return;
@@ -216,12 +216,12 @@ namespace BusinessObjects.service
             if (timerAtualizadorDeVersao != null)
                 timerAtualizadorDeVersao.Dispose();
 
-            TimeSpan time = new TimeSpan(1, 0, 0);
-            TimeSpan noPeriod = new TimeSpan(0, 0, 10);
+            TimeSpan period = new TimeSpan(1, 0, 0);
+            TimeSpan dueTime = new TimeSpan(0, 0, 10);
 
             atualizadorDeVersao = new AtualizadorDeVersao();
             callbackAtualizadorDeVersao = new TimerCallback(atualizadorDeVersao.Executa);
-            timerAtualizadorDeVersao = new Timer(callbackAtualizadorDeVersao, null, noPeriod, time);
+            timerAtualizadorDeVersao = new Timer(callbackAtualizadorDeVersao, null, dueTime, period);
         }
 
         /// <summary>
@@ -232,12 +232,12 @@ namespace BusinessObjects.service
             if (timerAtualizadorDoDolar != null)
                 timerAtualizadorDoDolar.Dispose();
 
-            TimeSpan time = new TimeSpan(1, 0, 0);
-            TimeSpan noPeriod = new TimeSpan(0, 10, 0);
+            TimeSpan period = new TimeSpan(1, 0, 0);
+            TimeSpan dueTime = new TimeSpan(0, 10, 0);
 
             atualizadorDoDolar = new AtualizadorDoDolar();
             callbackAtualizadorDoDolar = new TimerCallback(atualizadorDoDolar.Executa);
-            timerAtualizadorDoDolar = new Timer(callbackAtualizadorDoDolar, null, noPeriod, time);
+            timerAtualizadorDoDolar = new Timer(callbackAtualizadorDoDolar, null, dueTime, period);
         }
     }
 }

@@ -35,29 +35,29 @@ namespace BusinessObjects.service
             // ToDictionary throws.
             var lancamentosPorId = new LancamentoContabilRepository().Lista("ContasAPagar", idPrevisoes).ToDictionary(l => l.IdOrigem);
 
-            foreach (var contasAPagAr in contasAPagar)
+            foreach (var contaAPagar in contasAPagar)
             {
-                if (contasAPagAr.IdPrevisaoBase == 0)
+                if (contaAPagar.IdPrevisaoBase == 0)
                     continue;
 
-                if (string.IsNullOrEmpty(contasAPagAr.FormaDeBaixaDaPrevisao) || contasAPagAr.FormaDeBaixaDaPrevisao == "Manter como está")
+                if (string.IsNullOrEmpty(contaAPagar.FormaDeBaixaDaPrevisao) || contaAPagar.FormaDeBaixaDaPrevisao == "Manter como está")
                     continue;
 
-                if (!previsoesPorId.ContainsKey(contasAPagAr.IdPrevisaoBase))
+                if (!previsoesPorId.ContainsKey(contaAPagar.IdPrevisaoBase))
                     continue;
 
-                var previsao = previsoesPorId[contasAPagAr.IdPrevisaoBase];
+                var previsao = previsoesPorId[contaAPagar.IdPrevisaoBase];
                 var lancamentoContabil = lancamentosPorId.ContainsKey(previsao.Id) ? lancamentosPorId[previsao.Id] : null;
 
-                switch (contasAPagAr.FormaDeBaixaDaPrevisao)
+                switch (contaAPagar.FormaDeBaixaDaPrevisao)
                 {
                     case "Atualizar o valor":
                         // Worked example: a forecast of 1000 and a bill of 400 leave a forecast of
                         // 600. A bill of 1000 or more deletes the forecast outright instead of
                         // letting it reach zero or go negative.
-                        if (previsao.ValorPrincipal > contasAPagAr.ValorPrincipal)
+                        if (previsao.ValorPrincipal > contaAPagar.ValorPrincipal)
                         {
-                            deduzValor(previsao, contasAPagAr.ValorPrincipal, lancamentoContabil);
+                            deduzValor(previsao, contaAPagar.ValorPrincipal, lancamentoContabil);
                             continue;
                         }
                         exclui(previsao, lancamentoContabil);

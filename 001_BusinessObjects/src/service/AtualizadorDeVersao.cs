@@ -35,20 +35,20 @@ namespace BusinessObjects.service
                 var urlDoArquivoDeVersao = Properties.Settings.Default.EnderecoDownload + "/.versao.txt";
                 
 				LoggerWriter.Write(String.Format("Recuperando o número da versão de: {0}", urlDoArquivoDeVersao));
-				var numeroLancamento = new WebClient().DownloadString(urlDoArquivoDeVersao).Trim();
-				var lancamento = new Version(numeroLancamento.Trim());
+				var numeroDaVersaoDisponivel = new WebClient().DownloadString(urlDoArquivoDeVersao).Trim();
+				var versaoDisponivel = new Version(numeroDaVersaoDisponivel.Trim());
 				var versaoLocal = Assembly.GetExecutingAssembly().GetName().Version.ToString().Trim();
 				var versaoAtual = new Version(versaoLocal);
-				if (lancamento <= versaoAtual)
+				if (versaoDisponivel <= versaoAtual)
 				{
 					LoggerWriter.Write(String.Format("Versão em execução: {0}", versaoLocal));
-					LoggerWriter.Write(String.Format("Versão disponível: {0}", numeroLancamento));
+					LoggerWriter.Write(String.Format("Versão disponível: {0}", numeroDaVersaoDisponivel));
 					return;
 				}
 				var webClient = new WebClient();
 
 				var bits = (IntPtr.Size == 8 ? "64" : "32");
-				var nomeArquivo = String.Format("{0}{1}_{2}.msi", Properties.Settings.Default.NomeDoInstalador, bits, numeroLancamento);
+				var nomeArquivo = String.Format("{0}{1}_{2}.msi", Properties.Settings.Default.NomeDoInstalador, bits, numeroDaVersaoDisponivel);
 				var enderecoArquivoAtualizacao32or64Bits = String.Format("{0}/servidor/{1}bits/{2}", Properties.Settings.Default.EnderecoDownload, bits, nomeArquivo);
 				msiPath = String.Format("{0}{1}", Path.GetTempPath(), nomeArquivo);
 				logPath = String.Format("{0}{1}", Path.GetTempPath(), nomeArquivo.Replace(".msi", ".log"));

@@ -62,7 +62,7 @@ namespace BusinessObjects.service
             var grupo = new GrupoDeEstoqueRepository().ConsultaGrupo(item.IdGrupo);
             // Null if the entry has no debit line, which makes the debit update below throw.
             var partidaDebito = lancamento.Partidas.Where(p => p.ValorDebito != null).FirstOrDefault();
-            // Seleciona a partida em crédito. Porém, devido ao bug #9094, esta seleção pode não ser tão simples assim.
+            // Seleciona a partida em crédito. Porém, o lançamento pode ter mais de uma partida em crédito, então esta seleção pode não ser tão simples assim.
             var partidasCredito = lancamento.Partidas.Where(p => p.ValorCredito != null).ToList();
             Domain.bo.LancamentoContabilBO.Partida partidaCredito;
             if (partidasCredito.Count == 1)

@@ -39,10 +39,10 @@ namespace BusinessObjects.service
             {
                 // Moves the existing single DB_Name element under a new DB_Names container and
                 // saves at once.
-                XmlElement reservedEle = doc.CreateElement("DB_Names");
-                doc.DocumentElement.AppendChild(reservedEle);
-                XmlNode xnodeInTemplate1 = doc.GetElementsByTagName("DB_Name").Item(0);
-                reservedEle.AppendChild(xnodeInTemplate1);
+                XmlElement dbNamesElement = doc.CreateElement("DB_Names");
+                doc.DocumentElement.AppendChild(dbNamesElement);
+                XmlNode dbNameNode = doc.GetElementsByTagName("DB_Name").Item(0);
+                dbNamesElement.AppendChild(dbNameNode);
                 doc.Save(getPath());
             }
 
@@ -80,12 +80,12 @@ namespace BusinessObjects.service
         public void AddDatabase(String databaseName)
         {
             XmlDocument doc = loadDocument();
-            XmlElement reservedEle = doc.CreateElement("DB_Name");
-            XmlAttribute attr1 = doc.CreateAttribute("value");
-            attr1.Value = databaseName;
-            reservedEle.Attributes.Append(attr1);
+            XmlElement dbNameElement = doc.CreateElement("DB_Name");
+            XmlAttribute valueAttribute = doc.CreateAttribute("value");
+            valueAttribute.Value = databaseName;
+            dbNameElement.Attributes.Append(valueAttribute);
             var databaseAccepts = doc.GetElementsByTagName("DB_Names").Item(0);
-            databaseAccepts.AppendChild(reservedEle);
+            databaseAccepts.AppendChild(dbNameElement);
             doc.Save(getPath());
         }
 
@@ -124,8 +124,8 @@ namespace BusinessObjects.service
             bool existe = doc.GetElementsByTagName("DB_Names").Count > 0;
             if (!existe)
             {
-                XmlElement reservedEle = doc.CreateElement("DB_Names");
-                doc.DocumentElement.AppendChild(reservedEle);
+                XmlElement dbNamesElement = doc.CreateElement("DB_Names");
+                doc.DocumentElement.AppendChild(dbNamesElement);
                 doc.Save(getPath());
                 return 0;
             }
