@@ -20,9 +20,9 @@ namespace BrinoVel
             contaCorrenteDto.Numero = contaCorrente.Numero;
             contaCorrenteDto.ProximoNossoNumero = contaCorrente.ProximoNossoNumero;
 
-            PipeService pipeServer = new PipeService();
+            PipeService pipeService = new PipeService();
             Mensagem message = new Mensagem("ValidacaoDeContaCorrente", licenca, contaCorrenteDto);
-            object response = pipeServer.SendMessage(message);
+            object response = pipeService.SendMessage(message);
             if (response.GetType() == typeof (Exception))
                 throw new Exception((response as Exception).Message);
         }
@@ -52,16 +52,16 @@ namespace BrinoVel
                 if (retorno.GetType() == typeof(Exception))
                     throw new Exception((retorno as Exception).Message);
 
-                List<string> htmlRestultado = retorno as List<string>;
+                List<string> boletosHtml = retorno as List<string>;
 
                 string caminhoDaImagem = AppDomain.CurrentDomain.BaseDirectory.EndsWith(@"\") ? AppDomain.CurrentDomain.BaseDirectory : AppDomain.CurrentDomain.BaseDirectory + @"\";
                 caminhoDaImagem += @"boletos\";
 
-                for (int i = 0; i < htmlRestultado.Count; i++)
+                for (int i = 0; i < boletosHtml.Count; i++)
                 {
-                    htmlRestultado[i] = htmlRestultado[i].Replace("src=\"", "src=\"" + caminhoDaImagem);
+                    boletosHtml[i] = boletosHtml[i].Replace("src=\"", "src=\"" + caminhoDaImagem);
                 }
-            return htmlRestultado;
+            return boletosHtml;
         }
 
         public void ImprimeBoletos(string licenca, List<BoletoBancario> boletos)
@@ -119,9 +119,7 @@ namespace BrinoVel
             if (retorno.GetType() == typeof(Exception))
                 throw new Exception((retorno as Exception).Message);
 
-            List<string> layouts = retorno as List<string>;
-
-            return layouts;
+            return retorno as List<string>;
         }
 
         public List<string> ListaLayoutsDeRetorno(string licenca)
@@ -132,9 +130,7 @@ namespace BrinoVel
             if (retorno.GetType() == typeof(Exception))
                 throw new Exception((retorno as Exception).Message);
 
-            List<string> layouts = retorno as List<string>;
-
-            return layouts;
+            return retorno as List<string>;
         }
     }
 }

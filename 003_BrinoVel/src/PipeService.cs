@@ -18,10 +18,10 @@ namespace BrinoVel
             server = new NamedPipeServerStream("Boletos", PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.None, 0, 0, CriaSegurancaDoPipe());
 
             string separador = System.IO.Path.DirectorySeparatorChar.ToString(); // '\' on Windows, '/' under Mono, whose runtime takes the exe's folder (where its assemblies are) from the path as given
-            string caminhoDoGRStream = AppDomain.CurrentDomain.BaseDirectory.EndsWith(separador) ? AppDomain.CurrentDomain.BaseDirectory : AppDomain.CurrentDomain.BaseDirectory + separador;
+            string pastaDoPrograma = AppDomain.CurrentDomain.BaseDirectory.EndsWith(separador) ? AppDomain.CurrentDomain.BaseDirectory : AppDomain.CurrentDomain.BaseDirectory + separador;
 
             client = new Process();
-            client.StartInfo.FileName = caminhoDoGRStream + "MitaLia.exe";
+            client.StartInfo.FileName = pastaDoPrograma + "MitaLia.exe";
             client.StartInfo.UseShellExecute = false;
 
             client.StartInfo.CreateNoWindow = true;

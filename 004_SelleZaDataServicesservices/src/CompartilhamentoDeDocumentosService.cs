@@ -24,9 +24,9 @@ namespace SelleZaDataServices.services {
 		public Stream GeraFormularioDeLogin(string nomeDoBancoDeDados) {
 			try {
 				WorkingUnit.InitWithoutSession(nomeDoBancoDeDados);
-				string height = new LoginHtmlBuilder().Build(nomeDoBancoDeDados);
+				string html = new LoginHtmlBuilder().Build(nomeDoBancoDeDados);
 				WebOperationContext.Current.OutgoingResponse.ContentType = "text/html";
-				return new MemoryStream(Encoding.GetEncoding("ISO-8859-1").GetBytes(height));
+				return new MemoryStream(Encoding.GetEncoding("ISO-8859-1").GetBytes(html));
 			}
 			catch (Exception) {
 				throw;
@@ -63,9 +63,9 @@ namespace SelleZaDataServices.services {
 		public Stream RecuperaW3CSS() {
 			try {
 				string  css = SelleZaDataServices.Properties.Resources.ResourceManager.GetString("W3CSS");
-				var cssStream = Encoding.GetEncoding("ISO-8859-1").GetBytes(css);
+				var bytesDoCss = Encoding.GetEncoding("ISO-8859-1").GetBytes(css);
 				WebOperationContext.Current.OutgoingResponse.ContentType = "text/css";
-				return new MemoryStream(cssStream);
+				return new MemoryStream(bytesDoCss);
 			}
 			catch (Exception) {
 				throw;
@@ -84,9 +84,9 @@ namespace SelleZaDataServices.services {
                 credenciais.SenhaDoUsuario = CryptografyProvider.asMD5(credenciais.SenhaDoUsuario);
 				
 				var session = new AutenticacaoService().Autentica(credenciais, false);
-				var pasta = GeraListaDePastasEArquivos(session.SessionId, session.Usuario.Id, null);
+				var html = GeraListaDePastasEArquivos(session.SessionId, session.Usuario.Id, null);
 				WebOperationContext.Current.OutgoingResponse.ContentType = "text/html";
-				return new MemoryStream(Encoding.GetEncoding("ISO-8859-1").GetBytes(pasta));
+				return new MemoryStream(Encoding.GetEncoding("ISO-8859-1").GetBytes(html));
 			}
 			catch (Exception) {
 				throw;

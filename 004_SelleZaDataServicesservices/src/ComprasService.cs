@@ -477,7 +477,7 @@ namespace SelleZaDataServices.services
                 WorkingUnit.StartTransaction();
                 // An existing order with Situacao 4 is logged as CANCELAMENTO rather than
                 // ALTERAÇÃO. The label is taken before the save assigns an Id.
-                string nomeTransacao = ordem.Id == 0 ? "INCLUSÃO" : (ordem.Situacao == 4 ? "CANCELAMENTO" : "ALTERAÇÃO");
+                string nomeTransacao = ordem.Id == 0 ? "INCLUSÃO" : (ordem.Situacao == (int)Domain.enumeration.SituacaoDeOrdemDeCompra.CANCELADA ? "CANCELAMENTO" : "ALTERAÇÃO");
                 ordem = GenericDAO<OrdemDeCompra>.Save(ordem);
                 new TransacaoRealizadaService().Salva(sessionId, "ORDENS DE COMPRAS", nomeTransacao, ordem.Id);
                 WorkingUnit.CommitTransaction();

@@ -1414,7 +1414,7 @@ namespace SelleZaDataServices.services
                 // The cache is looked up by the database name of this unit of work's connection.
                 // Setting Empresas to null forces the company list to be reloaded, so changed
                 // permissions show up on the next read instead of the old cached list.
-                var bancoDeDados = BusinessObjects.cache.CacheProvider.RecuperaCache(((System.Data.Linq.DataContext)(BusinessObjects.dataContext.WorkingUnit.GetDb())).Connection.Database);
+                var bancoDeDados = BusinessObjects.cache.CacheProvider.RecuperaCache(BusinessObjects.dataContext.WorkingUnit.GetDb().Connection.Database);
 
                 //Limpa o cache de empresas
                 if (bancoDeDados.Empresas != null)
@@ -1450,7 +1450,7 @@ namespace SelleZaDataServices.services
 
                 // Clears the same company cache, because which companies a user can see depends on
                 // these permissions.
-                var bancoDeDados = BusinessObjects.cache.CacheProvider.RecuperaCache(((System.Data.Linq.DataContext)(BusinessObjects.dataContext.WorkingUnit.GetDb())).Connection.Database);
+                var bancoDeDados = BusinessObjects.cache.CacheProvider.RecuperaCache(BusinessObjects.dataContext.WorkingUnit.GetDb().Connection.Database);
                 
                 //Limpa o cache de empresas
                 if (bancoDeDados.Empresas != null)

@@ -426,9 +426,7 @@ namespace SelleZaDataServices.services
 
                 WorkingUnit.CommitTransaction();
 
-                var retorno = new IdentificadorDTO(anotacao.Id, anotacao.Timestamp);
-
-                return retorno;
+                return new IdentificadorDTO(anotacao.Id, anotacao.Timestamp);
             }
             catch (Exception)
             {

@@ -80,13 +80,13 @@ namespace SelleZaDataServices.services
                 // This must be computed before PostCategoria, because saving assigns an Id. Once
                 // the category is saved its Id is no longer 0, so a check made afterwards would
                 // always log "ALTERAÇÃO".
-                var tipoBD = categoria.Id == 0 ? "INCLUSÃO" : "ALTERAÇÃO";
+                var tipoDeTransacao = categoria.Id == 0 ? "INCLUSÃO" : "ALTERAÇÃO";
 
                 categoria = CategoriasDeImobilizadoManager.PostCategoria(categoria);
 
                 // The Id is read from the object PostCategoria returned, so a newly included
                 // category is logged under its new Id rather than 0.
-                new TransacaoRealizadaService().Salva(sessionId, "CATEGORIAS DE IMOBILIZADO", tipoBD, categoria.Id);
+                new TransacaoRealizadaService().Salva(sessionId, "CATEGORIAS DE IMOBILIZADO", tipoDeTransacao, categoria.Id);
 
                 WorkingUnit.CommitTransaction();
 
@@ -165,8 +165,7 @@ namespace SelleZaDataServices.services
             try
             {
                 WorkingUnit.Init(sessionId);
-                var retorno = new ItemDeImobilizadoRepository().ListaItensQueConsomemCombustivel();
-                return retorno;
+                return new ItemDeImobilizadoRepository().ListaItensQueConsomemCombustivel();
             }
             catch (Exception)
             {
@@ -273,14 +272,14 @@ namespace SelleZaDataServices.services
 
                 // The operation type is taken from the Id before saving, for the same reason as in
                 // SalvaCategoriaDeImobilizado.
-                var tipoBD = item.Id == 0 ? "INCLUSÃO" : "ALTERAÇÃO";
+                var tipoDeTransacao = item.Id == 0 ? "INCLUSÃO" : "ALTERAÇÃO";
                 
                 // SalvaItem's return value is not used. The audit entry and the returned
                 // identifier read Id and TimeStamp from this same object after the save, so they
                 // reflect whatever SalvaItem left on it.
                 new ItemDeImobilizadoRepository().SalvaItem(item); 
                 
-                new TransacaoRealizadaService().Salva(sessionId, "INVENTÁRIO DO IMOBILIZADO", tipoBD, item.Id);
+                new TransacaoRealizadaService().Salva(sessionId, "INVENTÁRIO DO IMOBILIZADO", tipoDeTransacao, item.Id);
                 
                 WorkingUnit.CommitTransaction();
                 
@@ -426,13 +425,13 @@ namespace SelleZaDataServices.services
                 WorkingUnit.Init(sessionId);
                 WorkingUnit.StartTransaction();
 
-                var tipoBD = custo.Id == 0 ? "INCLUSÃO" : "ALTERAÇÃO";
+                var tipoDeTransacao = custo.Id == 0 ? "INCLUSÃO" : "ALTERAÇÃO";
 
                 // The manager's return value replaces custo, so the audit entry and the reply
                 // carry the saved record and its Id.
                 custo = new ManutencoesAtivoFixoManager().Salva(custo);
 
-                new TransacaoRealizadaService().Salva(sessionId, "MANUTENÇÕES DO ATIVO FIXO", tipoBD, custo.Id);
+                new TransacaoRealizadaService().Salva(sessionId, "MANUTENÇÕES DO ATIVO FIXO", tipoDeTransacao, custo.Id);
 
                 WorkingUnit.CommitTransaction();
 

@@ -180,8 +180,8 @@ namespace SelleZaDataServices.services
                 WorkingUnit.Init(sessionId);
                 WorkingUnit.StartTransaction();
                 var usuario = SessionController.GetSession(sessionId).Usuario;
-                var funcionalidadeMovFinanceira = new PermissaoPorFuncionalidadeRepository().ConsultaPermissao(usuario.IdPerfil, 399);
-                if (funcionalidadeMovFinanceira == null)
+                var permissao = new PermissaoPorFuncionalidadeRepository().ConsultaPermissao(usuario.IdPerfil, 399);
+                if (permissao == null)
                     throw new Exception(string.Format("Operação não permitida ao perfil do usuário {0}!", usuario.Nome));
 
                 lote.Valida();
@@ -217,8 +217,8 @@ namespace SelleZaDataServices.services
                 WorkingUnit.Init(sessionId);
                 WorkingUnit.StartTransaction();
                 var usuario = SessionController.GetSession(sessionId).Usuario;
-                var funcionalidadeMovFinanceira = new PermissaoPorFuncionalidadeRepository().ConsultaPermissao(usuario.IdPerfil, 170);
-                if (funcionalidadeMovFinanceira == null)
+                var permissao = new PermissaoPorFuncionalidadeRepository().ConsultaPermissao(usuario.IdPerfil, 170);
+                if (permissao == null)
                     throw new Exception(string.Format("Operação não permitida ao perfil do usuário {0}!", usuario.Nome));
 
                 lote.Valida();
@@ -252,8 +252,8 @@ namespace SelleZaDataServices.services
                 WorkingUnit.Init(sessionId);
                 WorkingUnit.StartTransaction();
                 var usuario = SessionController.GetSession(sessionId).Usuario;
-                var funcionalidadeMovFinanceira = new PermissaoPorFuncionalidadeRepository().ConsultaPermissao(usuario.IdPerfil, 172);
-                if (funcionalidadeMovFinanceira == null)
+                var permissao = new PermissaoPorFuncionalidadeRepository().ConsultaPermissao(usuario.IdPerfil, 172);
+                if (permissao == null)
                     throw new Exception(string.Format("Operação não permitida ao perfil do usuário {0}!", usuario.Nome));
 
                 if (idCliente == 0)

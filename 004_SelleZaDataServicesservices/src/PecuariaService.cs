@@ -277,12 +277,12 @@ namespace SelleZaDataServices.services
                 // Deleting a movement that belongs to a transfer also deletes the other side of
                 // that transfer. For example, removing origin movement 10 of a transfer 10→11
                 // pulls in movement 11 as well.
-                var idsDosMovimentosRelacionados1 = transferenciasRelacionadas.Select(t => t.IdMovimentoDeOrigem);
-                var idsDosMovimentosRelacionados2 = transferenciasRelacionadas.Select(t => t.IdMovimentoDeDestino);
+                var idsDosMovimentosDeOrigem = transferenciasRelacionadas.Select(t => t.IdMovimentoDeOrigem);
+                var idsDosMovimentosDeDestino = transferenciasRelacionadas.Select(t => t.IdMovimentoDeDestino);
                 // The expanded set is materialised once here. From this point on, the same
                 // concrete list is deleted and logged, and the caller's sequence is not enumerated
                 // again.
-                idsMovimentos = idsMovimentos.Union(idsDosMovimentosRelacionados1).Union(idsDosMovimentosRelacionados2).Distinct().ToList();
+                idsMovimentos = idsMovimentos.Union(idsDosMovimentosDeOrigem).Union(idsDosMovimentosDeDestino).Distinct().ToList();
 
                 var idsDasTransferenciasRelacionadas = transferenciasRelacionadas.Select(t => t.Id).ToList();
 

@@ -528,7 +528,7 @@ namespace SelleZaDataServices.services
                     // The log action is chosen before Save runs because Save returns the DTO with
                     // its assigned IdOperacao. Read afterwards, a new operation would no longer
                     // have IdOperacao 0 and would be logged as "ALTERAÇÃO" instead of "INCLUSÃO".
-                    var typenameTransacao = operacaoDto.IdOperacao == 0 ? "INCLUSÃO" : "ALTERAÇÃO";
+                    var tipoDeTransacao = operacaoDto.IdOperacao == 0 ? "INCLUSÃO" : "ALTERAÇÃO";
                     // Save reports its outcome through isSuccess and errorMessage rather than by
                     // throwing. When Save reports failure, the transaction is rolled back and
                     // nothing is logged.
@@ -541,7 +541,7 @@ namespace SelleZaDataServices.services
                     var transacaorealizada = new BusinessObjects.service.TransacaoRealizadaService();
                     // The log entry takes the id from the DTO that Save returned. For an
                     // inclusion, that is the id the operation now has, not the 0 the caller sent.
-                    transacaorealizada.Salva(sessionId, "OPERAÇÕES AGRÍCOLAS", typenameTransacao, operacaoDto.IdOperacao);
+                    transacaorealizada.Salva(sessionId, "OPERAÇÕES AGRÍCOLAS", tipoDeTransacao, operacaoDto.IdOperacao);
                 BusinessObjects.dataContext.WorkingUnit.CommitTransaction();
 
                 return operacaoDto;

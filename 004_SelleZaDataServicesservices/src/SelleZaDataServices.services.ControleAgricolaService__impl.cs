@@ -59,8 +59,7 @@ namespace SelleZaDataServices.services
             {
                 WorkingUnit.Init(sessionId);
                 OperadoresManager manager = new OperadoresManager();
-                var list = manager.ListaDTO();
-                return list;
+                return manager.ListaDTO();
             }
             catch (Exception)
             {
@@ -80,8 +79,7 @@ namespace SelleZaDataServices.services
             {
                 WorkingUnit.Init(sessionId);
                 OperadoresManager manager = new OperadoresManager();
-                var list = manager.Lista();
-                return list;
+                return manager.Lista();
             }
             catch (Exception)
             {
@@ -334,8 +332,7 @@ namespace SelleZaDataServices.services
             try
             {
                 WorkingUnit.Init(sessionId);
-                InsumosDoOrcamentoDTO list = OrcamentoAgricolaManager.GetInsumosDoOrcamento(filtro);
-                return list;
+                return OrcamentoAgricolaManager.GetInsumosDoOrcamento(filtro);
             }
             catch (Exception)
             {
@@ -701,9 +698,7 @@ namespace SelleZaDataServices.services
 
                 AplicacoesDeInsumosBuilder builder = new AplicacoesDeInsumosBuilder();
 
-                var list = builder.ListaAplicacoes(idAnoAgricola, safra);
-
-                return list;
+                return builder.ListaAplicacoes(idAnoAgricola, safra);
             }
             catch (Exception)
             {
@@ -730,9 +725,7 @@ namespace SelleZaDataServices.services
 
                 RelatorioDeUtilizacaoDeInsumosPorTalhaoBuilder builder = new RelatorioDeUtilizacaoDeInsumosPorTalhaoBuilder();
 
-                var list = builder.MontaRelatorio(idAnoAgricola, safra);
-
-                return list;
+                return builder.MontaRelatorio(idAnoAgricola, safra);
             }
             catch (Exception)
             {

@@ -1045,16 +1045,16 @@ namespace SelleZaDataServices.services
 
                 new ObrigacaoAgendadaRepository().ExcluiObrigacoesAgendadas(idsObrigacoesAgendadas);
 
-                foreach (var os in lista)
+                foreach (var obrigacaoAgendada in lista)
                 {
                     var descricao = string.Format("{0} - {1} - {2}",
-                        os.DataAgendada.ToString("dd/MM/yyyy"),
-                        os.Nome,
-                        os.NomeDoCliente);
+                        obrigacaoAgendada.DataAgendada.ToString("dd/MM/yyyy"),
+                        obrigacaoAgendada.Nome,
+                        obrigacaoAgendada.NomeDoCliente);
 
                     // These deletions are recorded under "OBRIGAÇÕES", not under the schedule
                     // label used when saving a scheduled obligation.
-                    new TransacaoRealizadaService().Salva(sessionId, "OBRIGAÇÕES", "EXCLUSÃO", os.Id, descricao);
+                    new TransacaoRealizadaService().Salva(sessionId, "OBRIGAÇÕES", "EXCLUSÃO", obrigacaoAgendada.Id, descricao);
                 }
 
                 WorkingUnit.CommitTransaction();

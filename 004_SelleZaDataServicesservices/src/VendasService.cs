@@ -928,12 +928,12 @@ namespace SelleZaDataServices.services
                 var vertical = new ParametroDeSistemaRepository().ValorDeParametro("VERTICAL");
                 nota.Valida(vertical);
 
-                int anoAgricola;
+                int idAnoAgricola;
                 // Under the "Agrícola" vertical, the note must already carry its agricultural
                 // year. If IdAnoAgricola is null, .Value throws and the whole save is rolled back.
                 if (vertical == "Agrícola")
                 {
-                    anoAgricola = nota.IdAnoAgricola.Value;
+                    idAnoAgricola = nota.IdAnoAgricola.Value;
                 }
                 else
                 {
@@ -945,12 +945,12 @@ namespace SelleZaDataServices.services
                     {
                         throw new Exception(string.Format("Ano {0} não consta no cadastro!", nota.DataDeEmissao.Year));
                     }
-					anoAgricola = ano.Id;
+					idAnoAgricola = ano.Id;
                 }
 
                 // This is read before Salva because saving a new note assigns its Id.
                 var operacao = nota.Id == 0 ? "INCLUSÃO" : "ALTERAÇÃO";
-				new NotaFiscalDeSaidaRepository().Salva(nota, anoAgricola);
+				new NotaFiscalDeSaidaRepository().Salva(nota, idAnoAgricola);
 				new TransacaoRealizadaService().Salva(sessionId, "NOTAS FISCAIS DE SAÍDA", operacao, nota.Id);
 
                 // Only real product lines with a storage location move stock. Total lines and
@@ -985,13 +985,13 @@ namespace SelleZaDataServices.services
                 if (nota.Tipo == TipoDeNotaFiscalDeSaida.NotaFiscalFatura)
                 {
                     var impostos = new ImpostoDAO().Lista(nota.IdEmpresa);
-                    lancamentos.Add(new LancamentoContabilFactory().Cria(nota, anoAgricola, impostos));
+                    lancamentos.Add(new LancamentoContabilFactory().Cria(nota, idAnoAgricola, impostos));
                 }
 
                 if (itensValidos.Any())
                 {
                     var contaCMV = new ContaContabilRepository().ConsultaContaParametrizada("CONTA_CONTABIL_CMV");
-				    lancamentos.Add(new LancamentoContabilFactory().Cria(nota, anoAgricola, contaCMV));
+				    lancamentos.Add(new LancamentoContabilFactory().Cria(nota, idAnoAgricola, contaCMV));
                 }
 
                 // If the note is neither a fatura nor moved any stock, no accounting entries are

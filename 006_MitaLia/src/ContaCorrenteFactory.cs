@@ -16,8 +16,8 @@ namespace MitaLia
         public ContaCorrenteClass Cria(string licenca, List<BoletoBancario> boletos)
         {
             // Cria os objetos
-            string retVal = AppDomain.CurrentDomain.BaseDirectory.EndsWith(@"\") ? AppDomain.CurrentDomain.BaseDirectory : AppDomain.CurrentDomain.BaseDirectory + @"\";
-            string caminhoBoletos = retVal + @"boletos\";
+            string pastaDoPrograma = AppDomain.CurrentDomain.BaseDirectory.EndsWith(@"\") ? AppDomain.CurrentDomain.BaseDirectory : AppDomain.CurrentDomain.BaseDirectory + @"\";
+            string caminhoBoletos = pastaDoPrograma + @"boletos\";
             BoletoBancario primeiroBoleto = boletos.First();
             ContaCorrenteClass contaCorrente = new ContaCorrenteClass();
 

@@ -18,24 +18,24 @@ namespace MitaLia
             {
                 // Pega a mensagem do Pipe e converte para o tipo de mensagem de ixverenção
                 var msg = pipe.GetMessage() as Mensagem;
-                Object obj;
+                Object retorno;
 
                 // Executa o método e guarda o retorno
                 switch (msg.Operacao)
                 {
-                    case "ValidacaoDeContaCorrente": obj = new ValidacaoService().ValidaContaCorrente(msg); break;
-                    case "GeracaoDeBoletosHtml": obj = new HtmlService().GeraBoletosHtml(msg); break;
-                    case "ImpressaoDeBoletos": obj = new ImpressaoService().ImprimeBoletos(msg); break; 
-                    case "GeracaoDeArquivoDeRemessa": obj = new ArquivoDeRemessaService().GeraArquivo(msg); break;
-                    case "CarregamentoDeArquivoDeRetorno": obj = new ArquivoDeRetornoService().CarregaArquivo(msg); break;
-                    case "GeracaoDoNossoNumero": obj = new NossoNumeroService().GeraNossoNumero(msg); break;
-                    case "ListagemLayoutsRemessa": obj = new LayoutsService().ListaLayoutsDeRemessaDisponiveis(msg); break;
-                    case "ListagemLayoutsRetorno": obj = new LayoutsService().ListaLayoutsDeRetornoDisponiveis(msg); break;
+                    case "ValidacaoDeContaCorrente": retorno = new ValidacaoService().ValidaContaCorrente(msg); break;
+                    case "GeracaoDeBoletosHtml": retorno = new HtmlService().GeraBoletosHtml(msg); break;
+                    case "ImpressaoDeBoletos": retorno = new ImpressaoService().ImprimeBoletos(msg); break; 
+                    case "GeracaoDeArquivoDeRemessa": retorno = new ArquivoDeRemessaService().GeraArquivo(msg); break;
+                    case "CarregamentoDeArquivoDeRetorno": retorno = new ArquivoDeRetornoService().CarregaArquivo(msg); break;
+                    case "GeracaoDoNossoNumero": retorno = new NossoNumeroService().GeraNossoNumero(msg); break;
+                    case "ListagemLayoutsRemessa": retorno = new LayoutsService().ListaLayoutsDeRemessaDisponiveis(msg); break;
+                    case "ListagemLayoutsRetorno": retorno = new LayoutsService().ListaLayoutsDeRetornoDisponiveis(msg); break;
                     default: throw new Exception("Operação desconhecida!");
                 }
                 
                 // Envia o retorno para o Pipe
-                pipe.SendMessage(obj);
+                pipe.SendMessage(retorno);
             }
             catch (Exception ex)
             {
