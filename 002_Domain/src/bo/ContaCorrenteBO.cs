@@ -575,20 +575,14 @@ namespace Domain.bo
             if (DiaDeVencimento == null || DiaDeVencimento == 0)
                 return dataBase;
 
-            // Caps the due day at the day UltimoDiaDoMes gives for the base month, so a due day of
-            // 31 can fall on a shorter month's last day.
-            var ultimoDiaDoMes = dataBase.Month.UltimoDiaDoMes(dataBase.Year).Day;
-            var diaDoVencimento = DiaDeVencimento > ultimoDiaDoMes ? ultimoDiaDoMes : DiaDeVencimento.Value;
             // The new date is at midnight. A dataBase with a time of day on the due day itself
             // therefore counts as later and rolls to the next month.
-            var sugestao = new DateTime(dataBase.Year, dataBase.Month, diaDoVencimento);
+            var sugestao = noDiaDeVencimento(dataBase);
             if (sugestao < dataBase)
             {
                 // The due day is capped again against the next month, so a day capped to 28 goes
                 // back to 31 when the next month has 31 days.
-                var proximoMes = sugestao.AddMonths(1);
-                var ultimoDiaDoProximoMes = proximoMes.Month.UltimoDiaDoMes(proximoMes.Year).Day;
-                sugestao = new DateTime(proximoMes.Year, proximoMes.Month, DiaDeVencimento > ultimoDiaDoProximoMes ? ultimoDiaDoProximoMes : DiaDeVencimento.Value);
+                sugestao = noDiaDeVencimento(sugestao.AddMonths(1));
             }
 
             // Example: base on the 8th, due day 10, grace 5. The suggestion is the 10th, 2 days
@@ -596,12 +590,21 @@ namespace Domain.bo
             var dias = dataBase.DiferencaEmDias(sugestao);
             if (dias < diasDeCarencia)
             {
-                var proximoMes = sugestao.AddMonths(1);
-                var ultimoDiaDoProximoMes = proximoMes.Month.UltimoDiaDoMes(proximoMes.Year).Day;
-                return new DateTime(proximoMes.Year, proximoMes.Month, DiaDeVencimento > ultimoDiaDoProximoMes ? ultimoDiaDoProximoMes : DiaDeVencimento.Value);
+                return noDiaDeVencimento(sugestao.AddMonths(1));
             }
 
             return sugestao;
+        }
+
+        /// <summary>
+        /// The date on DiaDeVencimento in the month of mes. The due day is capped at the day
+        /// UltimoDiaDoMes gives for that month, so a due day of 31 can fall on a shorter month's
+        /// last day.
+        /// </summary>
+        private DateTime noDiaDeVencimento(DateTime mes)
+        {
+            var ultimoDiaDoMes = mes.Month.UltimoDiaDoMes(mes.Year).Day;
+            return new DateTime(mes.Year, mes.Month, DiaDeVencimento > ultimoDiaDoMes ? ultimoDiaDoMes : DiaDeVencimento.Value);
         }
 
 

@@ -323,10 +323,7 @@ namespace Domain.factory
                         // with this classification line's account and cost centre, or else from the
                         // first debit with that link. It depends on the debit loops above having run
                         // first. If the item has no linked debit, no reversal line is created for it.
-                        var itemOriginal = lancamento.Partidas.FirstOrDefault(p => 
-                            p.ValorDebito != null && p.IdVinculo == itemDeNota.Id &&
-                            p.IdContaContabil == itemClassificacao.IdContaContabil && p.IdCentroDeCustos == itemClassificacao.IdCentroDeCustos)
-                            ?? lancamento.Partidas.FirstOrDefault(p => p.ValorDebito != null && p.IdVinculo == itemDeNota.Id);
+                        var itemOriginal = DebitoDoItem(lancamento, itemDeNota, itemClassificacao);
                         if (itemOriginal != null)
                         {
                             var novoItem = new LancamentoContabilBO.Partida();
@@ -365,10 +362,7 @@ namespace Domain.factory
 
                     foreach (var itemClassificacao in itemDeNota.ClassificacaoContabil.Itens)
                     {
-                        var itemOriginal = lancamento.Partidas.FirstOrDefault(p =>
-                            p.ValorDebito != null && p.IdVinculo == itemDeNota.Id &&
-                            p.IdContaContabil == itemClassificacao.IdContaContabil && p.IdCentroDeCustos == itemClassificacao.IdCentroDeCustos)
-                            ?? lancamento.Partidas.FirstOrDefault(p => p.ValorDebito != null && p.IdVinculo == itemDeNota.Id);
+                        var itemOriginal = DebitoDoItem(lancamento, itemDeNota, itemClassificacao);
                         if (itemOriginal != null)
                         {
                             var novoItem = new LancamentoContabilBO.Partida();
@@ -404,10 +398,7 @@ namespace Domain.factory
 
                     foreach (var itemClassificacao in itemDeNota.ClassificacaoContabil.Itens)
                     {
-                        var itemOriginal = lancamento.Partidas.FirstOrDefault(p =>
-                            p.ValorDebito != null && p.IdVinculo == itemDeNota.Id &&
-                            p.IdContaContabil == itemClassificacao.IdContaContabil && p.IdCentroDeCustos == itemClassificacao.IdCentroDeCustos)
-                            ?? lancamento.Partidas.FirstOrDefault(p => p.ValorDebito != null && p.IdVinculo == itemDeNota.Id);
+                        var itemOriginal = DebitoDoItem(lancamento, itemDeNota, itemClassificacao);
                         if (itemOriginal != null)
                         {
                             var novoItem = new LancamentoContabilBO.Partida();
@@ -481,6 +472,19 @@ namespace Domain.factory
             // The entry total counts debits only. Credit lines never change it, so every debit
             // added above is reflected here and no credit is.
             lancamento.Valor = lancamento.Partidas.Where(l => l.ValorDebito.HasValue).Select(l => l.ValorDebito.Value).Sum();
+        }
+
+        /// <summary>
+        /// The first debit posted with the note item's Id as link and with the classification
+        /// line's account and cost centre, or else the first debit with that link; null when the
+        /// item has no linked debit.
+        /// </summary>
+        private static LancamentoContabilBO.Partida DebitoDoItem(LancamentoContabilBO lancamento, NotaFiscalDeFornecedorBO.Item itemDeNota, ClassificacaoContabilBO.Item itemClassificacao)
+        {
+            return lancamento.Partidas.FirstOrDefault(p =>
+                    p.ValorDebito != null && p.IdVinculo == itemDeNota.Id &&
+                    p.IdContaContabil == itemClassificacao.IdContaContabil && p.IdCentroDeCustos == itemClassificacao.IdCentroDeCustos)
+                ?? lancamento.Partidas.FirstOrDefault(p => p.ValorDebito != null && p.IdVinculo == itemDeNota.Id);
         }
 
         private static void CreditaDebitoDoItem(LancamentoContabilBO lancamento, NotaFiscalDeFornecedorBO.Item itemDeNota, decimal valor, string historico)
