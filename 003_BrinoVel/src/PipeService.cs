@@ -46,7 +46,7 @@ namespace BrinoVel
         {
             server.WaitForConnection();
 
-            var formatter = new BinaryFormatter();
+            var formatter = new BinaryFormatter { Binder = new TiposDaMensagem() };
             formatter.Serialize(server, message);
 
             object retorno = formatter.Deserialize(server);

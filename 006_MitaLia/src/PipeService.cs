@@ -1,5 +1,6 @@
 using System.IO.Pipes;
 using System.Runtime.Serialization.Formatters.Binary;
+using BrinoVel;
 
 namespace MitaLia
 {
@@ -20,7 +21,7 @@ namespace MitaLia
         /// <returns> A mensagem transferida pelo pipe</returns>
         public object GetMessage()
         {
-            var formatter = new BinaryFormatter();
+            var formatter = new BinaryFormatter { Binder = new TiposDaMensagem() };
             return formatter.Deserialize(client);
         }
 
