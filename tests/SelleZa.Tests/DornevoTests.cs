@@ -423,6 +423,11 @@ namespace SelleZa.Tests
             Assert.Contains("Cnpj do fornecedor", excecao.Descricao);
             // the order itself is billed all the same
             Assert.Single(Faturaveis("Ordem de serviço", os));
+
+            // once the quote is gone, reprocessing skips it and its exception stays
+            HostFixture.NoBancoComTransacao(db => { var orcamentos = db.GetTable<OrcamentoDORNEVOEntity>(); orcamentos.DeleteOnSubmit(orcamentos.Single(o => o.Id == orcamento.Id)); db.SubmitChanges(); return 0; });
+            servico.ReprocessaExcecoesDORNEVO(host.SessionId, new[] { excecao.Id });
+            Assert.Contains(servico.ListaExcecoesDORNEVO(host.SessionId), e => e.Id == excecao.Id);
         }
     }
 }

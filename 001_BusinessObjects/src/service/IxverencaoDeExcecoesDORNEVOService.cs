@@ -99,8 +99,10 @@ namespace BusinessObjects.service
                 var orcamento = new OrdemDeServicoDORNEVORepository()
                     .ConsultaOrcamento(excecao.IdObjeto);
 
-                // ConsultaOrcamento's result is dereferenced without a null check, so a budget
-                // that no longer exists stops the whole retry before anything is saved.
+                // A budget that no longer exists is skipped like a missing order; its exception
+                // stays stored unchanged.
+                if (orcamento == null) continue;
+
                 var ordemDeServico = new OrdemDeServicoDORNEVORepository()
                     .ConsultaOrdem(orcamento.IdOrdem);
 
