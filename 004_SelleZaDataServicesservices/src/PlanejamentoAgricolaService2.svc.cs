@@ -424,10 +424,16 @@ namespace SelleZaDataServices.services
             try
             {
                 BusinessObjects.dataContext.WorkingUnit.Init(sessionId);
-                // This call opens no transaction, so nothing is rolled back here when Copia fails.
-                // Its result and errorMessage go straight back to the caller, and an exception
-                // passes up after FinalizeWork runs.
-                return BusinessObjects.manager.OrcamentoAgricolaManager.Copia(idUsuario, idVersao, out errorMessage);
+                BusinessObjects.dataContext.WorkingUnit.StartTransaction();
+                // Copia deletes the year's operational version before copying, so a failed copy is
+                // rolled back whole. Its result and errorMessage go straight back to the caller.
+                if (!BusinessObjects.manager.OrcamentoAgricolaManager.Copia(idUsuario, idVersao, out errorMessage))
+                {
+                    BusinessObjects.dataContext.WorkingUnit.RollbackTransaction();
+                    return false;
+                }
+                BusinessObjects.dataContext.WorkingUnit.CommitTransaction();
+                return true;
             }
             finally
             {

@@ -136,8 +136,8 @@ namespace BusinessObjects.manager
             {
                 VersaoDeOrcamentoAgricola versaoOrigem = GenericDAO<VersaoDeOrcamentoAgricola>.Get(idVersaoDeOrigem);
                 VersaoDeOrcamentoAgricola versaoExistente = (new VersaoDeOrcamentoAgricolaDAO()).Consulta(versaoOrigem.IdAnoAgricola, "OPERACIONAL");
-                // Deletion happens before the copy. If a later step fails, the year can be left
-                // with no operational version, or with only part of the copy.
+                // Deletion happens before the copy. If a later step fails, the caller's transaction
+                // must be rolled back, or the year is left with no or only part of the copy.
                 if (versaoExistente != null && versaoExistente.Id > 0 && !GenericDAO<VersaoDeOrcamentoAgricola>.Delete(db, versaoExistente))
                 {
                     errorMessage = "Erro ao excluir versão anterior do orçamento.";
