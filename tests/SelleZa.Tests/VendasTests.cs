@@ -267,6 +267,17 @@ namespace SelleZa.Tests
 
             servico.ExcluiFatura(Sid, fatura.Id);
             Assert.Empty(servico.ListaFaturasIdentificadas(Sid, new List<int> { fatura.Id }));
+
+            // a sales invoice of outgoing notes that also holds a debit note is refused for it
+            var padrao = servico.SalvaFaturaPadrao(Sid, new FaturaPadrao { Nome = "FATURA PADRAO " + cenario.NovoNumero(), Situacao = "Ativa", IdContaReceita = 1, IdContaDescontoComercial = 2, Descontos = new System.ComponentModel.BindingList<DescontoEmFaturaPadrao>() });
+            var mista = Assert.ThrowsAny<FaultException>(() => servico.SalvaFatura(Sid, new FaturaBO
+            {
+                TipoDeFatura = "Vendas", DataDeEmissao = DateTime.Today, IdEmpresa = cenario.Empresa.Id, IdCliente = cenario.Cliente.Id, IdFaturaPadrao = padrao.Id,
+                Itens = new System.ComponentModel.BindingList<FaturaBO.Item> { new FaturaBO.Item { TipoDeOrigem = "NF DE SAÍDA", IdOrigem = 1 }, new FaturaBO.Item { TipoDeOrigem = "NOTA DE DÉBITO", IdOrigem = 2 } },
+                Descontos = new System.ComponentModel.BindingList<FaturaBO.Desconto>(),
+                Duplicatas = new System.ComponentModel.BindingList<FaturaBO.Duplicata>()
+            }));
+            Assert.Equal("A fatura deve conter apenas notas fiscais de saída!", mista.Message);
         }
     }
 }

@@ -54,9 +54,9 @@ namespace BusinessObjects.service
             {
                 throw new Exception("Fatura padrão não cadastrada!");
             }
-            // The count check compares against the same list it was built from, so it only holds
-            // when both counts agree; duplicate ids are not caught here.
-            var idsNotasDeSaida = fatura.Itens.Select(f => f.IdOrigem).ToList();
+            // Only outgoing-note items are taken, so an item of any other origin makes the counts
+            // differ; duplicate ids are not caught here.
+            var idsNotasDeSaida = fatura.Itens.Where(f => f.TipoDeOrigem == "NF DE SAÍDA").Select(f => f.IdOrigem).ToList();
             if(idsNotasDeSaida.Count != fatura.Itens.Count)
             {
                 throw new Exception("A fatura deve conter apenas notas fiscais de saída!");
