@@ -343,6 +343,21 @@ namespace SelleZa.Tests
             Assert.Equal(0m, cancelada.ValorPago);
             Assert.Equal(0m, cancelada.ValorPrincipalPago);
             Assert.Empty(servico.ListaContasPagasDaMovimentacao(host.SessionId, idMovimentacao));
+
+            // two suppliers' bills paid in two instalments, not consolidated: each entry is booked to its own payment's supplier
+            var titulos = new[] { titulo, servico.SalvaContaAPagar(host.SessionId, ContaAPagarProvisionada(empresa.Id, NovoFornecedor().Id, 150m)) };
+            var lote = LoteDePagamento(empresa.Id, contaCorrente.Id, titulos[0]);
+            var outro = LoteDePagamento(empresa.Id, contaCorrente.Id, titulos[1]);
+            lote.Pagamentos.Add(outro.Pagamentos[0]);
+            lote.TitulosPagos.Add(outro.TitulosPagos[0]);
+            lote.Parcelamento = new ParcelamentoBO { ValorTotal = 300m, NumeroDeParcelas = 2, Parcelas = new List<ParcelamentoBO.Parcela> { new ParcelamentoBO.Parcela { Numero = 1, Vencimento = DateTime.Today, Valor = 150m }, new ParcelamentoBO.Parcela { Numero = 2, Vencimento = DateTime.Today.AddDays(30), Valor = 150m } } };
+            servico.SalvaPagamentoDeTitulo(host.SessionId, lote);
+            foreach (var t in titulos)
+            {
+                var pagamentos = servico.ConsultaContaAPagar(host.SessionId, t.Id).Pagamentos;
+                Assert.Equal(2, pagamentos.Count);
+                Assert.All(pagamentos, p => Assert.Equal(t.IdFornecedor, host.Cliente<IFinanceiroService3>("FinanceiroService3").ConsultaMovimentacaoFinanceira(host.SessionId, p.IdMovimentacaoFinanceira.Value).IdClienteFornecedor));
+            }
         }
 
         /// <summary>A bill provisioned in the accounts (expense against the supplier), as paying or settling it requires.</summary>

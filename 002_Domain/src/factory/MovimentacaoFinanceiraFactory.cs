@@ -519,10 +519,6 @@ namespace Domain.factory
                     {
                         MovimentacaoFinanceiraBO movimentacao = new MovimentacaoFinanceiraBO(repositorios);
 
-                        // Counted across the whole batch, not per payment, so entries of a single
-                        // payment may still say "FORNECEDORES DIVERSOS".
-                        int qdeFornecedores = lote.Pagamentos.Select(p => p.IdFornecedor).Distinct().Count();
-
                         movimentacao.IdContaCorrente = idContaCorrente;
                         movimentacao.IdEmpresa = movimentacao.ContaCorrente.IdEmpresa;
                         movimentacao.IdAnoAgricola = pagamento.IdAnoAgricola;
@@ -533,11 +529,11 @@ namespace Domain.factory
 
                         movimentacao.Natureza = "SAIDA";
                         movimentacao.Valor = pagParc.ValorParaPagamento;
-                        movimentacao.NomeFavorecido = qdeFornecedores > 1 ? "FORNECEDORES DIVERSOS" : lote.Pagamentos.First().NomeDoFornecedor;
+                        movimentacao.NomeFavorecido = pagamento.NomeDoFornecedor;
                         movimentacao.Origem = "Contas a pagar";
                         movimentacao.Situacao = "N";
 
-                        movimentacao.IdClienteFornecedor = qdeFornecedores > 1 ? 0 : lote.Pagamentos.First().IdFornecedor;
+                        movimentacao.IdClienteFornecedor = pagamento.IdFornecedor;
 
                         movimentacao.PagamentosDeTitulos = new List<PagamentoDeTituloBO>() 
                         { 
