@@ -5,6 +5,7 @@ using System.ServiceModel;
 using Domain.bo;
 using Domain.dto;
 using Domain.entity;
+using Domain.normalizer;
 using Domain.type;
 using SelleZaDataServices.services;
 using Xunit;
@@ -318,6 +319,19 @@ namespace SelleZa.Tests
         {
             var log = servico.ConsultaLogContabil(host.SessionId, new DateTime(2024, 1, 1), new DateTime(2024, 1, 31));
             Assert.NotNull(log.Itens);
+
+            // two accounts of one name in the log: each item gets back its own account's classification
+            var a = host.NovaContaContabil("DEVEDORA");
+            var b = host.NovaContaContabil("DEVEDORA");
+            b.Nome = a.Nome;
+            b = servico.SalvaContaContabil(host.SessionId, b);
+            var idEmpresa = NovaEmpresa().Id;
+            var dia = new DateTime(1990, 1, 1).AddDays(Sorteio.Next(0, 3650));
+            HostFixture.NoBancoComTransacao(db => new[] { a, b }.Select(c => HostFixture.Insere(db, new LogContabilEntity { IdContaContabil = c.Id, IdEmpresa = idEmpresa, DataReferencia = dia, DataCriacao = dia, Natureza = "D", Operacao = "I", Valor = 1m })).ToList());
+            log = servico.ConsultaLogContabil(host.SessionId, dia, dia);
+            log.Denormalize();
+            Assert.Equal(a.Classificacao, Assert.Single(log.Itens, i => i.CodigoReduzido == a.CodigoReduzido).Classificacao);
+            Assert.Equal(b.Classificacao, Assert.Single(log.Itens, i => i.CodigoReduzido == b.CodigoReduzido).Classificacao);
         }
         // ---- IContabilidadeGerencialService2 jobs ----
 

@@ -73,6 +73,9 @@ namespace Domain.dto
             [DataMember(EmitDefaultValue = false, Name = "a")]
             public int OrigemKey { get; set; }
 
+            [DataMember(EmitDefaultValue = false, Name = "b")]
+            public int ClassificacaoKey { get; set; }
+
             [DataMember(EmitDefaultValue = false, Name = "E")]
             public int CodigoReduzido { get; set; }
 

@@ -14,9 +14,7 @@ namespace Domain.normalizer
         {
             var normalizer = new Normalizer<LogContabilDTO.Item>(log.Itens);
 
-            // Both calls write IdContaContabil. The second pass renumbers by account name, so the
-            // keys stored by the classification pass are lost.
-            log.Classificacoes = normalizer.Normalize("Classificacao", "IdContaContabil");
+            log.Classificacoes = normalizer.Normalize("Classificacao", "ClassificacaoKey");
             log.NomesDeContas = normalizer.Normalize("NomeDaConta", "IdContaContabil");
             log.Empresas = normalizer.Normalize("NomeDaEmpresa", "IdEmpresa");
             log.CentrosDeCustos = normalizer.Normalize("NomeDoCentroDeCusto", "IdCentroDeCusto");
@@ -24,14 +22,10 @@ namespace Domain.normalizer
             log.Origens = normalizer.Normalize("Origem", "OrigemKey");
         }
 
-        /// <summary>
-        /// Classificacao is looked up with ids that were last set from the account name numbering,
-        /// not from its own list.
-        /// </summary>
         public static void Denormalize(this LogContabilDTO log)
         {
             var normalizer = new Normalizer<LogContabilDTO.Item>(log.Itens);
-            normalizer.Denormalize(log.Classificacoes, "Classificacao", "IdContaContabil");
+            normalizer.Denormalize(log.Classificacoes, "Classificacao", "ClassificacaoKey");
             normalizer.Denormalize(log.NomesDeContas, "NomeDaConta", "IdContaContabil");
             normalizer.Denormalize(log.Empresas, "NomeDaEmpresa", "IdEmpresa");
             normalizer.Denormalize(log.CentrosDeCustos, "NomeDoCentroDeCusto", "IdCentroDeCusto");
