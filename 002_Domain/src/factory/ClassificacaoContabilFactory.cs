@@ -138,8 +138,8 @@ namespace Domain.factory
         {
             var clone = classificacaoBase.Clona();
             // A zero total has no proportions to apply, and returning here also avoids dividing by
-            // zero below.
-            if (clone.ValorTotal == 0)
+            // zero below; a single item still takes the value in the next step.
+            if (clone.ValorTotal == 0 && (clone.Itens == null || clone.Itens.Count != 1))
                 return clone;
             // A single item takes the whole value directly, with no rounding involved.
             if (clone.Itens.Count == 1)
