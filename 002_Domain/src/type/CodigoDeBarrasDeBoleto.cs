@@ -59,7 +59,7 @@ namespace Domain.type
                 if (string.IsNullOrEmpty(Codigo))
                     return 0;
                 // Positions 9 to 18 hold the amount in cents: "0000012345" gives 123.45.
-                int valorAsInteger = Codigo.Substring(9, 10).ToInt();
+                long valorAsInteger = Codigo.Substring(9, 10).ToLong();
                 return Math.Round(((decimal)valorAsInteger)/100.0M,2);
             }
         }

@@ -62,18 +62,19 @@ namespace Domain.type
                 if (string.IsNullOrEmpty(Representacao))
                     return 0;
                 // Positions 37 to 46 hold the amount in cents, as in the barcode.
-                var valorAsInteger = Representacao.Substring(37, 10).ToInt();
+                var valorAsInteger = Representacao.Substring(37, 10).ToLong();
                 return Math.Round(((decimal)valorAsInteger) / 100.0M, 2);
             }
         }
         
-        public int CampoLivre
+        public string CampoLivre
         {
             get
             {
+                // The free field is split over the three parts, each followed by its check digit.
                 if (!string.IsNullOrEmpty(Representacao))
-                    return Representacao.Substring(19, 25).ToInt();
-                return 0;                
+                    return Representacao.Substring(4, 5) + Representacao.Substring(10, 10) + Representacao.Substring(21, 10);
+                return new string('0', 25);                
             }
         }
 
