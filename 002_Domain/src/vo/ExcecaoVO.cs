@@ -40,9 +40,6 @@ namespace Domain.vo
                 excecoes.Add(new ExcecaoVO("CONTACONTABIL_UK01", "Classificação já utilizada em outra conta!"));
                 excecoes.Add(new ExcecaoVO("CONTACONTABIL_FK01", "Conta mãe inexistente!"));
 
-                excecoes.Add(new ExcecaoVO("ANIMAL_UK01", "Animal já consta no rebanho!"));
-                excecoes.Add(new ExcecaoVO("ANIMAL_FK01", "Raça não cadastrada!"));
-
                 excecoes.Add(new ExcecaoVO("MOVIMENTODEREBANHO_FK01", "Local inexistente!"));
                 excecoes.Add(new ExcecaoVO("MOVIMENTODEREBANHO_FK02", "Tipo de movimento desconhecido!"));
                 excecoes.Add(new ExcecaoVO("MOVIMENTODEREBANHO_FK03", "Responsável pela GTA não consta no cadastro de empresas!"));
@@ -50,11 +47,13 @@ namespace Domain.vo
                 excecoes.Add(new ExcecaoVO("MOVIMENTODEREBANHO_FK05", "Nota fiscal de saída não encontrada!"));
 
                 // Matching is by substring and the first hit in list order wins, so a name that is
-                // a prefix of another must come after the longer one or it will capture its
+                // part of another must come after the longer one or it will capture its
                 // messages.
                 excecoes.Add(new ExcecaoVO("MOVIMENTODEANIMAL_UK", "Animal consta mais de uma vez no movimento!"));
                 excecoes.Add(new ExcecaoVO("MOVIMENTODEANIMAL_FK01", "Movimento inexistente!"));
                 excecoes.Add(new ExcecaoVO("MOVIMENTODEANIMAL_FK02", "Animal inexistente!"));
+                excecoes.Add(new ExcecaoVO("ANIMAL_UK01", "Animal já consta no rebanho!"));
+                excecoes.Add(new ExcecaoVO("ANIMAL_FK01", "Raça não cadastrada!"));
 
                 excecoes.Add(new ExcecaoVO("TRANSFERENCIADEANIMAIS_FK01", "Movimento de origem inexistente!"));
                 excecoes.Add(new ExcecaoVO("TRANSFERENCIADEANIMAIS_FK02", "Movimento de destino inexistente!"));
@@ -85,12 +84,6 @@ namespace Domain.vo
                 excecoes.Add(new ExcecaoVO("MOVIMENTODEESTOQUE_FK04", "Unidade de medida inexistente!"));
                 excecoes.Add(new ExcecaoVO("MOVIMENTODEESTOQUE_FK05", "Unidade de volume inexistente!"));
 
-                excecoes.Add(new ExcecaoVO("NOTAFISCALDEFORNECEDOR_FK01", "Emitente não cadastrado!"));
-                excecoes.Add(new ExcecaoVO("NOTAFISCALDEFORNECEDOR_FK04", "Destinatário não cadastrado!"));
-                excecoes.Add(new ExcecaoVO("NOTAFISCALDEFORNECEDOR_FK06", "Autorização de pagamento de serviços não encontrada!"));
-                excecoes.Add(new ExcecaoVO("NOTAFISCALDEFORNECEDOR_FK07", "Unidade de negócios não cadastrada!"));
-                excecoes.Add(new ExcecaoVO("NOTAFISCALDEFORNECEDOR_FK08", "Ticket de pesagem não encontrado!"));
-                
                 excecoes.Add(new ExcecaoVO("NOTAFISCALDEFORNECEDOR_UK01", "A nota já consta no sistema!"));
 
                 excecoes.Add(new ExcecaoVO("ITEMDENOTAFISCALDEFORNECEDOR_FK01", "Nota fiscal não encontrada!"));
@@ -103,6 +96,12 @@ namespace Domain.vo
                 excecoes.Add(new ExcecaoVO("ITEMDENOTAFISCALDEFORNECEDOR_FK08", "CFOP não cadastrado!"));
 
                 excecoes.Add(new ExcecaoVO("RETENCAOEMNOTAFISCALDEFORNECEDOR_FK01", "Nota fiscal não encontrada!"));
+
+                excecoes.Add(new ExcecaoVO("NOTAFISCALDEFORNECEDOR_FK01", "Emitente não cadastrado!"));
+                excecoes.Add(new ExcecaoVO("NOTAFISCALDEFORNECEDOR_FK04", "Destinatário não cadastrado!"));
+                excecoes.Add(new ExcecaoVO("NOTAFISCALDEFORNECEDOR_FK06", "Autorização de pagamento de serviços não encontrada!"));
+                excecoes.Add(new ExcecaoVO("NOTAFISCALDEFORNECEDOR_FK07", "Unidade de negócios não cadastrada!"));
+                excecoes.Add(new ExcecaoVO("NOTAFISCALDEFORNECEDOR_FK08", "Ticket de pesagem não encontrado!"));
 
                 excecoes.Add(new ExcecaoVO("CONTAAPAGAR_FK01", "Empresa não cadastrada!"));
                 excecoes.Add(new ExcecaoVO("CONTAAPAGAR_FK02", "Fornecedor não cadastrado!"));
