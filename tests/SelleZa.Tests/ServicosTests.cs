@@ -88,6 +88,10 @@ namespace SelleZa.Tests
             var consultada = servico.ConsultaNota(Sid, nota.Id);
             Assert.Equal(empresa.Nome, consultada.NomeDaEmpresa);
             Assert.Equal(1000M, Assert.Single(consultada.Itens).Valor);
+            // a tax row of another invoice type with the same invoice id survives saving this note's taxes
+            int idDeOutroTipo = HostFixture.NoBancoComTransacao(db => HostFixture.Insere(db, new ImpostoSobreNotaFiscal { TipoDeNota = "Mercadorias", IdNota = nota.Id, IdImposto = HostFixture.Insere(db, new Imposto { Nome = Unico("ICMS"), IdEmpresa = empresa.Id, Ativo = true }).Id }).Id);
+            servico.SalvaRPS(Sid, consultada);
+            Assert.True(HostFixture.NoBanco(() => WorkingUnit.GetDb().GetTable<ImpostoSobreNotaFiscal>().Any(i => i.Id == idDeOutroTipo)));
             Assert.Equal(2, servico.ListaNotasDaEmpresaNoMes(Sid, empresa.Id, 2024, 3).Count);
             Assert.Single(servico.ListaNotasIdentificadas(Sid, new[] { nota.Id }));
             Assert.Contains(servico.ListaResumoDeNotasFiscaisDeServicos(Sid), r => r.IdEmpresa == empresa.Id && r.Ano == 2024 && r.Mes == 3);

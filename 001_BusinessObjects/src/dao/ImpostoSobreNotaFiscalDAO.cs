@@ -36,13 +36,13 @@ namespace BusinessObjects.dao
         /// Makes the stored taxes of the invoice match the given set: matching ids are updated, new
         /// ones inserted, and any stored row not in the set is deleted, all in one SubmitChanges.
         /// </summary>
-        public void Salva(IEnumerable<ImpostoSobreNotaFiscal> impostos, int idNota)
+        public void Salva(IEnumerable<ImpostoSobreNotaFiscal> impostos, string tipoDeNota, int idNota)
         {
             try
             {
-                // Loaded by invoice id only, not by invoice type, so every stored row with this
-                // IdNota takes part in the sync.
-                var impostosDoBanco = db.GetTable<ImpostoSobreNotaFiscal>().Where(i => i.IdNota == idNota).ToDictionary(i => i.Id);
+                // Loaded by invoice type and id, so rows of another invoice type with the same
+                // IdNota stay untouched.
+                var impostosDoBanco = db.GetTable<ImpostoSobreNotaFiscal>().Where(i => i.TipoDeNota == tipoDeNota && i.IdNota == idNota).ToDictionary(i => i.Id);
                 foreach (var imposto in impostos)
                 {
                     if (impostosDoBanco.ContainsKey(imposto.Id))

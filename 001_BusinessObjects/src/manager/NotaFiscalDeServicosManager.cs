@@ -185,7 +185,7 @@ namespace BusinessObjects.manager
 			itemDAO.Salva(nota.Itens, nota.Id);
 			// Removed items are deleted after the current items are saved.
 			itemDAO.Exclui(nota.ItensExcluidos);
-            impostoDAO.Salva(nota.Impostos, nota.Id);
+            impostoDAO.Salva(nota.Impostos, "Serviços", nota.Id);
 			notaRepository.SalvaReceitas(nota.Receitas, nota.Id);
 
 			return nota;
@@ -225,7 +225,7 @@ namespace BusinessObjects.manager
             notaDAO.Salva(nota);
             itemDAO.Salva(nota.Itens, nota.Id);
             itemDAO.Exclui(nota.ItensExcluidos);
-            impostoDAO.Salva(nota.Impostos, nota.Id);
+            impostoDAO.Salva(nota.Impostos, "Serviços", nota.Id);
             notaRepository.SalvaReceitas(nota.Receitas, nota.Id);
 
             return nota;
