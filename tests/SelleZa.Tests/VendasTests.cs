@@ -279,5 +279,32 @@ namespace SelleZa.Tests
             }));
             Assert.Equal("A fatura deve conter apenas notas fiscais de saída!", mista.Message);
         }
+
+        /// <summary>A receipt of three items of 100 with a discount of 10: the shares 3.33 round short of the discount, and the entry still balances.</summary>
+        [Fact]
+        public void FaturaEmitidaDeReciboDeServicosComDescontoContabilizada()
+        {
+            var contaDeDescontos = host.NovaContaContabil("DEVEDORA");
+            int idContaDoCliente = host.NovaContaContabil("DEVEDORA").Id, idUnidade = host.NovaUnidadeDeNegocio();
+            var cliente = HostFixture.NoBanco(() =>
+            {
+                var clifor = new ClienteFornecedorBO { Nome = "CLIENTE RECIBO " + cenario.NovoNumero(), Juridica = true, Cnpj = cenario.Cnpj(new Random(Guid.NewGuid().GetHashCode()).Next(30, 99)), Ativo = true, IsCliente = true, IdMunicipio = 1, IdContaCliente = idContaDoCliente, FormaDeLancamentoDosRebates = Domain.constants.FormasDeLancamentoDeRebates.NaoSeAplica, IdsCategorias = new List<int>(), ContasCorrentes = new List<ClienteFornecedorBO.ContaCorrente>() };
+                WorkingUnit.StartTransaction();
+                new ClienteFornecedorRepository().SalvaClienteFornecedor(clifor);
+                new ParametroDeSistemaRepository().AtualizaParametro("CONTA_CONTABIL_DESCONTOS_CONCEDIDOS", contaDeDescontos.CodigoReduzido, true);
+                WorkingUnit.CommitTransaction();
+                return clifor;
+            });
+            Func<ReciboDeServicos.Item> item = () => new ReciboDeServicos.Item { IdContaCredito = 1, IdUnidadeDeNegocio = idUnidade, Descricao = "Assessoria", Valor = 100M };
+            var recibo = host.Cliente<IServicosService2>("ServicosService2").SalvaReciboDeServicos(Sid, new ReciboDeServicos
+            {
+                DataDeEmissao = DateTime.Today, DataDeVencimento = DateTime.Today.AddDays(30), IdEmpresa = cenario.Empresa.Id, IdCliente = cliente.Id, ValorDoDesconto = 10M,
+                Itens = new System.ComponentModel.BindingList<ReciboDeServicos.Item> { item(), item(), item() }
+            });
+            servico.EmiteFaturasDeRecibosDeServicos(Sid, new[] { recibo.Id });
+            var partidas = HostFixture.NoBanco(() => new LancamentoContabilRepository().Consulta("Recibo de Serviços", recibo.Id)).Partidas;
+            Assert.Equal(300M, partidas.Sum(p => p.ValorCredito ?? 0));
+            Assert.Equal(300M, partidas.Sum(p => p.ValorDebito ?? 0));
+        }
     }
 }

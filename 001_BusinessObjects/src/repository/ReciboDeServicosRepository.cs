@@ -186,14 +186,11 @@ namespace BusinessObjects.repository
             acc += partida.ValorDebito.Value;
           }
           // Rounding can leave the shares short of or over the discount. The gap is added to the
-          // last item's Valor, so its credit entry below carries the difference. That credit is
-          // computed after this step, so the order of the two loops matters.
+          // last share, so the discount debits sum to the discount.
           if (acc != recibo.ValorDoDesconto)
           {
             var residuo = recibo.ValorDoDesconto - acc;
-            // This mutates the caller's receipt object. The change is not saved to the database
-            // here.
-            recibo.Itens.Last().Valor += residuo;
+            partida.ValorDebito += residuo;
           }
         }
 
