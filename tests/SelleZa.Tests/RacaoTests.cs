@@ -290,6 +290,51 @@ namespace SelleZa.Tests
 
             servico.ExcluiOrdemDeCarregamento(Sid, servico.ConsultaOrdemDeCarregamento(Sid, salva.Id));
             Assert.Null(servico.ConsultaOrdemDeCarregamento(Sid, salva.Id));
+
+            // delivered from stock with and without lot: on the delivery date the item holds 6000 kg, so 3000 kg go out at the average cost (2)
+            int idFarelo = cenario.NovoItem("FARELO", TipoDeEstoque.Produto);
+            host.ImplantaEstoque(idFarelo, cenario.IdLocal, DateTime.Today.AddDays(-5), 3000M, 3000M);
+            HostFixture.NoBancoComTransacao(db =>
+            {
+                var implantado = db.GetTable<MovimentoDeEstoque>().Single(m => m.IdItem == idFarelo);
+                Func<DateTime, decimal, decimal, string, MovimentoDeEstoque> entrada = (data, quantidade, valor, lote) => HostFixture.Insere(db, new MovimentoDeEstoque
+                {
+                    IdItem = idFarelo, IdLocal = cenario.IdLocal, IdUsuario = 1, DataReferencia = data, DataEHora = DateTime.Now, Natureza = "ENTRADA", Historico = "ENTRADA", NumeroDocumento = "E", Quantidade = quantidade, Valor = valor,
+                    CustoMedio = valor / quantidade, Origem = "Teste", IdOrigem = 0, IdUnidadeDeMedida = implantado.IdUnidadeDeMedida, Multiplo = implantado.Multiplo, NumeroDeVolumes = 0M, IdUnidadeDeVolume = implantado.IdUnidadeDeVolume, NumeroDoLote = lote
+                });
+                entrada(DateTime.Today.AddDays(-5), 3000M, 1000M, "L1");
+                return entrada(DateTime.Today.AddDays(-1), 1000M, 5000M, null);
+            });
+            var contas = Enumerable.Range(0, 3).Select(i => host.NovaContaContabil("DEVEDORA").CodigoReduzido).ToList();
+            int idUnidade = host.NovaUnidadeDeNegocio();
+            HostFixture.NoBanco(() =>
+            {
+                WorkingUnit.StartTransaction();
+                new ParametroDeSistemaRepository().AtualizaParametro("RACOES_CONTA_ESTOQUE_GRANJA", contas[0], true);
+                new ParametroDeSistemaRepository().AtualizaParametro("RACOES_CONTA_RECEITA_FABRICA", contas[1], true);
+                new ParametroDeSistemaRepository().AtualizaParametro("RACOES_CONTA_CMV_FABRICA", contas[2], true);
+                new ParametroDeSistemaRepository().AtualizaParametro("RACOES_ID_UNIDADE_DE_NEGOCIO_FABRICA", idUnidade, true);
+                new ParametroDeSistemaRepository().AtualizaParametro("ID_ANO_AGRICOLA_ATUAL", cenario.IdAnoAgricola, true);
+                WorkingUnit.CommitTransaction();
+                return 0;
+            });
+            var granjaDeEntrega = NovaGranja(cenario, "GRANJA ENTREGAS", cenario.NovoLocal("GRANJA"));
+            var pedidoDeFarelo = servico.SalvaPedido(Sid, new PedidoDeRacao
+            {
+                DataDeEmissao = DateTime.Today, IdGranja = granjaDeEntrega.Id,
+                Itens = new BindingList<ItemDePedidoDeRacao> { new ItemDePedidoDeRacao { IdItemDeEstoque = idFarelo, IdGranja = granjaDeEntrega.Id, Numero = 1, Quantidade = 3000 } }
+            }, "INCLUSÃO");
+            var entregue = servico.SalvaOrdensDeCarregamento(Sid, new List<OrdemDeCarregamentoDeRacao> { new OrdemDeCarregamentoDeRacao
+            {
+                IdGranja = granjaDeEntrega.Id, DataDeEmissao = DateTime.Today, IdUsuarioDeEmissao = 1,
+                Itens = new BindingList<ItemDeOrdemDeCarregamentoDeRacao> { new ItemDeOrdemDeCarregamentoDeRacao { IdItemDePedido = pedidoDeFarelo.Itens.Single().Id, IdPedido = pedidoDeFarelo.Id, IdItemDeEstoque = idFarelo, Quantidade = 3000 } }
+            } }).Single();
+            entregue = servico.ConsultaOrdemDeCarregamento(Sid, entregue.Id);
+            entregue.DataDeEntrega = DateTime.Today.AddDays(-2);
+            entregue.IdUsuarioDeEntrega = 1;
+            servico.RegistraEntrega(Sid, entregue, 1);
+            var saida = HostFixture.NoBanco(() => new BusinessObjects.dao.MovimentoDeEstoqueDAO().Lista("OrdemDeCarregamentoDeRacao", entregue.Id)).Single(m => m.Natureza == "SAIDA");
+            Assert.Equal(6000M, saida.Valor);
         }
         [Fact]
         public void ConsumoDeRacaoDoCentroDeCustoBaixaEstoqueEApareceNoRelatorio()

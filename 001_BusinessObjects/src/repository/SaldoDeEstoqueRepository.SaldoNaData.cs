@@ -10,8 +10,8 @@ namespace BusinessObjects.repository {
 	public partial class SaldoDeEstoqueRepository: RepositoryBase, Domain.interfaces.ISaldoDeEstoqueRepository {
 		/// <summary>
 		/// Counts movements up to and including the reference date. A null or empty lot matches
-		/// every lot, each lot forms its own group, and only the first group is returned. With no
-		/// movements, the result echoes the request.
+		/// every lot, and their movements are summed together. With no movements, the result
+		/// echoes the request.
 		/// </summary>
 		public Domain.bo.SaldoDeEstoqueBO ConsultaSaldo(int idLocal, int idItem, string numeroDoLote, DateTime dataReferencia) {
 			return (from m in Db.GetTable<Domain.entity.MovimentoDeEstoque>()
@@ -22,7 +22,7 @@ namespace BusinessObjects.repository {
 			        group m by new {
 					m.IdLocal,
 					m.IdItem,
-					m.NumeroDoLote
+					NumeroDoLote = (numeroDoLote == null || numeroDoLote.Length == 0) ? numeroDoLote : m.NumeroDoLote
 				} into g select new Domain.bo.SaldoDeEstoqueBO {
 					IdLocal = g.Key.IdLocal,
 					IdItem = g.Key.IdItem,
