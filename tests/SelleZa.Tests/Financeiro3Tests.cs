@@ -76,6 +76,7 @@ namespace SelleZa.Tests
         [Fact]
         public void FluxoDeCaixaRealizadoOfAPeriodWithoutMovementsStartsFromZero()
         {
+            host.Graus(); // the report is built over the chart's levels, which a fresh database has yet to get
             var realizado = servico.ConsultaFluxoDeCaixaRealizado(host.SessionId, new FiltroDoFluxoDeCaixaRealizadoDTO
             {
                 Intervalo = "IntervaloMensal", DataInicial = new DateTime(2026, 1, 1), DataFinal = new DateTime(2026, 12, 31),
