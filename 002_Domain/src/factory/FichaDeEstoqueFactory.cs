@@ -76,11 +76,11 @@ namespace Domain.factory{
                         d.QuantidadeSaida = d.QuantidadeSaida + e.QuantidadeSaida;
                     if(e.ValorSaida != null)
                         d.ValorSaida = d.ValorSaida + e.ValorSaida;
-                    // The closing balance is the last movement's balance, not a sum; with no
-                    // movements it stays zero.
-                    d.QuantidadeSaldo = e.QuantidadeSaldo;
-                    d.ValorSaldo = e.ValorSaldo;
                 }
+                // The closing balance is the last line's balance, not a sum; with no
+                // movements it is the opening balance.
+                d.QuantidadeSaldo = e.QuantidadeSaldo;
+                d.ValorSaldo = e.ValorSaldo;
             }
             // Average cost is set only for a positive closing quantity, avoiding division by zero;
             // otherwise it stays zero.
