@@ -201,6 +201,11 @@ namespace SelleZa.Tests
 
             servico.ExcluiObrigacoesAgendadas(Sid, agendadas.Select(a => a.Id).ToList());
             Assert.DoesNotContain(servico.ListaObrigacoesAgendadas(Sid, new DateTime(2024, 1, 1), new DateTime(2024, 3, 31), null), a => a.Nome == obrigacao.Nome);
+
+            // A per-client term whose assignment lacks its starting month is reported, not skipped.
+            var porCliente = servico.SalvaObrigacao(Sid, new Obrigacao { Nome = Unico("ECD"), Recorrente = true, Periodicidade = "Mensal", Dia = 15, MesInicial = 1, AnoInicial = 2024, Ativo = true, Tipo = "Federal", PrazoPorCliente = true });
+            servico.SalvaClienteObrigacao(Sid, new ClienteObrigacao { IdObrigacao = porCliente.Id, IdCliente = cenario.Cliente.Id, Dia = 10, IdUsuario = 1 });
+            Assert.ThrowsAny<FaultException>(() => servico.CriaObrigacoesAgendadas(Sid, new DateTime(2024, 1, 1), new DateTime(2024, 3, 31), new List<int> { cenario.Cliente.Id }));
         }
 
         [Fact]

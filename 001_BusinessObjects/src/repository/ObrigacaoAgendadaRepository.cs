@@ -223,9 +223,9 @@ namespace BusinessObjects.repository
                 // March-to-June window.
                 return datas.Where(v => v >= dataInicial).OrderBy(v => v).ToList();
             }
-            catch
+            catch (Exception exception)
             {
-                return new List<DateTime>();
+                throw new Exception(string.Format("Não foi possível calcular os vencimentos da obrigação {0} do cliente {1}!", obrigacao.Nome, atribuicao.NomeDoCliente), exception);
             }
         }
 
