@@ -873,14 +873,14 @@ namespace SelleZaDataServices.services
                 var itens = new ItemDeEstoqueRepository().ListaItens(idsItens);
                 var idsGrupos = itens.Select(i => i.IdGrupo).Distinct().ToList();
                 var grupos = new GrupoDeEstoqueRepository().ListaGrupos(idsGrupos);
-                // Current balances are read at the requisition's storage location. The factory
-                // below receives that same location id, while the accounting entries further down
-                // use the location named on the withdrawal.
-                var saldos = new SaldoDeEstoqueRepository().ListaSaldosAtuaisDoLocal(requisicao.IdLocalDeArmazenagem, idsItens);
+                // Current balances are read at the withdrawal's storage location. The factory
+                // below receives that same location id, and the accounting entries further down
+                // use that location too.
+                var saldos = new SaldoDeEstoqueRepository().ListaSaldosAtuaisDoLocal(retirada.IdLocalDeArmazenagem, idsItens);
 
                 // Movements are built from the withdrawal lines together with the current
                 // balances, so the factory can use the quantities on hand per item.
-                var novosMovimentos = new MovimentoDeEstoqueFactory().Cria(retirada, requisicao.IdLocalDeArmazenagem,
+                var novosMovimentos = new MovimentoDeEstoqueFactory().Cria(retirada, retirada.IdLocalDeArmazenagem,
                     itens, saldos, idUsuario);
 
                 // Movements are saved before validation so the balance check sees them as applied.

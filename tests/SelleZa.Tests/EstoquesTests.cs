@@ -371,6 +371,17 @@ namespace SelleZa.Tests
             devolucao.Movimentos[0].Quantidade = 4M;
             Assert.ThrowsAny<FaultException>(() => servico.SalvaDevolucaoDeEstoque(Sid, devolucao));
             Assert.Equal(17M, servico.ConsultaSaldoAtual(Sid, cenario.IdLocal, idItem, null).Quantidade);
+
+            // Taken from and returned to another location than the requisition's, the stock moves there.
+            int idOutroLocal = cenario.NovoLocal("PATIO");
+            Implanta(idItem, DateTime.Today.AddDays(-5), 10M, 50M, idOutroLocal);
+            retirada.IdLocalDeArmazenagem = devolucao.IdLocalDeArmazenagem = idOutroLocal;
+            retirada.Movimentos[0].Quantidade = 3M;
+            servico.SalvaRetiradaDeEstoque(Sid, retirada);
+            devolucao.Movimentos[0].Quantidade = 1M;
+            servico.SalvaDevolucaoDeEstoque(Sid, devolucao);
+            Assert.Equal(8M, servico.ConsultaSaldoAtual(Sid, idOutroLocal, idItem, null).Quantidade);
+            Assert.Equal(17M, servico.ConsultaSaldoAtual(Sid, cenario.IdLocal, idItem, null).Quantidade);
         }
         [Fact]
         public void MovimentoDeEstoqueSalvoConsultadoEListadoNoPeriodo()

@@ -614,7 +614,7 @@ namespace Domain.factory
                 movimentoDeEstoque.DataReferencia = devolucao.Data;
                 movimentoDeEstoque.Historico = string.Format("DEVOLUÇÃO CFME REQUISIÇÃO NR. {0}", devolucao.IdRequisicaoDeMaterial);
                 movimentoDeEstoque.IdItem = movimentoDeDevolucao.IdItem;
-                movimentoDeEstoque.IdLocal = requisicao.IdLocalDeArmazenagem;
+                movimentoDeEstoque.IdLocal = devolucao.IdLocalDeArmazenagem;
                 movimentoDeEstoque.IdOrigem = devolucao.IdRequisicaoDeMaterial;
                 movimentoDeEstoque.IdPesagem = movimentoDeDevolucao.IdPesagem;
                 movimentoDeEstoque.IdUnidadeDeMedida = item.IdUnidade;
