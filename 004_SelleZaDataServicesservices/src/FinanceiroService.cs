@@ -1701,13 +1701,14 @@ namespace SelleZaDataServices.services
                 WorkingUnit.StartTransaction();
 
                 // Both dictionaries are audited separately, and the text logged is the first value
-                // of each. An empty dictionary makes First throw, which rolls back the tags
-                // already saved.
+                // of each. An empty dictionary, a tag set left unchanged, is not audited.
                 new ContaAPagarRepository().SalvaTags(tags1, tags2);
 
-                new TransacaoRealizadaService().Salva(sessionId, "CONTAS A PAGAR", "ALTERAÇÃO", tags1.Keys, tags1.First().Value);
+                if (tags1.Any())
+                    new TransacaoRealizadaService().Salva(sessionId, "CONTAS A PAGAR", "ALTERAÇÃO", tags1.Keys, tags1.First().Value);
 
-                new TransacaoRealizadaService().Salva(sessionId, "CONTAS A PAGAR", "ALTERAÇÃO", tags2.Keys, tags2.First().Value);
+                if (tags2.Any())
+                    new TransacaoRealizadaService().Salva(sessionId, "CONTAS A PAGAR", "ALTERAÇÃO", tags2.Keys, tags2.First().Value);
 
                 WorkingUnit.CommitTransaction();
             }

@@ -225,6 +225,12 @@ namespace SelleZa.Tests
             Assert.Equal("23790000000000000000000000000000000000000001", lida.CodigoDeBarras);
             Assert.Equal("SAFRA", lida.Tag1);
             Assert.Equal("SOJA", lida.Tag2);
+
+            // Only the second tag changed: the first set comes empty.
+            servico.SalvaTagsDeContasAPagar(host.SessionId, new Dictionary<int, string>(), new Dictionary<int, string> { { conta.Id, "MILHO" } });
+            lida = servico.ConsultaContaAPagar(host.SessionId, conta.Id);
+            Assert.Equal("SAFRA", lida.Tag1);
+            Assert.Equal("MILHO", lida.Tag2);
         }
 
         [Fact]
