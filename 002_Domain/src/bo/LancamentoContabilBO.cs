@@ -635,9 +635,8 @@ namespace Domain.bo
             if (diferenca == 0)
                 return;
 
-            // The last line of the whole list takes the difference. It must be a credit line,
-            // because null plus the difference stays null and nothing changes.
-            var corrigivel = this.partidas.Last();
+            // The last credit line takes the difference.
+            var corrigivel = this.Creditos.Last();
 
             corrigivel.ValorCredito += diferenca;
         }
@@ -649,7 +648,7 @@ namespace Domain.bo
             if (diferenca == 0)
                 return;
 
-            var corrigivel = this.partidas.Last();
+            var corrigivel = this.Debitos.Last();
 
             corrigivel.ValorDebito += diferenca;
         }
